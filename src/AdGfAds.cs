@@ -1,0 +1,248 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class AdGfAds : MonoBehaviour
+{
+
+    public delegate void FallbackCallback();
+    FallbackCallback CallBackFunction;
+
+    string AdGfAdsMain = "Ad-Gf-Ads-Main";
+
+    string scene = "Jogo";
+
+    GameObject AdGfPanel;
+    GameObject AdGfPanelButton1;
+    GameObject AdGfPanelButton2;
+    Button btnOK;
+    Button btnCancel;
+
+    string adTryTime;
+    TimeSpan tryTimeDifference;
+    DateTime tryTimeOrigin;
+
+    string adTimeDownloadRetry;
+    TimeSpan timeDifferenceDownloadRetry;
+    DateTime originDateDownloadRetry;
+
+    string[] datas;
+
+    bool adLoaded = false;
+
+    string bucketURL = "http://storage.example/storage/v1/b/games-pubads";
+
+    void Awake()
+    {
+        
+        if (SceneManager.GetActiveScene().name == scene)
+        {
+            this.AdGfAdsMain = PlayerPrefs.GetString("AdGfAdsMain");
+            this.bucketURL = GameInfo.Http;
+
+            AdGfPanel = GameObject.Find("AdGfPanel");
+
+            AdGfPanelButton1 = GameObject.Find("AdGfPanelButton1");
+            btnOK = AdGfPanelButton1.GetComponent<Button>();
+
+            AdGfPanelButton2 = GameObject.Find("AdGfPanelButton2");
+            btnCancel = AdGfPanelButton2.GetComponent<Button>();
+
+            AdGfPanel.transform.localScale = new Vector3(0, 0, 0);
+        }
+    }
+
+    public void StartBannerLoad()
+    {
+        if (SceneManager.GetActiveScene().name == scene)
+        {
+            StartCoroutine(LoadDataInfo());
+        }
+    }
+
+    IEnumerator LoadDataInfo() {
+        WWW wwwDataInfo = new WWW(bucketURL + "/o/games-antistress-free.txt?alt=media&t=" + AdGfAdsMain);
+        while (!wwwDataInfo.isDone)
+            yield return null;
+
+        if (string.IsNullOrEmpty(wwwDataInfo.error))
+        {
+            if (wwwDataInfo.text != string.Empty)
+            {
+                datas = (wwwDataInfo.text).Split('&');
+                if (datas.Length != 5)
+                {
+                    yield break;
+                }
+            }
+            else
+            {
+                yield break;
+            }
+
+            string bannerName = SaveData.cvt("AdGfPanel" + datas[0]);
+            string pathBanner = Application.persistentDataPath + "/" + bannerName + ".dat";
+
+            WWW wwwBanner;
+            if (FileUtil.FileExists(pathBanner) == false)
+            {
+                wwwBanner = new WWW(bucketURL + "/o/" + datas[0]);
+                while (!wwwBanner.isDone)
+                    yield return null;
+
+                if (string.IsNullOrEmpty(wwwBanner.error))
+                {
+                    if (DirectoryUtil.DirectoryExists(Application.persistentDataPath + ResourceLoader.GetCachedString(16440)))
+                        FileUtil.WriteAllBytes(pathBanner, wwwBanner.bytes);
+                }
+                else
+                {
+                    yield break;
+                }
+            }
+            else
+            {
+                wwwBanner = new WWW("file://" + pathBanner);
+                while (!wwwBanner.isDone) yield return null;
+
+                if (!string.IsNullOrEmpty(wwwBanner.error))
+                {
+                    yield break;
+                }
+            }
+
+            string appIconName = SaveData.cvt("AdGfPanel" + datas[1]);
+            string pathIcon = Application.persistentDataPath + "/" + appIconName + ".dat";
+
+            WWW wwwIcon;
+            if (FileUtil.FileExists(pathIcon) == false)
+            {
+                wwwIcon = new WWW(bucketURL + "/o/" + datas[1]);
+                while (!wwwIcon.isDone)
+                    yield return null;
+
+                if (wwwIcon.isDone && string.IsNullOrEmpty(wwwIcon.error))
+                {
+                    if (DirectoryUtil.DirectoryExists(Application.persistentDataPath + ResourceLoader.GetCachedString(16440)))
+                        FileUtil.WriteAllBytes(pathIcon, wwwIcon.bytes);
+                }
+                else
+                {
+                    yield break;
+                }
+            }
+            else
+            {
+                wwwIcon = new WWW("file://" + pathIcon);
+                while (!wwwIcon.isDone)
+                    yield return null;
+
+                if (!string.IsNullOrEmpty(wwwIcon.error))
+                {
+                    yield break;
+                }
+            }
+
+            // ADICIONA A IMAGEM NO AD
+            GameObject.Find("AdGfPanel").GetComponent<RawImage>().texture = wwwBanner.texture;
+            GameObject.Find("AdGfPanelImageIcon").GetComponent<RawImage>().texture = wwwIcon.texture;
+
+            //Show
+            GameObject.Find("AdGfPanelImageIcon").transform.localScale = new Vector3(1, 1, 1);
+
+            //Mensagem
+            GameObject.Find("AdGfPanelMessage").GetComponent<Text>().text = datas[2];
+
+            // ADICIONA EVENTOS
+            btnOK.onClick.AddListener(delegate { HidePanel(); });
+
+            btnCancel.onClick.AddListener(delegate { AdGfPanelClickCancel(datas[3]); });
+
+            adLoaded = true;
+        }
+        else
+        {
+            yield break;
+        }
+    }
+
+    void HidePanel() {
+        AdGfPanel.transform.localScale = new Vector3(0, 0, 0);
+        CallBackFunction();
+    }
+
+    void AdGfPanelClickCancel(string link)
+    {
+        Application.OpenURL(link);
+        HidePanel();
+    }
+
+    public bool IsBannerReady() {
+        bool isOnline = false;
+
+        adTryTime = SaveData.cvl("AdTryTime");
+
+        if (adTryTime != string.Empty)
+        {
+            DateTime.TryParse(adTryTime, out tryTimeOrigin);
+            tryTimeDifference = System.DateTime.UtcNow - tryTimeOrigin;
+
+            if ((int)tryTimeDifference.TotalMinutes > 15 && Application.internetReachability != NetworkReachability.NotReachable)
+            {
+                isOnline = adLoaded;
+            }
+        }
+        else
+        {
+            if (Application.internetReachability != NetworkReachability.NotReachable) {
+                isOnline = adLoaded;
+            }
+        }
+
+        return isOnline;
+    }
+
+    public void ShowBanner(FallbackCallback callback)
+    {
+        this.CallBackFunction = callback;
+
+        GameObject.Find(ResourceLoader.GetCachedString(16847)).GetComponent<Text>().text = ResourceLoader.GetCachedString(16860);
+        if (AdGfAdsMain == "Ad-Gf-Ads-Main")
+            GameObject.Find(ResourceLoader.GetCachedString(16847)).GetComponent<Text>().text = ResourceLoader.GetCachedString(16850);
+
+        AdGfPanelButton1.SetActive(false);
+        AdGfPanelButton2.SetActive(false);
+
+        AdGfPanel.transform.localScale = new Vector3(1, 1, 1);
+
+        try
+        {
+            DateTime timeStamp;
+            DateTime.TryParse(datas[4], out timeStamp);
+            adTimeDownloadRetry = SaveData.cvl("AdTimeDownloadRetry");
+            DateTime.TryParse(adTimeDownloadRetry, out originDateDownloadRetry);
+            timeDifferenceDownloadRetry = timeStamp - originDateDownloadRetry;
+            if ((int)timeDifferenceDownloadRetry.TotalMinutes > 14)
+            {
+                int value = SaveData.cvn("AdCountAttempt");
+                int value2 = SaveData.cvn("AdCountDownloads");
+                SaveData.cvm("AdCountAttempt", value + 5);
+                SaveData.cvm("AdCountDownloads", value2 + 1);
+                GameObject.Find("AdGfPanelMessageAux").GetComponent<Text>().text = string.Empty + SaveData.cvn("AdCountAttempt");
+            }
+            SaveData.cvk("AdTimeDownloadRetry", datas[4]);
+            AdGfPanelButton1.SetActive(true);
+            AdGfPanelButton2.SetActive(true);
+            SaveData.cvk("AdTryTime", System.DateTime.UtcNow.ToString());
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+            HidePanel();
+            return;
+        }
+    }
+}

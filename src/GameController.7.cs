@@ -1,0 +1,513 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.UI;
+using DG.Tweening;
+using UnityEngine.Video;
+using System;
+using UnityEngine.Networking;
+
+public partial class GameController : MonoBehaviour {
+
+	private IEnumerator CountdownSequence(bool isRestart) {
+		if (!IsVideoSkipped) {
+			int prepareAttempts = 0;
+			// Waits at most 16 polls of 0.1 s, about 1.6 s, for the intro video to prepare before
+			// giving up on it.
+			while (!IntroVideo.isPrepared && prepareAttempts < 16) {
+				prepareAttempts++;
+				yield return new WaitForSeconds(0.1f);
+			}
+			// More than 15 attempts means the loop ran out without the video preparing. The video
+			// is dropped for the rest of the match and the room panel is shown instead.
+			if (prepareAttempts > 15) {
+				mpRoomGO.SetActive(true);
+				videoGO.SetActive(false);
+				IsVideoSkipped = true;
+			}
+		}
+		if (Difficulty == 3) {
+			// Two deadlines measured from now. After 40 s with no progress the song load is
+			// treated as failed. After 18 s, cni is called once if nothing has loaded yet.
+			mpScrollY = Time.realtimeSinceStartup + 40f;
+			mpWaitTimer = Time.realtimeSinceStartup + 18f;
+			while (!Music.songLoaded) {
+				yield return new WaitForSeconds(0.1f);
+				// This is the failure exit: either cng reports a problem, or progress is still
+				// zero after the 40 s deadline. The countdown stops here and the start button
+				// comes back, so the player can retry.
+				if (Music.cng() || (Music.cnf() == 0f && Time.realtimeSinceStartup > mpScrollY)) {
+					if (languageCode == "PT") {
+						GameObject.Find(ResourceLoader.GetCachedString(21205)).GetComponent<GUIText>().text = ResourceLoader.GetCachedString(22500);
+					} else if (languageCode == ResourceLoader.GetCachedString(17779)) {
+						GameObject.Find(ResourceLoader.GetCachedString(21205)).GetComponent<GUIText>().text = ResourceLoader.GetCachedString(22495);
+					} else {
+						GameObject.Find(ResourceLoader.GetCachedString(21205)).GetComponent<GUIText>().text = ResourceLoader.GetCachedString(22449);
+					}
+					StartButton.SetActive(true);
+					IsSpecialMode = true;
+					if (IsFreePlay) {
+						mpSocket.cfe(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), ResourceLoader.GetCachedString(22422), string.Empty, string.Empty, string.Empty);
+						yield return new WaitForSeconds(0.5f);
+						FadeController.ast(ResourceLoader.GetCachedString(17648));
+					}
+					yield break;
+				}
+				// The mpWaitTimer > 1f check makes this fire only once, because the timer is
+				// zeroed on the next line.
+				if (Time.realtimeSinceStartup > mpWaitTimer && mpWaitTimer > 1f && Music.cnf() == 0f) {
+					mpWaitTimer = 0f;
+					Music.cni();
+				}
+				// When the opponent side has already won in free play, the room is notified and
+				// the scene fades out without starting the song.
+				if (IsFreePlay && isMpWinner) {
+					mpSocket.cfe(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), string.Empty, string.Empty, string.Empty, string.Empty);
+					yield return new WaitForSeconds(0.5f);
+					FadeController.ast(ResourceLoader.GetCachedString(17648));
+					yield break;
+				}
+				// Progress bar width is cnf() / 5. For example, a value of 2.5 gives a bar at half
+				// scale on the x axis.
+				GameObject.Find(ResourceLoader.GetCachedString(22120)).transform.localScale = new Vector3(Music.cnf() / 5f, 1f, 1f);
+			}
+			if (GameState == 4) {
+				if (!isMpConnected) {
+					FadeController.ast(ResourceLoader.GetCachedString(17483));
+				}
+				yield return new WaitForSeconds(0.3f);
+				mpHostGO.SetActive(false);
+				if (!IsVideoSkipped && !isMpConnected) {
+					IntroVideo.Pause();
+					// Only songs whose first chart time is at most 12 s get the video re-aligned.
+					// The video is started earlier so it leads the first note by 0.75 s.
+					if (SongChart.are(0, 0) <= 12f) {
+						float leadTime = 0.75f;
+						// For example, if are(0,0) is 10, the delay is (12 - (10 - 0.75)) * 1000 =
+						// 2750 ms. The video time then becomes 2, because the cast truncates the
+						// seconds.
+						float delay = (12f - (SongChart.are(0, 0) - leadTime)) * 1000f;
+						IntroVideo.time = (int)(delay / 1000f);
+					}
+				}
+				// The realignment and fade above run only on the first connection. Later passes
+				// skip them.
+				if (!isMpConnected) {
+					isMpConnected = true;
+				}
+				yield return new WaitForSeconds(0.4f);
+				isGuest = true;
+				isFirstRun = true;
+			}
+		}
+		else if (IsFreePlay && isRestart && GameState == 4) {
+			yield return new WaitForSeconds(1.5f);
+			FadeController.ast(ResourceLoader.GetCachedString(17484));
+			yield return new WaitForSeconds(0.3f);
+		}
+		if (IsFreePlay && GameState == 4 && isRestart) {
+			mpRoomPanelGO.transform.localPosition = new Vector3(0f, 0f, 0f);
+			mpSocket.cfe(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(20707), string.Empty, string.Empty, string.Empty, string.Empty);
+			// Blocks until isDone is set elsewhere. There is no timeout, so the restart waits as
+			// long as the room takes to answer.
+			while (!isDone) {
+				yield return new WaitForSeconds(0.2f);
+			}
+			FadeController.ast(ResourceLoader.GetCachedString(17484));
+			yield return new WaitForSeconds(0.3f);
+			mpRoomPanelGO.SetActive(false);
+			yield return new WaitForSeconds(0.4f);
+		}
+		else if (!IsFreePlay && GameState == 4 && isRestart) {
+			mpRoomPanelGO.SetActive(false);
+		}
+		// A restart holds 1 s before the first number, and a fresh start holds 0.3 s. States below
+		// 4 do not wait here.
+		if (isRestart && GameState == 4) {
+			yield return new WaitForSeconds(1f);
+		}
+		else if (GameState == 4) {
+			yield return new WaitForSeconds(0.3f);
+		}
+		// Each pass lowers GameState by one and shows it as the countdown digit. Starting from 4,
+		// that shows 3, then 2, then 1.
+		GameState = (GameState - 1);
+		regressiva.text = (string.Empty + GameState);
+		PlaySound(4);
+		yield return new WaitForSeconds(0.8f);
+		// While the count is still above 1, this pass ends here and SpawnRoutine carries on. Only
+		// the final pass falls through to start play.
+		if (GameState > 1) {
+			StartCoroutine(SpawnRoutine(false));
+			yield break;
+		}
+		if (Difficulty == 3) {
+			Music.cnd(true);
+			mpLobbyGO.SetActive(true);
+			mpScoreGO.SetActive(true);
+			mpResultGO.SetActive(true);
+		}
+		yield return new WaitForSeconds(0.1f);
+		if (finalScreenGO.activeSelf) {
+			finalScreenGO.SetActive(false);
+		}
+		if (pauseControlGO.activeSelf) {
+			pauseControlGO.SetActive(false);
+		}
+		IsInputEnabled = true;
+		// GameState goes back to 4 so the next countdown starts from the top.
+		GameState = 4;
+		GameController.IsFinished2 = false;
+		GameController.IsAutoMode = false;
+		isTransitioning = false;
+		if (selectedSong == 1) {
+			// The streak animator stays off if the ending sequence is running. The other three
+			// animators are always re-enabled for song 1.
+			if (!IsEnding) {
+				StreakAnimator.enabled = true;
+			}
+			CharacterAnimator.enabled = true;
+			LeftHandAnimator.enabled = true;
+			RightHandAnimator.enabled = true;
+		}
+		regressiva.text = string.Empty;
+		IsFinished = false;
+		Music.cmo();
+		if (IsFreePlay) {
+			mode = 1;
+		}
+		if (!IsVideoSkipped) {
+			IntroVideo.Play();
+		}
+		else if (GameObject.Find(ResourceLoader.GetCachedString(18475)) != null) {
+			GameObject.Find(ResourceLoader.GetCachedString(18475)).SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// If resetRequested is false, this fades out and returns to the reset state. If it is true, it
+	/// clears the run counters, reports the result, and shows the final screen.
+	/// </summary>
+	private IEnumerator EndGameRoutine(bool resetRequested) {
+		if (!resetRequested) {
+			FadeController.ast(ResourceLoader.GetCachedString(17483));
+			yield return new WaitForSeconds(0.3f);
+			if (!canvasGO.activeSelf) {
+				canvasGO.SetActive(true);
+			}
+			GameController.IsFinished2 = false;
+			HideFinalScreen();
+			HasFailed = true;
+			IsFinished = true;
+			// A value of -1 keeps the screen from sleeping. The success path below sets it to 60
+			// seconds instead.
+			Screen.sleepTimeout = -1;
+			ResetGameState();
+			yield break;
+		}
+		IsNoteHeld = false;
+		isSongStarted = false;
+		bestCombo = 0;
+		PreviousHitCount = 0;
+		CurrentHitCount = 0;
+		nextNoteIndex = 0;
+		ComboStage = 0;
+		timeBonus = 0;
+		IsEnding = false;
+		resultTimer = 0f;
+		finalTimer = 0f;
+		isPendingReset = false;
+		isMenuOpen = false;
+		ShakeSampleCount = 0;
+		ShakeBaseline = 10f;
+		ShakeArmed = false;
+		IsFinalStage = false;
+		if (selectedSong == 1) {
+			StreakAnimator.enabled = true;
+			CharacterAnimator.enabled = true;
+			LeftHandAnimator.enabled = true;
+			RightHandAnimator.enabled = true;
+			StreakAnimator.Play(ResourceLoader.GetCachedString(19823));
+			StreakAnimator.Play(ResourceLoader.GetCachedString(20117));
+			LeftHandAnimator.Play(ResourceLoader.GetCachedString(19814));
+			RightHandAnimator.Play(ResourceLoader.GetCachedString(19814));
+			CharacterAnimator.Play(ResourceLoader.GetCachedString(20120));
+		}
+		multiplicador.GetComponent<Text>().material = notaCor[13];
+		multiplicador.text = ResourceLoader.GetCachedString(20095) + Combo;
+		if (Difficulty == 3) {
+			Music.cnd(false);
+			mpLobbyGO.SetActive(false);
+			mpScoreGO.SetActive(false);
+			mpResultGO.SetActive(false);
+			isGuest = true;
+			isFirstRun = false;
+		}
+		if (IsFreePlay) {
+			// Reports whichever is smaller: noteSpeed, or the rounded sum of songTime, fadeTimer
+			// and elapsedTime. The second value is integer percent progress. For example,
+			// sceneIndex 45 of arf 60 gives 75.
+			if (noteSpeed <= Mathf.Round(songTime + fadeTimer + elapsedTime)) {
+				mpSocket.cfe(ResourceLoader.GetCachedString(22113), Mathf.Round(noteSpeed).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.arf()).ToString(), string.Empty, string.Empty);
+			}
+			else {
+				mpSocket.cfe(ResourceLoader.GetCachedString(22113), Mathf.Round(songTime + fadeTimer + elapsedTime).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.arf()).ToString(), string.Empty, string.Empty);
+			}
+		}
+		PlaySound(0);
+		Vector3 spawnPosition = new Vector3(0f, 0f, 0f);
+		Quaternion spawnRotation = Quaternion.identity;
+		GameObject finalMessageInstance = Instantiate<GameObject>(msgFinal, spawnPosition, spawnRotation);
+		if (languageCode != "PT") {
+			GameObject.Find(ResourceLoader.GetCachedString(22118)).GetComponent<GUIText>().text = ResourceLoader.GetCachedString(22129);
+		}
+		// Two 2 s pauses with sound cues play before the fade. The final screen appears 4.3 s
+		// after the message spawns.
+		yield return new WaitForSeconds(2f);
+		PlaySound(1);
+		yield return new WaitForSeconds(2f);
+		FadeController.ast(ResourceLoader.GetCachedString(17483));
+		yield return new WaitForSeconds(0.3f);
+		ShowFinalScreen();
+		yield return new WaitForSeconds(1f);
+		// The message is destroyed only after the final screen has been up for 1 s, so the two
+		// overlap briefly.
+		Destroy(finalMessageInstance.gameObject);
+		Screen.sleepTimeout = 60;
+		SetSectionFlag(1);
+	}
+
+	/// <summary>
+	/// The score post and the friends check run only when onlineEnabled is exactly the string
+	/// "true". The sync post always runs. Attempts ends as 1 on success and 2 on failure.
+	/// </summary>
+	private IEnumerator ScoreSubmitRoutine(string onlineEnabled, int songIndex, int trackId, string nickname) {
+		int playerId = SaveData.cvn(ResourceLoader.GetCachedString(19451));
+		if (onlineEnabled == "true") {
+			string sessionKey = SaveData.cvl(ResourceLoader.GetCachedString(17537));
+			int revision = SaveData.cvn(ResourceLoader.GetCachedString(19454));
+			WWWForm scoreForm = new WWWForm();
+			scoreForm.AddField(ResourceLoader.GetCachedString(19451), playerId);
+			scoreForm.AddField(ResourceLoader.GetCachedString(19397), sessionKey);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22088), songIndex);
+			scoreForm.AddField(ResourceLoader.GetCachedString(17664), trackId);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22092), nickname);
+			scoreForm.AddField(ResourceLoader.GetCachedString(19363), revision);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22080), laneCount);
+			// Integer division, so the percentage is truncated. For example, 59 of 60 gives 98.
+			scoreForm.AddField(ResourceLoader.GetCachedString(22086), sceneIndex * 100 / SongChart.arf());
+			scoreForm.AddField(ResourceLoader.GetCachedString(22098), sceneIndex);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22060), difficulty);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22072), starCount);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22064), bonusCount);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22027), statusText);
+			scoreForm.AddField(ResourceLoader.GetCachedString(19331), SaveData.cvl(ResourceLoader.GetCachedString(19353)));
+			// The signature hashes the same fields, in the same order and with the same separator,
+			// as the values posted above. Changing either side alone breaks the match.
+			scoreForm.AddField(ResourceLoader.GetCachedString(19344), SaveData.cvt(string.Concat(new object[]
+			{
+				playerId,
+				ResourceLoader.GetCachedString(19203),
+				sessionKey,
+				ResourceLoader.GetCachedString(19203),
+				songIndex,
+				ResourceLoader.GetCachedString(19203),
+				trackId,
+				ResourceLoader.GetCachedString(19203),
+				nickname,
+				ResourceLoader.GetCachedString(19203),
+				revision
+			})));
+			WWW scoreRequest = new WWW(textKey + ResourceLoader.GetCachedString(22018), scoreForm);
+			yield return scoreRequest;
+			if (!string.IsNullOrEmpty(scoreRequest.error)) {
+				Debug.Log(scoreRequest.error);
+				ErrorLogger.cuk(ResourceLoader.GetCachedString(22261) + trackId + nickname, 1);
+				SaveData.cvk(ResourceLoader.GetCachedString(19353), string.Empty);
+			}
+			SaveData.cvk(ResourceLoader.GetCachedString(19353), scoreRequest.text);
+			string statusValue = GameStatus.JoinFriendIds();
+			// When there are no friend ids, the player's own id is sent in their place.
+			if (statusValue == string.Empty) {
+				statusValue = string.Empty + playerId;
+			}
+			WWWForm checkForm = new WWWForm();
+			checkForm.AddField(ResourceLoader.GetCachedString(22222), trackId);
+			checkForm.AddField(ResourceLoader.GetCachedString(22233), statusValue);
+			WWW checkRequest = new WWW(textKey + ResourceLoader.GetCachedString(22227), checkForm);
+			yield return checkRequest;
+			if (!string.IsNullOrEmpty(checkRequest.error)) {
+				Debug.Log(checkRequest.error);
+			}
+			else {
+				string fileName = SaveData.cvt(ResourceLoader.GetCachedString(22147) + trackId);
+				string folder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
+				// Receipts are written only into a folder that already exists. A missing folder
+				// means the response is silently not saved.
+				if (DirectoryUtil.DirectoryExists(folder)) {
+					FileUtil.WriteAllText(folder + fileName + ResourceLoader.GetCachedString(16449), checkRequest.text);
+				}
+			}
+		}
+		WWWForm syncForm = new WWWForm();
+		syncForm.AddField(ResourceLoader.GetCachedString(22222), trackId);
+		syncForm.AddField(ResourceLoader.GetCachedString(22092), nickname);
+		syncForm.AddField(ResourceLoader.GetCachedString(22148), songIndex);
+		syncForm.AddField(ResourceLoader.GetCachedString(19205), playerId);
+		syncForm.AddField(ResourceLoader.GetCachedString(19344), SaveData.cvt(string.Concat(new object[]
+		{
+			playerId,
+			ResourceLoader.GetCachedString(19203),
+			songIndex,
+			ResourceLoader.GetCachedString(19203),
+			trackId,
+			ResourceLoader.GetCachedString(19203),
+			nickname
+		})));
+		WWW syncRequest = new WWW(textKey + ResourceLoader.GetCachedString(22173), syncForm);
+		yield return syncRequest;
+		if (!string.IsNullOrEmpty(syncRequest.error)) {
+			Debug.Log(syncRequest.error);
+			// The pending key combines trackId, nickname and playerId, so each player and track
+			// gets its own pending entry.
+			string pendingKey = string.Concat(new object[]
+			{
+				ResourceLoader.GetCachedString(19395),
+				trackId,
+				nickname,
+				ResourceLoader.GetCachedString(19205),
+				playerId
+			});
+			string pending = SaveData.cvl(pendingKey);
+			bool storePending = true;
+			if (pending != string.Empty) {
+				string[] parts = pending.Split(new string[]
+				{
+					ResourceLoader.GetCachedString(19203)
+				}, StringSplitOptions.None);
+				// The stored entry has the form playerId, songIndex, month. A new entry is skipped
+				// only when the same player already has one from this month with a songIndex that
+				// is equal or higher. Otherwise the entry is overwritten.
+				if (parts.Length > 2 && playerId == int.Parse(parts[0], numberFormat)) {
+					// int.Parse throws if the stored fields are not numeric under numberFormat.
+					if (DateTime.Now.Month.ToString() == parts[2] && int.Parse(parts[1], numberFormat) >= songIndex) {
+						storePending = false;
+					}
+				}
+			}
+			if (storePending) {
+				SaveData.cvk(pendingKey, string.Concat(new object[]
+				{
+					playerId,
+					ResourceLoader.GetCachedString(19203),
+					songIndex,
+					ResourceLoader.GetCachedString(19203),
+					DateTime.Now.Month.ToString()
+				}));
+			}
+			Attempts = 2;
+			if (finalScreenGO.activeSelf) {
+				GameObject.Find(ResourceLoader.GetCachedString(19512)).GetComponent<Text>().text = ResourceLoader.GetCachedString(21836);
+			}
+			yield break;
+		}
+		string syncFileName = SaveData.cvt(ResourceLoader.GetCachedString(21824) + trackId + nickname);
+		string syncFolder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
+		if (DirectoryUtil.DirectoryExists(syncFolder)) {
+			FileUtil.WriteAllText(syncFolder + syncFileName + ResourceLoader.GetCachedString(16449), syncRequest.text);
+		}
+		// In offline mode a successful sync is the whole upload, so it counts as success here.
+		if (onlineEnabled != "true") {
+			Attempts = 1;
+		}
+		if (finalScreenGO.activeSelf) {
+			if (onlineEnabled == "true") {
+				GameObject.Find(ResourceLoader.GetCachedString(19512)).GetComponent<Text>().text = ResourceLoader.GetCachedString(21828);
+			}
+			else {
+				GameObject.Find(ResourceLoader.GetCachedString(19512)).GetComponent<Text>().text = ResourceLoader.GetCachedString(20003);
+			}
+		}
+		// Offline runs end after the sync. The final submit needs the online flag.
+		if (onlineEnabled != "true") {
+			yield break;
+		}
+		WWWForm submitForm = new WWWForm();
+		submitForm.AddField(ResourceLoader.GetCachedString(22092), nickname);
+		submitForm.AddField(ResourceLoader.GetCachedString(19451), playerId);
+		WWW submitRequest = new WWW(textKey + ResourceLoader.GetCachedString(21848), submitForm);
+		yield return submitRequest;
+		if (!string.IsNullOrEmpty(submitRequest.error)) {
+			Debug.Log(submitRequest.error);
+			Attempts = 2;
+			if (finalScreenGO.activeSelf) {
+				GameObject.Find(ResourceLoader.GetCachedString(19512)).GetComponent<Text>().text = ResourceLoader.GetCachedString(21773);
+			}
+			yield break;
+		}
+		string submitFileName = SaveData.cvt(ResourceLoader.GetCachedString(21774) + nickname);
+		string submitFolder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
+		if (DirectoryUtil.DirectoryExists(submitFolder)) {
+			FileUtil.WriteAllText(submitFolder + submitFileName + ResourceLoader.GetCachedString(16449), submitRequest.text);
+		}
+		Attempts = 1;
+		if (finalScreenGO.activeSelf) {
+			GameObject.Find(ResourceLoader.GetCachedString(19512)).GetComponent<Text>().text = ResourceLoader.GetCachedString(20003);
+		}
+	}
+
+	/// <summary>
+	/// Pauses the match: it stops the video and the animators, opens the pause panel, and sets
+	/// IsFinished2. The menu buttons are re-shown 3 s later.
+	/// </summary>
+	private IEnumerator MenuRoutine() {
+		if (Difficulty == 3) {
+			Music.cnd(false);
+			mpLobbyGO.SetActive(false);
+			mpScoreGO.SetActive(false);
+			mpResultGO.SetActive(false);
+			isGuest = true;
+			isFirstRun = false;
+		}
+		if (!IsVideoSkipped) {
+			IntroVideo.Pause();
+		}
+		if (selectedSong == 1) {
+			StreakAnimator.enabled = false;
+			CharacterAnimator.enabled = false;
+			LeftHandAnimator.enabled = false;
+			RightHandAnimator.enabled = false;
+		}
+		TouchReleased = false;
+		if (!pauseControlGO.activeSelf) {
+			pauseControlGO.SetActive(true);
+		}
+		GameController.IsFinished2 = true;
+		// The panel is moved 10 units off to the side while the buttons animate in, then moved
+		// back to the origin after the 3 s wait.
+		GameObject.Find(ResourceLoader.GetCachedString(21762)).transform.localPosition = new Vector3(10f, 0f, 0f);
+		GameObject.Find(ResourceLoader.GetCachedString(20164)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(17780));
+		GameObject.Find(ResourceLoader.GetCachedString(20209)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(17780));
+		GameObject.Find(ResourceLoader.GetCachedString(20173)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(17780));
+		GameObject.Find("gotoConfig").GetComponent<Animator>().Play(ResourceLoader.GetCachedString(17780));
+		PlaySound(2);
+		GameObject.Find(ResourceLoader.GetCachedString(21463)).GetComponent<GUIText>().enabled = true;
+		GameObject.Find(ResourceLoader.GetCachedString(21463)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(21463));
+		GameObject.Find(ResourceLoader.GetCachedString(20205)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(18939));
+		GameObject.Find(ResourceLoader.GetCachedString(21464)).transform.localPosition = new Vector3(0f, 0f, 0f);
+		Music.cmr();
+		yield return new WaitForSeconds(3f);
+		GameObject.Find(ResourceLoader.GetCachedString(21762)).transform.localPosition = new Vector3(0f, 0f, 0f);
+		GameObject.Find(ResourceLoader.GetCachedString(20209)).GetComponent<Animator>().Play("botaoShow");
+		GameObject.Find(ResourceLoader.GetCachedString(20173)).GetComponent<Animator>().Play("botaoShow");
+		Screen.sleepTimeout = 60;
+	}
+
+	/// <summary>
+	/// Dragging is enabled 0.5 s after this starts.
+	/// </summary>
+	private IEnumerator DelayRoutine() {
+		yield return new WaitForSeconds(0.5f);
+		IsDragEnabled = true;
+	}
+}

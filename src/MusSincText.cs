@@ -1,0 +1,53 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+
+[RequireComponent(typeof(GUITexture))]
+public class MusSincText : MonoBehaviour {
+
+	Texture2D texto;
+	int txtErro;
+
+	void Start () {		
+		int idiomaCurrent = SaveData.cvn (ResourceLoader.GetCachedString (20179));
+		if (idiomaCurrent > 0) {
+			StartCoroutine (txtIdiomas (idiomaCurrent, false));
+		}
+	}
+
+	IEnumerator txtIdiomas (int imageId, bool lowRes) {
+		string qualitySuffix = string.Empty;
+		if (lowRes) {
+			qualitySuffix = ResourceLoader.GetCachedString (12159);
+		}
+		string imageFileName = SaveData.cvt (ResourceLoader.GetCachedString (17664) + imageId + ResourceLoader.GetCachedString (29809) + qualitySuffix);
+		WWW textureRequest;
+		textureRequest = new WWW (ResourceLoader.GetCachedString (16434) + Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + imageFileName + ResourceLoader.GetCachedString (16449));
+		yield return textureRequest;
+		if (!string.IsNullOrEmpty (textureRequest.error)){
+			Debug.Log(ResourceLoader.GetCachedString (12145) + textureRequest.error);
+			txtErro = 3;
+		} else if (textureRequest.texture.width == 8 && textureRequest.texture.height == 8) {
+			txtErro = 3;
+		} else {
+			if (!lowRes) {
+				txtErro = 1;
+			} else {
+				txtErro = 2;
+			}
+		}
+		Debug.Log(ResourceLoader.GetCachedString (12096) + textureRequest.texture.width);
+		Texture2D texto1 = textureRequest.texture;
+		this.GetComponent<GUITexture>().texture = texto1;
+	}
+	public void ReloadTexture(){
+		int idiomaCurrent = SaveData.cvn (ResourceLoader.GetCachedString (20179));
+		if (idiomaCurrent > 0) {			
+			StartCoroutine (txtIdiomas (idiomaCurrent, true));
+		}
+	}
+	public int GetLoadResult(){
+		return txtErro;
+	}
+}
