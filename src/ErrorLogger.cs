@@ -409,12 +409,13 @@ public static class ErrorLogger
     //根据区分字符切分
     private static void XMLReader()
     {
-        // Each non-empty line is split on "\0" into key, value and type name. Fewer than three
-        // parts, or a duplicate key, throws, and the constructor catches it.
-        string[] Strings = loadXmlStr.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+        // Entries are split on the "\n;\n" lines that XMLWrite puts between them, and each entry
+        // on its "\n:\n" lines into key, value and type name. Fewer than three parts, or a
+        // duplicate key, throws, and the constructor catches it.
+        string[] Strings = loadXmlStr.Split(new string[] { "\n" + M_STR_TOKEN + "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
         foreach (string str in Strings)
         {
-            string[] rowStrings = str.Split(new string[] { "\0" }, System.StringSplitOptions.None);
+            string[] rowStrings = str.Split(new string[] { "\n" + M_STR_TOKEN1 + "\n" }, System.StringSplitOptions.None);
 
             //Hashtable添加数据的方式之一是add方法
             data.Add(UnescapeValue(rowStrings[0], tokenStrs), XMLReaderMain(rowStrings[2], UnescapeValue(rowStrings[1], tokenStrs)));

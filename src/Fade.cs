@@ -30,17 +30,17 @@ public class Fade : MonoBehaviour {
 		
 		fader.enabled = true;
 
-		serverL = PlayerPrefs.GetString("idioma");
+		serverL = PlayerPrefs.GetString(ResourceLoader.GetCachedString(16874));
 
-		if(Application.loadedLevelName == "key" || Application.loadedLevelName == "logoIni" || Application.loadedLevelName == "inicio")
+		if(Application.loadedLevelName == "key" || Application.loadedLevelName == "logoIni" || Application.loadedLevelName == ResourceLoader.GetCachedString(22746))
 		{
 			fadeText.enabled = true;
 
-			if(serverL == "ES")
+			if(serverL == ResourceLoader.GetCachedString(17779))
 			{
 				fadeText.text = "Cargando...";
 			}
-			else if(serverL == "EN")
+			else if(serverL == ResourceLoader.GetCachedString(16666))
 			{
 				fadeText.text = "Loading...";
 			}
@@ -61,14 +61,14 @@ public class Fade : MonoBehaviour {
 
 					if(!gambi)
 					{
-						if(Application.loadedLevelName == "inicio" && nextLevel == "key")
+						if(Application.loadedLevelName == ResourceLoader.GetCachedString(22746) && nextLevel == "key")
 						{
 							fadeText.enabled = true;
-							if(serverL == "ES")
+							if(serverL == ResourceLoader.GetCachedString(17779))
 							{
 								fadeText.text = "Cargando...";
 							}
-							else if(serverL == "EN")
+							else if(serverL == ResourceLoader.GetCachedString(16666))
 							{
 								fadeText.text = "Loading...";
 							}
@@ -99,7 +99,7 @@ public class Fade : MonoBehaviour {
 				}
 				else if(Application.loadedLevelName == "key" && GameObject.Find("Menu")!=null && !removeCol)
 				{
-					if(SaveData.cvl("removeCol") == "sim" && SaveData.cvn("removeColor") == 3) removeCol = true;
+					if(SaveData.GetString("removeCol") == "sim" && SaveData.GetInt("removeColor") == 3) removeCol = true;
 				}
 				else
 				{
@@ -149,9 +149,9 @@ public class Fade : MonoBehaviour {
 			fader.enabled = true;
 		}
 
-		if(lvlName == "rebuild" || lvlName == "secret")
+		if(lvlName == ResourceLoader.GetCachedString(17483) || lvlName == ResourceLoader.GetCachedString(17484))
 		{
-			if(lvlName == "secret")
+			if(lvlName == ResourceLoader.GetCachedString(17484))
 			{
 				removeCol = true;
 			}

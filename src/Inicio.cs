@@ -110,10 +110,11 @@ public class Inicio : MonoBehaviour {
 						if ((int)(DateTime.UtcNow - cacheAnterior).TotalDays > 7) {
 							Directory.Delete (Application.persistentDataPath + GameInfo.cache, true);
 							DirectoryInfo NewDir = Directory.CreateDirectory (Application.persistentDataPath + GameInfo.cache);
+							SaveData.SetString (GameInfo.cacheDataApagar, DateTime.UtcNow.ToString());
 						}
 					} else {
-						// The stamp is only written when none is stored yet, so the first run with
-						// an existing cache starts the 7-day count.
+						// The first run with an existing cache starts the 7-day count; each wipe
+						// starts it again.
 						SaveData.SetString (GameInfo.cacheDataApagar, DateTime.UtcNow.ToString());
 					}
 				}
@@ -128,7 +129,7 @@ public class Inicio : MonoBehaviour {
 
 				GameObject.Find ("gotoConfig").GetComponent<Animator> ().Play(GameInfo.TextoBotoSair);
 
-				if (Application.internetReachability.ToString () == "NotReachable") {
+				if (Application.internetReachability.ToString () != "NotReachable") {
 
 					ytCount = PlayerPrefs.GetInt (ResourceLoader.GetCachedString (21703));
 

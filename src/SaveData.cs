@@ -67,7 +67,7 @@ public static class SaveData
             encodeValue = PlayerPrefs.GetString(saveKey);
 
             DesCipher cipher = new DesCipher();
-            cipher.Decrypt(encodeValue, KeyPrefix + key, out decodeValue);
+            cipher.DecryptStringFromBytes(encodeValue, KeyPrefix + key, out decodeValue);
 
             return decodeValue;
         }
@@ -80,7 +80,7 @@ public static class SaveData
             encodeValue = PlayerPrefs.GetString(saveKey);
 
             DesCipher oldCipher = new DesCipher();
-            oldCipher.Decrypt(encodeValue, KeyPrefix, out decodeValue);
+            oldCipher.DecryptStringFromBytes(encodeValue, KeyPrefix, out decodeValue);
             // The value is rewritten in the new form and read back. The old entry is deleted only
             // if the read-back value matches.
             SetString(key, decodeValue);
@@ -90,7 +90,7 @@ public static class SaveData
             if (PlayerPrefs.HasKey(saveKey))
             {
                 string checkValue = string.Empty;
-                oldCipher.Decrypt(PlayerPrefs.GetString(saveKey), KeyPrefix + key, out checkValue);
+                oldCipher.DecryptStringFromBytes(PlayerPrefs.GetString(saveKey), KeyPrefix + key, out checkValue);
 
                 if (decodeValue == checkValue)
                 {
@@ -116,7 +116,7 @@ public static class SaveData
 
             int result = 0;
             DesCipher cipher = new DesCipher();
-            cipher.Decrypt(encodeValue, KeyPrefix + key, out decodeValue);
+            cipher.DecryptStringFromBytes(encodeValue, KeyPrefix + key, out decodeValue);
 
             // A new-form value that does not parse as an int reads as 0.
             if (int.TryParse(decodeValue, out result))
@@ -137,7 +137,7 @@ public static class SaveData
             encodeValue = PlayerPrefs.GetString(saveKey);
 
             DesCipher oldCipher = new DesCipher();
-            oldCipher.Decrypt(encodeValue, KeyPrefix, out decodeValue);
+            oldCipher.DecryptStringFromBytes(encodeValue, KeyPrefix, out decodeValue);
             // int.Parse throws on a non-numeric old value before anything is written.
             SetInt(key, int.Parse(decodeValue));
 
@@ -145,7 +145,7 @@ public static class SaveData
             if (PlayerPrefs.HasKey(saveKey))
             {
                 string checkValue = string.Empty;
-                oldCipher.Decrypt(PlayerPrefs.GetString(saveKey), KeyPrefix + key, out checkValue);
+                oldCipher.DecryptStringFromBytes(PlayerPrefs.GetString(saveKey), KeyPrefix + key, out checkValue);
 
                 if (decodeValue == checkValue)
                 {
@@ -171,7 +171,7 @@ public static class SaveData
             encodeValue = PlayerPrefs.GetString(saveKey);
 
             DesCipher cipher = new DesCipher();
-            cipher.Decrypt(encodeValue, KeyPrefix + key, out decodeValue);
+            cipher.DecryptStringFromBytes(encodeValue, KeyPrefix + key, out decodeValue);
 
             // float.Parse throws on a non-numeric value. A key missing in both forms returns 0.
             return float.Parse(decodeValue);
@@ -185,14 +185,14 @@ public static class SaveData
             encodeValue = PlayerPrefs.GetString(saveKey);
 
             DesCipher oldCipher = new DesCipher();
-            oldCipher.Decrypt(encodeValue, KeyPrefix, out decodeValue);
+            oldCipher.DecryptStringFromBytes(encodeValue, KeyPrefix, out decodeValue);
             SetFloat(key, float.Parse(decodeValue));
 
             saveKey = HashKey(key + PlayerPrefsDefine.playerPrefix);
             if (PlayerPrefs.HasKey(saveKey))
             {
                 string checkValue = string.Empty;
-                oldCipher.Decrypt(PlayerPrefs.GetString(saveKey), KeyPrefix + key, out checkValue);
+                oldCipher.DecryptStringFromBytes(PlayerPrefs.GetString(saveKey), KeyPrefix + key, out checkValue);
 
                 if (decodeValue == checkValue)
                 {

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of the game's ciphers (DesCipher).
+/// </summary>
+public class CipherBase
+{
+}

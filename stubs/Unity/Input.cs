@@ -1,0 +1,112 @@
+// Stand-in for the engine's input: the host feeds touches and keys (by name) frame by frame.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public enum KeyCode
+    {
+        None,
+        Escape
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        static readonly List<Touch> touches = new List<Touch>();
+        static readonly HashSet<string> held = new HashSet<string>();
+        static readonly HashSet<string> down = new HashSet<string>();
+        static readonly HashSet<string> up = new HashSet<string>();
+
+        public static int touchCount { get { return touches.Count; } }
+
+        public static Touch GetTouch(int index)
+        {
+            return touches[index];
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return GetKeyDown(key.ToString());
+        }
+
+        public static bool GetKeyDown(string name)
+        {
+            return down.Contains(name);
+        }
+
+        public static bool GetKeyUp(string name)
+        {
+            return up.Contains(name);
+        }
+
+        public static bool GetKey(string name)
+        {
+            return held.Contains(name);
+        }
+
+        // The host's side: a touch of one finger in this frame, in screen pixels.
+        public static void SetTouch(int fingerId, Vector2 position, TouchPhase phase)
+        {
+            int i = touches.FindIndex(t => t.fingerId == fingerId);
+            Vector2 delta = i < 0 ? Vector2.zero : position - touches[i].position;
+            Touch touch = new Touch { fingerId = fingerId, position = position, deltaPosition = delta, phase = phase };
+            if (i < 0)
+                touches.Add(touch);
+            else
+                touches[i] = touch;
+        }
+
+        public static void PressKey(string name)
+        {
+            if (held.Add(name))
+                down.Add(name);
+        }
+
+        public static void ReleaseKey(string name)
+        {
+            if (held.Remove(name))
+                up.Add(name);
+        }
+
+        // After a frame: a touch that began or moved stays still; one that ended is gone.
+        internal static void NextFrame()
+        {
+            touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
+            for (int i = 0; i < touches.Count; i++)
+            {
+                Touch t = touches[i];
+                t.phase = TouchPhase.Stationary;
+                t.deltaPosition = Vector2.zero;
+                touches[i] = t;
+            }
+            down.Clear();
+            up.Clear();
+        }
+
+        internal static void Clear()
+        {
+            touches.Clear();
+            held.Clear();
+            down.Clear();
+            up.Clear();
+        }
+    }
+}

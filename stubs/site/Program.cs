@@ -1,0 +1,64 @@
+// Stand-in of the game's web site: a small HTTP server on this machine (the SITE_URL setting,
+// default http://127.0.0.1:5080/) that answers the paths that the game requests. A path names a
+// file in the files folder (the SITE_FILES setting, default files/ beside this source), whose
+// content is the reply: "DadosURL" holds the newest version number of the game.
+using System;
+using System.IO;
+using System.Net;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+
+public static class Site
+{
+    public static int Main()
+    {
+        string prefix = Environment.GetEnvironmentVariable("SITE_URL") ?? "http://127.0.0.1:5080/";
+        string files = Environment.GetEnvironmentVariable("SITE_FILES") ?? Path.Combine(SourceFolder(), "files");
+        Start(prefix, files);
+        Console.WriteLine("site on " + prefix + ", files in " + files);
+        Task.Delay(-1).Wait();
+        return 0;
+    }
+
+    static string SourceFolder([CallerFilePath] string path = "")
+    {
+        return Path.GetDirectoryName(path);
+    }
+
+    public static HttpListener Start(string prefix, string files)
+    {
+        HttpListener listener = new HttpListener();
+        listener.Prefixes.Add(prefix);
+        listener.Start();
+        Task.Run(() =>
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (HttpListenerException)
+                {
+                    return;
+                }
+                Answer(context, files);
+            }
+        });
+        return listener;
+    }
+
+    static void Answer(HttpListenerContext context, string files)
+    {
+        string name = Uri.UnescapeDataString(context.Request.Url.AbsolutePath.TrimStart('/'));
+        string path = Path.Combine(files, name);
+        byte[] body = new byte[0];
+        if (name.Length > 0 && !name.Contains("..") && File.Exists(path))
+            body = File.ReadAllBytes(path);
+        else
+            context.Response.StatusCode = 404;
+        context.Response.OutputStream.Write(body, 0, body.Length);
+        context.Response.Close();
+    }
+}
