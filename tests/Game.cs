@@ -1,0 +1,53 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs the game from its start, the host program, as a new process on a data folder of its own.
+static class Game
+{
+    public static string NewDataFolder()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(path);
+        return path;
+    }
+
+    public static string Run(string data, string input, string siteUrl = "http://127.0.0.1:9/")
+    {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+        };
+        start.Environment["GAME_DATA"] = data;
+        start.Environment["SITE_URL"] = siteUrl;
+        using Process host = Process.Start(start);
+        host.StandardInput.Write(input);
+        host.StandardInput.Close();
+        string output = host.StandardOutput.ReadToEnd();
+        host.WaitForExit();
+        return output;
+    }
+
+    // The site stand-in on a free port of this machine, answering the given files.
+    public static HttpListener Site(string folder, out string url)
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        url = "http://127.0.0.1:" + port + "/";
+        return global::Site.Start(url, folder);
+    }
+
+    // Points the engine stand-in of this test process at a data folder, as a new run would.
+    public static void UseDataFolder(string data)
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA", data);
+        Engine.Reset();
+    }
+}
