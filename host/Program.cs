@@ -40,7 +40,7 @@ public static class Program
             }
             catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
             {
-                output.WriteLine("bad command: " + line);
+                output.WriteLine("bad command: " + line + " (" + e.Message + ")");
             }
         }
         if (Engine.QuitRequested)
