@@ -13,18 +13,15 @@ namespace UnityEngine
     {
         public Texture texture { get; set; }
         public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-        public Rect pixelInset { get; set; }
-
         // The screen rectangle: centred on the transform's viewport position, sized by its scale
-        // as a fraction of the screen, widened by the pixel inset.
+        // as a fraction of the screen.
         public Rect GetScreenRect()
         {
             Vector3 p = transform.position;
             Vector3 s = transform.lossyScale;
             float w = s.x * Screen.width;
             float h = s.y * Screen.height;
-            return new Rect(p.x * Screen.width - w / 2f + pixelInset.x, p.y * Screen.height - h / 2f + pixelInset.y,
-                w + pixelInset.width, h + pixelInset.height);
+            return new Rect(p.x * Screen.width - w / 2f, p.y * Screen.height - h / 2f, w, h);
         }
 
         public bool HitTest(Vector3 screenPosition)

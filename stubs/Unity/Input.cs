@@ -57,11 +57,6 @@ namespace UnityEngine
             return up.Contains(name);
         }
 
-        public static bool GetKey(string name)
-        {
-            return held.Contains(name);
-        }
-
         // The host's side: a touch of one finger in this frame, in screen pixels.
         public static void SetTouch(int fingerId, Vector2 position, TouchPhase phase)
         {

@@ -95,7 +95,6 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
-        public string tag { get; set; } = "Untagged";
         public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
@@ -144,11 +143,6 @@ namespace UnityEngine
                 Engine.DeactivateTree(this);
         }
 
-        public bool CompareTag(string value)
-        {
-            return tag == value;
-        }
-
         // Finds an active object by name, or by a "parent/child" path.
         public static GameObject Find(string name)
         {
@@ -175,7 +169,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         public override string name
         {
@@ -218,22 +211,6 @@ namespace UnityEngine
         {
             return Engine.StartCoroutine(this, routine);
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-                routine.done = true;
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class Transform : Component, IEnumerable
@@ -251,7 +228,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
 
         public Vector3 lossyScale
         {
@@ -286,11 +262,6 @@ namespace UnityEngine
             parentTransform = newParent;
             if (newParent != null)
                 newParent.children.Add(this);
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         // Finds a child by name, or a descendant by a "child/grandchild" path.

@@ -71,7 +71,6 @@ namespace UnityEngine
         public static float time { get { return Engine.time; } }
         public static float deltaTime { get { return Engine.FrameTime * Engine.timeScale; } }
         public static float realtimeSinceStartup { get { return Engine.RealTime; } }
-        public static int frameCount { get { return Engine.frameCount; } }
 
         public static float timeScale
         {
