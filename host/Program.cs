@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -55,16 +57,29 @@ public static class Program
                 Engine.RunFor(float.Parse(words[1], CultureInfo.InvariantCulture));
                 break;
             case "tap":
-                Press(Target(words[1]));
+                Press(Find(words[1]));
                 Engine.RunFor(HoldTime);
-                Release(Target(words[1]));
+                Release(Find(words[1]));
                 Engine.RunFor(SettleTime);
                 break;
             case "press":
-                Press(Target(words[1]));
+                Press(Find(words[1]));
                 break;
             case "release":
-                Release(Target(words[1]));
+                Release(Find(words[1]));
+                break;
+            case "type":
+                InputField field = Find(words[1]).GetComponent<InputField>();
+                Engine.Dispatch(() =>
+                {
+                    field.text = words[2];
+                    field.onEndEdit.Invoke(words[2]);
+                });
+                Engine.RunFor(SettleTime);
+                break;
+            case "deeplink":
+                Engine.SendMessage(Find(words[1]), "onDeeplink", words[2]);
+                Engine.Frame();
                 break;
             case "touch":
                 string[] xy = words[2].Split(' ');
@@ -95,24 +110,39 @@ public static class Program
         }
     }
 
-    static void Press(Vector2 point)
+    // A touch that begins on the object, and the pointer-down of its UI handlers.
+    static void Press(GameObject go)
     {
-        Input.SetTouch(0, point, TouchPhase.Began);
+        Input.SetTouch(0, Target(go), TouchPhase.Began);
+        foreach (IPointerDownHandler handler in go.GetComponents<IPointerDownHandler>())
+            Engine.Dispatch(() => handler.OnPointerDown(new PointerEventData()));
         Engine.Frame();
     }
 
-    static void Release(Vector2 point)
+    // The touch ends on the object, and its Button or Toggle is clicked.
+    static void Release(GameObject go)
     {
-        Input.SetTouch(0, point, TouchPhase.Ended);
+        Input.SetTouch(0, Target(go), TouchPhase.Ended);
+        Button button = go.GetComponent<Button>();
+        if (button != null && button.isActiveAndEnabled)
+            Engine.Dispatch(button.onClick.Invoke);
+        Toggle toggle = go.GetComponent<Toggle>();
+        if (toggle != null && toggle.isActiveAndEnabled)
+            Engine.Dispatch(() => toggle.isOn = !toggle.isOn);
         Engine.Frame();
     }
 
-    // The centre of the named object on screen.
-    static Vector2 Target(string name)
+    static GameObject Find(string name)
     {
         GameObject go = GameObject.Find(name);
         if (go == null)
             throw new ArgumentException("no object " + name);
+        return go;
+    }
+
+    // The centre of the object on screen.
+    static Vector2 Target(GameObject go)
+    {
         GUITexture texture = go.GetComponent<GUITexture>();
         if (texture != null)
             return texture.GetScreenRect().center;

@@ -5,19 +5,28 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Scenes
 {
     public static readonly string Title = ResourceLoader.GetCachedString(22746);
+    public static readonly string Difficulty = ResourceLoader.GetCachedString(17759);
 
     public static bool Build(string name)
     {
         if (name == Title)
-        {
             BuildTitle();
-            return true;
-        }
-        return false;
+        else if (name == Difficulty)
+            BuildDifficulty();
+        else if (name == "MenuDif")
+            BuildMenuDif();
+        else if (name == "AjustaAudio")
+            BuildCalibration();
+        else if (name == "VerifSinc" || name == "VerifSinc2")
+            BuildSyncTest(name == "VerifSinc2");
+        else
+            return false;
+        return true;
     }
 
     // "path: text" for each active, enabled text on screen, optionally only under one object.
@@ -27,12 +36,14 @@ public static class Scenes
         foreach (GameObject go in Engine.Objects)
         {
             GUIText text = go.GetComponent<GUIText>();
+            InputField field = go.GetComponent<InputField>();
+            Behaviour shown = (Behaviour)text ?? field;
             Vector3 p = go.transform.position;
-            if (text == null || !text.isActiveAndEnabled || p.x < 0 || p.x > 1 || p.y < 0 || p.y > 1)
+            if (shown == null || !shown.isActiveAndEnabled || p.x < 0 || p.x > 1 || p.y < 0 || p.y > 1)
                 continue;
             if (under != null && !Path(go.transform).Contains(root))
                 continue;
-            yield return string.Join("/", Path(go.transform).Select(t => t.name).Reverse()) + ": " + text.text;
+            yield return string.Join("/", Path(go.transform).Select(t => t.name).Reverse()) + ": " + (text != null ? text.text : field.text);
         }
     }
 
@@ -68,14 +79,21 @@ public static class Scenes
         return go;
     }
 
-    // The title screen (Inicio): start button, config panel, exit and update prompt, fade.
-    static void BuildTitle()
+    // What Fade finds (the black overlay and the loading text) and the button click's audio source.
+    static GameObject FadeScreen()
     {
         GameObject audio = Obj("audioSrc", null, 0f, 0f);
         audio.AddComponent<AudioSource>();
         GameObject black = Obj("blackScreen", null, 0.5f, 0.5f);
         black.AddComponent<GUITexture>();
         Text("PersonagemGUI", null, 0.5f, 0.1f).GetComponent<GUIText>().enabled = false;
+        return audio;
+    }
+
+    // The title screen (Inicio): start button, config panel, exit and update prompt, fade.
+    static void BuildTitle()
+    {
+        GameObject audio = FadeScreen();
 
         Text(GameInfo.TextoBTNAvalie, null, 0.5f, 0.05f);
         Text(GameInfo.PlayerLevels, null, 0.1f, 0.95f);
@@ -117,5 +135,82 @@ public static class Scenes
         botao.audioSrc = audio;
 
         Obj("controller", null, 0f, 0f).AddComponent<Inicio>().audioSrc = audio;
+    }
+
+    // The difficulty menu: a button for each lane count (3, 4, 5), each with its own fade.
+    static void BuildDifficulty()
+    {
+        GameObject audio = FadeScreen();
+        int[] difficulties = { 17805, 18946, 18944 };
+        for (int i = 0; i < difficulties.Length; i++)
+        {
+            GameObject button = Button("botao" + (i + 3), null, 0.5f, 0.7f - 0.2f * i, 0.3f, 0.12f);
+            Text("nomeBotao", button, 0f, 0f);
+            button.AddComponent<Fade>();
+            BotaoDif botao = button.AddComponent<BotaoDif>();
+            botao.nome = "nome" + (i + 3);
+            botao.nomeEN = "nomeEN" + (i + 3);
+            botao.nomeES = "nomeES" + (i + 3);
+            botao.nomeBotao = button.transform.Find("nomeBotao").GetComponent<GUIText>();
+            botao.dificuldade = ResourceLoader.GetCachedString(difficulties[i]);
+            botao.audioSrc = audio;
+        }
+    }
+
+    // MenuDif's screen: the choice picture and the play button.
+    static void BuildMenuDif()
+    {
+        GameObject audio = FadeScreen();
+        Button("btnSimNao", null, 0.5f, 0.6f, 0.4f, 0.2f);
+        Button("btnJogar", null, 0.5f, 0.3f, 0.25f, 0.12f);
+        GameObject controller = Obj("controller", null, 0f, 0f);
+        controller.AddComponent<Fade>();
+        MenuDif menu = controller.AddComponent<MenuDif>();
+        menu.audioSrc = audio;
+        menu.escolhaES = new Texture { name = "escolhaES" };
+        menu.escolhaEN = new Texture { name = "escolhaEN" };
+    }
+
+    // The audio calibration (AjustaAudio): the tap panel, the progress bar, the result panel
+    // (off screen until the end), retry and exit.
+    static void BuildCalibration()
+    {
+        GameObject audio = FadeScreen();
+        Text(ResourceLoader.GetCachedString(11913), null, 0.5f, 0.95f);
+        Text("texto", null, 0.5f, 0.1f);
+        Text("texto2", null, 0.5f, 0.8f);
+        GameObject bar = Obj("barraCar", null, 1f, 0f);
+        Obj("barraVerde", bar, 0.1f, 0.6f);
+        GameObject panel = Obj(ResourceLoader.GetCachedString(22746), null, 0f, 0f);
+        Button(ResourceLoader.GetCachedString(12115), panel, 0.5f, 0.45f, 0.3f, 0.25f);
+        Text("textoBtn", panel, 0.5f, 0.45f).GetComponent<GUIText>().text = "OK";
+        GameObject result = Obj(ResourceLoader.GetCachedString(12262), null, 1f, 0f);
+        Text("pressComp", result, 0.5f, 0.5f);
+        Button("botao", null, 0.3f, 0.25f, 0.2f, 0.1f);
+        Button("sair", null, 0.7f, 0.25f, 0.2f, 0.1f);
+
+        GameObject controller = Obj("controller", null, 0f, 0f);
+        controller.AddComponent<AudioSource>();
+        controller.AddComponent<Fade>();
+        controller.AddComponent<AjustaAudio>().audioSrc = audio;
+    }
+
+    // The sync tests (VerifSinc, VerifSinc2): the moving panel, the +/- buttons and their counter.
+    static void BuildSyncTest(bool second)
+    {
+        Obj("PainelToque", null, 0f, 0.5f);
+        Obj("telaAnim", null, 0.5f, 0.5f).AddComponent<Animator>();
+        Button(ResourceLoader.GetCachedString(15169), null, 0.85f, 0.65f, 0.1f, 0.15f);
+        Button("Off_bpm", null, 0.85f, 0.35f, 0.1f, 0.15f);
+        Text(ResourceLoader.GetCachedString(15194), null, 0.85f, 0.5f).GetComponent<GUIText>().text = "0";
+        Button("volta_on", null, 0.1f, 0.1f, 0.1f, 0.15f);
+
+        GameObject controller = Obj("Game_Controller", null, 0f, 0f);
+        controller.AddComponent<Animator>();
+        controller.AddComponent<AudioSource>();
+        if (second)
+            controller.AddComponent<VerifSinc2>();
+        else
+            controller.AddComponent<VerifSinc>();
     }
 }

@@ -48,7 +48,7 @@ public class AjustaAudio : MonoBehaviour {
 		tratamento = SyncSettings.SincroPlat;
 		tratamentoAcaia = SyncSettings.SincroPlatAt;
 
-		ling = PlayerPrefs.GetString ("LING");
+		ling = PlayerPrefs.GetString (ResourceLoader.GetCachedString (16874));
 		linguagem (ling);
 
 		fadeScript = GetComponent<Fade>();
@@ -265,21 +265,21 @@ public class AjustaAudio : MonoBehaviour {
 
 								int toA = (int)Mathf.Round(tempoMs);
 
-								SaveData.cvm (ResourceLoader.GetCachedString (20336), toA);
+								SaveData.SetInt (ResourceLoader.GetCachedString (20336), toA);
 
 								texto2 = "Sincronismo";
-								if (ling == "EN")
+								if (ling == ResourceLoader.GetCachedString (16666))
 									texto2 = "Synchronism";
-								else if (ling == "ES")
+								else if (ling == ResourceLoader.GetCachedString (17779))
 									texto2 = "sincronismo";
 
 								GameObject.Find ("pressComp").GetComponent<GUIText> ().text = texto2 + "\n" + Mathf.Round (melCat / melhotCatNum * 1000) + ResourceLoader.GetCachedString (12175) + toA + ResourceLoader.GetCachedString (12165);
 							} else 
 							{
 								texto2 = "Confira que o numero de frames pressionados é maior do que 80, o numero de frames em off for maior que 26 e menor que 30";
-								if (ling == "EN") {
+								if (ling == ResourceLoader.GetCachedString (16666)) {
 									texto2 = "Check that the number of pressed frames is greater than 80, the number of off frames is greater than 26 and less than 30";
-								} else if (ling == "ES") {
+								} else if (ling == ResourceLoader.GetCachedString (17779)) {
 									texto2 = "Verifique que el número de fotogramas presionados sea mayor a 80, el número de fotogramas apagados sea mayor a 26 y menor a 30";
 								}
 								GameObject.Find ("pressComp").GetComponent<GUIText> ().text = texto2;
@@ -287,9 +287,9 @@ public class AjustaAudio : MonoBehaviour {
 						} else 
 						{
 							texto2 = "Confira que o numero de frames pressionados é maior do que 80, o numero de frames em off for maior que 26 e menor que 30";
-							if (ling == "EN") {
+							if (ling == ResourceLoader.GetCachedString (16666)) {
 								texto2 = "Check that the number of pressed frames is greater than 80, the number of off frames is greater than 26 and less than 30";
-							} else if (ling == "ES") {
+							} else if (ling == ResourceLoader.GetCachedString (17779)) {
 								texto2 = "Verifique que el número de fotogramas presionados sea mayor a 80, el número de fotogramas apagados sea mayor a 26 y menor a 30";
 							}
 							GameObject.Find ("pressComp").GetComponent<GUIText> ().text = texto2;
@@ -375,12 +375,12 @@ public class AjustaAudio : MonoBehaviour {
 	}
 
 	void linguagem(string s){
-		if (s == "EN") 
+		if (s == ResourceLoader.GetCachedString (16666)) 
 		{
 			GameObject.Find (ResourceLoader.GetCachedString (11913)).GetComponent<GUIText> ().text = ResourceLoader.GetCachedString (11919);
 			GameObject.Find ("texto2").GetComponent<GUIText> ().text = "- Touch the screen\n where you see\n an object";
 			GameObject.Find ("texto").GetComponent<GUIText> ().text = "- Touch the screen\n at the next frame\n detected";
-		} else if (s == "ES") 
+		} else if (s == ResourceLoader.GetCachedString (17779)) 
 		{
 			GameObject.Find (ResourceLoader.GetCachedString (11913)).GetComponent<GUIText> ().text = ResourceLoader.GetCachedString (11758);
 			GameObject.Find ("texto2").GetComponent<GUIText> ().text = "- Toque la pantalla\n donde ve\n un objeto";

@@ -48,7 +48,7 @@ public partial class MenuMus : MonoBehaviour {
         bool buttonPressed0 = false;
         if(GameObject.Find(string.Concat(ResourceLoader.GetCachedString(23651), i, ResourceLoader.GetCachedString(23654))) != null){
             if (GameObject.Find(string.Concat(ResourceLoader.GetCachedString(23651), i, ResourceLoader.GetCachedString(23654))).GetComponent<ButtonHold> () != null) {
-                if (GameObject.Find(string.Concat(ResourceLoader.GetCachedString(23651), i, ResourceLoader.GetCachedString(23654))).GetComponent<ButtonHold> ().GetHtime () < 2 || i < 4 || lidx) {
+                if (GameObject.Find(string.Concat(ResourceLoader.GetCachedString(23651), i, ResourceLoader.GetCachedString(23654))).GetComponent<ButtonHold> ().GetHoldDuration () < 2 || i < 4 || lidx) {
                     buttonPressed0 = true;
                 } else {
                     // isHeld is set before ToggleOptionPanel so the panel shows the held icon
@@ -245,7 +245,7 @@ public partial class MenuMus : MonoBehaviour {
         // Resetting the hold time keeps the next release of this row from counting as a hold.
         // SelectMusicOption is then called with lidx false and goes through the normal tap path.
         if(GameObject.Find(string.Concat(ResourceLoader.GetCachedString(23651), lastCategoryIndex, ResourceLoader.GetCachedString(23654))) != null){
-            GameObject.Find(string.Concat(ResourceLoader.GetCachedString(23651), lastCategoryIndex, ResourceLoader.GetCachedString(23654))).GetComponent<ButtonHold>().ResetHtime();
+            GameObject.Find(string.Concat(ResourceLoader.GetCachedString(23651), lastCategoryIndex, ResourceLoader.GetCachedString(23654))).GetComponent<ButtonHold>().ResetHoldTimer();
             GameObject.Find(string.Concat(ResourceLoader.GetCachedString(23651), lastCategoryIndex, ResourceLoader.GetCachedString(23802))).GetComponent<Button>().interactable = false;
         }
         SelectMusicOption(info, false);

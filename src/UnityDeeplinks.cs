@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class UnityDeeplinks : MonoBehaviour
 {
-    public string deepVal;
+    public string deepVal = string.Empty;
     private static UnityDeeplinks instanceRef;
     private static bool criado;
     private void Start(){

@@ -33,7 +33,7 @@ public class VerifSinc : MonoBehaviour {
 		anim=GameObject.Find("telaAnim").GetComponent<Animator>();
 		animGame=GameObject.Find("Game_Controller").GetComponent<Animator>();
 		cima=GameObject.Find(ResourceLoader.GetCachedString(15169)).GetComponent<GUITexture>();
-		baixo=GameObject.Find(ResourceLoader.GetCachedString(15169)).GetComponent<GUITexture>();
+		baixo=GameObject.Find("Off_bpm").GetComponent<GUITexture>();
 		textoCount = GameObject.Find(ResourceLoader.GetCachedString(15194)).GetComponent<GUIText> () ;
 
 	}

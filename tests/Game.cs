@@ -16,13 +16,16 @@ static class Game
         return path;
     }
 
-    public static string Run(string data, string input, string siteUrl = "http://127.0.0.1:9/")
+    public static string Run(string data, string input, string siteUrl = "http://127.0.0.1:9/", string scene = null)
     {
-        ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+        ProcessStartInfo start = new ProcessStartInfo("dotnet")
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
         };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+        if (scene != null)
+            start.ArgumentList.Add(scene);
         start.Environment["GAME_DATA"] = data;
         start.Environment["SITE_URL"] = siteUrl;
         using Process host = Process.Start(start);

@@ -22,5 +22,11 @@ namespace PartaGames.Android
         {
             callback(permission, IsPermissionGranted(permission));
         }
+
+        public static void GrantPermissions(string[] permissions, Action<string, bool> callback)
+        {
+            foreach (string permission in permissions)
+                GrantPermission(permission, callback);
+        }
     }
 }

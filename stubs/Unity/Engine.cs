@@ -162,6 +162,26 @@ namespace UnityEngine
             }
         }
 
+        // A message sent to an object by name, as a native plug-in sends it to each of its scripts.
+        public static void SendMessage(GameObject target, string message, params object[] args)
+        {
+            foreach (Component c in target.components.ToList())
+                Send(c, message, args);
+        }
+
+        // Runs a UI event's listeners; an exception stops that event only.
+        public static void Dispatch(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Error(e);
+            }
+        }
+
         internal static void Error(Exception e)
         {
             string where = (e.StackTrace ?? string.Empty).Split('\n').FirstOrDefault()?.Trim();

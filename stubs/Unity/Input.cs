@@ -104,4 +104,25 @@ namespace UnityEngine
             up.Clear();
         }
     }
+
+    public enum TouchScreenKeyboardType
+    {
+        Default
+    }
+
+    // The on-screen keyboard: the one opened last is visible while it is active.
+    public class TouchScreenKeyboard
+    {
+        static TouchScreenKeyboard shown;
+
+        public bool active { get; set; }
+
+        public static bool visible { get { return shown != null && shown.active; } }
+
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection = true)
+        {
+            shown = new TouchScreenKeyboard { active = true };
+            return shown;
+        }
+    }
 }

@@ -93,6 +93,17 @@ namespace UnityEngine
             Attach(new Transform());
         }
 
+        // An object made with a RectTransform (a UI object) has it in place of the plain Transform.
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            Engine.objects.Add(this);
+            Attach(Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform());
+            foreach (Type type in components)
+                if (!typeof(Transform).IsAssignableFrom(type))
+                    AddComponent(type);
+        }
+
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
@@ -129,6 +140,11 @@ namespace UnityEngine
                 if (c is T found && !c.destroyed)
                     return found;
             return default(T);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return components.Where(c => !c.destroyed).OfType<T>().ToArray();
         }
 
         public void SetActive(bool value)
@@ -281,5 +297,10 @@ namespace UnityEngine
         {
             return children.ToList().GetEnumerator();
         }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector3 anchoredPosition3D { get; set; }
     }
 }

@@ -128,6 +128,17 @@ namespace UnityEngine
             return (float)Math.Sqrt(f);
         }
 
+        public static float Abs(float f)
+        {
+            return Math.Abs(f);
+        }
+
+        // Rounds half to even, as the engine does.
+        public static float Round(float f)
+        {
+            return (float)Math.Round(f);
+        }
+
         public static float Floor(float f)
         {
             return (float)Math.Floor(f);
