@@ -36,14 +36,16 @@ public static class Scenes
         foreach (GameObject go in Engine.Objects)
         {
             GUIText text = go.GetComponent<GUIText>();
+            Text uiText = go.GetComponent<Text>();
             InputField field = go.GetComponent<InputField>();
-            Behaviour shown = (Behaviour)text ?? field;
+            Behaviour shown = (Behaviour)text ?? (Behaviour)uiText ?? field;
             Vector3 p = go.transform.position;
-            if (shown == null || !shown.isActiveAndEnabled || p.x < 0 || p.x > 1 || p.y < 0 || p.y > 1)
+            if (shown == null || !shown.isActiveAndEnabled || p.x < 0 || p.x > 1 || p.y < 0 || p.y > 1 || go.transform.lossyScale.x == 0)
                 continue;
             if (under != null && !Path(go.transform).Contains(root))
                 continue;
-            yield return string.Join("/", Path(go.transform).Select(t => t.name).Reverse()) + ": " + (text != null ? text.text : field.text);
+            string shownText = text != null ? text.text : uiText != null ? uiText.text : field.text;
+            yield return string.Join("/", Path(go.transform).Select(t => t.name).Reverse()) + ": " + shownText;
         }
     }
 

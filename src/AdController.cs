@@ -45,7 +45,8 @@ public class AdController : MonoBehaviour
                 int number = 0;
                 for (int i = 0; i < splited.Length; i++)
                 {
-                    if (int.TryParse(splited[i], out number))
+                    // A weight is the number after the network's "AD-" prefix.
+                    if (int.TryParse(splited[i].Substring(splited[i].IndexOf('-') + 1), out number))
                     {
                         probabilities[i] = (float)number / 100;
                     }

@@ -13,7 +13,7 @@ public class AdGfAds : MonoBehaviour
 
     string AdGfAdsMain = "Ad-Gf-Ads-Main";
 
-    string scene = "Jogo";
+    string scene = ResourceLoader.GetCachedString(17751);
 
     GameObject AdGfPanel;
     GameObject AdGfPanelButton1;
@@ -83,7 +83,7 @@ public class AdGfAds : MonoBehaviour
                 yield break;
             }
 
-            string bannerName = SaveData.cvt("AdGfPanel" + datas[0]);
+            string bannerName = SaveData.HashKey("AdGfPanel" + datas[0]);
             string pathBanner = Application.persistentDataPath + "/" + bannerName + ".dat";
 
             WWW wwwBanner;
@@ -114,7 +114,7 @@ public class AdGfAds : MonoBehaviour
                 }
             }
 
-            string appIconName = SaveData.cvt("AdGfPanel" + datas[1]);
+            string appIconName = SaveData.HashKey("AdGfPanel" + datas[1]);
             string pathIcon = Application.persistentDataPath + "/" + appIconName + ".dat";
 
             WWW wwwIcon;
@@ -183,7 +183,7 @@ public class AdGfAds : MonoBehaviour
     public bool IsBannerReady() {
         bool isOnline = false;
 
-        adTryTime = SaveData.cvl("AdTryTime");
+        adTryTime = SaveData.GetString("AdTryTime");
 
         if (adTryTime != string.Empty)
         {
@@ -222,21 +222,21 @@ public class AdGfAds : MonoBehaviour
         {
             DateTime timeStamp;
             DateTime.TryParse(datas[4], out timeStamp);
-            adTimeDownloadRetry = SaveData.cvl("AdTimeDownloadRetry");
+            adTimeDownloadRetry = SaveData.GetString("AdTimeDownloadRetry");
             DateTime.TryParse(adTimeDownloadRetry, out originDateDownloadRetry);
             timeDifferenceDownloadRetry = timeStamp - originDateDownloadRetry;
             if ((int)timeDifferenceDownloadRetry.TotalMinutes > 14)
             {
-                int value = SaveData.cvn("AdCountAttempt");
-                int value2 = SaveData.cvn("AdCountDownloads");
-                SaveData.cvm("AdCountAttempt", value + 5);
-                SaveData.cvm("AdCountDownloads", value2 + 1);
-                GameObject.Find("AdGfPanelMessageAux").GetComponent<Text>().text = string.Empty + SaveData.cvn("AdCountAttempt");
+                int value = SaveData.GetInt(ResourceLoader.GetCachedString(16802));
+                int value2 = SaveData.GetInt(ResourceLoader.GetCachedString(16824));
+                SaveData.SetInt(ResourceLoader.GetCachedString(16802), value + 5);
+                SaveData.SetInt(ResourceLoader.GetCachedString(16824), value2 + 1);
+                GameObject.Find(ResourceLoader.GetCachedString(16816)).GetComponent<Text>().text = string.Empty + SaveData.GetInt(ResourceLoader.GetCachedString(16802));
             }
-            SaveData.cvk("AdTimeDownloadRetry", datas[4]);
+            SaveData.SetString("AdTimeDownloadRetry", datas[4]);
             AdGfPanelButton1.SetActive(true);
             AdGfPanelButton2.SetActive(true);
-            SaveData.cvk("AdTryTime", System.DateTime.UtcNow.ToString());
+            SaveData.SetString("AdTryTime", System.DateTime.UtcNow.ToString());
         }
         catch (Exception e)
         {

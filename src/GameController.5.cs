@@ -666,7 +666,7 @@ public partial class GameController : MonoBehaviour {
 
 			// The ad reward button is enabled only when an ad is ready; the extra-life button is
 			// enabled in both cases.
-			if (!Ads.IsReady()) {
+			if (!Ads.IsAdReady()) {
 				AdRewardButton.GetComponent<Button> ().interactable = false;
 				ExtraLifeButton.GetComponent<Button> ().interactable = true;
 			} else {

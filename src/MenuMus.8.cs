@@ -197,7 +197,7 @@ public partial class MenuMus : MonoBehaviour {
                 case 0:
                     // The banner is switched only when its state differs from ad availability,
                     // which avoids redundant SetActive calls.
-                    if (owner.adController.IsAdAvailable()) {
+                    if (owner.adController.IsAdReady()) {
                         if (!owner.bannerObject.activeSelf) {
                             owner.bannerObject.SetActive(true);
                         }
@@ -268,7 +268,7 @@ public partial class MenuMus : MonoBehaviour {
                     // currentIndex -1 marks the exit panel as the active view. The hide routines
                     // set it back to 0.
                     owner.currentIndex = -1;
-                    if (owner.adController.IsAdAvailable()) {
+                    if (owner.adController.IsAdReady()) {
                         // The default text is written first and then replaced for the two
                         // recognised language codes. Any other code keeps the default.
                         GameObject.Find(ResourceLoader.GetCachedString(23794)).GetComponent<Text>().text = ResourceLoader.GetCachedString(23752);
@@ -532,7 +532,7 @@ public partial class MenuMus : MonoBehaviour {
                     owner.adPanel.SetActive(false);
                     owner.mpLoadingGO.SetActive(false);
                 } else {
-                    if (owner.adController.IsAdAvailable()) {
+                    if (owner.adController.IsAdReady()) {
                         if (!owner.adPanel.activeSelf) {
                             owner.adPanel.SetActive(true);
                         }
@@ -596,7 +596,7 @@ public partial class MenuMus : MonoBehaviour {
                     return true;
                 case 1:
                     owner.currentIndex = -1;
-                    if (owner.adController.IsAdAvailable()) {
+                    if (owner.adController.IsAdReady()) {
                         GameObject.Find(ResourceLoader.GetCachedString(23794)).GetComponent<Text>().text = ResourceLoader.GetCachedString(23752);
                         if (owner.languageCode == ResourceLoader.GetCachedString(17779)) {
                             GameObject.Find(ResourceLoader.GetCachedString(23794)).GetComponent<Text>().text = ResourceLoader.GetCachedString(23731);

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,17 @@ static class Game
         host.WaitForExit();
         return output;
     }
+
+    // The game in this test process talks to the site stand-in with its own files, on a free port.
+    [ModuleInitializer]
+    internal static void StartSite()
+    {
+        Site(SiteFiles, out string url);
+        Environment.SetEnvironmentVariable("SITE_URL", url);
+    }
+
+    // The site stand-in's own files folder.
+    public static string SiteFiles { get { return Path.Combine(AppContext.BaseDirectory, "../../../../stubs/site/files"); } }
 
     // The site stand-in on a free port of this machine, answering the given files.
     public static HttpListener Site(string folder, out string url)

@@ -9,6 +9,15 @@ namespace UnityEngine
         public int height { get; set; }
     }
 
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+
     public class GUITexture : Behaviour
     {
         public Texture texture { get; set; }

@@ -21,6 +21,7 @@ namespace UnityEngine
         internal static readonly List<Component> components = new List<Component>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
+        static readonly List<KeyValuePair<float, Action>> pendingCalls = new List<KeyValuePair<float, Action>>();
         static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
         static string pendingScene;
         static Stopwatch clock = Stopwatch.StartNew();
@@ -51,6 +52,7 @@ namespace UnityEngine
             components.Clear();
             coroutines.Clear();
             pendingDestroy.Clear();
+            pendingCalls.Clear();
             pendingScene = null;
             SceneName = string.Empty;
             QuitRequested = false;
@@ -100,6 +102,11 @@ namespace UnityEngine
                 Send(mb, "Start");
             }
             Broadcast("Update");
+            foreach (var due in pendingCalls.Where(c => c.Key <= time).ToList())
+            {
+                pendingCalls.Remove(due);
+                Dispatch(due.Value);
+            }
             StepCoroutines(false);
             Broadcast("LateUpdate");
             StepCoroutines(true);
@@ -167,6 +174,12 @@ namespace UnityEngine
         {
             foreach (Component c in target.components.ToList())
                 Send(c, message, args);
+        }
+
+        // A library's call back into the game, made in the frame loop once the delay has passed.
+        public static void Later(float delay, Action action)
+        {
+            pendingCalls.Add(new KeyValuePair<float, Action>(time + delay, action));
         }
 
         // Runs a UI event's listeners; an exception stops that event only.

@@ -171,6 +171,13 @@ namespace UnityEngine
         }
     }
 
+    public static class Random
+    {
+        static readonly System.Random random = new System.Random();
+
+        public static float value { get { return (float)random.NextDouble(); } }
+    }
+
     public static class Debug
     {
         public static void Log(object message)

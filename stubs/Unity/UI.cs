@@ -58,6 +58,16 @@ namespace UnityEngine.UI
 {
     using UnityEngine.Events;
 
+    public class Text : Behaviour
+    {
+        public string text { get; set; } = string.Empty;
+    }
+
+    public class RawImage : Behaviour
+    {
+        public Texture texture { get; set; }
+    }
+
     public class Button : Behaviour
     {
         public class ButtonClickedEvent : UnityEvent

@@ -50,6 +50,21 @@ namespace UnityEngine
         public byte[] bytes { get; private set; }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
+        // The image's size read from a PNG header; any other data gives the engine's 8x8 texture.
+        public Texture2D texture
+        {
+            get
+            {
+                bool png = bytes.Length >= 24 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G';
+                return png ? new Texture2D(BigEndian(16), BigEndian(20)) : new Texture2D(8, 8);
+            }
+        }
+
+        int BigEndian(int at)
+        {
+            return bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
+        }
+
         public void Dispose()
         {
         }

@@ -1,7 +1,8 @@
 // Stand-in of the game's web site: a small HTTP server on this machine (the SITE_URL setting,
 // default http://127.0.0.1:5080/) that answers the paths that the game requests. A path names a
 // file in the files folder (the SITE_FILES setting, default files/ beside this source), whose
-// content is the reply: "DadosURL" holds the newest version number of the game.
+// content is the reply: "DadosURL" holds the newest version number of the game; o/ is the house
+// ad's bucket, whose images are files by name and whose one text object, the ad's config, is o/config.
 using System;
 using System.IO;
 using System.Net;
@@ -52,6 +53,8 @@ public static class Site
     static void Answer(HttpListenerContext context, string files)
     {
         string name = Uri.UnescapeDataString(context.Request.Url.AbsolutePath.TrimStart('/'));
+        if (name.StartsWith("o/", StringComparison.Ordinal) && name.EndsWith(".txt", StringComparison.Ordinal))
+            name = "o/config";
         string path = Path.Combine(files, name);
         byte[] body = new byte[0];
         if (name.Length > 0 && !name.Contains("..") && File.Exists(path))
