@@ -11,6 +11,7 @@ public static class Scenes
 {
     public static readonly string Title = ResourceLoader.GetCachedString(22746);
     public static readonly string Difficulty = ResourceLoader.GetCachedString(17759);
+    public static readonly string SongMenu = ResourceLoader.GetCachedString(16658);
 
     public static bool Build(string name)
     {
@@ -18,6 +19,8 @@ public static class Scenes
             BuildTitle();
         else if (name == Difficulty)
             BuildDifficulty();
+        else if (name == SongMenu)
+            BuildSongMenu();
         else if (name == "MenuDif")
             BuildMenuDif();
         else if (name == "AjustaAudio")
@@ -214,5 +217,11 @@ public static class Scenes
             controller.AddComponent<VerifSinc2>();
         else
             controller.AddComponent<VerifSinc>();
+    }
+
+    // The song menu: its object holds the song catalogue.
+    static void BuildSongMenu()
+    {
+        Obj(SongMenu, null, 0f, 0f).AddComponent<MusList>();
     }
 }

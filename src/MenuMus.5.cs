@@ -11,7 +11,7 @@ public partial class MenuMus : MonoBehaviour
 		// match this use.
 		while (!isAudioMuted)
 		{
-			isAudioMuted = musicList.cos();
+			isAudioMuted = musicList.CheckLoaded();
 			yield return null;
 		}
 
@@ -189,13 +189,13 @@ public partial class MenuMus : MonoBehaviour
 		// capped at the list length.
 		if (nextTrackIndex != 0)
 		{
-			if (nextTrackIndex <= musicList.cop())
+			if (nextTrackIndex <= musicList.GetRows())
 			{
 				currentMusicIndex = nextTrackIndex;
 			}
 			else
 			{
-				currentMusicIndex = musicList.cop();
+				currentMusicIndex = musicList.GetRows();
 			}
 		}
 		else
@@ -205,11 +205,11 @@ public partial class MenuMus : MonoBehaviour
 
 		// trackItems is sized to the whole list and indexed by list position, so every row and the
 		// featured entry can use it directly.
-		trackItems = new GameObject[musicList.cop()];
+		trackItems = new GameObject[musicList.GetRows()];
 
-		if (musicList.com() > 0)
+		if (musicList.GetRowCount() > 0)
 		{
-			musicItems = new GameObject[musicList.com()];
+			musicItems = new GameObject[musicList.GetRowCount()];
 		}
 
 		StartCoroutine(MusicRoutine(false, true));
@@ -247,12 +247,12 @@ public partial class MenuMus : MonoBehaviour
 			itemCount = nextTrackIndex;
 		}
 
-		for (int b = 0; b < musicList.cop(); b++)
+		for (int b = 0; b < musicList.GetRows(); b++)
 		{
 			// Only the first matching entry sets tapCount: 1 when it is at or below
 			// nextTrackIndex, 2 when it is just past it, 3 when it is further on. Only tapCount 3
 			// adds a featured copy near the top of the list.
-			if (musicList.coo(b, 8) == ResourceLoader.GetCachedString(20705) && tapCount == 0)
+			if (musicList.GetCell(b, 8) == ResourceLoader.GetCachedString(20705) && tapCount == 0)
 			{
 				if (b - nextTrackIndex < 1)
 				{
@@ -301,12 +301,12 @@ public partial class MenuMus : MonoBehaviour
 				// this happens at most once per run.
 				itemIndex--;
 
-				if (musicList.com() > 0)
+				if (musicList.GetRowCount() > 0)
 				{
 					int first = 0;
 					// If the first inserted entry is marked for position 1, it takes the featured
 					// slot, so the featured row is skipped.
-					if (int.TryParse(musicList.cok(0, 4), out first) && first == 1)
+					if (int.TryParse(musicList.GetCachedCell(0, 4), out first) && first == 1)
 					{
 						shouldRefresh = false;
 					}
@@ -319,8 +319,8 @@ public partial class MenuMus : MonoBehaviour
 					featured.transform.SetParent(musObjLista.transform);
 					featured.transform.localScale = featuredScale;
 					featured.name = ResourceLoader.GetCachedString(30591);
-					featured.transform.Find(ResourceLoader.GetCachedString(30580)).GetComponent<Text>().text = musicList.coo(selectedCategory, 0) + ResourceLoader.GetCachedString(17676) + musicList.coo(selectedCategory, 1);
-					StartCoroutine(ShowMessageRoutine(ResourceLoader.GetCachedString(30591), musicList.coo(selectedCategory, 4), false, string.Empty));
+					featured.transform.Find(ResourceLoader.GetCachedString(30580)).GetComponent<Text>().text = musicList.GetCell(selectedCategory, 0) + ResourceLoader.GetCachedString(17676) + musicList.GetCell(selectedCategory, 1);
+					StartCoroutine(ShowMessageRoutine(ResourceLoader.GetCachedString(30591), musicList.GetCell(selectedCategory, 4), false, string.Empty));
 					trackItems[selectedCategory] = featured;
 					BindItemClick(featured, selectedCategory);
 				}
@@ -331,7 +331,7 @@ public partial class MenuMus : MonoBehaviour
 			isConfigOpen = false;
 			// Without parentheses, && binds tighter than ||. So the first value always counts, and
 			// the second counts only when tapCount is 1.
-			if (musicList.coo(itemIndex, 8) == ResourceLoader.GetCachedString(19206) || musicList.coo(itemIndex, 8) == ResourceLoader.GetCachedString(20705) && tapCount == 1)
+			if (musicList.GetCell(itemIndex, 8) == ResourceLoader.GetCachedString(19206) || musicList.GetCell(itemIndex, 8) == ResourceLoader.GetCachedString(20705) && tapCount == 1)
 			{
 				isConfigOpen = true;
 			}
@@ -340,16 +340,16 @@ public partial class MenuMus : MonoBehaviour
 			if (!isConfigOpen)
 			{
 				item = Instantiate(musObj, new Vector3(0, 0, 0), Quaternion.identity);
-				item.transform.Find(ResourceLoader.GetCachedString(30542)).GetComponent<Text>().text = musicList.coo(itemIndex, 0);
-				item.transform.Find(ResourceLoader.GetCachedString(30580)).GetComponent<Text>().text = musicList.coo(itemIndex, 1);
+				item.transform.Find(ResourceLoader.GetCachedString(30542)).GetComponent<Text>().text = musicList.GetCell(itemIndex, 0);
+				item.transform.Find(ResourceLoader.GetCachedString(30580)).GetComponent<Text>().text = musicList.GetCell(itemIndex, 1);
 				item.name = ResourceLoader.GetCachedString(23651) + itemIndex;
 			}
 			else
 			{
 				item = Instantiate(musObjD, new Vector3(0, 0, 0), Quaternion.identity);
-				item.transform.Find(ResourceLoader.GetCachedString(30580)).GetComponent<Text>().text = musicList.coo(itemIndex, 0) + ResourceLoader.GetCachedString(17676) + musicList.coo(itemIndex, 1);
+				item.transform.Find(ResourceLoader.GetCachedString(30580)).GetComponent<Text>().text = musicList.GetCell(itemIndex, 0) + ResourceLoader.GetCachedString(17676) + musicList.GetCell(itemIndex, 1);
 				item.name = ResourceLoader.GetCachedString(23651) + itemIndex;
-				StartCoroutine(ShowMessageRoutine(ResourceLoader.GetCachedString(23651) + itemIndex, musicList.coo(itemIndex, 4), false, string.Empty));
+				StartCoroutine(ShowMessageRoutine(ResourceLoader.GetCachedString(23651) + itemIndex, musicList.GetCell(itemIndex, 4), false, string.Empty));
 			}
 
 			BindItemClick(item, itemIndex);
@@ -360,7 +360,7 @@ public partial class MenuMus : MonoBehaviour
 			item.transform.localPosition = pos;
 			trackItems[itemIndex] = item;
 
-			if (musicList.coo(itemIndex, 7) == ResourceLoader.GetCachedString(20705) && permissionState == 2 && (musicList.coo(itemIndex, 9) == string.Empty || filterMode == 2))
+			if (musicList.GetCell(itemIndex, 7) == ResourceLoader.GetCachedString(20705) && permissionState == 2 && (musicList.GetCell(itemIndex, 9) == string.Empty || filterMode == 2))
 			{
 				trackItems[itemIndex].SetActive(false);
 			}
@@ -372,10 +372,10 @@ public partial class MenuMus : MonoBehaviour
 				// is read back from ErrorLogger.
 				if (userToken == string.Empty || userToken != userSecret)
 				{
-					int plays = SaveData.cvn(ResourceLoader.GetCachedString(17664) + musicList.coo(itemIndex, 5) + difficulty);
+					int plays = SaveData.cvn(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
 					if (plays != 0)
 					{
-						ErrorLogger.cuk(ResourceLoader.GetCachedString(17664) + musicList.coo(itemIndex, 5) + difficulty, plays);
+						ErrorLogger.cuk(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty, plays);
 					}
 
 					// itemIndex + 1 == itemCount marks the last row, so this runs once per pass.
@@ -397,15 +397,15 @@ public partial class MenuMus : MonoBehaviour
 				}
 				else
 				{
-					item.transform.Find(ResourceLoader.GetCachedString(30555)).GetComponent<Text>().text = string.Empty + ErrorLogger.cuq(ResourceLoader.GetCachedString(17664) + musicList.coo(itemIndex, 5) + difficulty);
+					item.transform.Find(ResourceLoader.GetCachedString(30555)).GetComponent<Text>().text = string.Empty + ErrorLogger.cuq(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
 				}
 
 				bool skipItem = false;
 				string cachedFile = string.Empty;
 
-				if (musicList.coo(itemIndex, 7) == ResourceLoader.GetCachedString(20705))
+				if (musicList.GetCell(itemIndex, 7) == ResourceLoader.GetCachedString(20705))
 				{
-					cacheDirPath = musicList.coo(itemIndex, 0) + ResourceLoader.GetCachedString(17676) + musicList.coo(itemIndex, 1);
+					cacheDirPath = musicList.GetCell(itemIndex, 0) + ResourceLoader.GetCachedString(17676) + musicList.GetCell(itemIndex, 1);
 					cacheDirPath = cacheDirPath.Replace(ResourceLoader.GetCachedString(26420), string.Empty);
 					cacheDirPath = cacheDirPath.Replace(ResourceLoader.GetCachedString(19201), ResourceLoader.GetCachedString(19203));
 
@@ -426,7 +426,7 @@ public partial class MenuMus : MonoBehaviour
 					}
 					else
 					{
-						cachedFile = SaveData.cvt(ResourceLoader.GetCachedString(17664) + musicList.coo(itemIndex, 5) + ResourceLoader.GetCachedString(30547));
+						cachedFile = SaveData.cvt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + ResourceLoader.GetCachedString(30547));
 						if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + cachedFile + ResourceLoader.GetCachedString(16449)))
 						{
 							skipItem = true;
@@ -434,7 +434,7 @@ public partial class MenuMus : MonoBehaviour
 					}
 				}
 
-				if (musicList.coo(itemIndex, 7) == ResourceLoader.GetCachedString(20705) && !skipItem)
+				if (musicList.GetCell(itemIndex, 7) == ResourceLoader.GetCachedString(20705) && !skipItem)
 				{
 					item.transform.Find(ResourceLoader.GetCachedString(23637)).GetComponent<Button>().interactable = true;
 					BindItemAltClick(item, itemIndex);
@@ -442,10 +442,10 @@ public partial class MenuMus : MonoBehaviour
 			}
 			else if (userToken == string.Empty || userToken != userSecret)
 			{
-				int plays = SaveData.cvn(ResourceLoader.GetCachedString(17664) + musicList.coo(itemIndex, 5) + difficulty);
+				int plays = SaveData.cvn(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
 				if (plays != 0)
 				{
-					ErrorLogger.cuk(ResourceLoader.GetCachedString(17664) + musicList.coo(itemIndex, 5) + difficulty, plays);
+					ErrorLogger.cuk(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty, plays);
 				}
 
 				if (itemIndex + 1 == itemCount)
@@ -463,15 +463,15 @@ public partial class MenuMus : MonoBehaviour
 				}
 			}
 
-			lastLoginBinary += ErrorLogger.cuq(ResourceLoader.GetCachedString(17664) + musicList.coo(itemIndex, 5) + difficulty);
+			lastLoginBinary += ErrorLogger.cuq(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
 
 			// Inserted entries are added in order. An entry goes in after the row whose index
 			// matches its position, and position -1 goes in at once. Each match moves on to the
 			// next entry, so at most one is added per row.
-			if (pendingSelection < musicList.com())
+			if (pendingSelection < musicList.GetRowCount())
 			{
 				int position = 0;
-				if (int.TryParse(musicList.cok(pendingSelection, 4), out position))
+				if (int.TryParse(musicList.GetCachedCell(pendingSelection, 4), out position))
 				{
 					// If entry 0 has position -1, a section is placed later: at sibling 5, or at
 					// the end when a featured entry exists.
@@ -494,8 +494,8 @@ public partial class MenuMus : MonoBehaviour
 						item.transform.SetParent(musObjLista.transform);
 						item.transform.localScale = scale;
 						item.name = ResourceLoader.GetCachedString(30470) + pendingSelection;
-						item.transform.Find(ResourceLoader.GetCachedString(30580)).GetComponent<Text>().text = musicList.cok(pendingSelection, 0);
-						StartCoroutine(ShowMessageRoutine(ResourceLoader.GetCachedString(30470) + pendingSelection, musicList.cok(pendingSelection, 3), true, musicList.cok(pendingSelection, 1)));
+						item.transform.Find(ResourceLoader.GetCachedString(30580)).GetComponent<Text>().text = musicList.GetCachedCell(pendingSelection, 0);
+						StartCoroutine(ShowMessageRoutine(ResourceLoader.GetCachedString(30470) + pendingSelection, musicList.GetCachedCell(pendingSelection, 3), true, musicList.GetCachedCell(pendingSelection, 1)));
 						musicItems[pendingSelection] = item;
 						BindItemInfoClick(item, pendingSelection);
 						pendingSelection++;
@@ -570,11 +570,11 @@ public partial class MenuMus : MonoBehaviour
 		// is hidden when the permission is 2 and its field 9 is empty or filterMode is 2.
 		for (int b = 0; b < currentMusicIndex; b++)
 		{
-			if (musicList.coo(b, 7) != ResourceLoader.GetCachedString(20705) || permissionState != 2 || musicList.coo(b, 9) != string.Empty && filterMode != 2)
+			if (musicList.GetCell(b, 7) != ResourceLoader.GetCachedString(20705) || permissionState != 2 || musicList.GetCell(b, 9) != string.Empty && filterMode != 2)
 			{
 				if (searchText != string.Empty)
 				{
-					if (musicList.coo(b, 0).IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) != -1 || musicList.coo(b, 1).IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) != -1)
+					if (musicList.GetCell(b, 0).IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) != -1 || musicList.GetCell(b, 1).IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) != -1)
 					{
 						trackItems[b].SetActive(true);
 						hasMatches = true;
@@ -600,7 +600,7 @@ public partial class MenuMus : MonoBehaviour
 		// it is checked here.
 		if (searchText != string.Empty && tapCount == 3)
 		{
-			if (musicList.coo(selectedCategory, 0).IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) != -1 || musicList.coo(selectedCategory, 1).IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) != -1)
+			if (musicList.GetCell(selectedCategory, 0).IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) != -1 || musicList.GetCell(selectedCategory, 1).IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) != -1)
 			{
 				trackItems[selectedCategory].SetActive(true);
 				hasMatches = true;

@@ -42,9 +42,9 @@ public partial class MusList : MonoBehaviour {
 					else {
 						string fileSuffix;
 						if (!forceReload) {
-							fileSuffix = SaveData.cvt (ResourceLoader.GetCachedString (2542));
+							fileSuffix = SaveData.HashKey (ResourceLoader.GetCachedString (2542));
 						} else {
-							fileSuffix = SaveData.cvt (ResourceLoader.GetCachedString (2534));
+							fileSuffix = SaveData.HashKey (ResourceLoader.GetCachedString (2534));
 						}
 						string savePath = Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + fileSuffix + ResourceLoader.GetCachedString (16449);
 						FileUtil.WriteAllBytes (savePath, bytesRequest.bytes);
@@ -68,9 +68,9 @@ public partial class MusList : MonoBehaviour {
 		configDocument.XmlResolver = null;
 		string cacheFileName;
 		if (!forceReload)
-			cacheFileName = SaveData.cvt (ResourceLoader.GetCachedString (2542));
+			cacheFileName = SaveData.HashKey (ResourceLoader.GetCachedString (2542));
 		else
-			cacheFileName = SaveData.cvt (ResourceLoader.GetCachedString (2534));
+			cacheFileName = SaveData.HashKey (ResourceLoader.GetCachedString (2534));
 		if (FileUtil.FileExists (Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + cacheFileName + ResourceLoader.GetCachedString (16449))) {
 			WWW configRequest = new WWW (ResourceLoader.GetCachedString (16434) + Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + cacheFileName + ResourceLoader.GetCachedString (16449));
 			while (!configRequest.isDone)
@@ -81,7 +81,7 @@ public partial class MusList : MonoBehaviour {
 			if (!forceReload) {
 				string key = ResourceLoader.GetCachedString (17901);
 				DesCipher cipher = new DesCipher ();
-				cipher.__n5af0acca57065538ce20fc86 (configText, key, out configContent);
+				cipher.DecryptStringFromBytes (configText, key, out configContent);
 			} else {
 				configContent = configText;
 			}
@@ -151,7 +151,7 @@ public partial class MusList : MonoBehaviour {
 						}
 					}
 				}
-				if (qn.Name != ResourceLoader.GetCachedString (17918)) {
+				if (qn == null || qn.Name != ResourceLoader.GetCachedString (17918)) {
 					configValid = 0;
 				} else {
 					configValid = 1;
@@ -165,11 +165,15 @@ public partial class MusList : MonoBehaviour {
 						table [i, 3] = qn.ChildNodes.Item (i).Attributes [ResourceLoader.GetCachedString (20709)].Value;
 						if (qn.ChildNodes.Item (i).Attributes [ResourceLoader.GetCachedString (29809)] != null)
 							table [i, 4] = qn.ChildNodes.Item (i).Attributes [ResourceLoader.GetCachedString (29809)].Value;
+						else
+							table [i, 4] = string.Empty;
 						table [i, 5] = qn.ChildNodes.Item (i).Attributes [ResourceLoader.GetCachedString (2400)].Value;
 						table [i, 6] = qn.ChildNodes.Item (i).Attributes [ResourceLoader.GetCachedString (19907)].Value;
 						table [i, 7] = qn.ChildNodes.Item (i).Attributes [ResourceLoader.GetCachedString (20498)].Value;
 						if (qn.ChildNodes.Item (i).Attributes [ResourceLoader.GetCachedString (10372)] != null)
 							table [i, 8] = qn.ChildNodes.Item (i).Attributes [ResourceLoader.GetCachedString (10372)].Value;
+						else
+							table [i, 8] = ResourceLoader.GetCachedString (19004);
 						table [i, 9] = qn.ChildNodes.Item (i).Attributes [ResourceLoader.GetCachedString (10393)].Value;
 						table [i, 10] = qn.ChildNodes.Item (i).Attributes [ResourceLoader.GetCachedString (10397)].Value;
 						table [i, 11] = qn.ChildNodes.Item (i).Attributes [ResourceLoader.GetCachedString (10384)].Value;
@@ -193,7 +197,7 @@ public partial class MusList : MonoBehaviour {
 		}
 		if (configValid == 0) {
 			PlayerPrefs.SetInt (ResourceLoader.GetCachedString (2305), 0);
-			BuildLookupTable ();
+			BuildTable ();
 			isLoaded = true;
 		}
 	}

@@ -38,16 +38,16 @@ public partial class MusList : MonoBehaviour {
 		// always takes this path; only a stored version above 384 reaches the cached-file check
 		// below.
 		if (LatestVersion >= localVersion || forceReload) {
-			BuildLookupTable ();
+			BuildTable ();
 			StartCoroutine (RefreshRoutine ());
 			return;
 		}
 
 		string fileName;
 		if (!forceReload) {
-			fileName = SaveData.cvt (ResourceLoader.GetCachedString (2542));
+			fileName = SaveData.HashKey (ResourceLoader.GetCachedString (2542));
 		} else {
-			fileName = SaveData.cvt (ResourceLoader.GetCachedString (2534));
+			fileName = SaveData.HashKey (ResourceLoader.GetCachedString (2534));
 		}
 
 		if (FileUtil.FileExists (Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + fileName + ResourceLoader.GetCachedString (16449))) {
@@ -60,7 +60,7 @@ public partial class MusList : MonoBehaviour {
 		PlayerPrefs.SetInt (ResourceLoader.GetCachedString (2305), 0);
 		localVersion = 0;
 
-		BuildLookupTable ();
+		BuildTable ();
 		Refresh ();
 	}
 
@@ -70,16 +70,7 @@ public partial class MusList : MonoBehaviour {
 	}
 
 	private IEnumerator RefreshRoutine(){
-		MusicFetchRoutine routine = new MusicFetchRoutine ();
-		routine.owner = this;
-		return routine;
-	}
-
-	private IEnumerator DownloadRoutine(bool cached){
-		ConfigLoadRoutine routine = new ConfigLoadRoutine ();
-		routine.continueLoading = cached;
-		routine.owner = this;
-		return routine;
+		return MusicFetchRoutine ();
 	}
 
 	/// <summary>

@@ -37,11 +37,20 @@ static class Game
         return output;
     }
 
-    // The game in this test process talks to the site stand-in with its own files, on a free port.
+    // The game in this test process talks to the site stand-in on a free port, serving a copy of
+    // its files that tests may change.
+    public static readonly string SiteFolder = NewDataFolder();
+
     [ModuleInitializer]
     internal static void StartSite()
     {
-        Site(SiteFiles, out string url);
+        foreach (string file in Directory.GetFiles(SiteFiles, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(SiteFolder, Path.GetRelativePath(SiteFiles, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        Site(SiteFolder, out string url);
         Environment.SetEnvironmentVariable("SITE_URL", url);
     }
 
@@ -64,5 +73,6 @@ static class Game
     {
         Environment.SetEnvironmentVariable("GAME_DATA", data);
         Engine.Reset();
+        Engine.SceneBuilder = name => false;
     }
 }
