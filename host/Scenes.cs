@@ -12,6 +12,7 @@ public static class Scenes
     public static readonly string Title = ResourceLoader.GetCachedString(22746);
     public static readonly string Difficulty = ResourceLoader.GetCachedString(17759);
     public static readonly string SongMenu = ResourceLoader.GetCachedString(16658);
+    public static readonly string Lobby = ResourceLoader.GetCachedString(17648);
 
     public static bool Build(string name)
     {
@@ -21,6 +22,8 @@ public static class Scenes
             BuildDifficulty();
         else if (name == SongMenu)
             BuildSongMenu();
+        else if (name == Lobby)
+            BuildLobby();
         else if (name == "MenuDif")
             BuildMenuDif();
         else if (name == "AjustaAudio")
@@ -223,5 +226,11 @@ public static class Scenes
     static void BuildSongMenu()
     {
         Obj(SongMenu, null, 0f, 0f).AddComponent<MusList>();
+    }
+
+    // The multiplayer lobby: the socket object that the lobby makes, which connects and logs in.
+    static void BuildLobby()
+    {
+        Obj(ResourceLoader.GetCachedString(17512), null, 0f, 0f).AddComponent<MpSocket>();
     }
 }

@@ -879,7 +879,7 @@ public partial class GameController : MonoBehaviour {
 							pontos.text = string.Empty + Mathf.Round (noteSpeed);
 						}
 					}else{
-						mpSocket.changeScore(ResourceLoader.GetCachedString(19945), Mathf.Round (noteSpeed).ToString(), string.Empty, string.Empty, string.Empty, string.Empty);
+						mpSocket.SendEvent(ResourceLoader.GetCachedString(19945), Mathf.Round (noteSpeed).ToString(), string.Empty, string.Empty, string.Empty, string.Empty);
 					}
 				}
 				levelIndex = (int)Mathf.Round (noteSpeed);

@@ -47,7 +47,7 @@ public partial class GameController : MonoBehaviour {
 					StartButton.SetActive(true);
 					IsSpecialMode = true;
 					if (IsFreePlay) {
-						mpSocket.cfe(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), ResourceLoader.GetCachedString(22422), string.Empty, string.Empty, string.Empty);
+						mpSocket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), ResourceLoader.GetCachedString(22422), string.Empty, string.Empty, string.Empty);
 						yield return new WaitForSeconds(0.5f);
 						FadeController.ast(ResourceLoader.GetCachedString(17648));
 					}
@@ -62,7 +62,7 @@ public partial class GameController : MonoBehaviour {
 				// When the opponent side has already won in free play, the room is notified and
 				// the scene fades out without starting the song.
 				if (IsFreePlay && isMpWinner) {
-					mpSocket.cfe(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), string.Empty, string.Empty, string.Empty, string.Empty);
+					mpSocket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), string.Empty, string.Empty, string.Empty, string.Empty);
 					yield return new WaitForSeconds(0.5f);
 					FadeController.ast(ResourceLoader.GetCachedString(17648));
 					yield break;
@@ -107,7 +107,7 @@ public partial class GameController : MonoBehaviour {
 		}
 		if (IsFreePlay && GameState == 4 && isRestart) {
 			mpRoomPanelGO.transform.localPosition = new Vector3(0f, 0f, 0f);
-			mpSocket.cfe(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(20707), string.Empty, string.Empty, string.Empty, string.Empty);
+			mpSocket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(20707), string.Empty, string.Empty, string.Empty, string.Empty);
 			// Blocks until isDone is set elsewhere. There is no timeout, so the restart waits as
 			// long as the room takes to answer.
 			while (!isDone) {
@@ -248,10 +248,10 @@ public partial class GameController : MonoBehaviour {
 			// and elapsedTime. The second value is integer percent progress. For example,
 			// sceneIndex 45 of arf 60 gives 75.
 			if (noteSpeed <= Mathf.Round(songTime + fadeTimer + elapsedTime)) {
-				mpSocket.cfe(ResourceLoader.GetCachedString(22113), Mathf.Round(noteSpeed).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.arf()).ToString(), string.Empty, string.Empty);
+				mpSocket.SendEvent(ResourceLoader.GetCachedString(22113), Mathf.Round(noteSpeed).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.arf()).ToString(), string.Empty, string.Empty);
 			}
 			else {
-				mpSocket.cfe(ResourceLoader.GetCachedString(22113), Mathf.Round(songTime + fadeTimer + elapsedTime).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.arf()).ToString(), string.Empty, string.Empty);
+				mpSocket.SendEvent(ResourceLoader.GetCachedString(22113), Mathf.Round(songTime + fadeTimer + elapsedTime).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.arf()).ToString(), string.Empty, string.Empty);
 			}
 		}
 		PlaySound(0);

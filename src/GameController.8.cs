@@ -406,11 +406,11 @@ public partial class GameController : MonoBehaviour
 				Controller.countdownStarted = false;
 				if (Controller.pendingMessage == ResourceLoader.GetCachedString(20711))
 				{
-					Controller.mpSocket.cfe(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(20614), string.Empty, string.Empty, string.Empty, string.Empty);
+					Controller.mpSocket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(20614), string.Empty, string.Empty, string.Empty, string.Empty);
 				}
 				else if (Controller.pendingMessage == ResourceLoader.GetCachedString(19522))
 				{
-					Controller.mpSocket.cfe(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(21959), string.Empty, string.Empty, string.Empty, string.Empty);
+					Controller.mpSocket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(21959), string.Empty, string.Empty, string.Empty, string.Empty);
 				}
 				State = -1;
 				return false;
@@ -429,7 +429,7 @@ public partial class GameController : MonoBehaviour
 				// without reaching zero.
 				if (Controller.isMpWinner)
 				{
-					Controller.mpSocket.cfe(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), string.Empty, string.Empty, string.Empty, string.Empty);
+					Controller.mpSocket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), string.Empty, string.Empty, string.Empty, string.Empty);
 					Current = new WaitForSeconds(0.5f);
 					if (!IsDisposed)
 					{

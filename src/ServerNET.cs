@@ -21,13 +21,13 @@ public class mpMessageFS : UnityEvent<string>{}
 
 public class MpSocket : MonoBehaviour
 {
-    public mpMessage mpOnMessage;
-    public mpOnline mpOnOnline;
-    public mpChat mpOnChat;
-    public mpRoom mpOnRoom;
-    public mpPlay mpOnPlay;
-    public mpPlayed mpOnPlayed;
-    public mpMessageFS mpOnMessageFS;
+    public mpMessage mpOnMessage = new mpMessage();
+    public mpOnline mpOnOnline = new mpOnline();
+    public mpChat mpOnChat = new mpChat();
+    public mpRoom mpOnRoom = new mpRoom();
+    public mpPlay mpOnPlay = new mpPlay();
+    public mpPlayed mpOnPlayed = new mpPlayed();
+    public mpMessageFS mpOnMessageFS = new mpMessageFS();
 
     public string roomName=string.Empty;
     private Socket socket;
@@ -87,7 +87,7 @@ public class MpSocket : MonoBehaviour
             secj = SaveData.GetString(ResourceLoader.GetCachedString(19224));
             this.appurl = ResourceLoader.GetCachedString(20705);
 
-            token = SaveData.Md5Sum(string.Concat(new object[]{ResourceLoader.GetCachedString(32001), this.appurl, scoreLocal, ResourceLoader.GetCachedString(32002)})).ToLower();
+            token = SaveData.HashKey(string.Concat(new object[]{ResourceLoader.GetCachedString(32001), this.appurl, scoreLocal, ResourceLoader.GetCachedString(32002)})).ToLower();
 
             didInitialize = true;
         }

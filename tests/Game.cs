@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -60,12 +61,43 @@ static class Game
     // The site stand-in on a free port of this machine, answering the given files.
     public static HttpListener Site(string folder, out string url)
     {
+        url = "http://127.0.0.1:" + FreePort() + "/";
+        return global::Site.Start(url, folder);
+    }
+
+    // The multiplayer server stand-in (stubs/mp, node) on a free port of this machine; what it
+    // prints gathers in log.
+    public static Process MpServer(out string url, StringBuilder log)
+    {
+        int port = FreePort();
+        url = "http://127.0.0.1:" + port + "/";
+        ProcessStartInfo start = new ProcessStartInfo("node", "server.js")
+        {
+            WorkingDirectory = Path.Combine(AppContext.BaseDirectory, "../../../../stubs/mp"),
+            RedirectStandardOutput = true,
+        };
+        start.Environment["MP_PORT"] = port.ToString();
+        Process server = Process.Start(start);
+        TaskCompletionSource listening = new TaskCompletionSource();
+        server.OutputDataReceived += (sender, e) =>
+        {
+            lock (log)
+                log.AppendLine(e.Data);
+            if (e.Data != null && e.Data.StartsWith("listening"))
+                listening.TrySetResult();
+        };
+        server.BeginOutputReadLine();
+        listening.Task.Wait(TimeSpan.FromSeconds(10));
+        return server;
+    }
+
+    static int FreePort()
+    {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        url = "http://127.0.0.1:" + port + "/";
-        return global::Site.Start(url, folder);
+        return port;
     }
 
     // Points the engine stand-in of this test process at a data folder, as a new run would.

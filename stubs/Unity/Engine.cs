@@ -52,7 +52,8 @@ namespace UnityEngine
             components.Clear();
             coroutines.Clear();
             pendingDestroy.Clear();
-            pendingCalls.Clear();
+            lock (pendingCalls)
+                pendingCalls.Clear();
             pendingScene = null;
             SceneName = string.Empty;
             QuitRequested = false;
@@ -102,11 +103,14 @@ namespace UnityEngine
                 Send(mb, "Start");
             }
             Broadcast("Update");
-            foreach (var due in pendingCalls.Where(c => c.Key <= time).ToList())
+            List<KeyValuePair<float, Action>> dueCalls;
+            lock (pendingCalls)
             {
-                pendingCalls.Remove(due);
-                Dispatch(due.Value);
+                dueCalls = pendingCalls.Where(c => c.Key <= time).ToList();
+                pendingCalls.RemoveAll(dueCalls.Contains);
             }
+            foreach (var due in dueCalls)
+                Dispatch(due.Value);
             StepCoroutines(false);
             Broadcast("LateUpdate");
             StepCoroutines(true);
@@ -176,10 +180,12 @@ namespace UnityEngine
                 Send(c, message, args);
         }
 
-        // A library's call back into the game, made in the frame loop once the delay has passed.
+        // A library's call back into the game, made in the frame loop once the delay has passed;
+        // other threads may ask for it too.
         public static void Later(float delay, Action action)
         {
-            pendingCalls.Add(new KeyValuePair<float, Action>(time + delay, action));
+            lock (pendingCalls)
+                pendingCalls.Add(new KeyValuePair<float, Action>(time + delay, action));
         }
 
         // Runs a UI event's listeners; an exception stops that event only.

@@ -70,3 +70,74 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine
+{
+    using System.Collections.Generic;
+    using System.Linq;
+
+    // A form's fields, sent url-encoded, or as multipart form data once it holds a file.
+    public class WWWForm
+    {
+        const string Boundary = "----formBoundary";
+        readonly List<KeyValuePair<string, byte[]>> texts = new List<KeyValuePair<string, byte[]>>();
+        readonly List<string[]> fileNames = new List<string[]>();
+        readonly List<byte[]> files = new List<byte[]>();
+
+        public void AddField(string fieldName, string value, Encoding e)
+        {
+            texts.Add(new KeyValuePair<string, byte[]>(fieldName, e.GetBytes(value ?? string.Empty)));
+        }
+
+        public void AddField(string fieldName, string value)
+        {
+            AddField(fieldName, value, Encoding.UTF8);
+        }
+
+        public void AddField(string fieldName, int i)
+        {
+            AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
+        {
+            fileNames.Add(new[] { fieldName, fileName ?? fieldName, mimeType ?? "application/octet-stream" });
+            files.Add(contents);
+        }
+
+        public Dictionary<string, string> headers
+        {
+            get
+            {
+                string type = files.Count == 0 ? "application/x-www-form-urlencoded" : "multipart/form-data; boundary=" + Boundary;
+                return new Dictionary<string, string> { { "Content-Type", type } };
+            }
+        }
+
+        public byte[] data
+        {
+            get
+            {
+                if (files.Count == 0)
+                    return Encoding.UTF8.GetBytes(string.Join("&", texts.Select(t => Uri.EscapeDataString(t.Key) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(t.Value)))));
+                MemoryStream body = new MemoryStream();
+                foreach (var text in texts)
+                    Part(body, "form-data; name=\"" + text.Key + "\"", null, text.Value);
+                for (int i = 0; i < files.Count; i++)
+                    Part(body, "form-data; name=\"" + fileNames[i][0] + "\"; filename=\"" + fileNames[i][1] + "\"", fileNames[i][2], files[i]);
+                byte[] end = Encoding.UTF8.GetBytes("--" + Boundary + "--\r\n");
+                body.Write(end, 0, end.Length);
+                return body.ToArray();
+            }
+        }
+
+        static void Part(MemoryStream body, string disposition, string type, byte[] content)
+        {
+            string head = "--" + Boundary + "\r\nContent-Disposition: " + disposition + "\r\n" + (type == null ? string.Empty : "Content-Type: " + type + "\r\n") + "\r\n";
+            byte[] headBytes = Encoding.UTF8.GetBytes(head);
+            body.Write(headBytes, 0, headBytes.Length);
+            body.Write(content, 0, content.Length);
+            body.Write(new byte[] { 13, 10 }, 0, 2);
+        }
+    }
+}
