@@ -1,5 +1,6 @@
-// Stand-in for the engine's web request: a real HTTP GET, or a real file read for file:// URLs;
-// any other URL fails with an error, as on a device. The request is done at the next frame.
+// Stand-in for the engine's web request: a real HTTP GET (a POST with a form), or a real file read
+// for file:// URLs; any other URL fails with an error, as on a device. The request is done at the
+// next frame.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -11,7 +12,11 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
-        public WWW(string url)
+        public WWW(string url) : this(url, null)
+        {
+        }
+
+        public WWW(string url, WWWForm form)
         {
             this.url = url;
             frame = Engine.frameCount;
@@ -23,7 +28,13 @@ namespace UnityEngine
                 }
                 else if (url.StartsWith("http://", StringComparison.Ordinal) || url.StartsWith("https://", StringComparison.Ordinal))
                 {
-                    using (HttpResponseMessage response = client.GetAsync(url).GetAwaiter().GetResult())
+                    HttpContent content = null;
+                    if (form != null)
+                    {
+                        content = new ByteArrayContent(form.data);
+                        content.Headers.TryAddWithoutValidation("Content-Type", form.headers["Content-Type"]);
+                    }
+                    using (HttpResponseMessage response = (form == null ? client.GetAsync(url) : client.PostAsync(url, content)).GetAwaiter().GetResult())
                     {
                         bytes = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
                         if (!response.IsSuccessStatusCode)
