@@ -7,12 +7,13 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static readonly string Title = ResourceLoader.GetCachedString(22746);
     public static readonly string Difficulty = ResourceLoader.GetCachedString(17759);
     public static readonly string SongMenu = ResourceLoader.GetCachedString(16658);
     public static readonly string Lobby = ResourceLoader.GetCachedString(17648);
+    public static readonly string GameScene = ResourceLoader.GetCachedString(17751);
 
     public static bool Build(string name)
     {
@@ -24,6 +25,8 @@ public static class Scenes
             BuildSongMenu();
         else if (name == Lobby)
             BuildLobby();
+        else if (name == GameScene && BuildsGameScene)
+            BuildGameScene();
         else if (name == "MenuDif")
             BuildMenuDif();
         else if (name == "AjustaAudio")
@@ -34,6 +37,11 @@ public static class Scenes
             return false;
         return true;
     }
+
+    // The game scene's builder (host/GameScene.cs), once it is there.
+    static bool BuildsGameScene;
+
+    static partial void BuildGameScene();
 
     // "path: text" for each active, enabled text on screen, optionally only under one object.
     public static IEnumerable<string> Texts(string under)
