@@ -25,7 +25,7 @@ public static partial class Scenes
             BuildSongMenu();
         else if (name == Lobby)
             BuildLobby();
-        else if (name == GameScene && BuildsGameScene)
+        else if (name == GameScene)
             BuildGameScene();
         else if (name == "MenuDif")
             BuildMenuDif();
@@ -38,9 +38,7 @@ public static partial class Scenes
         return true;
     }
 
-    // The game scene's builder (host/GameScene.cs), once it is there.
-    static bool BuildsGameScene;
-
+    // The game scene's builder, in host/GameScene.cs.
     static partial void BuildGameScene();
 
     // "path: text" for each active, enabled text on screen, optionally only under one object.
