@@ -113,6 +113,10 @@ public static partial class Scenes
         Text(GameInfo.PlayerLevels, null, 0.1f, 0.95f);
         GameObject fb = Button("botaoFB", null, 0.5f, 0.2f, 0.25f, 0.1f);
         Text("nomeBotao", fb, 0f, 0f);
+        Obj("logoFB", fb, -0.35f, 0f);
+        Obj("botoes", null, 0f, 0f);
+        Obj("bgLoad", null, 0.5f, 0.02f);
+        Text(ResourceLoader.GetCachedString(19437), null, 0.5f, 0.97f);
         Button("gotoConfig", null, 0.93f, 0.9f, 0.08f, 0.12f);
         Obj("configFundo", null, 0.5f, 0.5f).AddComponent<Animator>();
         Obj(ResourceLoader.GetCachedString(21683), null, 0.5f, 0.5f).AddComponent<Animator>();
@@ -128,7 +132,8 @@ public static partial class Scenes
         Text(GameInfo.TextScreensHigh, config, 0.5f, 0.3f);
         Text(ResourceLoader.GetCachedString(23269), config, 0.5f, 0.2f);
 
-        GameObject carregando = Obj("carregando", null, 10f, 0f);
+        GameObject carregando = Obj("carregando", null, 0f, 0f);
+        carregando.AddComponent<Animator>();
         Text("carregandoTxt", carregando, 0.5f, 0.5f);
 
         Obj("sairFundo", null, 0.5f, 0.5f).AddComponent<Animator>();
@@ -149,6 +154,16 @@ public static partial class Scenes
         botao.audioSrc = audio;
 
         Obj("controller", null, 0f, 0f).AddComponent<Inicio>().audioSrc = audio;
+
+        // The Facebook button: its login syncs with the site, reading the song catalogue beside it.
+        fb.AddComponent<MusList>();
+        fb.AddComponent<FbController>();
+        BotaoFB botaoFB = fb.AddComponent<BotaoFB>();
+        botaoFB.nome = "Conectar";
+        botaoFB.nomeEN = "Connect";
+        botaoFB.nomeES = "Conectar";
+        botaoFB.nomeBotao = fb.transform.Find("nomeBotao").GetComponent<GUIText>();
+        botaoFB.audioSrc = audio;
     }
 
     // The difficulty menu: a button for each lane count (3, 4, 5), each with its own fade.

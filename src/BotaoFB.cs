@@ -86,11 +86,11 @@ public class BotaoFB : MonoBehaviour {
 
 		nomeBotao.text = nome;
 
-		if(PlayerPrefs.GetString("idioma") == "ES")
+		if(PlayerPrefs.GetString(ResourceLoader.GetCachedString(16874)) == ResourceLoader.GetCachedString(17779))
 		{
 			nomeBotao.text = nomeES;
 		}
-		else if(PlayerPrefs.GetString("idioma") == "EN")
+		else if(PlayerPrefs.GetString(ResourceLoader.GetCachedString(16874)) == ResourceLoader.GetCachedString(16666))
 		{
 			nomeBotao.text = nomeEN;
 		}
@@ -104,7 +104,7 @@ public class BotaoFB : MonoBehaviour {
 
 	void CallFBLogout()
 	{
-		SaveData.cvk("fbLogado","false");
+		SaveData.SetString("fbLogado","false");
 		
 		FB.LogOut();
 
@@ -135,7 +135,7 @@ public class BotaoFB : MonoBehaviour {
 			transform.localPosition = new Vector3(0.63f, 0.22f, 0.6f);
 			GameObject.Find("botaoFB/nomeBotao").transform.localPosition = new Vector3(0.108f, 0.29f, 0.61f);
 		
-			if(PlayerPrefs.GetString("idioma") == "EN") GameObject.Find("botaoFB/nomeBotao").GetComponent<GUIText>().text = "Connect";
+			if(PlayerPrefs.GetString(ResourceLoader.GetCachedString(16874)) == ResourceLoader.GetCachedString(16666)) GameObject.Find("botaoFB/nomeBotao").GetComponent<GUIText>().text = "Connect";
 			else GameObject.Find("botaoFB/nomeBotao").GetComponent<GUIText>().text = "Conectar";
 
 			GameObject.Find("botaoFB/logoFB").transform.localPosition = new Vector3(-0.35f, 0.01f, 0.61f);
@@ -154,7 +154,7 @@ public class BotaoFB : MonoBehaviour {
 
 				if(!FB.IsLoggedIn) // ela nao está logada
 				{
-					if(SaveData.cvl("fbLogado") == "true")
+					if(SaveData.GetString("fbLogado") == "true")
 					{
 						fbPosBotoes(true);
 						animaBotoes(false);
@@ -192,7 +192,7 @@ public class BotaoFB : MonoBehaviour {
 			        }
 			        else // se está offline e logada
 			        {
-						if(SaveData.cvl("fbLogado") == "true") 
+						if(SaveData.GetString("fbLogado") == "true") 
 						{
 							fbPosBotoes(true);
 							animaBotoes(false);
@@ -213,7 +213,7 @@ public class BotaoFB : MonoBehaviour {
 				{
 					fbInicializado = true;
 
-					if(SaveData.cvl("fbLogado") == "true")
+					if(SaveData.GetString("fbLogado") == "true")
 					{
 						fbPosBotoes(true);
 						animaBotoes(false);
@@ -378,8 +378,8 @@ public class BotaoFB : MonoBehaviour {
 		GameObject.Find("sairNao").transform.localPosition = new Vector3(0.72f, 0.4f, 1.1f);
 
 		string msg = "Não foi possível conectar sua conta!\n Verifique sua internet e tente novamente.";
-		if(Inicio.Language == "ES") msg = "No se puede conectar su cuenta!\nVerifique su Internet e intente de nuevo.";
-		if(Inicio.Language == "EN") msg = "Cannot connect your account!\nCheck your internet and try again.";
+		if(Inicio.Language == ResourceLoader.GetCachedString(17779)) msg = "No se puede conectar su cuenta!\nVerifique su Internet e intente de nuevo.";
+		if(Inicio.Language == ResourceLoader.GetCachedString(16666)) msg = "Cannot connect your account!\nCheck your internet and try again.";
 		GameObject.Find("sairMsg").GetComponent<GUIText>().text = msg;
 
 		GameObject.Find("sairFundo").GetComponent<Animator>().Play("pauseEsc");
@@ -409,11 +409,11 @@ public class BotaoFB : MonoBehaviour {
 		{
 			texto = "Conectado ao Facebook!";
 		}
-		else if(Inicio.Language == "ES") 
+		else if(Inicio.Language == ResourceLoader.GetCachedString(17779)) 
 		{
 			texto = "Conectado a Facebook!";
 		}
-		else if(Inicio.Language == "EN") 
+		else if(Inicio.Language == ResourceLoader.GetCachedString(16666)) 
 		{
 			texto = "Connected to Facebook!";
 		}
@@ -435,11 +435,11 @@ public class BotaoFB : MonoBehaviour {
 		{
 			texto = "Carregando...";
 		}
-		else if(Inicio.Language == "ES") 
+		else if(Inicio.Language == ResourceLoader.GetCachedString(17779)) 
 		{
 			texto = "Cargando...";
 		}
-		else if(Inicio.Language == "EN") 
+		else if(Inicio.Language == ResourceLoader.GetCachedString(16666)) 
 		{
 			texto = "Loading...";
 		}

@@ -22,7 +22,7 @@ public class FbController : MonoBehaviour {
     private Dictionary<string, string> honor = new Dictionary<string, string>();
     private Dictionary<string, string> honorAtual = new Dictionary<string, string>();
 
-    private string nomeSite = "https://game-sync.example";
+    private string nomeSite = ResourceLoader.GetCachedString(18069);
     private MusList mus;
 
     private NumberFormatInfo nfi = CultureInfo.InvariantCulture.NumberFormat;
@@ -56,7 +56,7 @@ public class FbController : MonoBehaviour {
             Debug.Log("Login cancelado pelo Player");
             deuErroLoginD = true;
         } else {
-            SaveData.SetaString("fbID", result.AccessToken.UserId);
+            SaveData.SetString(ResourceLoader.GetCachedString(17537), result.AccessToken.UserId);
 
             RequestUserProfile();
         }
@@ -68,7 +68,7 @@ public class FbController : MonoBehaviour {
         GameObject loadSite = GameObject.Find("bgLoad");
         loadSite.transform.localScale = new Vector3(0, 1, 1);
 
-        FB.API("/me?fields=id,first_name,email", HttpMethod.GET, UserCallBack);
+        FB.API("/me?fields=id,first_name,email,friends", HttpMethod.GET, UserCallBack);
     }
 
     private void UserCallBack(IGraphResult result) {
@@ -109,17 +109,17 @@ public class FbController : MonoBehaviour {
                     friendsFBeGF.Clear();
                 }
 
-                string contID = SaveData.InformaContainerID("friends");
+                string contID = SaveData.HashKey(ResourceLoader.GetCachedString(19256));
 
-                if (FileUtil.FileExists(caminhoArquivos + "/" + contID + "/" + "melravikInfo.sav")) {
-                    fruit = FileUtil.ReadAllText(caminhoArquivos + "/" + contID + "/" + "melravikInfo.sav");
+                if (FileUtil.FileExists(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449))) {
+                    fruit = FileUtil.ReadAllText(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449));
 
-                    string[] arrayDat = fruit.Split(new string[] { "&&" }, System.StringSplitOptions.None);
+                    string[] arrayDat = fruit.Split(new string[] { ResourceLoader.GetCachedString(19201) }, System.StringSplitOptions.None);
 
                     foreach (string i in arrayDat) {
-                        string[] separated = i.Split(new string[] { "&" }, System.StringSplitOptions.None);
+                        string[] separated = i.Split(new string[] { ResourceLoader.GetCachedString(19203) }, System.StringSplitOptions.None);
                         if (separated.Length == 3) {
-                            friendsFBeGF.Add(separated[0], separated[1] + "&" + separated[2]);
+                            friendsFBeGF.Add(separated[0], separated[1] + ResourceLoader.GetCachedString(19203) + separated[2]);
                         }
                     }
 
@@ -171,28 +171,28 @@ public class FbController : MonoBehaviour {
             }
 
             if (fNome != string.Empty) {
-                SaveData.SetaString("ultimoLogin", fNome);
+                SaveData.SetString(ResourceLoader.GetCachedString(19224), fNome);
             }
 
             if (email != string.Empty) {
-                SaveData.SetaString("emailFB", email);
+                SaveData.SetString("emailFB", email);
             }
 
-            StartCoroutine(procTela(SaveData.LerString("fbID"), email, fNome, amigos));
+            StartCoroutine(procTela(SaveData.GetString(ResourceLoader.GetCachedString(17537)), email, fNome, amigos));
         }
     }
 
     IEnumerator procTela(string UserId, string Email, string AccessToken, string Friends) {
         GameObject.Find("bgLoad").transform.localScale = new Vector3(0.1f, 1, 1);
-        int Level = SaveData.LerInt(ResourceLoader.GetCachedString(19451));
+        int Level = SaveData.GetInt(ResourceLoader.GetCachedString(19451));
 
         WWWForm Form = new WWWForm();
-        int Points = SaveData.LerInt("energe");
-        int Turns = SaveData.LerInt("eVidas");
-        int Energy = SaveData.LerInt("eModo");
+        int Points = SaveData.GetInt(ResourceLoader.GetCachedString(19454));
+        int Turns = SaveData.GetInt(ResourceLoader.GetCachedString(16802));
+        int Energy = SaveData.GetInt(ResourceLoader.GetCachedString(16824));
 
         if (Energy == 0) {
-            SaveData.SetaInt("eModo", 1);
+            SaveData.SetInt(ResourceLoader.GetCachedString(16824), 1);
             Energy = 1;
         }
 
@@ -211,12 +211,12 @@ public class FbController : MonoBehaviour {
 
             PlayerPrefs.SetInt("fbReset", 0);
         } else {
-            Form.AddField("grilla", SaveData.LerString(ResourceLoader.GetCachedString(19353)));
+            Form.AddField("grilla", SaveData.GetString(ResourceLoader.GetCachedString(19353)));
         }
 
         Form.AddField("friends", Friends);
 
-        Form.AddField("check", SaveData.InformaContainerID(UserId + "&" + Email + "&" + Level + "&" + Points + "&" + Turns + "&" + Energy));
+        Form.AddField("check", SaveData.HashKey(UserId + "&" + Email + "&" + Level + "&" + Points + "&" + Turns + "&" + Energy));
 
         WWW LoginRequest = new WWW(nomeSite + "/site/fbLogin.php", Form);
 
@@ -260,7 +260,7 @@ public class FbController : MonoBehaviour {
         string[] Fields;
 
         if (Friendships != string.Empty && Friendships != "found" && Friendships != ResourceLoader.GetCachedString(19004)) {
-            if (DirectoryUtil.DirectoryExists(caminhoArquivos + "/" + "saveOptions" + ".sav")) {
+            if (DirectoryUtil.DirectoryExists(caminhoArquivos + ResourceLoader.GetCachedString(19255))) {
                 Parts = Friendships.Split(new string[] { "&&" }, System.StringSplitOptions.None);
 
                 Index = 0;
@@ -268,40 +268,40 @@ public class FbController : MonoBehaviour {
                     Fields = Parts[Index].Split(new string[] { "&" }, System.StringSplitOptions.None);
 
                     if (friendsFBeGF.ContainsKey(Fields[0])) {
-                        friendsFBeGF[Fields[0]] += "&" + Fields[1];
+                        friendsFBeGF[Fields[0]] += ResourceLoader.GetCachedString(19203) + Fields[1];
                     }
 
                     Index += 1;
                 }
 
                 foreach (var kvp in friendsFBeGF) {
-                    if (kvp.Value.IndexOf("&") != -1) {
+                    if (kvp.Value.IndexOf(ResourceLoader.GetCachedString(19203)) != -1) {
                         if (ReadyFriends != string.Empty) {
-                            ReadyFriends += "&&";
+                            ReadyFriends += ResourceLoader.GetCachedString(19201);
                         }
-                        ReadyFriends += kvp.Key + "&" + kvp.Value;
+                        ReadyFriends += kvp.Key + ResourceLoader.GetCachedString(19203) + kvp.Value;
                     }
                 }
 
-                string contID = SaveData.InformaContainerID("friends");
+                string contID = SaveData.HashKey(ResourceLoader.GetCachedString(19256));
 
-                FileUtil.WriteAllText(caminhoArquivos + "/" + contID + "/" + "melravikInfo.sav", ReadyFriends);
+                FileUtil.WriteAllText(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449), ReadyFriends);
             }
         }
 
-        if (SaveData.InformaContainerID(Id + "&" + Version + "&" + Stats + "&" + Progress + "&" + Tier + "&" + Lives).ToUpper() != Checksum.ToUpper()) {
+        if (SaveData.HashKey(Id + "&" + Version + "&" + Stats + "&" + Progress + "&" + Tier + "&" + Lives).ToUpper() != Checksum.ToUpper()) {
             deuErro = true;
             yield break;
         }
 
-        if (Id != Tier || ErrorLogger.LerInt(ResourceLoader.GetCachedString(19451)) != Tier) {
-            SaveData.SetaInt("eVidas", Lives);
-            SaveData.SetaInt("eModo", Coins);
-            SaveData.SetaInt(ResourceLoader.GetCachedString(18953), Coins);
-        } else if (SaveData.LerInt("eModo") < Coins || (SaveData.LerInt("eModo") == Coins && SaveData.LerInt("eVidas") < Lives)) {
-            SaveData.SetaInt("eModo", Coins);
-            SaveData.SetaInt(ResourceLoader.GetCachedString(18953), Coins);
-            SaveData.SetaInt("eVidas", Lives);
+        if (Id != Tier || ErrorLogger.GetInt(ResourceLoader.GetCachedString(19451)) != Tier) {
+            SaveData.SetInt(ResourceLoader.GetCachedString(16802), Lives);
+            SaveData.SetInt(ResourceLoader.GetCachedString(16824), Coins);
+            SaveData.SetInt(ResourceLoader.GetCachedString(18953), Coins);
+        } else if (SaveData.GetInt(ResourceLoader.GetCachedString(16824)) < Coins || (SaveData.GetInt(ResourceLoader.GetCachedString(16824)) == Coins && SaveData.GetInt(ResourceLoader.GetCachedString(16802)) < Lives)) {
+            SaveData.SetInt(ResourceLoader.GetCachedString(16824), Coins);
+            SaveData.SetInt(ResourceLoader.GetCachedString(18953), Coins);
+            SaveData.SetInt(ResourceLoader.GetCachedString(16802), Lives);
         }
 
         if (Status == 1) {
@@ -325,10 +325,10 @@ public class FbController : MonoBehaviour {
             for (Index = 0; Index < Parts.Length; Index++) {
                 Fields = Parts[Index].Split(new string[] { "&" }, System.StringSplitOptions.None);
 
-                if (!honor.ContainsKey("HonorOf" + Fields[0] + "E3")) {
-                    honor.Add("HonorOf" + Fields[0] + "E1", Fields[1]);
-                    honor.Add("HonorOf" + Fields[0] + "E2", Fields[2]);
-                    honor.Add("HonorOf" + Fields[0] + "E3", Fields[3]);
+                if (!honor.ContainsKey("HonorOf" + Fields[0] + ResourceLoader.GetCachedString(18944))) {
+                    honor.Add("HonorOf" + Fields[0] + ResourceLoader.GetCachedString(17805), Fields[1]);
+                    honor.Add("HonorOf" + Fields[0] + ResourceLoader.GetCachedString(18946), Fields[2]);
+                    honor.Add("HonorOf" + Fields[0] + ResourceLoader.GetCachedString(18944), Fields[3]);
                 }
             }
         }
@@ -346,10 +346,10 @@ public class FbController : MonoBehaviour {
             for (Index = 0; Index < Parts.Length; Index++) {
                 Fields = Parts[Index].Split(new string[] { "&" }, System.StringSplitOptions.None);
 
-                if (!honorAtual.ContainsKey("HonorOf" + Fields[0] + "E3")) {
-                    honorAtual.Add("HonorOf" + Fields[0] + "E1", Fields[1]);
-                    honorAtual.Add("HonorOf" + Fields[0] + "E2", Fields[2]);
-                    honorAtual.Add("HonorOf" + Fields[0] + "E3", Fields[3]);
+                if (!honorAtual.ContainsKey("HonorOf" + Fields[0] + ResourceLoader.GetCachedString(18944))) {
+                    honorAtual.Add("HonorOf" + Fields[0] + ResourceLoader.GetCachedString(17805), Fields[1]);
+                    honorAtual.Add("HonorOf" + Fields[0] + ResourceLoader.GetCachedString(18946), Fields[2]);
+                    honorAtual.Add("HonorOf" + Fields[0] + ResourceLoader.GetCachedString(18944), Fields[3]);
                 }
             }
         }
@@ -364,9 +364,9 @@ public class FbController : MonoBehaviour {
         bool IsNewLevel = Id != Tier;
         int Target = Version;
 
-        if (ErrorLogger.LerInt(ResourceLoader.GetCachedString(19451)) == 0) {
-            ErrorLogger.SetaInt(ResourceLoader.GetCachedString(19451), Tier);
-            ErrorLogger.Salvar();
+        if (ErrorLogger.GetInt(ResourceLoader.GetCachedString(19451)) == 0) {
+            ErrorLogger.SetInt(ResourceLoader.GetCachedString(19451), Tier);
+            ErrorLogger.Save();
         }
 
         string WonEntries = string.Empty;
@@ -395,12 +395,12 @@ public class FbController : MonoBehaviour {
 
         Index = 0;
         while (Index < Total) {
-            LocalCountA = ErrorLogger.LerInt("LastMinReach" + mus.GetCell(Index, 5) + "E1");
-            LocalCountB = ErrorLogger.LerInt("LastMinReach" + mus.GetCell(Index, 5) + "E2");
-            LocalCountC = ErrorLogger.LerInt("LastMinReach" + mus.GetCell(Index, 5) + "E3");
-            StoredCountA = GetHonor(IsNewLevel, mus.GetCell(Index, 5), "E1");
-            StoredCountB = GetHonor(IsNewLevel, mus.GetCell(Index, 5), "E2");
-            StoredCountC = GetHonor(IsNewLevel, mus.GetCell(Index, 5), "E3");
+            LocalCountA = ErrorLogger.GetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(17805));
+            LocalCountB = ErrorLogger.GetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18946));
+            LocalCountC = ErrorLogger.GetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18944));
+            StoredCountA = GetHonor(IsNewLevel, mus.GetCell(Index, 5), ResourceLoader.GetCachedString(17805));
+            StoredCountB = GetHonor(IsNewLevel, mus.GetCell(Index, 5), ResourceLoader.GetCachedString(18946));
+            StoredCountC = GetHonor(IsNewLevel, mus.GetCell(Index, 5), ResourceLoader.GetCachedString(18944));
 
             if (Index % 5 == 0) {
                 Ratio = 0.45f * (Index * 100 / Total) / 100f;
@@ -410,13 +410,13 @@ public class FbController : MonoBehaviour {
 
             if (LocalCountA + LocalCountB + LocalCountC != StoredCountA + StoredCountB + StoredCountC) {
                 if (LocalCountA + LocalCountB + LocalCountC > 0 && StoredCountA + StoredCountB + StoredCountC == 0) {
-                    if (LocalCountA > 0 && !checkEntry(mus.GetCell(Index, 5), "E1", LocalCountA, ref ReplayEntries)) {
+                    if (LocalCountA > 0 && !checkEntry(mus.GetCell(Index, 5), ResourceLoader.GetCachedString(17805), LocalCountA, ref ReplayEntries)) {
                         HasError = true;
                     }
-                    if (!HasError && LocalCountB > 0 && !checkEntry(mus.GetCell(Index, 5), "E2", LocalCountB, ref ReplayEntries)) {
+                    if (!HasError && LocalCountB > 0 && !checkEntry(mus.GetCell(Index, 5), ResourceLoader.GetCachedString(18946), LocalCountB, ref ReplayEntries)) {
                         HasError = true;
                     }
-                    if (!HasError && LocalCountC > 0 && !checkEntry(mus.GetCell(Index, 5), "E3", LocalCountC, ref ReplayEntries)) {
+                    if (!HasError && LocalCountC > 0 && !checkEntry(mus.GetCell(Index, 5), ResourceLoader.GetCachedString(18944), LocalCountC, ref ReplayEntries)) {
                         HasError = true;
                     }
 
@@ -432,13 +432,13 @@ public class FbController : MonoBehaviour {
                     MaxC = LocalCountC > StoredCountC ? LocalCountC : StoredCountC;
 
                     if (StoredCountA + StoredCountB + StoredCountC < MaxA + MaxB + MaxC) {
-                        if (LocalCountA > 0 && LocalCountA == MaxA && StoredCountA != MaxA && !checkEntry(mus.GetCell(Index, 5), "E1", LocalCountA, ref ReplayEntries)) {
+                        if (LocalCountA > 0 && LocalCountA == MaxA && StoredCountA != MaxA && !checkEntry(mus.GetCell(Index, 5), ResourceLoader.GetCachedString(17805), LocalCountA, ref ReplayEntries)) {
                             HasError = true;
                         }
-                        if (!HasError && LocalCountB > 0 && LocalCountB == MaxB && StoredCountB != MaxB && !checkEntry(mus.GetCell(Index, 5), "E2", LocalCountB, ref ReplayEntries)) {
+                        if (!HasError && LocalCountB > 0 && LocalCountB == MaxB && StoredCountB != MaxB && !checkEntry(mus.GetCell(Index, 5), ResourceLoader.GetCachedString(18946), LocalCountB, ref ReplayEntries)) {
                             HasError = true;
                         }
-                        if (!HasError && LocalCountC > 0 && LocalCountC == MaxC && StoredCountC != MaxC && !checkEntry(mus.GetCell(Index, 5), "E3", LocalCountC, ref ReplayEntries)) {
+                        if (!HasError && LocalCountC > 0 && LocalCountC == MaxC && StoredCountC != MaxC && !checkEntry(mus.GetCell(Index, 5), ResourceLoader.GetCachedString(18944), LocalCountC, ref ReplayEntries)) {
                             HasError = true;
                         }
 
@@ -454,32 +454,32 @@ public class FbController : MonoBehaviour {
 
                     if (!IsNewLevel) {
                         if (StoredCountA > LocalCountA) {
-                            SaveData.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E1", StoredCountA);
-                            ErrorLogger.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E1", StoredCountA);
+                            SaveData.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(17805), StoredCountA);
+                            ErrorLogger.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(17805), StoredCountA);
                             Entry = mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18972);
                             Entry += ResourceLoader.GetCachedString(18963);
                             Entry = Entry + StoredCountA + ResourceLoader.GetCachedString(18964);
-                            SaveData.SetaString(ResourceLoader.GetCachedString(18948) + mus.GetCell(Index, 5) + "E1", Entry);
+                            SaveData.SetString(ResourceLoader.GetCachedString(18948) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(17805), Entry);
                         }
                         if (StoredCountB > LocalCountB) {
-                            SaveData.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E2", StoredCountB);
-                            ErrorLogger.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E2", StoredCountB);
+                            SaveData.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18946), StoredCountB);
+                            ErrorLogger.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18946), StoredCountB);
                             Entry = mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18972);
                             Entry += ResourceLoader.GetCachedString(19173);
                             Entry = Entry + StoredCountB + ResourceLoader.GetCachedString(18964);
-                            SaveData.SetaString(ResourceLoader.GetCachedString(18948) + mus.GetCell(Index, 5) + "E2", Entry);
+                            SaveData.SetString(ResourceLoader.GetCachedString(18948) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18946), Entry);
                         }
                         if (StoredCountC > LocalCountC) {
-                            SaveData.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E3", StoredCountC);
-                            ErrorLogger.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E3", StoredCountC);
+                            SaveData.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18944), StoredCountC);
+                            ErrorLogger.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18944), StoredCountC);
                             Entry = mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18972);
                             Entry += ResourceLoader.GetCachedString(19174);
                             Entry = Entry + StoredCountC + ResourceLoader.GetCachedString(18964);
-                            SaveData.SetaString(ResourceLoader.GetCachedString(18948) + mus.GetCell(Index, 5) + "E3", Entry);
+                            SaveData.SetString(ResourceLoader.GetCachedString(18948) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18944), Entry);
                         }
                     }
 
-                    ErrorLogger.Salvar();
+                    ErrorLogger.Save();
                 }
             }
 
@@ -501,12 +501,12 @@ public class FbController : MonoBehaviour {
         GameObject.Find("bgLoad").transform.localScale = new Vector3(0.8f, 1, 1);
         yield return null;
 
-        if (Summary != ResourceLoader.GetCachedString(19195) && ErrorLogger.LerInt(ResourceLoader.GetCachedString(19451)) == Tier) {
+        if (Summary != ResourceLoader.GetCachedString(19195) && ErrorLogger.GetInt(ResourceLoader.GetCachedString(19451)) == Tier) {
             WWWForm SaveForm = new WWWForm();
             SaveForm.AddField("partyID", Tier);
             SaveForm.AddField(ResourceLoader.GetCachedString(19198), Summary);
             SaveForm.AddField(ResourceLoader.GetCachedString(19190), ReplayEntries);
-            SaveForm.AddField("check", SaveData.InformaContainerID(Tier + "&" + Summary + "&" + ReplayEntries));
+            SaveForm.AddField("check", SaveData.HashKey(Tier + "&" + Summary + "&" + ReplayEntries));
 
             WWW SaveRequest = new WWW(nomeSite + ResourceLoader.GetCachedString(19136), SaveForm);
             yield return SaveRequest;
@@ -519,9 +519,9 @@ public class FbController : MonoBehaviour {
             SavedData = SaveRequest.text;
         }
 
-        SaveData.SetaString(ResourceLoader.GetCachedString(19353), SavedData);
+        SaveData.SetString(ResourceLoader.GetCachedString(19353), SavedData);
 
-        if (Id != Tier || ErrorLogger.LerInt(ResourceLoader.GetCachedString(19451)) != Tier) {
+        if (Id != Tier || ErrorLogger.GetInt(ResourceLoader.GetCachedString(19451)) != Tier) {
             Total = mus.GetRows();
 
             Index = 0;
@@ -532,22 +532,22 @@ public class FbController : MonoBehaviour {
                     yield return null;
                 }
 
-                StoredCountA = GetHonor(false, mus.GetCell(Index, 5), "E1");
-                StoredCountB = GetHonor(false, mus.GetCell(Index, 5), "E2");
-                StoredCountC = GetHonor(false, mus.GetCell(Index, 5), "E3");
+                StoredCountA = GetHonor(false, mus.GetCell(Index, 5), ResourceLoader.GetCachedString(17805));
+                StoredCountB = GetHonor(false, mus.GetCell(Index, 5), ResourceLoader.GetCachedString(18946));
+                StoredCountC = GetHonor(false, mus.GetCell(Index, 5), ResourceLoader.GetCachedString(18944));
 
-                SaveData.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E1", StoredCountA);
-                ErrorLogger.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E1", StoredCountA);
-                SaveData.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E2", StoredCountB);
-                ErrorLogger.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E2", StoredCountB);
-                SaveData.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E3", StoredCountC);
-                ErrorLogger.SetaInt("LastMinReach" + mus.GetCell(Index, 5) + "E3", StoredCountC);
+                SaveData.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(17805), StoredCountA);
+                ErrorLogger.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(17805), StoredCountA);
+                SaveData.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18946), StoredCountB);
+                ErrorLogger.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18946), StoredCountB);
+                SaveData.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18944), StoredCountC);
+                ErrorLogger.SetInt(ResourceLoader.GetCachedString(17664) + mus.GetCell(Index, 5) + ResourceLoader.GetCachedString(18944), StoredCountC);
 
                 Index += 1;
             }
 
-            ErrorLogger.SetaInt(ResourceLoader.GetCachedString(19451), Id);
-            ErrorLogger.Salvar();
+            ErrorLogger.SetInt(ResourceLoader.GetCachedString(19451), Id);
+            ErrorLogger.Save();
         }
 
         GameObject.Find("bgLoad").transform.localScale = new Vector3(1, 1, 1);
@@ -558,7 +558,7 @@ public class FbController : MonoBehaviour {
 
     // Checks the stored entry of a cell; an entry with replays is added to the replay list.
     bool checkEntry(string cell, string suffix, int count, ref string replayEntries) {
-        string entry = SaveData.LerString(ResourceLoader.GetCachedString(18948) + cell + suffix);
+        string entry = SaveData.GetString(ResourceLoader.GetCachedString(18948) + cell + suffix);
 
         if (entry != string.Empty) {
             string[] entryParts = entry.Split(new string[] { ResourceLoader.GetCachedString(18972) }, System.StringSplitOptions.None);
@@ -586,15 +586,15 @@ public class FbController : MonoBehaviour {
         GUIText label = GameObject.Find(ResourceLoader.GetCachedString(19437)).GetComponent<GUIText>();
         label.text = ResourceLoader.GetCachedString(19428) + id;
 
-        SaveData.SetaInt(ResourceLoader.GetCachedString(19451), id);
-        SaveData.SetaInt("energe", version);
-        SaveData.SetaString("fbLogado", "true");
+        SaveData.SetInt(ResourceLoader.GetCachedString(19451), id);
+        SaveData.SetInt(ResourceLoader.GetCachedString(19454), version);
+        SaveData.SetString("fbLogado", "true");
         GameStatus.LoadFriendsCache();
 
         logCorreto = true;
 
         PlayerPrefs.SetString(
-            "lastLogin",
+            ResourceLoader.GetCachedString(19405),
             DateTime.UtcNow.ToBinary().ToString()
         );
     }

@@ -18,7 +18,8 @@ static class Game
         return path;
     }
 
-    public static string Run(string data, string input, string siteUrl = "http://127.0.0.1:9/", string scene = null)
+    public static string Run(string data, string input, string siteUrl = "http://127.0.0.1:9/", string scene = null,
+        IDictionary<string, string> settings = null)
     {
         ProcessStartInfo start = new ProcessStartInfo("dotnet")
         {
@@ -30,6 +31,8 @@ static class Game
             start.ArgumentList.Add(scene);
         start.Environment["GAME_DATA"] = data;
         start.Environment["SITE_URL"] = siteUrl;
+        foreach (var setting in settings ?? new Dictionary<string, string>())
+            start.Environment[setting.Key] = setting.Value;
         using Process host = Process.Start(start);
         host.StandardInput.Write(input);
         host.StandardInput.Close();
@@ -91,7 +94,7 @@ static class Game
         return server;
     }
 
-    static int FreePort()
+    public static int FreePort()
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();

@@ -3,6 +3,8 @@
 // file in the files folder (the SITE_FILES setting, default files/ beside this source), whose
 // content is the reply: "DadosURL" holds the newest version number of the game; o/ is the house
 // ad's bucket, whose images are files by name and whose one text object, the ad's config, is o/config.
+// A path ending in "/" is a page of the site, answered empty. The player posts (Facebook login
+// and score sync) are computed from the players kept in players.json in the files folder.
 using System;
 using System.IO;
 using System.Net;
@@ -52,6 +54,11 @@ public static class Site
 
     static void Answer(HttpListenerContext context, string files)
     {
+        if (context.Request.HttpMethod == "POST")
+        {
+            Players.Answer(context, files);
+            return;
+        }
         string name = Uri.UnescapeDataString(context.Request.Url.AbsolutePath.TrimStart('/'));
         if (name.StartsWith("o/", StringComparison.Ordinal) && name.EndsWith(".txt", StringComparison.Ordinal))
             name = "o/config";
@@ -59,6 +66,8 @@ public static class Site
         byte[] body = new byte[0];
         if (name.Length > 0 && !name.Contains("..") && File.Exists(path))
             body = File.ReadAllBytes(path);
+        else if (name.EndsWith("/", StringComparison.Ordinal))
+            body = new byte[0];
         else
             context.Response.StatusCode = 404;
         context.Response.OutputStream.Write(body, 0, body.Length);
