@@ -77,6 +77,10 @@ public static class Program
                 });
                 Engine.RunFor(SettleTime);
                 break;
+            case "keyboard":
+                TouchScreenKeyboard.Type(words.Length > 1 ? string.Join(" ", words.Skip(1)) : string.Empty);
+                Engine.RunFor(SettleTime);
+                break;
             case "deeplink":
                 Engine.SendMessage(Find(words[1]), "onDeeplink", words[2]);
                 Engine.Frame();
@@ -124,10 +128,10 @@ public static class Program
     {
         Input.SetTouch(0, Target(go), TouchPhase.Ended);
         Button button = go.GetComponent<Button>();
-        if (button != null && button.isActiveAndEnabled)
+        if (button != null && button.isActiveAndEnabled && button.interactable)
             Engine.Dispatch(button.onClick.Invoke);
         Toggle toggle = go.GetComponent<Toggle>();
-        if (toggle != null && toggle.isActiveAndEnabled)
+        if (toggle != null && toggle.isActiveAndEnabled && toggle.interactable)
             Engine.Dispatch(() => toggle.isOn = !toggle.isOn);
         Engine.Frame();
     }

@@ -243,11 +243,6 @@ public static partial class Scenes
             controller.AddComponent<VerifSinc>();
     }
 
-    // The song menu: its object holds the song catalogue.
-    static void BuildSongMenu()
-    {
-        Obj(SongMenu, null, 0f, 0f).AddComponent<MusList>();
-    }
 
     // The multiplayer lobby: the socket object that the lobby makes, which connects and logs in.
     static void BuildLobby()

@@ -35,7 +35,7 @@ public partial class MenuMus : MonoBehaviour {
             isSearchOpen = false;
             GameObject.Find(ResourceLoader.GetCachedString(24410)).GetComponent<Image> ().sprite = buscaMusSpt [0];
             scrollRect.verticalNormalizedPosition = 1f;
-            StartCoroutine (SearchRoutine (""));
+            StartCoroutine (SearchFilterRoutine (""));
             SetMusicItemsActive (true);
         }
     }
@@ -80,9 +80,9 @@ public partial class MenuMus : MonoBehaviour {
                 // nonzero and differs, so a missing entry (0) never overwrites the ErrorLogger
                 // copy.
                 int temSelbt = SaveData.GetInt(ResourceLoader.GetCachedString(17664) + currentIndex + difficulty);
-                if(temSelbt != 0 && temSelbt != ErrorLogger.GetIntTh(ResourceLoader.GetCachedString(17664) + currentIndex + difficulty)){
-                    ErrorLogger.SetIntTh(ResourceLoader.GetCachedString(17664) + currentIndex + difficulty, temSelbt);
-                    ErrorLogger.SaveTh();
+                if(temSelbt != 0 && temSelbt != ErrorLogger.GetInt(ResourceLoader.GetCachedString(17664) + currentIndex + difficulty)){
+                    ErrorLogger.SetInt(ResourceLoader.GetCachedString(17664) + currentIndex + difficulty, temSelbt);
+                    ErrorLogger.Save();
                 }
                 
                 // Column 7 holds the row's kind. Only the listed values act; any other value
@@ -341,10 +341,10 @@ public partial class MenuMus : MonoBehaviour {
                     GameObject.Find (ResourceLoader.GetCachedString(25407)).GetComponent<Text>().text = ResourceLoader.GetCachedString(25168);
                 }
             }
-            // An x scale of 0 hides this object while keeping its layout, and bxMus is shown at
+            // An x scale of 0 hides this object while keeping its layout, and musPanel is shown at
             // full scale.
             GameObject.Find (ResourceLoader.GetCachedString(25131)).transform.localScale =  new Vector3(0, 1, 1);      
-            bxMus.transform.localScale =  new Vector3(1, 1, 1);
+            musPanel.transform.localScale =  new Vector3(1, 1, 1);
             GameObject.Find (ResourceLoader.GetCachedString(25120)).GetComponent<Animator>().Play("pauseEsc");
             GameObject.Find (ResourceLoader.GetCachedString(23794)).GetComponent<Animator>().Play("sairShow");
             GameObject.Find (ResourceLoader.GetCachedString(24079)).GetComponent<Button>().interactable = true;
@@ -404,13 +404,13 @@ public partial class MenuMus : MonoBehaviour {
                 else{
                     permissionState = 1;
                     SaveData.SetInt(ResourceLoader.GetCachedString(23995), permissionState); 
-                    StartCoroutine(SearchRoutine(""));
+                    StartCoroutine(SearchFilterRoutine(""));
                 }
             }
             else{
                 permissionState = 2;
                 SaveData.SetInt(ResourceLoader.GetCachedString(23995), permissionState); 
-                StartCoroutine(SearchRoutine(""));
+                StartCoroutine(SearchFilterRoutine(""));
             }
         }
     }
@@ -433,7 +433,7 @@ public partial class MenuMus : MonoBehaviour {
             GameObject.Find(ResourceLoader.GetCachedString(23855)).GetComponent<Toggle>().isOn = false;
         }
         SaveData.SetInt(ResourceLoader.GetCachedString(23995), permissionState); 
-        StartCoroutine(SearchRoutine(""));
+        StartCoroutine(SearchFilterRoutine(""));
     }
     void ShowExitPrompt(){
         string msg = ResourceLoader.GetCachedString(25144);
@@ -450,7 +450,7 @@ public partial class MenuMus : MonoBehaviour {
         }else{
             GameObject.Find (ResourceLoader.GetCachedString(25407)).GetComponent<Text>().text = ResourceLoader.GetCachedString(25168);
         }
-        bxMus.transform.localScale =  new Vector3(1, 1, 1);
+        musPanel.transform.localScale =  new Vector3(1, 1, 1);
         GameObject.Find (ResourceLoader.GetCachedString(25120)).GetComponent<Animator>().Play("pauseEsc");
         GameObject.Find (ResourceLoader.GetCachedString(23794)).GetComponent<Animator>().Play("sairShow");
         GameObject.Find (ResourceLoader.GetCachedString(24079)).GetComponent<Button>().interactable = true;
@@ -469,7 +469,7 @@ public partial class MenuMus : MonoBehaviour {
                 filterMode = 2;
             }
             SaveData.SetInt(ResourceLoader.GetCachedString(22845), filterMode); 
-            StartCoroutine(SearchRoutine(""));
+            StartCoroutine(SearchFilterRoutine(""));
         }
     }
     /// <summary>
@@ -520,16 +520,10 @@ public partial class MenuMus : MonoBehaviour {
     /// The routine is returned, not started. The caller has to pass it to StartCoroutine.
     /// </summary>
     IEnumerator RunStartRoutine(bool tfu){
-        ConfigHideRoutine routine = new ConfigHideRoutine();
-        routine.Started = tfu;
-        routine.Owner = this;
-        return routine;
+        return ConfigHideRoutine(tfu);
     }
     IEnumerator RunRefreshRoutine(bool tfu){
-        AvisoHideRoutine routine = new AvisoHideRoutine();
-        routine.muted = tfu;
-        routine.owner = this;
-        return routine;
+        return AvisoHideRoutine(tfu);
     }
     /// <summary>
     /// Near the top of the list (y at or above 0.97) the header plays its top animation. Lower down
@@ -566,6 +560,34 @@ public partial class MenuMus : MonoBehaviour {
                     isAutoPlay = true;
                 }
             }
+        }
+    }
+
+    // The taps on a song row's buttons, each bound to its row.
+    class ItemClickHandler {
+        internal int Index;
+        internal MenuMus Owner;
+
+        internal void RunItemAction() {
+            Owner.SelectMusicOption(Index, false);
+        }
+    }
+
+    class ItemAltClickHandler {
+        internal int Index;
+        internal MenuMus Owner;
+
+        internal void RunCategoryAction() {
+            Owner.ToggleOptionPanel(Index, false);
+        }
+    }
+
+    class ItemInfoClickHandler {
+        internal int Index;
+        internal MenuMus Owner;
+
+        internal void RunRemoveAction() {
+            Owner.ShowDurationForTrack(Index);
         }
     }
 }

@@ -15,9 +15,9 @@ public partial class MenuMus : MonoBehaviour
 		// loads song data instead. Any other mode does nothing.
 		if (mode == 1 || mode == 4)
 		{
-			// The file name goes through SaveData.cvt before the path is built; DeleteCachedSong
+			// The file name goes through SaveData.HashKey before the path is built; DeleteCachedSong
 			// builds the same path, so both must keep this form.
-			fileName = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songIndex);
+			fileName = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songIndex);
 			if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileName + ResourceLoader.GetCachedString(16449)))
 			{
 				StartCoroutine(DownloadSongRoutine(songIndex, mode));
@@ -29,7 +29,7 @@ public partial class MenuMus : MonoBehaviour
 		}
 		else if (mode == 2)
 		{
-			fileName = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songIndex + ResourceLoader.GetCachedString(17668));
+			fileName = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songIndex + ResourceLoader.GetCachedString(17668));
 			if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileName + ResourceLoader.GetCachedString(16449)))
 			{
 				StartCoroutine(DownloadSongRoutine(songIndex, mode));
@@ -43,34 +43,22 @@ public partial class MenuMus : MonoBehaviour
 
 	private IEnumerator IdleRoutine()
 	{
-		ButtonEnableRoutine routine = new ButtonEnableRoutine();
-		routine.owner = this;
-		return routine;
+		return ButtonEnableRoutine();
 	}
 
 	private IEnumerator DownloadStateRoutine(int mode)
 	{
-		DownloadStateRoutine2 routine = new DownloadStateRoutine2();
-		routine.mode = mode;
-		routine.owner = this;
-		return routine;
+		return DownloadStateRoutine2(mode);
 	}
 
 	private IEnumerator DelayedCloseRoutine(bool skipReset)
 	{
-		DelayedCloseRoutine2 routine = new DelayedCloseRoutine2();
-		routine.skipReset = skipReset;
-		routine.owner = this;
-		return routine;
+		return DelayedCloseRoutine2(skipReset);
 	}
 
 	private IEnumerator DownloadSongRoutine(int itemId, int category)
 	{
-		DownloadAssetsRoutine routine = new DownloadAssetsRoutine();
-		routine.category = category;
-		routine.itemId = itemId;
-		routine.owner = this;
-		return routine;
+		return DownloadAssetsRoutine(category, itemId);
 	}
 
 	private void SetStatusText(int state)
@@ -107,13 +95,13 @@ public partial class MenuMus : MonoBehaviour
 	{
 		// These settings are written before any file check, so they change even when the method
 		// returns early without opening the rank panel.
-		SaveData.cvm(ResourceLoader.GetCachedString(20179), int.Parse(musicList.GetCell(currentIndex, 5), numberFormat));
-		SaveData.cvm(ResourceLoader.GetCachedString(17520), int.Parse(musicList.GetCell(currentIndex, 7), numberFormat));
-		SaveData.cvm(ResourceLoader.GetCachedString(19975), int.Parse(musicList.GetCell(currentIndex, 6), numberFormat));
+		SaveData.SetInt(ResourceLoader.GetCachedString(20179), int.Parse(musicList.GetCell(currentIndex, 5), numberFormat));
+		SaveData.SetInt(ResourceLoader.GetCachedString(17520), int.Parse(musicList.GetCell(currentIndex, 7), numberFormat));
+		SaveData.SetInt(ResourceLoader.GetCachedString(19975), int.Parse(musicList.GetCell(currentIndex, 6), numberFormat));
 		// Resets both float settings to 0 so values from a previously chosen song never carry
 		// over; they are set again only when a rank file is read below.
-		SaveData.cvo(ResourceLoader.GetCachedString(19985), 0f);
-		SaveData.cvo(ResourceLoader.GetCachedString(23677), 0f);
+		SaveData.SetFloat(ResourceLoader.GetCachedString(19985), 0f);
+		SaveData.SetFloat(ResourceLoader.GetCachedString(23677), 0f);
 		PlayerPrefs.SetString(ResourceLoader.GetCachedString(26430), musicList.GetCell(currentIndex, 4));
 		// Everything past this point applies only to entries whose column 7 equals this one value;
 		// other entries keep just the settings written above.
@@ -164,7 +152,7 @@ public partial class MenuMus : MonoBehaviour
 					// Marks the online path; SaveSettings checks this flag to store 3 in place of
 					// column 7 and to save columns 9 to 16.
 					isMpReady = true;
-					SaveData.cvm(ResourceLoader.GetCachedString(17520), 3);
+					SaveData.SetInt(ResourceLoader.GetCachedString(17520), 3);
 					ShowRankPanel();
 				}
 			}
@@ -209,7 +197,7 @@ public partial class MenuMus : MonoBehaviour
 		}
 		// The preview file is checked by the song number from column 5, not by currentIndex; if it
 		// is missing it is downloaded in mode 2 and nothing else is loaded now.
-		string previewName = SaveData.cvt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(currentIndex, 5) + ResourceLoader.GetCachedString(17668));
+		string previewName = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + musicList.GetCell(currentIndex, 5) + ResourceLoader.GetCachedString(17668));
 		if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + previewName + ResourceLoader.GetCachedString(16449)))
 		{
 			StartCoroutine(DownloadSongRoutine(int.Parse(musicList.GetCell(currentIndex, 5), numberFormat), 2));
@@ -236,9 +224,9 @@ public partial class MenuMus : MonoBehaviour
 			{
 				chartName = chartName.Replace(ResourceLoader.GetCachedString(25917), ResourceLoader.GetCachedString(25919));
 			}
-			SaveData.cvk(ResourceLoader.GetCachedString(25907), cacheDirPath + ResourceLoader.GetCachedString(19201) + chartName);
-			SaveData.cvk(ResourceLoader.GetCachedString(25867), chartName);
-			SaveData.cvk(ResourceLoader.GetCachedString(25863), cacheDirPath);
+			SaveData.SetString(ResourceLoader.GetCachedString(25907), cacheDirPath + ResourceLoader.GetCachedString(19201) + chartName);
+			SaveData.SetString(ResourceLoader.GetCachedString(25867), chartName);
+			SaveData.SetString(ResourceLoader.GetCachedString(25863), cacheDirPath);
 			clFade.ati(ResourceLoader.GetCachedString(17808));
 			return;
 		}
@@ -275,21 +263,15 @@ public partial class MenuMus : MonoBehaviour
 		{
 			chartName = savedName;
 		}
-		SaveData.cvk(ResourceLoader.GetCachedString(25907), cacheDirPath + ResourceLoader.GetCachedString(19201) + chartName);
-		SaveData.cvo(ResourceLoader.GetCachedString(19985), firstValue);
-		SaveData.cvo(ResourceLoader.GetCachedString(23677), secondValue);
+		SaveData.SetString(ResourceLoader.GetCachedString(25907), cacheDirPath + ResourceLoader.GetCachedString(19201) + chartName);
+		SaveData.SetFloat(ResourceLoader.GetCachedString(19985), firstValue);
+		SaveData.SetFloat(ResourceLoader.GetCachedString(23677), secondValue);
 		ShowRankPanel();
 	}
 
 	private IEnumerator ShowMessageRoutine(string url, string fileName, bool useAltSource = false, string folderName = "")
 	{
-		ImageLoadRoutine routine = new ImageLoadRoutine();
-		routine.folderName = folderName;
-		routine.fileName = fileName;
-		routine.useAltSource = useAltSource;
-		routine.url = url;
-		routine.owner = this;
-		return routine;
+		return ImageLoadRoutine(folderName, fileName, useAltSource, url);
 	}
 
 	private void PlayCloseSound()
@@ -310,11 +292,11 @@ public partial class MenuMus : MonoBehaviour
 		{
 			// The 5 stars and the counter are added before the ad is shown and do not depend on
 			// the ad result. Example: 3 stars becomes 8.
-			int num = (SaveData.cvn(ResourceLoader.GetCachedString(16802)));
-			int num2 = (SaveData.cvn(ResourceLoader.GetCachedString(16824)));
-			SaveData.cvm(ResourceLoader.GetCachedString(16802), num + 5);
-			SaveData.cvm(ResourceLoader.GetCachedString(16824), num2 + 1);
-			GameObject.Find(ResourceLoader.GetCachedString(16816)).GetComponent<Text>().text = (string.Empty + SaveData.cvn(ResourceLoader.GetCachedString(16802)));
+			int num = (SaveData.GetInt(ResourceLoader.GetCachedString(16802)));
+			int num2 = (SaveData.GetInt(ResourceLoader.GetCachedString(16824)));
+			SaveData.SetInt(ResourceLoader.GetCachedString(16802), num + 5);
+			SaveData.SetInt(ResourceLoader.GetCachedString(16824), num2 + 1);
+			GameObject.Find(ResourceLoader.GetCachedString(16816)).GetComponent<Text>().text = (string.Empty + SaveData.GetInt(ResourceLoader.GetCachedString(16802)));
 			adPending = (false);
 			adRewarded = (false);
 			adController.ShowAd(new AdController.AdCompletionCallback(OnAdResult), ResourceLoader.GetCachedString(16802));
@@ -435,7 +417,7 @@ public partial class MenuMus : MonoBehaviour
 			}
 			rankContainer.SetActive(false);
 			string text3 = (musicList.GetCell(currentIndex, 5));
-			ErrorLogger.cuq(ResourceLoader.GetCachedString(17664) + text3 + difficulty);
+			ErrorLogger.GetInt(ResourceLoader.GetCachedString(17664) + text3 + difficulty);
 			GameObject.Find(ResourceLoader.GetCachedString(24470)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(21451));
 			GameObject.Find(ResourceLoader.GetCachedString(24162)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(19871));
 			rankPainelGO.transform.localScale = (new Vector3(1f, 1f, 1f));
@@ -452,11 +434,7 @@ public partial class MenuMus : MonoBehaviour
 
 	private IEnumerator SceneChangeRoutine(string assetName, bool isDone, bool showRank)
 	{
-		IdleEnumerator routine = new IdleEnumerator();
-		routine.AssetName = assetName;
-		routine.IsDone = isDone;
-		routine.Owner = this;
-		return routine;
+		return loadRank(assetName, isDone);
 	}
 
 	private IEnumerator SendScoreRoutine(string photoId, string cachePrefix, int rankIndex, string rankGroup, bool isCurrentPlayer)
@@ -499,26 +477,26 @@ public partial class MenuMus : MonoBehaviour
 		{
 			PlayerPrefs.SetFloat(ResourceLoader.GetCachedString(22722), scrollRect.verticalNormalizedPosition);
 		}
-		SaveData.cvm(ResourceLoader.GetCachedString(20179), int.Parse(musicList.GetCell(currentIndex, 5), (IFormatProvider)numberFormat));
+		SaveData.SetInt(ResourceLoader.GetCachedString(20179), int.Parse(musicList.GetCell(currentIndex, 5), (IFormatProvider)numberFormat));
 		// When isMpReady is set, column 7 is ignored and the song settings from columns 9 to 16
 		// are stored; each must parse with numberFormat or a FormatException is thrown.
 		if (!isMpReady)
 		{
-			SaveData.cvm(ResourceLoader.GetCachedString(17520), int.Parse(musicList.GetCell(currentIndex, 7), (IFormatProvider)numberFormat));
+			SaveData.SetInt(ResourceLoader.GetCachedString(17520), int.Parse(musicList.GetCell(currentIndex, 7), (IFormatProvider)numberFormat));
 		}
 		else
 		{
-			SaveData.cvm(ResourceLoader.GetCachedString(17520), 3);
-			SaveData.cvk(ResourceLoader.GetCachedString(25682), musicList.GetCell(currentIndex, 9));
-			SaveData.cvo(ResourceLoader.GetCachedString(25644), float.Parse(musicList.GetCell(currentIndex, 10), (IFormatProvider)numberFormat));
-			SaveData.cvm(ResourceLoader.GetCachedString(25657), int.Parse(musicList.GetCell(currentIndex, 11), (IFormatProvider)numberFormat));
-			SaveData.cvo(ResourceLoader.GetCachedString(25651), float.Parse(musicList.GetCell(currentIndex, 12), (IFormatProvider)numberFormat));
-			SaveData.cvk(ResourceLoader.GetCachedString(25613), musicList.GetCell(currentIndex, 13));
-			SaveData.cvo(ResourceLoader.GetCachedString(25606), float.Parse(musicList.GetCell(currentIndex, 14), (IFormatProvider)numberFormat));
-			SaveData.cvm(ResourceLoader.GetCachedString(25618), int.Parse(musicList.GetCell(currentIndex, 15), (IFormatProvider)numberFormat));
-			SaveData.cvo(ResourceLoader.GetCachedString(25839), float.Parse(musicList.GetCell(currentIndex, 16), (IFormatProvider)numberFormat));
+			SaveData.SetInt(ResourceLoader.GetCachedString(17520), 3);
+			SaveData.SetString(ResourceLoader.GetCachedString(25682), musicList.GetCell(currentIndex, 9));
+			SaveData.SetFloat(ResourceLoader.GetCachedString(25644), float.Parse(musicList.GetCell(currentIndex, 10), (IFormatProvider)numberFormat));
+			SaveData.SetInt(ResourceLoader.GetCachedString(25657), int.Parse(musicList.GetCell(currentIndex, 11), (IFormatProvider)numberFormat));
+			SaveData.SetFloat(ResourceLoader.GetCachedString(25651), float.Parse(musicList.GetCell(currentIndex, 12), (IFormatProvider)numberFormat));
+			SaveData.SetString(ResourceLoader.GetCachedString(25613), musicList.GetCell(currentIndex, 13));
+			SaveData.SetFloat(ResourceLoader.GetCachedString(25606), float.Parse(musicList.GetCell(currentIndex, 14), (IFormatProvider)numberFormat));
+			SaveData.SetInt(ResourceLoader.GetCachedString(25618), int.Parse(musicList.GetCell(currentIndex, 15), (IFormatProvider)numberFormat));
+			SaveData.SetFloat(ResourceLoader.GetCachedString(25839), float.Parse(musicList.GetCell(currentIndex, 16), (IFormatProvider)numberFormat));
 		}
-		SaveData.cvm(ResourceLoader.GetCachedString(19975), int.Parse(musicList.GetCell(currentIndex, 6), (IFormatProvider)numberFormat));
+		SaveData.SetInt(ResourceLoader.GetCachedString(19975), int.Parse(musicList.GetCell(currentIndex, 6), (IFormatProvider)numberFormat));
 		PlayerPrefs.SetString(ResourceLoader.GetCachedString(26430), musicList.GetCell(currentIndex, 4));
 		isRankLoaded = (true);
 		clFade.ati(ResourceLoader.GetCachedString(17751));
@@ -572,18 +550,18 @@ public partial class MenuMus : MonoBehaviour
 		{
 			return;
 		}
-		int num = (SaveData.cvn(ResourceLoader.GetCachedString(16802)));
-		int num2 = (SaveData.cvn(ResourceLoader.GetCachedString(16824)));
+		int num = (SaveData.GetInt(ResourceLoader.GetCachedString(16802)));
+		int num2 = (SaveData.GetInt(ResourceLoader.GetCachedString(16824)));
 		// Ten or more stars: 10 are spent and the song starts at once. Example: 14 stars leaves 4
 		// and adds 1 to the second counter.
 		if (num > 9)
 		{
 			adWatchedFlag = (1);
-			SaveData.cvk(ResourceLoader.GetCachedString(25848), DateTime.UtcNow.ToString());
-			SaveData.cvm(ResourceLoader.GetCachedString(20364), adWatchedFlag);
-			SaveData.cvm(ResourceLoader.GetCachedString(16802), num - 10);
-			SaveData.cvm(ResourceLoader.GetCachedString(16824), num2 + 1);
-			GameObject.Find(ResourceLoader.GetCachedString(16816)).GetComponent<Text>().text = (string.Empty + SaveData.cvn(ResourceLoader.GetCachedString(16802)));
+			SaveData.SetString(ResourceLoader.GetCachedString(25848), DateTime.UtcNow.ToString());
+			SaveData.SetInt(ResourceLoader.GetCachedString(20364), adWatchedFlag);
+			SaveData.SetInt(ResourceLoader.GetCachedString(16802), num - 10);
+			SaveData.SetInt(ResourceLoader.GetCachedString(16824), num2 + 1);
+			GameObject.Find(ResourceLoader.GetCachedString(16816)).GetComponent<Text>().text = (string.Empty + SaveData.GetInt(ResourceLoader.GetCachedString(16802)));
 			SaveSettings();
 			actionHandled = (true);
 		}
@@ -616,8 +594,8 @@ public partial class MenuMus : MonoBehaviour
 		// does not finish.
 		adPending = (true);
 		adWatchedFlag = (1);
-		SaveData.cvk(ResourceLoader.GetCachedString(25848), DateTime.UtcNow.ToString());
-		SaveData.cvm(ResourceLoader.GetCachedString(20364), adWatchedFlag);
+		SaveData.SetString(ResourceLoader.GetCachedString(25848), DateTime.UtcNow.ToString());
+		SaveData.SetInt(ResourceLoader.GetCachedString(20364), adWatchedFlag);
 		bannerObject.SetActive(false);
 		actionHandled = (true);
 		adController.ShowAd(new AdController.AdCompletionCallback(OnAdResult), ResourceLoader.GetCachedString(25845));
@@ -749,18 +727,18 @@ public partial class MenuMus : MonoBehaviour
 		// without the suffix is tried.
 		if (songIndex >= 1000)
 		{
-			text = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songIndex + ResourceLoader.GetCachedString(17668));
+			text = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songIndex + ResourceLoader.GetCachedString(17668));
 		}
 		else
 		{
-			text = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songIndex);
+			text = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songIndex);
 		}
 		if (FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449)))
 		{
 			FileUtil.DeleteFile(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449));
 			return;
 		}
-		text = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songIndex);
+		text = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songIndex);
 		if (FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449)))
 		{
 			FileUtil.DeleteFile(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449));

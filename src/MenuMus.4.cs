@@ -58,10 +58,10 @@ public partial class MenuMus : MonoBehaviour {
 		//faz o som
 		audioSrc.GetComponent<AudioSource>().Play();
 		
-		// Both stored values go through dg.cvn, so this method relies on that helper to turn
+		// Both stored values go through SaveData.GetInt, so this method relies on that helper to turn
 		// whatever is stored under each key into an int.
-		int moedas = dg.cvn(ResourceLoader.GetCachedString(16802));
-		int contador = dg.cvn(ResourceLoader.GetCachedString(16824));
+		int moedas = SaveData.GetInt(ResourceLoader.GetCachedString(16802));
+		int contador = SaveData.GetInt(ResourceLoader.GetCachedString(16824));
 		
 		// A claim costs 10 coins, so 10 is the smallest balance that passes. With 10 coins the
 		// balance drops to 0 and the counter goes up by 1. With 9 coins nothing is spent and the
@@ -71,14 +71,14 @@ public partial class MenuMus : MonoBehaviour {
 			// is the same pair of writes that ShowAdReward makes, so either reward path records
 			// the claim in the same way.
 			adCooldownSeconds = 1;
-			dg.cvk(ResourceLoader.GetCachedString(25773), DateTime.UtcNow.ToString());
-			dg.cvm(ResourceLoader.GetCachedString(25766), adCooldownSeconds);
-			dg.cvm(ResourceLoader.GetCachedString(16802), moedas - 10);
-			dg.cvm(ResourceLoader.GetCachedString(16824), contador + 1);
+			SaveData.SetString(ResourceLoader.GetCachedString(25773), DateTime.UtcNow.ToString());
+			SaveData.SetInt(ResourceLoader.GetCachedString(25766), adCooldownSeconds);
+			SaveData.SetInt(ResourceLoader.GetCachedString(16802), moedas - 10);
+			SaveData.SetInt(ResourceLoader.GetCachedString(16824), contador + 1);
 			
 			// The coin label is filled by reading the stored value back, not from moedas - 10, so
 			// it shows what was actually saved.
-			GameObject.Find(ResourceLoader.GetCachedString(16816)).GetComponent<UnityEngine.UI.Text>().text = "" + dg.cvn(ResourceLoader.GetCachedString(16802));
+			GameObject.Find(ResourceLoader.GetCachedString(16816)).GetComponent<UnityEngine.UI.Text>().text = "" + SaveData.GetInt(ResourceLoader.GetCachedString(16802));
 			
 			StartCoroutine(RefreshRoutine());
 			// The lock is set only on the paid branch. A failed claim leaves the menu unlocked, so
@@ -110,8 +110,8 @@ public partial class MenuMus : MonoBehaviour {
 		// they stay written, and it is left to OnAdResult to handle the result.
 		adRewarded = true;
 		adCooldownSeconds = 1;
-		dg.cvk(ResourceLoader.GetCachedString(25773), DateTime.UtcNow.ToString());
-		dg.cvm(ResourceLoader.GetCachedString(25766), adCooldownSeconds);
+		SaveData.SetString(ResourceLoader.GetCachedString(25773), DateTime.UtcNow.ToString());
+		SaveData.SetInt(ResourceLoader.GetCachedString(25766), adCooldownSeconds);
 		
 		// The ad panel is hidden and the menu is locked before the ad opens, so the panel cannot
 		// be tapped again while the ad is on screen.
@@ -142,7 +142,7 @@ public partial class MenuMus : MonoBehaviour {
 		//salva qual tela vai entrar
 		string camposNome = ResourceLoader.GetCachedString(17507);
 		
-		dg.cvk(camposNome, valores);
+		SaveData.SetString(camposNome, valores);
 		isRankLoaded = true;
 		
 		//controla troca de tela
@@ -151,12 +151,6 @@ public partial class MenuMus : MonoBehaviour {
 	
 	private IEnumerator RefreshRoutine(){
 		EmptyEnumerator rotina = new EmptyEnumerator();
-		rotina.owner = this;
-		return rotina;
-	}
-	
-	private IEnumerator ReloadRoutine(){
-		ReloadIterator rotina = new ReloadIterator();
 		rotina.owner = this;
 		return rotina;
 	}
@@ -187,7 +181,7 @@ public partial class MenuMus : MonoBehaviour {
 			gameObject.AddComponent<Aviso>();
 		}
 		
-		gameObject.GetComponent<Aviso>().aos(mensagem);
+		gameObject.GetComponent<Aviso>().ShowNotice(mensagem);
 	}
 	
 	/// <summary>
@@ -483,11 +477,5 @@ public partial class MenuMus : MonoBehaviour {
 	private void StartRoutineTwo(){
 		StartCoroutine(RunRefreshRoutine(false));
 	}
-	
-	private sealed partial class RoutineState : IEnumerator, IDisposable, IEnumerator<object> {
-		internal MenuMus Owner;
-		internal object CurrentValue;
-		internal bool Disposed;
-		internal int State;
-	}
+
 }//fim class MenusCena

@@ -15,9 +15,9 @@ public partial class MenuMus : MonoBehaviour
 			yield return null;
 		}
 
-		nextTrackIndex = SaveData.cvn(ResourceLoader.GetCachedString(19454));
-		permissionState = SaveData.cvn(ResourceLoader.GetCachedString(23995));
-		filterMode = SaveData.cvn(ResourceLoader.GetCachedString(22845));
+		nextTrackIndex = SaveData.GetInt(ResourceLoader.GetCachedString(19454));
+		permissionState = SaveData.GetInt(ResourceLoader.GetCachedString(23995));
+		filterMode = SaveData.GetInt(ResourceLoader.GetCachedString(22845));
 
 		// Without the cache, a permission that was already decided is forced to 2 (denied),
 		// whatever was saved.
@@ -45,11 +45,11 @@ public partial class MenuMus : MonoBehaviour
 		if (nextTrackIndex < 10)
 		{
 			adWatchedFlag = 1;
-			SaveData.cvk(ResourceLoader.GetCachedString(25848), DateTime.UtcNow.ToString());
+			SaveData.SetString(ResourceLoader.GetCachedString(25848), DateTime.UtcNow.ToString());
 		}
 		else
 		{
-			rankName = SaveData.cvl(ResourceLoader.GetCachedString(25848));
+			rankName = SaveData.GetString(ResourceLoader.GetCachedString(25848));
 			if (rankName != string.Empty)
 			{
 				// If parsing fails, rankTimestamp becomes DateTime.MinValue, so the elapsed hours
@@ -66,27 +66,27 @@ public partial class MenuMus : MonoBehaviour
 				}
 				else
 				{
-					SaveData.cvk(ResourceLoader.GetCachedString(25848), ResourceLoader.GetCachedString(30571));
+					SaveData.SetString(ResourceLoader.GetCachedString(25848), ResourceLoader.GetCachedString(30571));
 					adWatchedFlag = 0;
 				}
 			}
 			else
 			{
 				adWatchedFlag = 1;
-				SaveData.cvk(ResourceLoader.GetCachedString(25848), DateTime.UtcNow.ToString());
+				SaveData.SetString(ResourceLoader.GetCachedString(25848), DateTime.UtcNow.ToString());
 			}
 		}
-		SaveData.cvm(ResourceLoader.GetCachedString(20364), adWatchedFlag);
+		SaveData.SetInt(ResourceLoader.GetCachedString(20364), adWatchedFlag);
 
 		// Same 24-hour rule as the block above, applied to the second saved timestamp.
 		if (nextTrackIndex < 10)
 		{
 			adCooldownSeconds = 1;
-			SaveData.cvk(ResourceLoader.GetCachedString(25773), DateTime.UtcNow.ToString());
+			SaveData.SetString(ResourceLoader.GetCachedString(25773), DateTime.UtcNow.ToString());
 		}
 		else
 		{
-			adUnitId = SaveData.cvl(ResourceLoader.GetCachedString(25773));
+			adUnitId = SaveData.GetString(ResourceLoader.GetCachedString(25773));
 			if (adUnitId != string.Empty)
 			{
 				DateTime.TryParse(adUnitId, out adLastShown);
@@ -101,17 +101,17 @@ public partial class MenuMus : MonoBehaviour
 				}
 				else
 				{
-					SaveData.cvk(ResourceLoader.GetCachedString(25773), ResourceLoader.GetCachedString(30571));
+					SaveData.SetString(ResourceLoader.GetCachedString(25773), ResourceLoader.GetCachedString(30571));
 					adCooldownSeconds = 0;
 				}
 			}
 			else
 			{
 				adCooldownSeconds = 1;
-				SaveData.cvk(ResourceLoader.GetCachedString(25773), DateTime.UtcNow.ToString());
+				SaveData.SetString(ResourceLoader.GetCachedString(25773), DateTime.UtcNow.ToString());
 			}
 		}
-		SaveData.cvm(ResourceLoader.GetCachedString(25766), adCooldownSeconds);
+		SaveData.SetInt(ResourceLoader.GetCachedString(25766), adCooldownSeconds);
 
 		// The permission is decided only once, after passing 7, and it is stored so later launches
 		// keep it.
@@ -125,7 +125,7 @@ public partial class MenuMus : MonoBehaviour
 			{
 				permissionState = 2;
 			}
-			SaveData.cvm(ResourceLoader.GetCachedString(23995), permissionState);
+			SaveData.SetInt(ResourceLoader.GetCachedString(23995), permissionState);
 		}
 
 		if (nextTrackIndex < 13)
@@ -140,7 +140,7 @@ public partial class MenuMus : MonoBehaviour
 			GameObject.Find(ResourceLoader.GetCachedString(23855)).GetComponent<Toggle>().isOn = false;
 		}
 
-		if (SaveData.cvn(ResourceLoader.GetCachedString(22845)) != 1)
+		if (SaveData.GetInt(ResourceLoader.GetCachedString(22845)) != 1)
 		{
 			GameObject.Find(ResourceLoader.GetCachedString(23867)).GetComponent<Toggle>().isOn = false;
 		}
@@ -149,7 +149,7 @@ public partial class MenuMus : MonoBehaviour
 			GameObject.Find(ResourceLoader.GetCachedString(23867)).GetComponent<Toggle>().isOn = true;
 		}
 
-		if (SaveData.cvn(ResourceLoader.GetCachedString(18499)) != 1)
+		if (SaveData.GetInt(ResourceLoader.GetCachedString(18499)) != 1)
 		{
 			GameObject.Find(ResourceLoader.GetCachedString(23860)).GetComponent<Toggle>().isOn = true;
 		}
@@ -158,7 +158,7 @@ public partial class MenuMus : MonoBehaviour
 			GameObject.Find(ResourceLoader.GetCachedString(23860)).GetComponent<Toggle>().isOn = false;
 		}
 
-		if (SaveData.cvn(ResourceLoader.GetCachedString(18546)) != 1)
+		if (SaveData.GetInt(ResourceLoader.GetCachedString(18546)) != 1)
 		{
 			GameObject.Find(ResourceLoader.GetCachedString(23813)).GetComponent<Toggle>().isOn = false;
 		}
@@ -167,7 +167,7 @@ public partial class MenuMus : MonoBehaviour
 			GameObject.Find(ResourceLoader.GetCachedString(23813)).GetComponent<Toggle>().isOn = true;
 		}
 
-		if (SaveData.cvn(ResourceLoader.GetCachedString(18527)) != 1)
+		if (SaveData.GetInt(ResourceLoader.GetCachedString(18527)) != 1)
 		{
 			GameObject.Find(ResourceLoader.GetCachedString(23831)).GetComponent<Toggle>().isOn = true;
 		}
@@ -176,7 +176,7 @@ public partial class MenuMus : MonoBehaviour
 			GameObject.Find(ResourceLoader.GetCachedString(23831)).GetComponent<Toggle>().isOn = false;
 		}
 
-		if (SaveData.cvn(ResourceLoader.GetCachedString(18487)) != 1)
+		if (SaveData.GetInt(ResourceLoader.GetCachedString(18487)) != 1)
 		{
 			GameObject.Find(ResourceLoader.GetCachedString(24039)).GetComponent<Toggle>().isOn = false;
 		}
@@ -214,9 +214,9 @@ public partial class MenuMus : MonoBehaviour
 
 		StartCoroutine(MusicRoutine(false, true));
 
-		if (SaveData.cvn(ResourceLoader.GetCachedString(16802)) > 0)
+		if (SaveData.GetInt(ResourceLoader.GetCachedString(16802)) > 0)
 		{
-			GameObject.Find(ResourceLoader.GetCachedString(16816)).GetComponent<Text>().text = string.Empty + SaveData.cvn(ResourceLoader.GetCachedString(16802));
+			GameObject.Find(ResourceLoader.GetCachedString(16816)).GetComponent<Text>().text = string.Empty + SaveData.GetInt(ResourceLoader.GetCachedString(16802));
 		}
 
 		cachedUserId = Application.internetReachability.ToString();
@@ -372,10 +372,10 @@ public partial class MenuMus : MonoBehaviour
 				// is read back from ErrorLogger.
 				if (userToken == string.Empty || userToken != userSecret)
 				{
-					int plays = SaveData.cvn(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
+					int plays = SaveData.GetInt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
 					if (plays != 0)
 					{
-						ErrorLogger.cuk(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty, plays);
+						ErrorLogger.SetInt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty, plays);
 					}
 
 					// itemIndex + 1 == itemCount marks the last row, so this runs once per pass.
@@ -383,21 +383,21 @@ public partial class MenuMus : MonoBehaviour
 					{
 						if (userToken != string.Empty)
 						{
-							ErrorLogger.cuj(ResourceLoader.GetCachedString(21440) + difficulty, userToken);
+							ErrorLogger.SetString(ResourceLoader.GetCachedString(21440) + difficulty, userToken);
 						}
 						else
 						{
-							SaveData.cvk(ResourceLoader.GetCachedString(21440) + difficulty, ResourceLoader.GetCachedString(19206));
-							ErrorLogger.cuj(ResourceLoader.GetCachedString(21440) + difficulty, ResourceLoader.GetCachedString(19206));
+							SaveData.SetString(ResourceLoader.GetCachedString(21440) + difficulty, ResourceLoader.GetCachedString(19206));
+							ErrorLogger.SetString(ResourceLoader.GetCachedString(21440) + difficulty, ResourceLoader.GetCachedString(19206));
 						}
-						ErrorLogger.cvc();
+						ErrorLogger.Save();
 					}
 
 					item.transform.Find(ResourceLoader.GetCachedString(30555)).GetComponent<Text>().text = string.Empty + plays;
 				}
 				else
 				{
-					item.transform.Find(ResourceLoader.GetCachedString(30555)).GetComponent<Text>().text = string.Empty + ErrorLogger.cuq(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
+					item.transform.Find(ResourceLoader.GetCachedString(30555)).GetComponent<Text>().text = string.Empty + ErrorLogger.GetInt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
 				}
 
 				bool skipItem = false;
@@ -426,7 +426,7 @@ public partial class MenuMus : MonoBehaviour
 					}
 					else
 					{
-						cachedFile = SaveData.cvt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + ResourceLoader.GetCachedString(30547));
+						cachedFile = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + ResourceLoader.GetCachedString(30547));
 						if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + cachedFile + ResourceLoader.GetCachedString(16449)))
 						{
 							skipItem = true;
@@ -442,28 +442,28 @@ public partial class MenuMus : MonoBehaviour
 			}
 			else if (userToken == string.Empty || userToken != userSecret)
 			{
-				int plays = SaveData.cvn(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
+				int plays = SaveData.GetInt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
 				if (plays != 0)
 				{
-					ErrorLogger.cuk(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty, plays);
+					ErrorLogger.SetInt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty, plays);
 				}
 
 				if (itemIndex + 1 == itemCount)
 				{
 					if (userToken != string.Empty)
 					{
-						ErrorLogger.cuj(ResourceLoader.GetCachedString(21440) + difficulty, userToken);
+						ErrorLogger.SetString(ResourceLoader.GetCachedString(21440) + difficulty, userToken);
 					}
 					else
 					{
-						SaveData.cvk(ResourceLoader.GetCachedString(21440) + difficulty, ResourceLoader.GetCachedString(19206));
-						ErrorLogger.cuj(ResourceLoader.GetCachedString(21440) + difficulty, ResourceLoader.GetCachedString(19206));
+						SaveData.SetString(ResourceLoader.GetCachedString(21440) + difficulty, ResourceLoader.GetCachedString(19206));
+						ErrorLogger.SetString(ResourceLoader.GetCachedString(21440) + difficulty, ResourceLoader.GetCachedString(19206));
 					}
-					ErrorLogger.cvc();
+					ErrorLogger.Save();
 				}
 			}
 
-			lastLoginBinary += ErrorLogger.cuq(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
+			lastLoginBinary += ErrorLogger.GetInt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + difficulty);
 
 			// Inserted entries are added in order. An entry goes in after the row whose index
 			// matches its position, and position -1 goes in at once. Each match moves on to the

@@ -30,7 +30,7 @@ public partial class MenuMus : MonoBehaviour
     {
         if (GetComponent<Aviso>() != null)
         {
-            GetComponent<Aviso>().aot();
+            GetComponent<Aviso>().HideNotice();
             if (!muted)
             {
                 audioSrc.GetComponent<AudioSource>().Play();
@@ -58,7 +58,7 @@ public partial class MenuMus : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets the download option toggle from mode and saves mode through SaveData.cvm. The layout
+    /// Sets the download option toggle from mode and saves mode through SaveData.SetInt. The layout
     /// components are turned on only while the list rebuilds and are turned off again after about
     /// 1.5 seconds.
     /// </summary>
@@ -86,7 +86,7 @@ public partial class MenuMus : MonoBehaviour
         headerGO.GetComponent<Animator>().Play(ResourceLoader.GetCachedString(19871));
         // fadeTimer is set against real time, so it ignores Time.timeScale.
         fadeTimer = Time.realtimeSinceStartup + 1.8f;
-        SaveData.cvm(ResourceLoader.GetCachedString(23995), mode);
+        SaveData.SetInt(ResourceLoader.GetCachedString(23995), mode);
         if (GameObject.Find(ResourceLoader.GetCachedString(30332)) != null)
         {
             GameObject.Find(ResourceLoader.GetCachedString(30332)).GetComponent<Animator>().Play("configSai");
@@ -136,7 +136,7 @@ public partial class MenuMus : MonoBehaviour
 
     /// <summary>
     /// Downloads a song's files one after another and writes each to persistentDataPath under a
-    /// name from SaveData.cvt. The bar's x scale marks progress. Categories 1 and 4 take four files
+    /// name from SaveData.HashKey. The bar's x scale marks progress. Categories 1 and 4 take four files
     /// and end in ShowRankPanel, and category 2 takes six and ends in LoadSongData. Any other
     /// category gets only the first three and reaches neither call.
     /// </summary>
@@ -215,7 +215,7 @@ public partial class MenuMus : MonoBehaviour
             SetStatusText(1);
             yield break;
         }
-        string hashOne = SaveData.cvt(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(17805));
+        string hashOne = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(17805));
         string pathOne = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashOne + ResourceLoader.GetCachedString(16449);
         FileUtil.WriteAllBytes(pathOne, requestOne.bytes);
         // Categories 1 and 4 keep the early steps small (0.05, 0.1, 0.15) because their fourth
@@ -244,7 +244,7 @@ public partial class MenuMus : MonoBehaviour
             SetStatusText(1);
             yield break;
         }
-        string hashTwo = SaveData.cvt(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(18946));
+        string hashTwo = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(18946));
         string pathTwo = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashTwo + ResourceLoader.GetCachedString(16449);
         FileUtil.WriteAllBytes(pathTwo, requestTwo.bytes);
         if (category == 1 || category == 4)
@@ -270,7 +270,7 @@ public partial class MenuMus : MonoBehaviour
             SetStatusText(1);
             yield break;
         }
-        string hashThree = SaveData.cvt(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(18944));
+        string hashThree = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(18944));
         string pathThree = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashThree + ResourceLoader.GetCachedString(16449);
         FileUtil.WriteAllBytes(pathThree, requestThree.bytes);
         if (category == 1 || category == 4)
@@ -311,7 +311,7 @@ public partial class MenuMus : MonoBehaviour
             }
             // The fourth file's name has no suffix after itemId, unlike the others, so its cached
             // path differs from theirs.
-            string hashFour = SaveData.cvt(ResourceLoader.GetCachedString(17664) + itemId);
+            string hashFour = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId);
             string pathFour = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashFour + ResourceLoader.GetCachedString(16449);
             FileUtil.WriteAllBytes(pathFour, requestFour.bytes);
             // Set before ShowRankPanel. DelayedCloseRoutine2 clears it again after its first wait.
@@ -334,7 +334,7 @@ public partial class MenuMus : MonoBehaviour
                 SetStatusText(1);
                 yield break;
             }
-            string hashFive = SaveData.cvt(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(29809));
+            string hashFive = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(29809));
             string pathFive = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashFive + ResourceLoader.GetCachedString(16449);
             FileUtil.WriteAllBytes(pathFive, requestFive.bytes);
             GameObject.Find(ResourceLoader.GetCachedString(25131)).transform.localScale = new Vector3(0.75f, 1, 1);
@@ -353,7 +353,7 @@ public partial class MenuMus : MonoBehaviour
                 SetStatusText(1);
                 yield break;
             }
-            string hashSix = SaveData.cvt(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(30547));
+            string hashSix = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(30547));
             string pathSix = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashSix + ResourceLoader.GetCachedString(16449);
             FileUtil.WriteAllBytes(pathSix, requestSix.bytes);
             GameObject.Find(ResourceLoader.GetCachedString(25131)).transform.localScale = new Vector3(0.9f, 1, 1);
@@ -372,7 +372,7 @@ public partial class MenuMus : MonoBehaviour
                 SetStatusText(1);
                 yield break;
             }
-            string hashSeven = SaveData.cvt(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(17668));
+            string hashSeven = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(17668));
             string pathSeven = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashSeven + ResourceLoader.GetCachedString(16449);
             FileUtil.WriteAllBytes(pathSeven, requestSeven.bytes);
             GameObject.Find(ResourceLoader.GetCachedString(25131)).transform.localScale = new Vector3(1, 1, 1);
@@ -387,7 +387,7 @@ public partial class MenuMus : MonoBehaviour
     /// </summary>
     IEnumerator ImageLoadRoutine(string folderName, string fileName, bool useAltSource, string targetName)
     {
-        string cacheName = SaveData.cvt(ResourceLoader.GetCachedString(29774) + folderName + fileName);
+        string cacheName = SaveData.HashKey(ResourceLoader.GetCachedString(29774) + folderName + fileName);
         string cachePath = Application.persistentDataPath + ResourceLoader.GetCachedString(16500) + cacheName + ResourceLoader.GetCachedString(16449);
         if (FileUtil.FileExists(cachePath))
         {

@@ -11,28 +11,6 @@ using Facebook.Unity;
 
 public partial class MenuMus : MonoBehaviour {
 
-    private sealed partial class IdleEnumerator : IEnumerator, System.IDisposable, IEnumerator<object> {
-        object IEnumerator<object>.Current {
-            get { return Current; }
-        }
-
-        object IEnumerator.Current {
-            get { return Current; }
-        }
-
-        /// <summary>
-        /// Dispose marks the enumerator as started and ended, so it cannot run again.
-        /// </summary>
-        public void Dispose() {
-            Started = true;
-            State = -1;
-        }
-
-        public void Reset() {
-            throw new System.NotSupportedException();
-        }
-    }
-
     private sealed class RankPhotoLoader : IEnumerator, System.IDisposable, IEnumerator<object> {
         internal string photoId;
         internal string imageSize;
@@ -750,6 +728,10 @@ public partial class MenuMus : MonoBehaviour {
         public void Dispose() {
             disposed = true;
             state = -1;
+        }
+
+        public void Reset() {
+            throw new System.NotSupportedException();
         }
     }
 }

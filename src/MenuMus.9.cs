@@ -17,7 +17,7 @@ public partial class MenuMus : MonoBehaviour {
         loginForm.AddField(ResourceLoader.GetCachedString(19397), campaignId);
         loginForm.AddField(ResourceLoader.GetCachedString(19384), localCount);
         loginForm.AddField(ResourceLoader.GetCachedString(19390), lastCount);
-        loginForm.AddField(ResourceLoader.GetCachedString(19344), SaveData.Md5Sum(string.Concat(new object[]{fbRewardCount, ResourceLoader.GetCachedString(19203), campaignId, ResourceLoader.GetCachedString(19203), localCount, ResourceLoader.GetCachedString(19203), lastCount})));
+        loginForm.AddField(ResourceLoader.GetCachedString(19344), SaveData.HashKey(string.Concat(new object[]{fbRewardCount, ResourceLoader.GetCachedString(19203), campaignId, ResourceLoader.GetCachedString(19203), localCount, ResourceLoader.GetCachedString(19203), lastCount})));
 
         WWW hs_post = new WWW(buildVersion + ResourceLoader.GetCachedString(32435), loginForm);
         yield return hs_post;

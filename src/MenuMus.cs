@@ -204,17 +204,17 @@ public partial class MenuMus : MonoBehaviour {
 		if (Application.platform != RuntimePlatform.WindowsEditor) {
 			AndroidUiFlags.Initialize (false);
 		}
-		difficulty = SaveData.cvl (ResourceLoader.GetCachedString (17712));
+		difficulty = SaveData.GetString (ResourceLoader.GetCachedString (17712));
 		// An empty saved value falls back to the default, so the keys built below never end with
 		// an empty suffix.
 		if (difficulty == string.Empty) {
 			difficulty = ResourceLoader.GetCachedString (17805);
 		}
-		userToken = SaveData.cvl (ResourceLoader.GetCachedString (21440) + difficulty);
-		userSecret = ErrorLogger.cuo (ResourceLoader.GetCachedString (21440) + difficulty);
-		autoLoadFlag = SaveData.cvl ("fbLogado");
-		fbRewardCount = SaveData.cvn (ResourceLoader.GetCachedString (19451));
-		campaignId = SaveData.cvl (ResourceLoader.GetCachedString (17537));
+		userToken = SaveData.GetString (ResourceLoader.GetCachedString (21440) + difficulty);
+		userSecret = ErrorLogger.GetString (ResourceLoader.GetCachedString (21440) + difficulty);
+		autoLoadFlag = SaveData.GetString ("fbLogado");
+		fbRewardCount = SaveData.GetInt (ResourceLoader.GetCachedString (19451));
+		campaignId = SaveData.GetString (ResourceLoader.GetCachedString (17537));
 		// The permission result is only written when no value has been stored yet. Later launches
 		// keep the first answer.
 		if (PlayerPrefs.GetString (ResourceLoader.GetCachedString (24573)) == string.Empty) {
@@ -360,7 +360,7 @@ public partial class MenuMus : MonoBehaviour {
 		if (GameObject.Find (ResourceLoader.GetCachedString (24029)) != null) {
 			deepLk = GameObject.Find (ResourceLoader.GetCachedString (24029)).GetComponent<UnityDeeplinks> ();
 		}
-		StartCoroutine (StartupRoutine ());
+		StartCoroutine (Init ());
 	}
 
 	void RefreshPlaylistLayout () {
@@ -435,7 +435,7 @@ public partial class MenuMus : MonoBehaviour {
 			// repeated on later launches.
 			if (nextTrackIndex > 6 && permissionState == 0) {
 				permissionState = 1;
-				SaveData.cvm (ResourceLoader.GetCachedString (23995), permissionState);
+				SaveData.SetInt (ResourceLoader.GetCachedString (23995), permissionState);
 			}
 		}
 	}
@@ -462,7 +462,7 @@ public partial class MenuMus : MonoBehaviour {
 				// start in view.
 				scrollRect.verticalNormalizedPosition = 1f;
 				GameObject.Find (ResourceLoader.GetCachedString (24410)).GetComponent<Image> ().sprite = buscaMusSpt [1];
-				StartCoroutine (SearchRoutine (keyboard.text));
+				StartCoroutine (SearchFilterRoutine (keyboard.text));
 				SetMusicItemsActive (false);
 			} else {
 				isSearchOpen = false;

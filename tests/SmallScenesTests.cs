@@ -18,7 +18,8 @@ public class SmallScenesTests
 
         Assert.Contains("scene: 17759\n", output);
         Assert.Contains("botao4/nomeBotao: nome4\n", output);
-        Assert.EndsWith("scene: 16658\n16658\n", output);
+        Assert.Contains("scene: 16658\n", output);
+        Assert.EndsWith("\n16658\n", output);
         Game.UseDataFolder(data);
         Assert.Equal("18946", SaveData.GetString(Valores.PalysPrefs.Dificuldade));
     }
@@ -58,7 +59,8 @@ public class SmallScenesTests
             scene: "AjustaAudio");
 
         Assert.Contains("12262/pressComp: Sincronismo\n183121753" + "12165\n", output);
-        Assert.EndsWith("scene: 16658\n16658\n", output);
+        Assert.Contains("scene: 16658\n", output);
+        Assert.EndsWith("\n16658\n", output);
         Game.UseDataFolder(data);
         Assert.Equal(3, SaveData.GetInt(ResourceLoader.GetCachedString(20336)));
     }

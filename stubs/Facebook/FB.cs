@@ -37,12 +37,16 @@ namespace Facebook.Unity
     {
     }
 
+    public interface IAppRequestResult : IResult
+    {
+    }
+
     public class AccessToken
     {
         public string UserId { get; internal set; }
     }
 
-    class Result : ILoginResult, IGraphResult
+    class Result : ILoginResult, IGraphResult, IAppRequestResult
     {
         public string Error { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; }
@@ -106,6 +110,14 @@ namespace Facebook.Unity
                     };
                 result.ResultDictionary = me;
             }
+            Engine.Later(0f, () => callback(result));
+        }
+
+        // An invitation to friends: sent, and called back in a later frame.
+        public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds,
+            int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
+        {
+            Result result = new Result { Error = IsLoggedIn ? null : "not logged in" };
             Engine.Later(0f, () => callback(result));
         }
 

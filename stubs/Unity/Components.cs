@@ -18,6 +18,10 @@ namespace UnityEngine
         }
     }
 
+    public class Sprite : Object
+    {
+    }
+
     public class GUITexture : Behaviour
     {
         public Texture texture { get; set; }

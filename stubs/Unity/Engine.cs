@@ -173,6 +173,13 @@ namespace UnityEngine
             }
         }
 
+        // The host's side: the object becomes a prefab, out of the scene until Instantiate copies it.
+        public static GameObject Prefab(GameObject go)
+        {
+            go.asset = true;
+            return go;
+        }
+
         // A message sent to an object by name, as a native plug-in sends it to each of its scripts.
         public static void SendMessage(GameObject target, string message, params object[] args)
         {

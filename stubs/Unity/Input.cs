@@ -116,12 +116,23 @@ namespace UnityEngine
         static TouchScreenKeyboard shown;
 
         public bool active { get; set; }
+        public string text { get; set; }
 
         public static bool visible { get { return shown != null && shown.active; } }
 
+        // The host's side: the player types into the open keyboard and closes it.
+        public static void Type(string text)
+        {
+            if (shown != null)
+            {
+                shown.text = text;
+                shown.active = false;
+            }
+        }
+
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection = true)
         {
-            shown = new TouchScreenKeyboard { active = true };
+            shown = new TouchScreenKeyboard { active = true, text = text };
             return shown;
         }
     }

@@ -33,6 +33,35 @@ namespace UnityEngine
             Engine.DestroyNow(obj);
         }
 
+        public static Object Instantiate(Object original)
+        {
+            GameObject go = original as GameObject ?? ((Component)original).gameObject;
+            Dictionary<object, object> clones = new Dictionary<object, object>();
+            GameObject copy = GameObject.Clone(go, null, clones);
+            copy.name = go.name + "(Clone)";
+            foreach (object clone in clones.Values)
+                GameObject.Remap(clone, clones);
+            copy.SetActive(go.activeSelf);
+            return (Object)clones[original];
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Instantiate((Object)original);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            Object copy = Instantiate(original);
+            ((copy as GameObject) ?? ((Component)copy).gameObject).transform.position = position;
+            return copy;
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Instantiate((Object)original, position, rotation);
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -80,7 +109,11 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool keepOnLoad;
-        bool active = true;
+        // A prefab: an object of the scene's assets, which only Instantiate copies bring to life.
+        internal bool asset;
+
+        public string tag { get; set; } = "Untagged";
+        internal bool active = true;
 
         public GameObject() : this("New Game Object")
         {
@@ -110,7 +143,7 @@ namespace UnityEngine
 
         public bool activeInHierarchy
         {
-            get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+            get { return active && !destroyed && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
 
         public T AddComponent<T>() where T : Component
@@ -127,7 +160,7 @@ namespace UnityEngine
             return component;
         }
 
-        void Attach(Component component)
+        internal void Attach(Component component)
         {
             component.gameObject = this;
             components.Add(component);
@@ -140,6 +173,61 @@ namespace UnityEngine
                 if (c is T found && !c.destroyed)
                     return found;
             return default(T);
+        }
+
+        // A copy of go under parent, made inactive so that its scripts wake only once all of it is
+        // there; each original object and component is mapped to its copy.
+        internal static GameObject Clone(GameObject go, Transform parent, Dictionary<object, object> clones)
+        {
+            GameObject copy = go.transform is RectTransform ? new GameObject(go.name, typeof(RectTransform)) : new GameObject(go.name);
+            copy.active = false;
+            copy.tag = go.tag;
+            clones[go] = copy;
+            clones[go.transform] = copy.transform;
+            copy.transform.SetParent(parent);
+            CopyValues(go.transform, copy.transform);
+            foreach (Component c in go.components.Skip(1).Where(c => !c.destroyed))
+            {
+                Component nc = (Component)Activator.CreateInstance(c.GetType());
+                copy.Attach(nc);
+                CopyValues(c, nc);
+                clones[c] = nc;
+            }
+            foreach (Transform child in go.transform.children.ToList())
+                Clone(child.gameObject, copy.transform, clones).active = child.gameObject.activeSelf;
+            return copy;
+        }
+
+        // Public fields, and the settable public properties of the engine's own components.
+        static void CopyValues(object from, object to)
+        {
+            for (Type t = from.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (var field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+                    field.SetValue(to, field.GetValue(from));
+                if (t.Assembly != typeof(GameObject).Assembly)
+                    continue;
+                foreach (var property in t.GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+                    if (property.CanRead && property.CanWrite && property.GetSetMethod() != null && property.GetIndexParameters().Length == 0 && property.Name != "parent" && property.Name != "enabled")
+                        property.SetValue(to, property.GetValue(from));
+            }
+            if (from is Behaviour b)
+                ((Behaviour)to).enabled = b.enabled;
+        }
+
+        // Fields of a copy that point into the original now point at the copy's own objects.
+        internal static void Remap(object clone, Dictionary<object, object> clones)
+        {
+            if (!(clone is Component))
+                return;
+            for (Type t = clone.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+                foreach (var field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    object value = field.GetValue(clone);
+                    object mapped;
+                    if (value != null && clones.TryGetValue(value, out mapped))
+                        field.SetValue(clone, mapped);
+                }
         }
 
         public T[] GetComponents<T>()
@@ -195,6 +283,17 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                T found = t.GetComponent<T>();
+                if (found != null)
+                    return found;
+            }
+            return default(T);
         }
     }
 
@@ -293,6 +392,19 @@ namespace UnityEngine
             return t;
         }
 
+        public void SetAsLastSibling()
+        {
+            SetSiblingIndex(int.MaxValue);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (parentTransform == null)
+                return;
+            parentTransform.children.Remove(this);
+            parentTransform.children.Insert(Math.Min(index, parentTransform.children.Count), this);
+        }
+
         public IEnumerator GetEnumerator()
         {
             return children.ToList().GetEnumerator();
@@ -302,5 +414,26 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector3 anchoredPosition3D { get; set; }
+        public Vector2 sizeDelta { get; set; }
+        public Vector2 offsetMin { get; set; }
+        public Vector2 offsetMax { get; set; }
+
+        public Vector2 anchoredPosition
+        {
+            get { return anchoredPosition3D; }
+            set { anchoredPosition3D = new Vector3(value.x, value.y, anchoredPosition3D.z); }
+        }
+
+        // The corners of the rectangle of sizeDelta centred on the position: bottom left first,
+        // then clockwise.
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            Vector3 p = position;
+            float w = sizeDelta.x / 2f, h = sizeDelta.y / 2f;
+            fourCornersArray[0] = new Vector3(p.x - w, p.y - h, p.z);
+            fourCornersArray[1] = new Vector3(p.x - w, p.y + h, p.z);
+            fourCornersArray[2] = new Vector3(p.x + w, p.y + h, p.z);
+            fourCornersArray[3] = new Vector3(p.x + w, p.y - h, p.z);
+        }
     }
 }

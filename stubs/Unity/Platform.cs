@@ -36,6 +36,7 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get { return SystemLanguage.Portuguese; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string loadedLevelName { get { return Engine.SceneName; } }
+        public static string streamingAssetsPath { get { return persistentDataPath + "StreamingAssets"; } }
 
         // The data folder, with a closing separator so that names appended to it stay inside it.
         public static string persistentDataPath
@@ -79,8 +80,28 @@ namespace UnityEngine
         }
     }
 
+    public enum ScreenOrientation
+    {
+        Portrait,
+        PortraitUpsideDown,
+        LandscapeLeft,
+        LandscapeRight,
+        AutoRotation
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
     public static class Screen
     {
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+
         public const int Width = 1280;
         public const int Height = 720;
 

@@ -76,18 +76,95 @@ namespace UnityEngine.UI
 {
     using UnityEngine.Events;
 
-    public class Text : Behaviour
+    public class Graphic : Behaviour
     {
-        public string text { get; set; } = string.Empty;
+        public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
     }
 
-    public class RawImage : Behaviour
+    public class Text : Graphic
+    {
+        public string text { get; set; } = string.Empty;
+        public int fontSize { get; set; } = 14;
+    }
+
+    public class RawImage : Graphic
     {
         public Texture texture { get; set; }
     }
 
-    public class Button : Behaviour
+    public class Image : Graphic
     {
+        public Sprite sprite { get; set; }
+    }
+
+    // Layout and scaling components: plain holders here.
+    public class RectOffset
+    {
+        public int left { get; set; }
+        public int right { get; set; }
+        public int top { get; set; }
+        public int bottom { get; set; }
+    }
+
+    public class VerticalLayoutGroup : Behaviour
+    {
+        public RectOffset padding { get; set; } = new RectOffset();
+    }
+
+    public class ContentSizeFitter : Behaviour
+    {
+    }
+
+    public class CanvasScaler : Behaviour
+    {
+        public float matchWidthOrHeight { get; set; }
+    }
+
+    public class Scrollbar : Behaviour
+    {
+        public float value { get; set; }
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        public class ScrollRectEvent : UnityEvent<Vector2>
+        {
+        }
+
+        public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
+        public bool vertical { get; set; } = true;
+        public Vector2 velocity { get; set; }
+
+        float position = 1f;
+
+        // Setting it scrolls the list, which fires onValueChanged, as dragging does.
+        public float verticalNormalizedPosition
+        {
+            get { return position; }
+            set
+            {
+                position = value;
+                onValueChanged.Invoke(new Vector2(0f, value));
+            }
+        }
+    }
+
+    public class Selectable : Behaviour
+    {
+        public bool interactable { get; set; } = true;
+    }
+
+    public struct SpriteState
+    {
+        public Sprite highlightedSprite { get; set; }
+        public Sprite pressedSprite { get; set; }
+        public Sprite disabledSprite { get; set; }
+    }
+
+    public class Button : Selectable
+    {
+        public SpriteState spriteState { get; set; }
+
         public class ButtonClickedEvent : UnityEvent
         {
         }
@@ -95,7 +172,7 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
     }
 
-    public class Toggle : Behaviour
+    public class Toggle : Selectable
     {
         public class ToggleEvent : UnityEvent<bool>
         {

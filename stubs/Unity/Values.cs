@@ -78,6 +78,16 @@ namespace UnityEngine
         }
     }
 
+    public struct Quaternion
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public static Quaternion identity { get { return new Quaternion { w = 1f }; } }
+    }
+
     public struct Color
     {
         public float r;
@@ -137,6 +147,11 @@ namespace UnityEngine
         public static float Round(float f)
         {
             return (float)Math.Round(f);
+        }
+
+        public static float Clamp01(float value)
+        {
+            return value < 0f ? 0f : value > 1f ? 1f : value;
         }
 
         public static float Floor(float f)

@@ -57,6 +57,7 @@ namespace UnityEngine
         readonly int frame;
 
         public bool isDone { get { return Engine.frameCount > frame; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }

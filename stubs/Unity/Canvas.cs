@@ -1,0 +1,8 @@
+// Stand-in for the engine's UI canvas: a plain holder here.
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+        public int sortingOrder { get; set; }
+    }
+}

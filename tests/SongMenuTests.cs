@@ -1,0 +1,77 @@
+using UnityEngine;
+using Xunit;
+
+// The song menu scene that the host builds, run in this process (its catalogue against the site
+// stand-in of this test process).
+public class SongMenuTests
+{
+    // The host in this process on the song menu, for a player whose saved values are set first.
+    static string Menu(string input, Action<string> seed = null)
+    {
+        Game.UseDataFolder(Game.NewDataFolder());
+        seed?.Invoke(Application.persistentDataPath);
+        StringWriter output = new StringWriter();
+        Program.Run(new StringReader("wait 2\n" + input), output, Scenes.SongMenu);
+        return output.ToString();
+    }
+
+    [Fact]
+    public void TheListShowsTheUnlockedSongsWithTheirBestScores()
+    {
+        string output = Menu("show musObjLista\n", data => SaveData.SetInt("17664" + "2516" + "17805", 321));
+
+        Assert.Contains("musObjLista/236510/30542: 2547\n", output);
+        Assert.Contains("musObjLista/236511/30542: 2521\n", output);
+        Assert.Contains("musObjLista/236511/30555: 321\n", output);
+        Assert.DoesNotContain("236514", output);
+    }
+
+    [Fact]
+    public void UnlockingTakesTheSongsStarsOrOffersAnAdForFiveStars()
+    {
+        Assert.Contains("23794: 23752\n", Menu("tap 23913\nshow 23794\ntap 24124\nwait 0.5\n"));
+        Assert.Equal(5, SaveData.GetInt("16802"));
+
+        Menu("tap 23913\nwait 1\n", data => SaveData.SetInt("16802", 20000));
+        Assert.Equal(1, SaveData.GetInt("16824"));
+        Assert.True(SaveData.GetInt("16802") < 20000);
+    }
+
+    [Fact]
+    public void APickedSongOpensItsRankPanelAndPlayLoadsTheGameWithItsKeys()
+    {
+        string output = Menu("tap 236511/23782\nwait 1\nshow 26073\ntap 24534\nwait 1\nscene\n");
+
+        Assert.Contains("26073: 2521\n", output);
+        Assert.EndsWith("scene: 17751\n17751\n", output);
+        Assert.Equal(2516, SaveData.GetInt("20179"));
+    }
+
+    [Fact]
+    public void ADeepLinkOpensItsSong()
+    {
+        Assert.Contains("26073: 2521\n", Menu("deeplink 24029 https://rhythm-app.example/mobile/link/239872516\nwait 1\nshow 26073\n"));
+    }
+
+    [Fact]
+    public void SearchShowsTheSongsThatMatchFromThirteenUnlocks()
+    {
+        string output = Menu("tap 24410\nkeyboard 2521\nwait 1\nshow\ntap 24410\ntap 24410\nkeyboard x\nwait 1\nshow 24405\n",
+            data => SaveData.SetInt("19454", 13));
+        string[] searches = output.Split("24405/30703: ");
+
+        Assert.StartsWith("307132521\n24405/30662: \n", searches[1]);
+        Assert.Contains("musObjLista/236511/30542: 2521\n", searches[1]);
+        Assert.DoesNotContain("musObjLista/236510/", searches[1]);
+        Assert.StartsWith("30713x\n24405/30662: 30676\n", searches[2]);
+    }
+
+    [Fact]
+    public void TheConfigToggleSavesItsOptionAndTheBackKeyLeaves()
+    {
+        string output = Menu("tap 24444\ntap 23867\nkey Escape\nwait 1\nscene\n");
+
+        Assert.NotEqual(0, SaveData.GetInt("22845"));
+        Assert.EndsWith("scene: 17759\n17759\n", output);
+    }
+}
