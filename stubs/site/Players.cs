@@ -1,7 +1,7 @@
 // The site stand-in's players: the Facebook login post (site/fbLogin.php) registers or finds the
 // player by social id and answers its counters, unlock count and best scores with the checksum
-// that the game checks; the score sync post (hidden string 19136) keeps the better bests. Both are
-// refused when their check hash is wrong. Hashes are the game's own (SaveData.HashKey); the
+// that the game checks; the score sync post (hidden string 19136) and the score upload of the game
+// scene (22018) keep the better bests. They are refused when their check hash is wrong. Hashes are the game's own (SaveData.HashKey); the
 // separators of the score lists are the ones the game writes ("&", "&&" and hidden string 18974,
 // none when hidden string 19004).
 using System;
@@ -48,6 +48,8 @@ public static class Players
                 reply = Login(players, form);
             else if (name == "19136")
                 reply = Sync(players, form);
+            else if (name == "22018")
+                reply = Upload(players, form);
             if (reply != null)
                 File.WriteAllText(path, JsonSerializer.Serialize(players));
         }
@@ -119,6 +121,24 @@ public static class Players
     static string Bests(Player player)
     {
         return player.Bests.Count == 0 ? None : string.Join("&&", player.Bests.Select(b => b.Key + "&" + string.Join("&", b.Value)));
+    }
+
+    // A new best of the game scene: player, social id, score, song, difficulty (the mode's id) and
+    // unlock count, hashed with the separator 19203; the reply is the player's new token.
+    static string Upload(List<Player> players, Dictionary<string, string> form)
+    {
+        string[] fields = { Field(form, "19451"), Field(form, "19397"), Field(form, "22088"), Field(form, "17664"), Field(form, "22092"), Field(form, "19363") };
+        int mode = Array.IndexOf(new[] { "17805", "18946", "18944" }, fields[4]);
+        Player player = players.FirstOrDefault(p => p.Id.ToString() == fields[0]);
+        int score;
+        if (player == null || mode < 0 || !int.TryParse(fields[2], out score) || SaveData.HashKey(string.Join("19203", fields)) != Field(form, "19344").ToUpperInvariant())
+            return null;
+        int[] bests;
+        if (!player.Bests.TryGetValue(fields[3], out bests))
+            player.Bests[fields[3]] = bests = new int[3];
+        bests[mode] = Math.Max(bests[mode], score);
+        player.Token = Guid.NewGuid().ToString("N");
+        return player.Token;
     }
 
     static string Sync(List<Player> players, Dictionary<string, string> form)
