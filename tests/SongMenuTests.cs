@@ -82,7 +82,6 @@ public class SongMenuTests
         foreach (string suffix in suffixes)
             File.WriteAllText(Path.Combine(Game.SiteFolder, "30140" + "2163" + suffix), "chart " + suffix);
         string output = Menu("tap 236514/23782\nwait 2\nshow 26073\n", data => SaveData.SetInt("19454", 5));
-        File.WriteAllText("/tmp/dl.txt", output);
 
         Assert.Contains("26073: 2153\n", output);
         Assert.Equal("chart 30101", File.ReadAllText(Application.persistentDataPath + "17691" + SaveData.HashKey("17664" + "2163" + "17805") + "16449"));
