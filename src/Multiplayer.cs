@@ -85,7 +85,7 @@ public class Multiplayer : MonoBehaviour
         language = PlayerPrefs.GetString(ResourceLoader.GetCachedString(16874));
         ApplyLanguage(language);
 
-        if (SaveData.cvl(ResourceLoader.GetCachedString(17507)) == ResourceLoader.GetCachedString(17528))
+        if (SaveData.GetString(ResourceLoader.GetCachedString(17507)) == ResourceLoader.GetCachedString(17528))
         {
             challengeFlag = ResourceLoader.GetCachedString(19004);
         }
@@ -165,7 +165,7 @@ public class Multiplayer : MonoBehaviour
             ShowLobby(String.Empty);
         }
 
-        userId = SaveData.cvl(ResourceLoader.GetCachedString(17537));
+        userId = SaveData.GetString(ResourceLoader.GetCachedString(17537));
         topScores = new int[maxPlayers];
     }
 
@@ -338,7 +338,7 @@ public class Multiplayer : MonoBehaviour
                 {
                     GameObject.Find(ResourceLoader.GetCachedString(1003)).GetComponent<Text>().text = ResourceLoader.GetCachedString(714);
                 }
-                socket.SendEvent(ResourceLoader.GetCachedString(32222), string.Empty, ResourceLoader.GetCachedString(19004), SaveData.cvl(ResourceLoader.GetCachedString(17712)), challengeFlag, string.Empty);
+                socket.SendEvent(ResourceLoader.GetCachedString(32222), string.Empty, ResourceLoader.GetCachedString(19004), SaveData.GetString(ResourceLoader.GetCachedString(17712)), challengeFlag, string.Empty);
             }
             else
             {
@@ -620,8 +620,8 @@ public class Multiplayer : MonoBehaviour
         {
             yield break;
         }
-        SaveData.cvo(ResourceLoader.GetCachedString(19985), 0f);
-        SaveData.cvo(ResourceLoader.GetCachedString(23677), 0f);
+        SaveData.SetFloat(ResourceLoader.GetCachedString(19985), 0f);
+        SaveData.SetFloat(ResourceLoader.GetCachedString(23677), 0f);
         if (amount < 1000)
         {
             StartCoroutine(RankRoutine(amount, 1));
@@ -874,7 +874,7 @@ public class Multiplayer : MonoBehaviour
         {
             if (objData[ResourceLoader.GetCachedString(20515)].ToString() == ResourceLoader.GetCachedString(19206) || objData[ResourceLoader.GetCachedString(20515)].ToString() == ResourceLoader.GetCachedString(20705))
             {
-                socket.SendEvent(ResourceLoader.GetCachedString(32222), string.Empty, ResourceLoader.GetCachedString(19004), SaveData.cvl(ResourceLoader.GetCachedString(17712)), challengeFlag, string.Empty);
+                socket.SendEvent(ResourceLoader.GetCachedString(32222), string.Empty, ResourceLoader.GetCachedString(19004), SaveData.GetString(ResourceLoader.GetCachedString(17712)), challengeFlag, string.Empty);
             }
         }
     }
@@ -1298,24 +1298,24 @@ public class Multiplayer : MonoBehaviour
     private void StartSong()
     {
         PlayerPrefs.SetFloat(ResourceLoader.GetCachedString(22722), transform.position.y);
-        SaveData.cvm(ResourceLoader.GetCachedString(20179), int.Parse(musList.GetCell(songIndex, 5), numberFormat));
+        SaveData.SetInt(ResourceLoader.GetCachedString(20179), int.Parse(musList.GetCell(songIndex, 5), numberFormat));
         if (useRemoteSong)
         {
-            SaveData.cvm(ResourceLoader.GetCachedString(17520), 3);
-            SaveData.cvk(ResourceLoader.GetCachedString(25682), musList.GetCell(songIndex, 9));
-            SaveData.cvo(ResourceLoader.GetCachedString(25644), float.Parse(musList.GetCell(songIndex, 10), numberFormat));
-            SaveData.cvm(ResourceLoader.GetCachedString(25657), int.Parse(musList.GetCell(songIndex, 11), numberFormat));
-            SaveData.cvo(ResourceLoader.GetCachedString(25651), float.Parse(musList.GetCell(songIndex, 12), numberFormat));
-            SaveData.cvk(ResourceLoader.GetCachedString(25613), musList.GetCell(songIndex, 13));
-            SaveData.cvo(ResourceLoader.GetCachedString(25606), float.Parse(musList.GetCell(songIndex, 14), numberFormat));
-            SaveData.cvm(ResourceLoader.GetCachedString(25618), int.Parse(musList.GetCell(songIndex, 15), numberFormat));
-            SaveData.cvo(ResourceLoader.GetCachedString(25839), float.Parse(musList.GetCell(songIndex, 16), numberFormat));
+            SaveData.SetInt(ResourceLoader.GetCachedString(17520), 3);
+            SaveData.SetString(ResourceLoader.GetCachedString(25682), musList.GetCell(songIndex, 9));
+            SaveData.SetFloat(ResourceLoader.GetCachedString(25644), float.Parse(musList.GetCell(songIndex, 10), numberFormat));
+            SaveData.SetInt(ResourceLoader.GetCachedString(25657), int.Parse(musList.GetCell(songIndex, 11), numberFormat));
+            SaveData.SetFloat(ResourceLoader.GetCachedString(25651), float.Parse(musList.GetCell(songIndex, 12), numberFormat));
+            SaveData.SetString(ResourceLoader.GetCachedString(25613), musList.GetCell(songIndex, 13));
+            SaveData.SetFloat(ResourceLoader.GetCachedString(25606), float.Parse(musList.GetCell(songIndex, 14), numberFormat));
+            SaveData.SetInt(ResourceLoader.GetCachedString(25618), int.Parse(musList.GetCell(songIndex, 15), numberFormat));
+            SaveData.SetFloat(ResourceLoader.GetCachedString(25839), float.Parse(musList.GetCell(songIndex, 16), numberFormat));
         }
         else
         {
-            SaveData.cvm(ResourceLoader.GetCachedString(17520), int.Parse(musList.GetCell(songIndex, 7), numberFormat));
+            SaveData.SetInt(ResourceLoader.GetCachedString(17520), int.Parse(musList.GetCell(songIndex, 7), numberFormat));
         }
-        SaveData.cvm(ResourceLoader.GetCachedString(19975), int.Parse(musList.GetCell(songIndex, 6), numberFormat));
+        SaveData.SetInt(ResourceLoader.GetCachedString(19975), int.Parse(musList.GetCell(songIndex, 6), numberFormat));
         PlayerPrefs.SetString(ResourceLoader.GetCachedString(26430), musList.GetCell(songIndex, 4));
         clFade.ati(ResourceLoader.GetCachedString(17751));
     }
@@ -1348,7 +1348,7 @@ public class Multiplayer : MonoBehaviour
         string fileId;
         if (mode == 1)
         {
-            fileId = SaveData.cvt(ResourceLoader.GetCachedString(17664) + rank);
+            fileId = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + rank);
             if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileId + ResourceLoader.GetCachedString(16449)))
             {
                 StartCoroutine(DownloadRoutine(rank, mode));
@@ -1363,7 +1363,7 @@ public class Multiplayer : MonoBehaviour
         {
             yield break;
         }
-        fileId = SaveData.cvt(ResourceLoader.GetCachedString(17664) + rank + ResourceLoader.GetCachedString(17668));
+        fileId = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + rank + ResourceLoader.GetCachedString(17668));
         if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileId + ResourceLoader.GetCachedString(16449)))
         {
             StartCoroutine(DownloadRoutine(rank, mode));
@@ -1389,7 +1389,7 @@ public class Multiplayer : MonoBehaviour
             StartCoroutine(ResetRoutine());
             yield break;
         }
-        string stage1Key = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(17805));
+        string stage1Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(17805));
         FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage1Key + ResourceLoader.GetCachedString(16449), stage1.bytes);
         SetProgress(mode == 1 ? 5f : 20f);
 
@@ -1404,7 +1404,7 @@ public class Multiplayer : MonoBehaviour
             StartCoroutine(ResetRoutine());
             yield break;
         }
-        string stage2Key = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(18946));
+        string stage2Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(18946));
         FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage2Key + ResourceLoader.GetCachedString(16449), stage2.bytes);
         SetProgress(mode == 1 ? 10f : 40f);
 
@@ -1419,7 +1419,7 @@ public class Multiplayer : MonoBehaviour
             StartCoroutine(ResetRoutine());
             yield break;
         }
-        string stage3Key = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(18944));
+        string stage3Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(18944));
         FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage3Key + ResourceLoader.GetCachedString(16449), stage3.bytes);
         SetProgress(mode == 1 ? 15f : 60f);
 
@@ -1441,7 +1441,7 @@ public class Multiplayer : MonoBehaviour
                 yield break;
             }
             SetProgress(100f);
-            string stage4Key = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songId);
+            string stage4Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId);
             FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage4Key + ResourceLoader.GetCachedString(16449), stage4.bytes);
         }
         else if (mode == 2)
@@ -1457,7 +1457,7 @@ public class Multiplayer : MonoBehaviour
                 StartCoroutine(ResetRoutine());
                 yield break;
             }
-            string stage5Key = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(29809));
+            string stage5Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(29809));
             FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage5Key + ResourceLoader.GetCachedString(16449), stage5.bytes);
             SetProgress(75f);
 
@@ -1472,7 +1472,7 @@ public class Multiplayer : MonoBehaviour
                 StartCoroutine(ResetRoutine());
                 yield break;
             }
-            string stage6Key = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(30547));
+            string stage6Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(30547));
             FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage6Key + ResourceLoader.GetCachedString(16449), stage6.bytes);
             SetProgress(90f);
 
@@ -1487,7 +1487,7 @@ public class Multiplayer : MonoBehaviour
                 StartCoroutine(ResetRoutine());
                 yield break;
             }
-            string stage7Key = SaveData.cvt(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(17668));
+            string stage7Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(17668));
             FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage7Key + ResourceLoader.GetCachedString(16449), stage7.bytes);
             SetProgress(95f);
             PrepareLocalSong(songId);
@@ -1507,7 +1507,7 @@ public class Multiplayer : MonoBehaviour
         if (!storageGranted)
         {
             useRemoteSong = true;
-            SaveData.cvm(ResourceLoader.GetCachedString(17520), 3);
+            SaveData.SetInt(ResourceLoader.GetCachedString(17520), 3);
             SetProgress(100f);
             return;
         }
@@ -1516,7 +1516,7 @@ public class Multiplayer : MonoBehaviour
             if (musList.GetCell(songIndex, 9) != string.Empty)
             {
                 useRemoteSong = true;
-                SaveData.cvm(ResourceLoader.GetCachedString(17520), 3);
+                SaveData.SetInt(ResourceLoader.GetCachedString(17520), 3);
                 SetProgress(100f);
             }
             return;
@@ -1527,7 +1527,7 @@ public class Multiplayer : MonoBehaviour
             if (musList.GetCell(songIndex, 9) != string.Empty)
             {
                 useRemoteSong = true;
-                SaveData.cvm(ResourceLoader.GetCachedString(17520), 3);
+                SaveData.SetInt(ResourceLoader.GetCachedString(17520), 3);
                 SetProgress(100f);
             }
             return;
@@ -1538,7 +1538,7 @@ public class Multiplayer : MonoBehaviour
             if (musList.GetCell(songIndex, 9) != string.Empty)
             {
                 useRemoteSong = true;
-                SaveData.cvm(ResourceLoader.GetCachedString(17520), 3);
+                SaveData.SetInt(ResourceLoader.GetCachedString(17520), 3);
                 SetProgress(100f);
             }
             return;
@@ -1568,12 +1568,12 @@ public class Multiplayer : MonoBehaviour
         {
             fileName = configuredName;
         }
-        SaveData.cvm(ResourceLoader.GetCachedString(20179), int.Parse(musList.GetCell(songIndex, 5), numberFormat));
-        SaveData.cvm(ResourceLoader.GetCachedString(17520), int.Parse(musList.GetCell(songIndex, 7), numberFormat));
-        SaveData.cvm(ResourceLoader.GetCachedString(19975), int.Parse(musList.GetCell(songIndex, 6), numberFormat));
-        SaveData.cvk(ResourceLoader.GetCachedString(25907), folder + ResourceLoader.GetCachedString(19201) + fileName);
-        SaveData.cvo(ResourceLoader.GetCachedString(19985), start);
-        SaveData.cvo(ResourceLoader.GetCachedString(23677), end);
+        SaveData.SetInt(ResourceLoader.GetCachedString(20179), int.Parse(musList.GetCell(songIndex, 5), numberFormat));
+        SaveData.SetInt(ResourceLoader.GetCachedString(17520), int.Parse(musList.GetCell(songIndex, 7), numberFormat));
+        SaveData.SetInt(ResourceLoader.GetCachedString(19975), int.Parse(musList.GetCell(songIndex, 6), numberFormat));
+        SaveData.SetString(ResourceLoader.GetCachedString(25907), folder + ResourceLoader.GetCachedString(19201) + fileName);
+        SaveData.SetFloat(ResourceLoader.GetCachedString(19985), start);
+        SaveData.SetFloat(ResourceLoader.GetCachedString(23677), end);
         PlayerPrefs.SetString(ResourceLoader.GetCachedString(26430), musList.GetCell(songIndex, 4));
         SetProgress(100f);
     }

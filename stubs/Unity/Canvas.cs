@@ -4,5 +4,9 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public int sortingOrder { get; set; }
+
+        public static void ForceUpdateCanvases()
+        {
+        }
     }
 }

@@ -22,6 +22,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         static readonly List<KeyValuePair<float, Action>> pendingCalls = new List<KeyValuePair<float, Action>>();
+        static readonly List<Func<bool>> steps = new List<Func<bool>>();
         static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
         static string pendingScene;
         static Stopwatch clock = Stopwatch.StartNew();
@@ -54,6 +55,7 @@ namespace UnityEngine
             pendingDestroy.Clear();
             lock (pendingCalls)
                 pendingCalls.Clear();
+            steps.Clear();
             pendingScene = null;
             SceneName = string.Empty;
             QuitRequested = false;
@@ -111,6 +113,13 @@ namespace UnityEngine
             }
             foreach (var due in dueCalls)
                 Dispatch(due.Value);
+            foreach (Func<bool> step in steps.ToList())
+            {
+                bool more = false;
+                Dispatch(() => more = step());
+                if (!more)
+                    steps.Remove(step);
+            }
             StepCoroutines(false);
             Broadcast("LateUpdate");
             StepCoroutines(true);
@@ -193,6 +202,12 @@ namespace UnityEngine
         {
             lock (pendingCalls)
                 pendingCalls.Add(new KeyValuePair<float, Action>(time + delay, action));
+        }
+
+        // A library's work that goes on each frame, after the scripts' Update, while it returns true.
+        public static void EveryFrame(Func<bool> step)
+        {
+            steps.Add(step);
         }
 
         // Runs a UI event's listeners; an exception stops that event only.

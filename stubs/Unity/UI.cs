@@ -36,6 +36,11 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            listeners.Remove(call);
+        }
+
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in listeners.ToArray())
@@ -50,6 +55,11 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1> call)
         {
             listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0, T1> call)
+        {
+            listeners.Remove(call);
         }
 
         public void Invoke(T0 arg0, T1 arg1)
