@@ -81,6 +81,10 @@ public static class Program
                 TouchScreenKeyboard.Type(words.Length > 1 ? string.Join(" ", words.Skip(1)) : string.Empty);
                 Engine.RunFor(SettleTime);
                 break;
+            case "page":
+                Engine.Dispatch(() => Find(words[1]).GetComponent<WebViewObject>().Message(words[2]));
+                Engine.RunFor(SettleTime);
+                break;
             case "deeplink":
                 Engine.SendMessage(Find(words[1]), "onDeeplink", words[2]);
                 Engine.Frame();

@@ -54,7 +54,10 @@ public static partial class Scenes
         foreach (int id in MenuTexts)
             UI(S(id), null, 0.5f, 0.5f, typeof(Text));
         foreach (int id in MenuToggles)
-            UI(S(id), null, 0.5f, 0.5f, typeof(Toggle));
+        {
+            GameObject toggle = UI(S(id), null, 0.5f, 0.5f, typeof(Toggle));
+            toggle.AddComponent<ToggleGF>().checkOn = UI("checkOn", toggle, 0f, 0f);
+        }
         GameObject search = UI(S(24405), null, 0.5f, 0.5f);
         UI(S(30703), search, 0f, 0.3f, typeof(Text));
         UI(S(30662), search, 0f, 0f, typeof(Text));

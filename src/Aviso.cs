@@ -51,7 +51,7 @@ public class Aviso : MonoBehaviour {
 
     public void ShowNotice(string musica)
     {
-        StartCoroutine(LoadRegras("http://www.rhythm-app.example/regras-app/"+musica));
+        StartCoroutine(LoadRegras(GameInfo.Http + "regras-app/"+musica));
     }
 
     IEnumerator LoadHtml(){

@@ -79,9 +79,9 @@ public partial class MenuMus : MonoBehaviour {
                 // The value is read from SaveData and copied to ErrorLogger only when it is
                 // nonzero and differs, so a missing entry (0) never overwrites the ErrorLogger
                 // copy.
-                int temSelbt = SaveData.GetInt(ResourceLoader.GetCachedString(17664) + currentIndex + difficulty);
-                if(temSelbt != 0 && temSelbt != ErrorLogger.GetInt(ResourceLoader.GetCachedString(17664) + currentIndex + difficulty)){
-                    ErrorLogger.SetInt(ResourceLoader.GetCachedString(17664) + currentIndex + difficulty, temSelbt);
+                int temSelbt = SaveData.GetInt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(currentIndex, 5) + difficulty);
+                if(temSelbt != 0 && temSelbt != ErrorLogger.GetInt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(currentIndex, 5) + difficulty)){
+                    ErrorLogger.SetInt(ResourceLoader.GetCachedString(17664) + musicList.GetCell(currentIndex, 5) + difficulty, temSelbt);
                     ErrorLogger.Save();
                 }
                 

@@ -164,9 +164,9 @@ public partial class MenuMus : MonoBehaviour {
 		
 		if(tamCounterMus > 0){
 			// Every entry of musicItems is changed, and its length does not depend on the row
-			// count. It must contain no null entries.
+			// count. News slots past the shown rows hold no row.
 			for(int x=0; x<musicItems.Length; x++){
-				musicItems[x].SetActive(b);
+				if(musicItems[x] != null) musicItems[x].SetActive(b);
 			}//fim de for
 		}
 	}

@@ -598,7 +598,7 @@ public partial class MenuMus : MonoBehaviour
 
 		// The featured entry has an index above currentMusicIndex, so the loop above skips it and
 		// it is checked here.
-		if (searchText != string.Empty && tapCount == 3)
+		if (searchText != string.Empty && tapCount == 3 && trackItems[selectedCategory] != null)
 		{
 			if (musicList.GetCell(selectedCategory, 0).IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) != -1 || musicList.GetCell(selectedCategory, 1).IndexOf(searchText, StringComparison.CurrentCultureIgnoreCase) != -1)
 			{
@@ -610,7 +610,7 @@ public partial class MenuMus : MonoBehaviour
 				trackItems[selectedCategory].SetActive(false);
 			}
 		}
-		else if (tapCount == 3)
+		else if (tapCount == 3 && trackItems[selectedCategory] != null)
 		{
 			trackItems[selectedCategory].SetActive(true);
 		}

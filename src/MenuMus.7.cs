@@ -506,7 +506,7 @@ public partial class MenuMus : MonoBehaviour
 
                     string[] Paths = Files[FileIndex].Split(new string[] { ResourceLoader.GetCachedString(19203) }, StringSplitOptions.None);
 
-                    if ((menuState == 0 || menuState == 2) && Paths.Length > 1)
+                    if ((menuState == 0 || menuState == 2) && Paths.Length > 2)
                     {
 
                         string Token = Paths[0];

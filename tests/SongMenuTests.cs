@@ -32,9 +32,12 @@ public class SongMenuTests
         Assert.Contains("23794: 23752\n", Menu("tap 23913\nshow 23794\ntap 24124\nwait 0.5\n"));
         Assert.Equal(5, SaveData.GetInt("16802"));
 
-        Menu("tap 23913\nwait 1\n", data => SaveData.SetInt("16802", 20000));
+        // The next song's price is its column 3: 19206 stars here.
+        Menu("tap 23913\nwait 1\n", data => SaveData.SetInt("16802", 19205));
+        Assert.Equal(0, SaveData.GetInt("16824"));
+        Menu("tap 23913\nwait 1\n", data => SaveData.SetInt("16802", 19206));
         Assert.Equal(1, SaveData.GetInt("16824"));
-        Assert.True(SaveData.GetInt("16802") < 20000);
+        Assert.Equal(0, SaveData.GetInt("16802"));
     }
 
     [Fact]
@@ -85,5 +88,68 @@ public class SongMenuTests
 
         Assert.Contains("26073: 2153\n", output);
         Assert.Equal("chart 30101", File.ReadAllText(Application.persistentDataPath + "17691" + SaveData.HashKey("17664" + "2163" + "17805") + "16449"));
+    }
+
+    // From ten unlocks the play pass lasts 24 hours from its stamp; without it, play opens the pay
+    // or ad bar instead of the game.
+    [Fact]
+    public void PlayNeedsTheDayPassFromTenUnlocks()
+    {
+        string play = "tap 236511/23782\nwait 1\ntap 24534\nwait 1\nscene\n";
+        Assert.EndsWith("\n16658\n", Menu(play, data =>
+        {
+            SaveData.SetInt("19454", 10);
+            SaveData.SetString("25848", DateTime.UtcNow.AddHours(-30).ToString());
+        }));
+        Assert.EndsWith("\n17751\n", Menu(play, data =>
+        {
+            SaveData.SetInt("19454", 10);
+            SaveData.SetString("25848", DateTime.UtcNow.AddHours(-5).ToString());
+        }));
+    }
+
+    [Fact]
+    public void ADeniedStoragePermissionWithoutRationaleShowsTheExitPrompt()
+    {
+        Environment.SetEnvironmentVariable("DENY_PERMISSIONS", "1");
+        try
+        {
+            Menu("tap 23883\nwait 1\n", data => SaveData.SetInt("19454", 6));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("DENY_PERMISSIONS", null);
+        }
+        Assert.Equal(2, SaveData.GetInt("23995"));
+        Assert.Equal("25144", GameObject.Find("23794").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    // The song's music folder (artist 17676 title, then the separator 19201 as this machine spells
+    // them) holds no mp3.
+    [Fact]
+    public void AnOwnSongWithoutItsMp3OffersHelpWhoseNoticeClosesOnThePagesMessage()
+    {
+        foreach (string suffix in new[] { "30101", "29803", "29793", "29818", "29813", "29771" })
+            File.WriteAllText(Path.Combine(Game.SiteFolder, "30140" + "7793" + suffix), "song file " + suffix);
+        string output = Menu("wait 3\ntap 23651132/23782\nwait 2\ntap 24088\nwait 1\npage AvisoWebView voltar\nwait 1\n", data =>
+        {
+            SaveData.SetInt("19454", 133);
+            Directory.CreateDirectory(data + "26422" + "8080" + "17676" + "7779" + "19201");
+        });
+
+        Assert.Contains("webview: " + Environment.GetEnvironmentVariable("SITE_URL") + "regras-app/", output);
+        Assert.False(GameObject.Find("AvisoWebView").GetComponent<WebViewObject>().visible);
+    }
+
+    [Fact]
+    public void MultiplayerNeedsALoginThenCreateOpensTheLobby()
+    {
+        Menu("tap 24384\nwait 1\n");
+        Assert.NotNull(GameObject.Find("24278"));
+        Assert.Null(GameObject.Find("24300"));
+
+        string output = Menu("tap 24384\nwait 1\ntap 24300\nwait 1\nscene\n", data => SaveData.SetString("fbLogado", "true"));
+        Assert.EndsWith("\n17648\n", output);
+        Assert.Equal("28818", SaveData.GetString("17507"));
     }
 }

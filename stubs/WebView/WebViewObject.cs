@@ -1,6 +1,6 @@
-// Stand-in for the web view plug-in: no page is drawn here. A loaded URL is printed for the host
-// ("webview: URL"), and the host's `page NAME TEXT` hands a message to the page's callback, as a
-// click in the page would send it.
+// Stand-in for the web view plug-in: no page is drawn here. A URL is loaded with a real GET and
+// printed for the host ("webview: URL", and the error of a failed load), and the host's
+// `page NAME TEXT` hands a message to the page's callback, as a click in the page would send it.
 using System;
 using UnityEngine;
 
@@ -21,7 +21,8 @@ public class WebViewObject : MonoBehaviour
     public void LoadURL(string url)
     {
         this.url = url;
-        Engine.Output.WriteLine("webview: " + url);
+        string error = new WWW(url).error;
+        Engine.Output.WriteLine("webview: " + url + (string.IsNullOrEmpty(error) ? string.Empty : " (" + error + ")"));
     }
 
     public void SetMargins(int left, int top, int right, int bottom)

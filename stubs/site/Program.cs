@@ -3,7 +3,8 @@
 // file in the files folder (the SITE_FILES setting, default files/ beside this source), whose
 // content is the reply: "DadosURL" holds the newest version number of the game; o/ is the house
 // ad's bucket, whose images are files by name and whose one text object, the ad's config, is o/config.
-// A path ending in "/" is a page of the site, answered empty. The player posts (Facebook login
+// A path ending in "/" is a page of the site, answered empty; the notice pages (regras-app/…) are
+// the one page regras-app/page. The player posts (Facebook login
 // and score sync) are computed from the players kept in players.json in the files folder.
 using System;
 using System.IO;
@@ -62,6 +63,8 @@ public static class Site
         string name = Uri.UnescapeDataString(context.Request.Url.AbsolutePath.TrimStart('/'));
         if (name.StartsWith("o/", StringComparison.Ordinal) && name.EndsWith(".txt", StringComparison.Ordinal))
             name = "o/config";
+        else if (name.StartsWith("regras-app/", StringComparison.Ordinal))
+            name = "regras-app/page";
         string path = Path.Combine(files, name);
         byte[] body = new byte[0];
         if (name.Length > 0 && !name.Contains("..") && File.Exists(path))
