@@ -48,7 +48,7 @@ public class Chart : MonoBehaviour {
 		// Files on persistent -> txt no aparelho
 		else if(flag == 1 || flag == 2 || flag == 3 || flag == 4)
 		{
-			string path = "file://"+Application.persistentDataPath+"/Musicas/"+SaveData.cvt("antialias"+levelChart+musicaS)+".xml";
+			string path = "file://"+Application.persistentDataPath+ResourceLoader.GetCachedString(17691)+SaveData.HashKey(ResourceLoader.GetCachedString(17664)+levelChart+musicaS)+ResourceLoader.GetCachedString(16449);
 
 			WWW offlineFile = new WWW(path);
 
@@ -137,8 +137,8 @@ public class Chart : MonoBehaviour {
 		    for (int i = 0; i < xNode2.ChildNodes.Count; i++)
 		    {
 				chartdata[i, 0] = float.Parse(xNode2.ChildNodes.Item(i).Attributes["time"].Value, numberFormat);
-				chartdata[i, 1] = float.Parse(xNode2.ChildNodes.Item(i).Attributes["note"].Value, numberFormat);
-				chartdata[i, 2] = float.Parse(xNode2.ChildNodes.Item(i).Attributes["length"].Value, numberFormat);
+				chartdata[i, 1] = float.Parse(xNode2.ChildNodes.Item(i).Attributes["length"].Value, numberFormat);
+				chartdata[i, 2] = float.Parse(xNode2.ChildNodes.Item(i).Attributes["note"].Value, numberFormat);
 				chartdata[i, 3] = float.Parse(xNode2.ChildNodes.Item(i).Attributes["type"].Value, numberFormat);
 		    }
 
@@ -184,16 +184,16 @@ public class Chart : MonoBehaviour {
 
 		if(x < 1000)
 		{
-			namefile = SaveData.cvt("antialias"+x);
+			namefile = SaveData.HashKey(ResourceLoader.GetCachedString(17664)+x);
 		}
 		else
 		{
-			namefile = SaveData.cvt("antialias"+x+"_2");
+			namefile = SaveData.HashKey(ResourceLoader.GetCachedString(17664)+x+ResourceLoader.GetCachedString(17668));
 		}
 			
-		if(FileUtil.FileExists(Application.persistentDataPath +"/Musicas/"+namefile+".xml"))
+		if(FileUtil.FileExists(Application.persistentDataPath +ResourceLoader.GetCachedString(17691)+namefile+ResourceLoader.GetCachedString(16449)))
 		{
-			FileUtil.DeleteFile(Application.persistentDataPath +"/Musicas/"+namefile+".xml");
+			FileUtil.DeleteFile(Application.persistentDataPath +ResourceLoader.GetCachedString(17691)+namefile+ResourceLoader.GetCachedString(16449));
 		}
 
 		fileErased = true;

@@ -53,13 +53,13 @@ public partial class GameController : MonoBehaviour{
 		
 		mpRoomPanelGO = GameObject.Find("ytPlatPrefab");
 
-		// The presence of "ytPlayerGO" turns on free play. Its socket events are hooked here, so
-		// they need that object to exist in the scene.
-		if(GameObject.Find("ytPlayerGO") != null){
+		// The presence of the socket object (S17512) turns on free play. Its socket events are hooked
+		// here, so they need that object to exist in the scene.
+		if(GameObject.Find(ResourceLoader.GetCachedString(17512)) != null){
 			IsFreePlay = true;
 			isMpFinished = true;
 
-			mpSocket = GameObject.Find("ytPlayerGO").GetComponent<MpSocket>();
+			mpSocket = GameObject.Find(ResourceLoader.GetCachedString(17512)).GetComponent<MpSocket>();
 			
 			mpSocket.mpOnMessage.AddListener(HandleMessage);
 			mpSocket.mpOnOnline.AddListener(HandleOnlineChanged);
@@ -89,7 +89,7 @@ public partial class GameController : MonoBehaviour{
 			GameObject.Find("okButton").GetComponent<Button>().onClick.AddListener(RunSecondAction);
 			GameObject.Find("btncloseLinkYt").GetComponent<Button>().onClick.AddListener(RunThirdAction);
 			
-			GameObject.Find("ytButtonsPanel").GetComponent<RectTransform>().anchoredPosition = new Vector3(685,0,0);
+			GameObject.Find(ResourceLoader.GetCachedString(18847)).GetComponent<RectTransform>().anchoredPosition = new Vector3(685,0,0);
 		} else {
 			GameObject.Find("Circle").SetActive(false);
 			GameObject.Find("videoYt").SetActive(false);
@@ -289,13 +289,11 @@ public partial class GameController : MonoBehaviour{
 			 GameObject.Find("dataGO/array_start_data").transform.localPosition = new Vector3(2f,0,0);
 		}
 		
-		// For Difficulty != 3, "tabCover" is deactivated first. GameObject.Find does not return
-		// inactive objects, so mpHostGO ends up null here.
+		// For Difficulty != 3, "tabCover" is kept in mpHostGO and deactivated.
 		if(Difficulty != 3){
-			GameObject.Find("tabCover").SetActive(false);
+			mpHostGO = GameObject.Find("tabCover");
 			GameObject.Find("verticalCut").SetActive(false);
 			GameObject.Find("spriteEtcSuggest").SetActive(false);
-			mpHostGO = GameObject.Find("tabCover");
 			mpHostGO.SetActive(false);
 		} else {
 			mpLobbyGO = GameObject.Find("tabCover");
@@ -353,21 +351,21 @@ public partial class GameController : MonoBehaviour{
 		
 		pauseButton.onClick.AddListener(RunFourthAction);
 		
-		if(SaveData.GetString("titleMusic") != string.Empty){
-			ModeKey = SaveData.GetString("titleMusic");
+		if(SaveData.GetString(ResourceLoader.GetCachedString(17712)) != string.Empty){
+			ModeKey = SaveData.GetString(ResourceLoader.GetCachedString(17712));
 		}
 		
 		// A CurrentPhase of 0 and an unset key give the same result. Difficulty 3 reads its own
 		// record key.
 		if(Difficulty != 3){
-			if(SaveData.GetInt("fullrecord") != 0){
-				CurrentPhase = SaveData.GetInt("fullrecord");
+			if(SaveData.GetInt(ResourceLoader.GetCachedString(20336)) != 0){
+				CurrentPhase = SaveData.GetInt(ResourceLoader.GetCachedString(20336));
 			} else {
 				CurrentPhase = 0;
 			}
 		} else {
-			if(SaveData.GetInt("fullrecord_yt") != 0){
-				CurrentPhase = SaveData.GetInt("fullrecord_yt");
+			if(SaveData.GetInt(ResourceLoader.GetCachedString(20299)) != 0){
+				CurrentPhase = SaveData.GetInt(ResourceLoader.GetCachedString(20299));
 			} else {
 				CurrentPhase = 0;
 			}
@@ -375,7 +373,7 @@ public partial class GameController : MonoBehaviour{
 
 		GameObject.Find("recordTX").GetComponent<GUIText>().text = "" + CurrentPhase;
 		
-		if(ModeKey == "linkinpark"){
+		if(ModeKey == ResourceLoader.GetCachedString(17805)){
 			GameObject.Find("NSsevlongUmbraGO").transform.localPosition = new Vector3(-4.63f,0.86f,-8.925f);
 			GameObject.Find("NSsevlongArtGO").transform.localPosition = new Vector3(-5.4f,0.031f,-7.67f);
 			GameObject.Find("destino_pontilhado").transform.localPosition = new Vector3(-2.1f,0,0);
@@ -416,11 +414,11 @@ public partial class GameController : MonoBehaviour{
 			GameObject.Find("txtPartForte1").transform.localPosition = new Vector3(50f,0.032f,-12f);
 			GameObject.Find("txtPartForte2").transform.localPosition = new Vector3(50f,0.032f,-12f);
 
-			UpdateSlotLayout(holdTime, "linkinpark");
+			UpdateSlotLayout(holdTime, ResourceLoader.GetCachedString(17805));
 
 			GameObject.Find("lixoSevlong").transform.position = new Vector3(-5.56f,0,0); 
 			GameObject.Find("lixoSevlongD").transform.position = new Vector3(5.56f,0,0); 
-		} else if(ModeKey == "umbrosomaior"){
+		} else if(ModeKey == ResourceLoader.GetCachedString(18946)){
 			GameObject.Find("NSsevlongUmbraGO").transform.localPosition = new Vector3(-5.4f,0.86f,-8.925f);
 			GameObject.Find("NSsevlongArtGO").transform.localPosition = new Vector3(-6.3f,0.031f,-7.67f);
 			GameObject.Find("destino_pontilhado").transform.localPosition = new Vector3(-0.91f,0,0);
@@ -460,7 +458,7 @@ public partial class GameController : MonoBehaviour{
 			GameObject.Find("txtPartForte1").transform.localPosition = new Vector3(4.125f,0.032f,-12f);
 			GameObject.Find("txtPartForte2").transform.localPosition = new Vector3(50f,0.032f,-12f);
 			
-			UpdateSlotLayout(holdTime, "umbrosomaior");
+			UpdateSlotLayout(holdTime, ResourceLoader.GetCachedString(18946));
 			GameObject.Find("lixoSevlong").transform.position = new Vector3(-6.5f,0,0); 
 			GameObject.Find("lixoSevlongD").transform.position = new Vector3(6.5f,0,0); 
 		} else {
@@ -512,32 +510,28 @@ public partial class GameController : MonoBehaviour{
 			GameObject.Find("lixoSevlongD").transform.position = new Vector3(7.2f,0,0); 
 		}
 		
-		selectedSong = SaveData.GetInt("halfmoon");
+		selectedSong = SaveData.GetInt(ResourceLoader.GetCachedString(19975));
 		// Any value other than 1, including unset (0), hides the target markers and the streak
 		// object.
 		if(selectedSong != 1){
 			GameObject.Find("redCircle").SetActive(false);
-			// "dataGO/array_start_data" is deactivated first. GameObject.Find does not return
-			// inactive objects, so the plain Find on the next-but-five line only succeeds if a
-			// second "array_start_data" is active.
 			GameObject.Find("dataGO/array_start_data").SetActive(false);
 			GameObject.Find("lixoSevlong").SetActive(false);
 			GameObject.Find("lixoSevlongD").SetActive(false);
 			GameObject.Find("linha_destino").SetActive(false);
 			GameObject.Find("documento7").SetActive(false);
-			GameObject.Find("array_start_data").SetActive(false);
 		}
 
-		OptionState = SaveData.GetInt("whip");
+		OptionState = SaveData.GetInt(ResourceLoader.GetCachedString(20373));
 		// An unset value (0) is treated as 1.
 		if(OptionState == 0){
 			OptionState = 1;
 		}
 		
 		if(OptionState == 1){
-			GameObject.Find("multiplicadorTX").GetComponent<GUIText>().text = ResourceLoader.GetCachedString(20093);
+			GameObject.Find(ResourceLoader.GetCachedString(20079)).GetComponent<GUIText>().text = ResourceLoader.GetCachedString(20093);
 		} else {
-			GameObject.Find("multiplicadorTX").GetComponent<GUIText>().text = ""; 
+			GameObject.Find(ResourceLoader.GetCachedString(20079)).GetComponent<GUIText>().text = ""; 
 		}
 
 		regressiva.text = "";
@@ -562,10 +556,10 @@ public partial class GameController : MonoBehaviour{
 		
 		// Song-specific start values. These must stay matched with the lane layout chosen for the
 		// same ModeKey further down.
-		if(ModeKey == "linkinpark"){
+		if(ModeKey == ResourceLoader.GetCachedString(17805)){
 			startX = 16.0f;
 			BaseOffset = 2.343f;
-		} else if(ModeKey == "umbrosomaior"){
+		} else if(ModeKey == ResourceLoader.GetCachedString(18946)){
 			startX = 18.0f;
 			BaseOffset = 2.083f;
 		} else {
@@ -601,7 +595,7 @@ public partial class GameController : MonoBehaviour{
 		lastBeatTime = BaseOffset;
 		
 		if(Difficulty == 2){
-			BaseOffset += SaveData.GetFloat("myspeed");
+			BaseOffset += SaveData.GetFloat(ResourceLoader.GetCachedString(19985));
 		}
 		
 		// Each point of CurrentPhase lowers the scroll offset by 0.02083. Example: 1.875 with

@@ -73,8 +73,8 @@ public partial class GameController : MonoBehaviour {
 			spSet = true;//There's an sp on this line
 			// Looks ahead one line to decide the chain role. 4 is a lone sp note, 1 starts a
 			// chain, 2 continues it and 3 closes it. Hit handling branches on these values.
-			if(line + 1 < SongChart.LineCount()){//Look for next line to connect SP set
-				if((int)SongChart.GetNote(line + 1, 3) == 0){//No sp on next line
+			if(line + 1 < SongChart.GetRowCount()){//Look for next line to connect SP set
+				if((int)SongChart.GetValue(line + 1, 3) == 0){//No sp on next line
 					if(!isSongStarted){//Not part of chart
 						nt.notaSPab = 4;//Sp notes will be connected with particle
 						// bestScore is the running sequence id. It only grows when a new chain or
@@ -151,14 +151,10 @@ public partial class GameController : MonoBehaviour {
 		hitNotes.Add(rastroInstance);//Add it to sustain list (all sustain lists are ordered to match notes)
 	}
 	/// <summary>
-	/// The actual countdown runs inside CountdownSequence. This method only configures it and
-	/// returns it for StartCoroutine.
+	/// The actual countdown runs inside CountdownSequence; this returns it for StartCoroutine.
 	/// </summary>
 	IEnumerator SpawnRoutine(bool restart){
-		CountdownSequence routine = new CountdownSequence();
-		routine.IsRestart = restart;
-		routine.Owner = this;
-		return routine;
+		return CountdownSequence(restart);
 	}
 	void SetSectionFlag(int section){
 		if(section == 1){
@@ -204,20 +200,20 @@ public partial class GameController : MonoBehaviour {
 			// Values in between interpolate linearly.
 			pausePanelRect.localPosition = new Vector3(((mpSyncTimer - mpSyncTimer * mpTimer / 1f - mpLatency) * -1), mpProgress, 0f);//"Open" panel
 		}
-		if(HasFailed && !IsFinished && SongChart.songStart()){//Song started, game started
-			spawnInterval = Music.CurrentTime();//Grab current music time
+		if(HasFailed && !IsFinished && SongChart.IsLoaded()){//Song started, game started
+			spawnInterval = Music.GetDisplayTime();//Grab current music time
 			if(Difficulty == 3){//Training Mode
 				// Only in difficulty 3 does the saved percent bar move. It is recomputed only when
 				// the player drags it, to avoid rebuilding the rect every step.
-				if(connectTimer != Music.retPorcentSave()){//Percent changed, songbar was moved
-					connectTimer = Music.retPorcentSave();//Replace last value with the added value
+				if(connectTimer != Music.GetBuffer()){//Percent changed, songbar was moved
+					connectTimer = Music.GetBuffer();//Replace last value with the added value
 					// Both bars are left-anchored: width = fraction × total width, and x is
 					// shifted so the left edge stays put. At fraction 0 the width is 0; at 1 the
 					// bar fills mpLobbyRect.
 					mpResultRect.transform.localPosition = new Vector3(((mpLobbyRect.sizeDelta.x / 2f - connectTimer * (mpLobbyRect.sizeDelta.x / 2f) - mpLobbyRect.transform.localPosition.x) * -1), mpResultRect.transform.localPosition.y, mpResultRect.transform.localPosition.z);//Move songbar position
 					mpResultRect.sizeDelta = new Vector2((connectTimer * mpLobbyRect.sizeDelta.x), 10f);//Move songbar size
 				}
-				reconnectTimer = Music.CurrentTime() / SongChart.duration();//Calculate new time based on song time/duration of song
+				reconnectTimer = Music.GetDisplayTime() / SongChart.GetStep();//Calculate new time based on song time/duration of song
 				mpScoreRect.transform.localPosition = new Vector3(((mpLobbyRect.sizeDelta.x / 2f - reconnectTimer * (mpLobbyRect.sizeDelta.x / 2f) - mpLobbyRect.transform.localPosition.x) * -1), mpScoreRect.transform.localPosition.y, mpScoreRect.transform.localPosition.z);//Move songbar position
 				mpScoreRect.sizeDelta = new Vector2((reconnectTimer * mpLobbyRect.sizeDelta.x), 10f);//Move songbar size
 			}
@@ -235,13 +231,13 @@ public partial class GameController : MonoBehaviour {
 			}
 			// ytImediato is latched once the song is loaded and the first chart note lies more
 			// than 4 seconds beyond ytSincro.
-			if (Music.songLoaded && !Music.ytImediato && SongChart.GetNote(0, 0) - Music.ytSincro > 4f) {
+			if (Music.songLoaded && !Music.ytImediato && SongChart.GetValue(0, 0) - Music.ytSincro > 4f) {
 				Music.ytImediato = true;
 			}
 			// multiplier here is the index of the next chart line to spawn, not a score
 			// multiplier.
-			if(multiplier < SongChart.LineCount()){//Current line is lower then total lines
-				if(activeNotes.Count < SongChart.LineCount()){//Theres still lines to show that weren't spawned yet
+			if(multiplier < SongChart.GetRowCount()){//Current line is lower then total lines
+				if(activeNotes.Count < SongChart.GetRowCount()){//Theres still lines to show that weren't spawned yet
 					// At most 4 lines spawn per step. Any further due lines are picked up on the
 					// following steps, so nothing is skipped, but a dense burst can appear up to a
 					// few steps late.
@@ -249,10 +245,10 @@ public partial class GameController : MonoBehaviour {
 						// A line spawns once the song time plus lead time (0.1 + ScrollOffset)
 						// passes its chart time. Its z position is then driven from the time
 						// difference below.
-						if((spawnInterval + 0.1f + ScrollOffset) > SongChart.GetNote(multiplier, 0)){//Line time is going to show
-							SpawnNote(multiplier, (int)SongChart.GetNote(multiplier, 2), SongChart.GetNote(multiplier, 1), (int)SongChart.GetNote(multiplier, 3));//Add note to line, Type, Sustain, Note is SP
+						if((spawnInterval + 0.1f + ScrollOffset) > SongChart.GetValue(multiplier, 0)){//Line time is going to show
+							SpawnNote(multiplier, (int)SongChart.GetValue(multiplier, 2), SongChart.GetValue(multiplier, 1), (int)SongChart.GetValue(multiplier, 3));//Add note to line, Type, Sustain, Note is SP
 							multiplier++;//Next line prepare
-							if(multiplier >= SongChart.LineCount()){//Check if line that will be spawned next is larger then total lines
+							if(multiplier >= SongChart.GetRowCount()){//Check if line that will be spawned next is larger then total lines
 								break;
 							}
 						}else{
@@ -264,17 +260,17 @@ public partial class GameController : MonoBehaviour {
 				if(activeNotes.Count == 0){//No lines active, music is finishing
 					// The section flag drops a second before the end. The finish logic below runs
 					// only once, because IsAutoMode is set inside it.
-					if(spawnInterval + 1f > SongChart.duration() && !isTransitioning){//Music is almost finished
+					if(spawnInterval + 1f > SongChart.GetStep() && !isTransitioning){//Music is almost finished
 						SetSectionFlag(0);
 					}
-					if(spawnInterval + ScrollOffset > SongChart.duration() && !IsAutoMode){//End of music, executed only once
+					if(spawnInterval + ScrollOffset > SongChart.GetStep() && !IsAutoMode){//End of music, executed only once
 						IsAutoMode = true;
 						SetSectionFlag(0);
-						Music.stopSong();//Stop music
+						Music.Stop2();//Stop music
 						// The score is rounded and parsed back to int with numberFormat. It is
 						// only submitted when InputCount is under 30 and IsStarted is false.
 						if(InputCount < 30 && !IsStarted) SubmitScore(int.Parse(string.Empty + Mathf.Round(noteSpeed), numberFormat), resultIndex, ModeKey);//Send score
-						StartCoroutine(CreateFinishRoutine(true));//Show winning panel
+						StartCoroutine(EndGameRoutine(true));//Show winning panel
 					}
 				}
 			}
@@ -323,7 +319,7 @@ public partial class GameController : MonoBehaviour {
 				int l = int.Parse(activeNotes[i].name.Replace(ResourceLoader.GetCachedString(20151), string.Empty));//Line
 				// The positive value is how far past its chart time the note is. It is snapped to
 				// the grid before being turned into a z position.
-				float xNota = spawnInterval + ScrollOffset - SongChart.GetNote(l, 0);//Time difference
+				float xNota = spawnInterval + ScrollOffset - SongChart.GetValue(l, 0);//Time difference
 				xNota = SnapToGrid (xNota);
 				// z = missWindow − (elapsed / GridStep) × (startX / 50). For example, with startX
 				// 50, a note two grid steps early sits at missWindow + 2, and one exactly on time
@@ -382,7 +378,7 @@ public partial class GameController : MonoBehaviour {
 								(missedNotes [i]).GetComponent<Renderer>().material = notaCor [10];//Notes mesh material is moved to sp color
 								// Sustains already released or missed (acertRastro 2) keep their
 								// grey.
-								if(SongChart.GetNote(l, 1) > 0f && noteScript.acertRastro != 2) (hitNotes[i]).GetComponent<Renderer>().material = corSP;//Sp sustain color
+								if(SongChart.GetValue(l, 1) > 0f && noteScript.acertRastro != 2) (hitNotes[i]).GetComponent<Renderer>().material = corSP;//Sp sustain color
 							}
 						}else{//Sp will be turned off
 							for(int x2=0;x2<LaneCount;x2++){
@@ -414,7 +410,7 @@ public partial class GameController : MonoBehaviour {
 						}else{//Not sp mode
 							(missedNotes [i]).GetComponent<Renderer>().material = notaCor [x];//Set color
 						}
-						if(SongChart.GetNote(l, 1) > 0f){//Has sustain
+						if(SongChart.GetValue(l, 1) > 0f){//Has sustain
 							if(noteScript.acertRastro == 2){//Sustain is done
 								(hitNotes[i]).GetComponent<Renderer>().material = cinza;
 							}else{
@@ -432,7 +428,7 @@ public partial class GameController : MonoBehaviour {
 					if(noteScript.notaSP > 0){
 						activeNotes [i].Find(ResourceLoader.GetCachedString(20130)).localEulerAngles = new Vector3(0f, SpinAngle, 0f);
 					}
-					if(activeNotes [i].position.z < -12f && SongChart.GetNote(l, 1) > 0f){//Time to move sustain
+					if(activeNotes [i].position.z < -12f && SongChart.GetValue(l, 1) > 0f){//Time to move sustain
 						hitNotes [i].localPosition = new Vector3 (hitNotes [i].localPosition.x, hitNotes [i].localPosition.y, hitNotes [i].localPosition.z - zDif / 2f);
 						// The trail scale is clamped at 0 so it never flips to a negative length.
 						if(hitNotes[i].localScale.y + zDif > 0f){
@@ -537,7 +533,7 @@ public partial class GameController : MonoBehaviour {
 								if(selectedTrack == 0){
 									// When two chart lines share a time, the earlier line number
 									// is logged, so a chord is recorded once.
-									if(SongChart.GetNote(l, 0) == SongChart.GetNote(l - 1, 0)){
+									if(SongChart.GetValue(l, 0) == SongChart.GetValue(l - 1, 0)){
 										statusText = statusText + ResourceLoader.GetCachedString(19201) + (l - 1);
 									}else{
 										statusText = statusText + ResourceLoader.GetCachedString(19201) + l;
@@ -699,18 +695,18 @@ public partial class GameController : MonoBehaviour {
 							if(!isAutoPlay){
 								isAutoPlay = true;
 								// screenPressed is only sent on a state change, not on every hit.
-								Music.screenPressed(isAutoPlay);//Send current state to player
+								Music.SetMonoOutput(isAutoPlay);//Send current state to player
 							}
 						}
 					}
 				}
 				if(!inHitZone){
-					float spCC = SongChart.GetNote(l, 1) * beatTimer;//Rastro size
+					float spCC = SongChart.GetValue(l, 1) * beatTimer;//Rastro size
 					if (noteScript.acertada == 0){
 						// A note is marked missed once, the first step its z passes maxY without a
 						// hit. The streak then resets and an sp sequence in progress is abandoned.
 						if (activeNotes [i].position.z < maxY) {//First time note passed the line
-							if (SongChart.GetNote(l, 1) > 0f) {//This note contains sustain
+							if (SongChart.GetValue(l, 1) > 0f) {//This note contains sustain
 								(hitNotes[i]).GetComponent<Renderer>().material = cinza;
 							}
 							noteScript.acertada = 2;//Missed
@@ -721,7 +717,7 @@ public partial class GameController : MonoBehaviour {
 							StartSequence ();
 							if (isAutoPlay) {
 								isAutoPlay = false;
-								Music.screenPressed (isAutoPlay);//Send current state to player
+								Music.SetMonoOutput(isAutoPlay);//Send current state to player
 							}
 							if(selectedSong == 1 && noteScript.notaSP > 0){//Sp note missed, restart sp counting
 								nextNoteIndex = noteScript.notaSPseq;
@@ -730,7 +726,7 @@ public partial class GameController : MonoBehaviour {
 								PreviousHitCount = 0;
 							}
 						}
-					}else if(noteScript.acertada == 1 && noteScript.acertRastro != 2 && SongChart.GetNote(l, 1) > 0f){//Rastro is working
+					}else if(noteScript.acertada == 1 && noteScript.acertRastro != 2 && SongChart.GetValue(l, 1) > 0f){//Rastro is working
 						if(IsLaneActive(noteScript.qNota)){//Lane is being pressed
 							if(noteScript.acertRastro == 0){//1st time the rastro is held
 								noteScript.acertRastro = 1;
@@ -897,16 +893,16 @@ public partial class GameController : MonoBehaviour {
 						PlayErrorSound();
 						if(isAutoPlay){
 							isAutoPlay = false;
-							Music.screenPressed(isAutoPlay);//Send current state to player
+							Music.SetMonoOutput(isAutoPlay);//Send current state to player
 						}
 					}
 					LaneAnimating[i] = false;
 				}
 			}
-		}else if(SongChart.IsLoaded()){
+		}else if(SongChart.IsCacheCleared()){
 			if (!isConnected) {//Do not repeat
 				isConnected = true;
-				FadeController.Say (ResourceLoader.GetCachedString(16658));
+				FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(16658));
 			}
 		}
 	}

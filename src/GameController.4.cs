@@ -20,7 +20,7 @@ public partial class GameController : MonoBehaviour
 				StartCoroutine (BuildRankIterator ());
 			}
 		} else {
-			StartCoroutine (CreateMenuRoutine ());
+			StartCoroutine (MenuRoutine ());
 			IsWaiting = true;
 		}
 		
@@ -84,9 +84,9 @@ public partial class GameController : MonoBehaviour
 			return;
 		}
 		
-		// Index 0 and 1 are skipped, so row 0 is never compared as a neighbour. Rows with the same
-		// time as this note are chords, and their frets animate too.
-		if (noteIndex > 1 && noteIndex < SongChart.GetRowCount ()) {
+		// The first and last rows have no neighbour on one side. Rows with the same time as this
+		// note are chords, and their frets animate too.
+		if (noteIndex > 0 && noteIndex < SongChart.GetRowCount () - 1) {
 			float noteTime = SongChart.GetValue (noteIndex, 0);
 			if (SongChart.GetValue (noteIndex - 1, 0) == noteTime) {
 				int prevLane = (int)SongChart.GetValue (noteIndex - 1, 2);
@@ -613,7 +613,7 @@ public partial class GameController : MonoBehaviour
 			return;
 		}
 		StartCoroutine (CreateToggleRoutine (false));		
-		StartCoroutine (CreateFinishRoutine (false));
+		StartCoroutine (EndGameRoutine(false));
 	}	
 	
 	private void OnContinueClicked ()

@@ -25,16 +25,16 @@ public partial class GameController : MonoBehaviour {
 
 
 	/// <summary>
-	/// Pauses only a song that is running, not failed, not finished, not in auto mode and not
-	/// already paused; IsFinished2 is the flag PauseGame sets, so repeated background events do not
-	/// pause twice.
+	/// Pauses only a song that is running (HasFailed is set while it runs), not finished, not in
+	/// auto mode and not already paused; IsFinished2 is the flag PauseGame sets, so repeated
+	/// background events do not pause twice.
 	/// </summary>
 	void OnApplicationPause(bool pauseStatus){
 
 
-		if (!HasFailed) {
+		if (HasFailed) {
 			if (!IsFinished) {
-				if (SongChart.IsPlaying ()) {
+				if (SongChart.IsLoaded()) {
 					if (!IsAutoMode) {
 						if (!IsFinished2) {
 							PauseGame ();
@@ -46,7 +46,7 @@ public partial class GameController : MonoBehaviour {
 
 
 
-		if (GameController.IsFreePlay && mode == 1) {
+		if (IsFreePlay && mode == 1) {
 			if (pauseStatus) { //pause = true
 
 				// The moment of going to background; the resume branch measures time away from it,
@@ -160,7 +160,7 @@ public partial class GameController : MonoBehaviour {
 		// pause panel to move into place.
 		Music.Pause2 ();
 
-		StartCoroutine (CreateDelayRoutine ());
+		StartCoroutine (DelayRoutine ());
 
 
 	}
@@ -221,61 +221,22 @@ public partial class GameController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// With view false the two panel positions are read first; the loop runs while neither is at x
-	/// = 100 and ends early when both reach 0 (hide) or differ (show), checking every half second
-	/// in real time. Only hiding turns the final screen off.
+	/// The system bars routine (DelayedToggleRoutine): records view in IsAdShowing, then shows or
+	/// hides the bars after 0.3 s.
 	/// </summary>
 	private IEnumerator CreateToggleRoutine(bool view){
-
-		if (!view) {
-			paley = UnityEngine.GameObject.Find (ResourceLoader.GetCachedString(21329)).transform.localPosition;
-			paleo = UnityEngine.GameObject.Find (ResourceLoader.GetCachedString(21292)).transform.localPosition;
-		}
-
-		// paley and paleo are nullable; .Value throws if they were never set, so view true depends
-		// on an earlier call with view false.
-		while (GameController.paley.Value.x != 100 && GameController.paleo.Value.x != 100) {
-
-			yield return new WaitForSecondsRealtime (0.5f);			
-
-			if (view) {
-				if (GameController.paley != GameController.paleo) {
-					break;
-				}
-			} else {
-				if (GameController.paley.Value.x == 0 && GameController.paleo.Value.x == 0) {
-					break;
-				}
-			}
-
-
-		}
-
-		if (!view) {
-			finalScreenGO.SetActive (false);
-		}
-
-
-		yield return null;
-
-
-
+		DelayedToggleRoutine routine = new DelayedToggleRoutine();
+		routine.bit = this;
+		routine.IsActive = view;
+		return routine;
 	}
 
 
 	/// <summary>
-	/// Waits six times 0.75 s, about 4.5 s of real time, and does nothing else.
+	/// The config panel routine (IdleRoutine): opens the panel after 0.5 s.
 	/// </summary>
 	private IEnumerator CreateIdleRoutine(){
-		for (int i = 0; i <= 5; i++) {
-			yield return new WaitForSecondsRealtime (0.75f);
-
-		}
-
-		yield return null;
-
-
-
+		return new IdleRoutine();
 	}
 
 	private void ApplyLanguage(string idioma){
@@ -586,7 +547,7 @@ public partial class GameController : MonoBehaviour {
 
 			// Percentage of chart notes hit, in integer arithmetic: 45 of 120 notes gives 37. A
 			// chart with no notes divides by zero.
-			spawnedCount = sceneIndex * 100 / SongChart.GetNoteTotal ();
+			spawnedCount = sceneIndex * 100 / SongChart.GetRowCount();
 
 
 			if (selectedSong == 1) {
@@ -641,7 +602,7 @@ public partial class GameController : MonoBehaviour {
 				GameObject.Find (ResourceLoader.GetCachedString(21305)).transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0, 0, 0);
 
 
-				GameObject.Find (ResourceLoader.GetCachedString(21301)).GetComponent<Text> ().text = SongChart.GetTitle ();
+				GameObject.Find (ResourceLoader.GetCachedString(21301)).GetComponent<Text> ().text = SongChart.GetLabel ();
 
 				// The smaller of noteSpeed and the rounded sum of the three time values is shown.
 				if (noteSpeed <= Mathf.Round(songTime + fadeTimer + elapsedTime)) {
@@ -742,14 +703,13 @@ public partial class GameController : MonoBehaviour {
 			return;
 		}
 
-		// Only a score above the saved best for this song and mode is written; the stored value is
-		// the capped vHi, not vScore.
-		if (vScore > SaveData.GetInt (ResourceLoader.GetCachedString (17664) + vSong + vMode)) {
+		// Only a capped score vHi above the saved best for this song and mode is written.
+		if (vHi > SaveData.GetInt (ResourceLoader.GetCachedString (17664) + vSong + vMode)) {
 
 			isHi = "true";
 			
 			SaveData.SetInt (ResourceLoader.GetCachedString (17664) + vSong + vMode, vHi);
-			ErrorLogger.LogInt (ResourceLoader.GetCachedString (17664) + vSong + vMode, vHi);
+			ErrorLogger.SetInt(ResourceLoader.GetCachedString (17664) + vSong + vMode, vHi);
 
 			string scorexmlreg = vSong + ResourceLoader.GetCachedString(18972);
 			scorexmlreg += vMode + ResourceLoader.GetCachedString(18972);
@@ -757,7 +717,7 @@ public partial class GameController : MonoBehaviour {
 			scorexmlreg += laneCount + ResourceLoader.GetCachedString(18972);
 			// Same integer percentage as on the result screen; no notes in the chart divides by
 			// zero.
-			scorexmlreg += (sceneIndex * 100 / SongChart.GetNoteTotal ()) + ResourceLoader.GetCachedString(18972);
+			scorexmlreg += (sceneIndex * 100 / SongChart.GetRowCount()) + ResourceLoader.GetCachedString(18972);
 			scorexmlreg += sceneIndex + ResourceLoader.GetCachedString(18972);
 			scorexmlreg += difficulty + ResourceLoader.GetCachedString(18972);
 			scorexmlreg += starCount + ResourceLoader.GetCachedString(18972);
@@ -770,9 +730,9 @@ public partial class GameController : MonoBehaviour {
 			string tstDebug = "" + UnityEngine.Random.value;
 
 			SaveData.SetString (ResourceLoader.GetCachedString (21440) + vMode, tstDebug);
-			ErrorLogger.LogString (ResourceLoader.GetCachedString (21440) + vMode, tstDebug);
+			ErrorLogger.SetString (ResourceLoader.GetCachedString (21440) + vMode, tstDebug);
 
-			ErrorLogger.Flush ();
+			ErrorLogger.Save ();
 		}
 
 		// Sending needs the stored login flag and a positive score; otherwise Attempts records why
@@ -781,7 +741,7 @@ public partial class GameController : MonoBehaviour {
 
 
 			if (vHi > 0) {
-				StartCoroutine (SendScoreRoutine(vHi, vSong, vMode, isHi));
+				StartCoroutine (ScoreSubmitRoutine(isHi, vHi, vSong, vMode));
 			} else {
 				Attempts = 2;
 			}

@@ -117,20 +117,6 @@ public partial class GameController : MonoBehaviour
 
         #region FASE 2x2 E EXCECOES
     
-        private sealed partial class CountdownSequence : IEnumerator, IDisposable, IEnumerator<object>
-        {
-            internal int PrepareAttempts;
-            internal bool IsRestart;
-            internal GameController Owner;
-            internal object YieldedValue;
-            internal bool IsDisposed;
-            internal int State;
-
-            public CountdownSequence()
-            {
-            }
-        }
-
         private void HandleMessage(object arg1, string arg2)
         {
             // A non-empty second argument is a plain status text and ends handling here; only the

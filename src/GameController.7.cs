@@ -36,7 +36,7 @@ public partial class GameController : MonoBehaviour {
 				// This is the failure exit: either cng reports a problem, or progress is still
 				// zero after the 40 s deadline. The countdown stops here and the start button
 				// comes back, so the player can retry.
-				if (Music.cng() || (Music.cnf() == 0f && Time.realtimeSinceStartup > mpScrollY)) {
+				if (Music.HasVideoError() || (Music.GetLoadProgress() == 0f && Time.realtimeSinceStartup > mpScrollY)) {
 					if (languageCode == "PT") {
 						GameObject.Find(ResourceLoader.GetCachedString(21205)).GetComponent<GUIText>().text = ResourceLoader.GetCachedString(22500);
 					} else if (languageCode == ResourceLoader.GetCachedString(17779)) {
@@ -49,31 +49,31 @@ public partial class GameController : MonoBehaviour {
 					if (IsFreePlay) {
 						mpSocket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), ResourceLoader.GetCachedString(22422), string.Empty, string.Empty, string.Empty);
 						yield return new WaitForSeconds(0.5f);
-						FadeController.ast(ResourceLoader.GetCachedString(17648));
+						FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17648));
 					}
 					yield break;
 				}
 				// The mpWaitTimer > 1f check makes this fire only once, because the timer is
 				// zeroed on the next line.
-				if (Time.realtimeSinceStartup > mpWaitTimer && mpWaitTimer > 1f && Music.cnf() == 0f) {
+				if (Time.realtimeSinceStartup > mpWaitTimer && mpWaitTimer > 1f && Music.GetLoadProgress() == 0f) {
 					mpWaitTimer = 0f;
-					Music.cni();
+					Music.CloseVideo();
 				}
 				// When the opponent side has already won in free play, the room is notified and
 				// the scene fades out without starting the song.
 				if (IsFreePlay && isMpWinner) {
 					mpSocket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), string.Empty, string.Empty, string.Empty, string.Empty);
 					yield return new WaitForSeconds(0.5f);
-					FadeController.ast(ResourceLoader.GetCachedString(17648));
+					FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17648));
 					yield break;
 				}
 				// Progress bar width is cnf() / 5. For example, a value of 2.5 gives a bar at half
 				// scale on the x axis.
-				GameObject.Find(ResourceLoader.GetCachedString(22120)).transform.localScale = new Vector3(Music.cnf() / 5f, 1f, 1f);
+				GameObject.Find(ResourceLoader.GetCachedString(22120)).transform.localScale = new Vector3(Music.GetLoadProgress() / 5f, 1f, 1f);
 			}
 			if (GameState == 4) {
 				if (!isMpConnected) {
-					FadeController.ast(ResourceLoader.GetCachedString(17483));
+					FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17483));
 				}
 				yield return new WaitForSeconds(0.3f);
 				mpHostGO.SetActive(false);
@@ -81,12 +81,12 @@ public partial class GameController : MonoBehaviour {
 					IntroVideo.Pause();
 					// Only songs whose first chart time is at most 12 s get the video re-aligned.
 					// The video is started earlier so it leads the first note by 0.75 s.
-					if (SongChart.are(0, 0) <= 12f) {
+					if (SongChart.GetValue(0, 0) <= 12f) {
 						float leadTime = 0.75f;
 						// For example, if are(0,0) is 10, the delay is (12 - (10 - 0.75)) * 1000 =
 						// 2750 ms. The video time then becomes 2, because the cast truncates the
 						// seconds.
-						float delay = (12f - (SongChart.are(0, 0) - leadTime)) * 1000f;
+						float delay = (12f - (SongChart.GetValue(0, 0) - leadTime)) * 1000f;
 						IntroVideo.time = (int)(delay / 1000f);
 					}
 				}
@@ -102,7 +102,7 @@ public partial class GameController : MonoBehaviour {
 		}
 		else if (IsFreePlay && isRestart && GameState == 4) {
 			yield return new WaitForSeconds(1.5f);
-			FadeController.ast(ResourceLoader.GetCachedString(17484));
+			FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17484));
 			yield return new WaitForSeconds(0.3f);
 		}
 		if (IsFreePlay && GameState == 4 && isRestart) {
@@ -113,7 +113,7 @@ public partial class GameController : MonoBehaviour {
 			while (!isDone) {
 				yield return new WaitForSeconds(0.2f);
 			}
-			FadeController.ast(ResourceLoader.GetCachedString(17484));
+			FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17484));
 			yield return new WaitForSeconds(0.3f);
 			mpRoomPanelGO.SetActive(false);
 			yield return new WaitForSeconds(0.4f);
@@ -142,7 +142,7 @@ public partial class GameController : MonoBehaviour {
 			yield break;
 		}
 		if (Difficulty == 3) {
-			Music.cnd(true);
+			Music.SetVideoMuted(true);
 			mpLobbyGO.SetActive(true);
 			mpScoreGO.SetActive(true);
 			mpResultGO.SetActive(true);
@@ -172,7 +172,7 @@ public partial class GameController : MonoBehaviour {
 		}
 		regressiva.text = string.Empty;
 		IsFinished = false;
-		Music.cmo();
+		Music.Resume();
 		if (IsFreePlay) {
 			mode = 1;
 		}
@@ -190,7 +190,7 @@ public partial class GameController : MonoBehaviour {
 	/// </summary>
 	private IEnumerator EndGameRoutine(bool resetRequested) {
 		if (!resetRequested) {
-			FadeController.ast(ResourceLoader.GetCachedString(17483));
+			FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17483));
 			yield return new WaitForSeconds(0.3f);
 			if (!canvasGO.activeSelf) {
 				canvasGO.SetActive(true);
@@ -236,7 +236,7 @@ public partial class GameController : MonoBehaviour {
 		multiplicador.GetComponent<Text>().material = notaCor[13];
 		multiplicador.text = ResourceLoader.GetCachedString(20095) + Combo;
 		if (Difficulty == 3) {
-			Music.cnd(false);
+			Music.SetVideoMuted(false);
 			mpLobbyGO.SetActive(false);
 			mpScoreGO.SetActive(false);
 			mpResultGO.SetActive(false);
@@ -248,10 +248,10 @@ public partial class GameController : MonoBehaviour {
 			// and elapsedTime. The second value is integer percent progress. For example,
 			// sceneIndex 45 of arf 60 gives 75.
 			if (noteSpeed <= Mathf.Round(songTime + fadeTimer + elapsedTime)) {
-				mpSocket.SendEvent(ResourceLoader.GetCachedString(22113), Mathf.Round(noteSpeed).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.arf()).ToString(), string.Empty, string.Empty);
+				mpSocket.SendEvent(ResourceLoader.GetCachedString(22113), Mathf.Round(noteSpeed).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.GetRowCount()).ToString(), string.Empty, string.Empty);
 			}
 			else {
-				mpSocket.SendEvent(ResourceLoader.GetCachedString(22113), Mathf.Round(songTime + fadeTimer + elapsedTime).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.arf()).ToString(), string.Empty, string.Empty);
+				mpSocket.SendEvent(ResourceLoader.GetCachedString(22113), Mathf.Round(songTime + fadeTimer + elapsedTime).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.GetRowCount()).ToString(), string.Empty, string.Empty);
 			}
 		}
 		PlaySound(0);
@@ -266,7 +266,7 @@ public partial class GameController : MonoBehaviour {
 		yield return new WaitForSeconds(2f);
 		PlaySound(1);
 		yield return new WaitForSeconds(2f);
-		FadeController.ast(ResourceLoader.GetCachedString(17483));
+		FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17483));
 		yield return new WaitForSeconds(0.3f);
 		ShowFinalScreen();
 		yield return new WaitForSeconds(1f);
@@ -282,10 +282,10 @@ public partial class GameController : MonoBehaviour {
 	/// "true". The sync post always runs. Attempts ends as 1 on success and 2 on failure.
 	/// </summary>
 	private IEnumerator ScoreSubmitRoutine(string onlineEnabled, int songIndex, int trackId, string nickname) {
-		int playerId = SaveData.cvn(ResourceLoader.GetCachedString(19451));
+		int playerId = SaveData.GetInt(ResourceLoader.GetCachedString(19451));
 		if (onlineEnabled == "true") {
-			string sessionKey = SaveData.cvl(ResourceLoader.GetCachedString(17537));
-			int revision = SaveData.cvn(ResourceLoader.GetCachedString(19454));
+			string sessionKey = SaveData.GetString(ResourceLoader.GetCachedString(17537));
+			int revision = SaveData.GetInt(ResourceLoader.GetCachedString(19454));
 			WWWForm scoreForm = new WWWForm();
 			scoreForm.AddField(ResourceLoader.GetCachedString(19451), playerId);
 			scoreForm.AddField(ResourceLoader.GetCachedString(19397), sessionKey);
@@ -295,16 +295,16 @@ public partial class GameController : MonoBehaviour {
 			scoreForm.AddField(ResourceLoader.GetCachedString(19363), revision);
 			scoreForm.AddField(ResourceLoader.GetCachedString(22080), laneCount);
 			// Integer division, so the percentage is truncated. For example, 59 of 60 gives 98.
-			scoreForm.AddField(ResourceLoader.GetCachedString(22086), sceneIndex * 100 / SongChart.arf());
+			scoreForm.AddField(ResourceLoader.GetCachedString(22086), sceneIndex * 100 / SongChart.GetRowCount());
 			scoreForm.AddField(ResourceLoader.GetCachedString(22098), sceneIndex);
 			scoreForm.AddField(ResourceLoader.GetCachedString(22060), difficulty);
 			scoreForm.AddField(ResourceLoader.GetCachedString(22072), starCount);
 			scoreForm.AddField(ResourceLoader.GetCachedString(22064), bonusCount);
 			scoreForm.AddField(ResourceLoader.GetCachedString(22027), statusText);
-			scoreForm.AddField(ResourceLoader.GetCachedString(19331), SaveData.cvl(ResourceLoader.GetCachedString(19353)));
+			scoreForm.AddField(ResourceLoader.GetCachedString(19331), SaveData.GetString(ResourceLoader.GetCachedString(19353)));
 			// The signature hashes the same fields, in the same order and with the same separator,
 			// as the values posted above. Changing either side alone breaks the match.
-			scoreForm.AddField(ResourceLoader.GetCachedString(19344), SaveData.cvt(string.Concat(new object[]
+			scoreForm.AddField(ResourceLoader.GetCachedString(19344), SaveData.HashKey(string.Concat(new object[]
 			{
 				playerId,
 				ResourceLoader.GetCachedString(19203),
@@ -322,10 +322,10 @@ public partial class GameController : MonoBehaviour {
 			yield return scoreRequest;
 			if (!string.IsNullOrEmpty(scoreRequest.error)) {
 				Debug.Log(scoreRequest.error);
-				ErrorLogger.cuk(ResourceLoader.GetCachedString(22261) + trackId + nickname, 1);
-				SaveData.cvk(ResourceLoader.GetCachedString(19353), string.Empty);
+				ErrorLogger.SetInt(ResourceLoader.GetCachedString(22261) + trackId + nickname, 1);
+				SaveData.SetString(ResourceLoader.GetCachedString(19353), string.Empty);
 			}
-			SaveData.cvk(ResourceLoader.GetCachedString(19353), scoreRequest.text);
+			SaveData.SetString(ResourceLoader.GetCachedString(19353), scoreRequest.text);
 			string statusValue = GameStatus.JoinFriendIds();
 			// When there are no friend ids, the player's own id is sent in their place.
 			if (statusValue == string.Empty) {
@@ -340,7 +340,7 @@ public partial class GameController : MonoBehaviour {
 				Debug.Log(checkRequest.error);
 			}
 			else {
-				string fileName = SaveData.cvt(ResourceLoader.GetCachedString(22147) + trackId);
+				string fileName = SaveData.HashKey(ResourceLoader.GetCachedString(22147) + trackId);
 				string folder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
 				// Receipts are written only into a folder that already exists. A missing folder
 				// means the response is silently not saved.
@@ -354,7 +354,7 @@ public partial class GameController : MonoBehaviour {
 		syncForm.AddField(ResourceLoader.GetCachedString(22092), nickname);
 		syncForm.AddField(ResourceLoader.GetCachedString(22148), songIndex);
 		syncForm.AddField(ResourceLoader.GetCachedString(19205), playerId);
-		syncForm.AddField(ResourceLoader.GetCachedString(19344), SaveData.cvt(string.Concat(new object[]
+		syncForm.AddField(ResourceLoader.GetCachedString(19344), SaveData.HashKey(string.Concat(new object[]
 		{
 			playerId,
 			ResourceLoader.GetCachedString(19203),
@@ -378,7 +378,7 @@ public partial class GameController : MonoBehaviour {
 				ResourceLoader.GetCachedString(19205),
 				playerId
 			});
-			string pending = SaveData.cvl(pendingKey);
+			string pending = SaveData.GetString(pendingKey);
 			bool storePending = true;
 			if (pending != string.Empty) {
 				string[] parts = pending.Split(new string[]
@@ -396,7 +396,7 @@ public partial class GameController : MonoBehaviour {
 				}
 			}
 			if (storePending) {
-				SaveData.cvk(pendingKey, string.Concat(new object[]
+				SaveData.SetString(pendingKey, string.Concat(new object[]
 				{
 					playerId,
 					ResourceLoader.GetCachedString(19203),
@@ -411,7 +411,7 @@ public partial class GameController : MonoBehaviour {
 			}
 			yield break;
 		}
-		string syncFileName = SaveData.cvt(ResourceLoader.GetCachedString(21824) + trackId + nickname);
+		string syncFileName = SaveData.HashKey(ResourceLoader.GetCachedString(21824) + trackId + nickname);
 		string syncFolder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
 		if (DirectoryUtil.DirectoryExists(syncFolder)) {
 			FileUtil.WriteAllText(syncFolder + syncFileName + ResourceLoader.GetCachedString(16449), syncRequest.text);
@@ -445,7 +445,7 @@ public partial class GameController : MonoBehaviour {
 			}
 			yield break;
 		}
-		string submitFileName = SaveData.cvt(ResourceLoader.GetCachedString(21774) + nickname);
+		string submitFileName = SaveData.HashKey(ResourceLoader.GetCachedString(21774) + nickname);
 		string submitFolder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
 		if (DirectoryUtil.DirectoryExists(submitFolder)) {
 			FileUtil.WriteAllText(submitFolder + submitFileName + ResourceLoader.GetCachedString(16449), submitRequest.text);
@@ -462,7 +462,7 @@ public partial class GameController : MonoBehaviour {
 	/// </summary>
 	private IEnumerator MenuRoutine() {
 		if (Difficulty == 3) {
-			Music.cnd(false);
+			Music.SetVideoMuted(false);
 			mpLobbyGO.SetActive(false);
 			mpScoreGO.SetActive(false);
 			mpResultGO.SetActive(false);
@@ -495,7 +495,7 @@ public partial class GameController : MonoBehaviour {
 		GameObject.Find(ResourceLoader.GetCachedString(21463)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(21463));
 		GameObject.Find(ResourceLoader.GetCachedString(20205)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(18939));
 		GameObject.Find(ResourceLoader.GetCachedString(21464)).transform.localPosition = new Vector3(0f, 0f, 0f);
-		Music.cmr();
+		Music.Pause2();
 		yield return new WaitForSeconds(3f);
 		GameObject.Find(ResourceLoader.GetCachedString(21762)).transform.localPosition = new Vector3(0f, 0f, 0f);
 		GameObject.Find(ResourceLoader.GetCachedString(20209)).GetComponent<Animator>().Play("botaoShow");

@@ -10,6 +10,12 @@ public partial class GameController : MonoBehaviour
 {
 	private sealed partial class DelayedToggleRoutine : IEnumerator, IDisposable, IEnumerator<object>
 	{
+		internal GameController bit;
+		internal bool IsActive;
+		internal object Current;
+		internal bool IsDisposed;
+		internal int State;
+
 		/// <summary>
 		/// Each call resumes at the stored State, and State is set to -1 first so a throw or an
 		/// unexpected state ends the routine instead of repeating a step.
@@ -394,7 +400,7 @@ public partial class GameController : MonoBehaviour
 				case 2:
 					break;
 				case 1:
-					Controller.FadeController.ast(ResourceLoader.GetCachedString(17648));
+					Controller.FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17648));
 					return false;
 				default:
 					return false;
@@ -653,5 +659,21 @@ public partial class GameController : MonoBehaviour
 		{
 			throw new NotSupportedException();
 		}
+	}
+}
+
+// A fret of the board: its material colours the sustains of its lane.
+public class Frets : MonoBehaviour
+{
+	public Material cor;
+}
+
+public static class DialogManager
+{
+	// The notice of leaving a match goes to the room through the game's socket (the object S17512
+	// that keeps the MpSocket), as the lobby sends it before leaving.
+	public static void ShowMessage(string cmd, string data, string uid, string score, string token, string appid)
+	{
+		GameObject.Find(ResourceLoader.GetCachedString(17512)).GetComponent<MpSocket>().SendEvent(cmd, data, uid, score, token, appid);
 	}
 }

@@ -13,13 +13,14 @@ public partial class GameController : MonoBehaviour {
     public GameObject rastroGC;
 
     /// <summary>
-    /// Notes travel from spawnPos toward endPosition, a span of 35.5 units (20 - (-15.5)).
+    /// The hit band: a note is judged while its z lies between maxY and minY, around the judge line
+    /// at z -12.
     /// </summary>
-    private float travelDuration = -10.6f;
+    private float minY = -10.6f;
 
-    private float spawnPos = -15.5f;
+    private float maxY = -15.5f;
 
-    private float endPosition = 20f;
+    private float startX = 20f;
 
     private float trilharDuration;
 
@@ -29,11 +30,11 @@ public partial class GameController : MonoBehaviour {
     /// </summary>
     public static int CurrentPhase;
 
-    private List<Transform> alinhamentoTmp;
+    private List<Transform> activeNotes;
 
-    private List<Transform> strumsPooling1;
+    private List<Transform> missedNotes;
 
-    private List<Transform> strumsPooling2;
+    private List<Transform> hitNotes;
 
     private int lag;
 
@@ -141,7 +142,7 @@ public partial class GameController : MonoBehaviour {
     /// Field initializers run when Unity constructs the component, before Awake, so this lookup
     /// happens once per instance.
     /// </summary>
-    private string culture = ResourceLoader.GetCachedString(18944);
+    private string ModeKey = ResourceLoader.GetCachedString(18944);
 
     private int setupTimeCode;
 
@@ -155,7 +156,7 @@ public partial class GameController : MonoBehaviour {
 
     private int multLag;
 
-    private int noteLimit = 31;
+    private int ScrollPosition = 31;
 
     private int marcadorLag;
 
@@ -191,35 +192,35 @@ public partial class GameController : MonoBehaviour {
 
     public Text texto;
 
-    private Chart theChart;
+    private Chart SongChart;
 
-    private Musica theMusic;
+    private Musica Music;
 
-    private Fade theFade;
+    private Fade FadeController;
 
-    private bool[] runSpawn;
+    private bool[] LaneHeld;
 
-    private bool[] pressGE;
+    private bool[] LaneActive;
 
-    private bool[] scaReact;
+    private bool[] LaneAnimating;
 
-    private float[] scaAdd;
+    private float[] LaneCooldown;
 
-    private int spawnQtd;
+    private int LaneCount;
 
-    private Transform[] spawnLocs;
+    private Transform[] laneTransforms;
 
-    private SpriteRenderer[] strIndi;
+    private SpriteRenderer[] FretRenderers;
 
-    private Renderer[] strBody;
+    private Renderer[] laneRenderers;
 
-    private ParticleSystem[] bdyFire;
+    private ParticleSystem[] hitEffects;
 
-    private Transform[] noteBdyLTmp;
+    private Transform[] FretTransforms;
 
     private Animator hitAnimator;
 
-    private Material[] noteMat;
+    private Material[] noteMaterials;
 
     public Material cinza;
 
@@ -227,9 +228,9 @@ public partial class GameController : MonoBehaviour {
 
     public Material corSP;
 
-    private Color spC;
+    private Color baseColor;
 
-    private Color spCb;
+    private Color flashColor;
 
     public Material[] notaCor;
 
@@ -238,7 +239,7 @@ public partial class GameController : MonoBehaviour {
     /// <summary>
     /// This is 1/48 as a float, so 48 intervals add up to about 1.
     /// </summary>
-    private float tickInterval = 0.020833334f;
+    private float GridStep = 0.020833334f;
 
     public GameObject audioSrc;
 
@@ -246,7 +247,7 @@ public partial class GameController : MonoBehaviour {
 
     public AudioClip[] sons;
 
-    private Image mult;
+    private Image progressImage;
 
     private Transform multAnim;
 
@@ -268,7 +269,7 @@ public partial class GameController : MonoBehaviour {
 
     private Image barraMark;
 
-    private SpriteRenderer indiSust;
+    private SpriteRenderer ScoreMarkerRenderer;
 
     public Sprite[] multTxtr;
 
@@ -276,7 +277,7 @@ public partial class GameController : MonoBehaviour {
 
     public Texture[] listaTextura;
 
-    private Material mskIndiSust;
+    private Material trackMaterial;
 
     public Sprite[] fretBt;
 
@@ -370,21 +371,21 @@ public partial class GameController : MonoBehaviour {
     /// Starts empty rather than null, so string operations on it do not throw before a message is
     /// set.
     /// </summary>
-    private string finalMessage = string.Empty;
+    private string pendingMessage = string.Empty;
 
     private int finalScore;
 
     private int finalPosition;
 
-    private float finalDelay = 10f;
+    private float ShakeBaseline = 10f;
 
     private bool finalShown;
 
-    private float finalSpeed = 1f;
+    private float holdTime = 1f;
 
     private int videoIndex;
 
-    private VideoPlayer videoPlayer;
+    private VideoPlayer IntroVideo;
 
     public GameObject scrMediaGO;
 
@@ -432,7 +433,7 @@ public partial class GameController : MonoBehaviour {
 
     private bool verRank;
 
-    private bool canRetry = true;
+    private bool canRestart = true;
 
     private float idleCD;
 
@@ -456,9 +457,9 @@ public partial class GameController : MonoBehaviour {
 
     public Texture mpFoto;
 
-    private MpSocket mp;
+    private MpSocket mpSocket;
 
-    private int mpRetries = 3;
+    private int gameState = 3;
 
     /// <summary>
     /// Starts empty rather than null, so comparisons and concatenation work before a room is
@@ -478,33 +479,33 @@ public partial class GameController : MonoBehaviour {
 
     private bool mpView;
 
-    private string[][] mpDadosRkR;
+    private string[][] mpSongTable;
 
     public GameObject mpObjJog;
 
-    private GameObject[] mpObjJogLag;
+    private GameObject[] mpPlayerGOs;
 
-    private RectTransform[] mpItemListGRT;
+    private RectTransform[] mpPlayerRects;
 
-    private RectTransform mpItemListGRT_RANK;
+    private RectTransform bottomPanel;
 
-    private Text[] mpPosScore;
+    private Text[] mpRankTexts;
 
-    private int[] mpH;
+    private int[] mpRankScores;
 
-    private int mpMaxPlayers = 10;
+    private int maxRankRows = 10;
 
-    private int mpHCt;
+    private int loadedCount;
 
-    private bool mpUpdRank;
+    private bool isMpSearching;
 
-    private int mpUpdRankIndex;
+    private int mpRetryCount;
 
     private string mpUpdRankID;
 
-    private Text textoMpPos;
+    private Text mpRankTitle;
 
-    private int[][] mpPos;
+    private int[][] mpRankTable;
 
     public GameObject mpRankJog;
 
@@ -523,18 +524,100 @@ public partial class GameController : MonoBehaviour {
     /// <summary>
     /// The reference size is 1280 x 720, a 16:9 ratio (1280 / 720 = 1.777...).
     /// </summary>
-    private float screenHeight = 720f;
+    private float referenceHeight = 720f;
 
-    private float screenWidth = 1280f;
+    private float referenceWidth = 1280f;
 
-    private AdController adc;
+    private AdController Ads;
 
     /// <summary>
     /// Until it is assigned, this holds default(DateTime), which is DateTime.MinValue.
     /// </summary>
-    private DateTime dtc;
+    private DateTime lastPlayedTime;
 
     private float multVel;
+
+    // The fields that the other parts of GameController use and that were declared nowhere.
+    private float ratio, shakeAmount, alphaValue, trackPosition;
+
+    private int trackIndex;
+
+    private GameObject pauseGO, ContinueButton, QuitButton, AdRewardButton, ExtraLifeButton, menuPanel, mpPanelGO, countdownPanel, mpRoomGO, mpRoomPanelGO, videoGO, mpHostGO, mpLobbyGO, mpResultGO, mpScoreGO, StartButton;
+
+    private RectTransform pausePanelRect, mpLobbyRect, mpResultRect, mpScoreRect;
+
+    private Button pauseButton;
+
+    private Animator StreakAnimator, FeedbackAnimator, CharacterAnimator, LeftHandAnimator, RightHandAnimator;
+
+    private Transform cameraTransform, TrackTransform, comboTransform, trackTransform;
+
+    private float mpSyncTimer, mpLatency, mpScrollX, mpProgress, mpScrollY, mpWaitTimer;
+
+    // Match mode: set in Start when the socket object is in the scene.
+    private bool IsFreePlay;
+
+    private static float adTimer;
+
+    private bool isMpFinished, isMpConnected, isMpHost, isMpWinner, finished, isDone, countdownStarted;
+
+    private string mpPlayerName, localName;
+
+    private int mode, countdown, localRank;
+
+    /// <summary>
+    /// Options only clear these, so they start true.
+    /// </summary>
+    private bool IsVideoSkipped = true, canPause = true;
+
+    private bool showNotePoints, IsVideoSynced;
+
+    private float VideoStartTime;
+
+    private int Difficulty, selectedSong, OptionState, resultIndex, idleTimer;
+
+    private int multiplier, GameState;
+
+    private float spawnInterval, scrollOffset, BaseOffset, lastBeatTime, ScrollOffset, tutorialTimer, beatTimer, missWindow, multiplierTimer;
+
+    private bool HasFailed, IsFinished, IsIntro, isTransitioning, isConnected, isGuest, isFirstRun, isMenuOpen;
+
+    private int touchCount;
+
+    private float mpTimer, connectTimer, reconnectTimer;
+
+    private int hitCount, missCount, perfectCount, laneIndex, laneCount, sceneIndex, difficulty, starCount, bonusCount, spawnedCount, Combo, maxStreak, goodCount, levelIndex, selectedTrack, InputCount;
+
+    private float songTime, fadeTimer, elapsedTime, noteSpeed, pauseTime;
+
+    private string statusText;
+
+    /// <summary>
+    /// Starts true, as ResetGameState sets it.
+    /// </summary>
+    private bool isAutoPlay = true;
+
+    private bool IsStarted, isSongStarted, IsNoteHeld, IsEnding, IsFinalStage, isPendingReset;
+
+    private int bestScore, bestCombo, nextNoteIndex, CurrentHitCount, PreviousHitCount, ComboStage, BeatCount, timeBonus;
+
+    private float resultTimer, warningTimer, comboTimer, finalTimer, SpinAngle;
+
+    private int ScoreTier, PreviousScoreTier;
+
+    private bool IsWaiting;
+
+    private bool IsInputEnabled, AnyKeyDown, ShakeArmed, IsSpecialMode, TouchReleased, IsDragEnabled, IsAdShowing;
+
+    private float NextClickTime;
+
+    private int ShakeSampleCount, Attempts;
+
+    private Vector3 TouchPosition, TouchStartPosition;
+
+    private DG.Tweening.Core.DOGetter<DG.Tweening.Core.Surrogates.Vector2Wrapper> LeftPanelGetter, RightPanelGetter;
+
+    private DG.Tweening.Core.DOSetter<DG.Tweening.Core.Surrogates.Vector2Wrapper> LeftPanelSetter, RightPanelSetter;
 
     /// <summary>
     /// Unity creates MonoBehaviours itself through AddComponent or scene loading, so setup belongs

@@ -194,20 +194,20 @@ public class Musica : MonoBehaviour {
             {
                 if (!player.reserva)
                 {
-                    if (Mathf.Abs(SaveData.cvp(ResourceLoader.GetCachedString(25651))) > 0.005f)
+                    if (Mathf.Abs(SaveData.GetFloat(ResourceLoader.GetCachedString(25651))) > 0.005f)
                     {
-                        syncPercent = SaveData.cvp(ResourceLoader.GetCachedString(25651)) * 100 / player.GetDuration();
+                        syncPercent = SaveData.GetFloat(ResourceLoader.GetCachedString(25651)) * 100 / player.GetDuration();
                     }
-                    ytSincro = SaveData.cvp(ResourceLoader.GetCachedString(25644));
+                    ytSincro = SaveData.GetFloat(ResourceLoader.GetCachedString(25644));
                 }
 
                 else
                 {
-                    if (Mathf.Abs(SaveData.cvp(ResourceLoader.GetCachedString(25839))) > 0.005f)
+                    if (Mathf.Abs(SaveData.GetFloat(ResourceLoader.GetCachedString(25839))) > 0.005f)
                     {
-                        syncPercent = SaveData.cvp(ResourceLoader.GetCachedString(25839)) * 100 / player.GetDuration();
+                        syncPercent = SaveData.GetFloat(ResourceLoader.GetCachedString(25839)) * 100 / player.GetDuration();
                     }
-                    ytSincro = SaveData.cvp(ResourceLoader.GetCachedString(25606));
+                    ytSincro = SaveData.GetFloat(ResourceLoader.GetCachedString(25606));
                 }
 
             }
@@ -568,7 +568,7 @@ public class Musica : MonoBehaviour {
             case 4:
                 // Sources 1 and 4 load the same stored file. They differ only in whether the
                 // channel filter is enabled.
-                mp3 = SaveData.cvt(ResourceLoader.GetCachedString(17664) + id);
+                mp3 = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + id);
                 string urlMp3 = ResourceLoader.GetCachedString(17787) + Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + mp3 + ResourceLoader.GetCachedString(16449);
                 using (var uwr = UnityWebRequestMultimedia.GetAudioClip(urlMp3, AudioType.MPEG))
                 {
@@ -599,7 +599,7 @@ public class Musica : MonoBehaviour {
             case 2:
                 dataPath = StoragePathResolver.ResolveStoragePath();
                 dataPath = dataPath.Replace(ResourceLoader.GetCachedString(21585), string.Empty);
-                mp3 = SaveData.cvl(ResourceLoader.GetCachedString(25907));
+                mp3 = SaveData.GetString(ResourceLoader.GetCachedString(25907));
 
                 string url = ResourceLoader.GetCachedString(17787) + dataPath + ResourceLoader.GetCachedString(26422) + mp3;
                 using (var uwr = UnityWebRequestMultimedia.GetAudioClip(url, AudioType.MPEG))
@@ -633,8 +633,8 @@ public class Musica : MonoBehaviour {
                 }
 
                 ytActive = true;
-                player.LoadVideo(SaveData.cvl(ResourceLoader.GetCachedString(25682)), SaveData.cvn(ResourceLoader.GetCachedString(25657)), SaveData.cvl(ResourceLoader.GetCachedString(25613)), SaveData.cvn(ResourceLoader.GetCachedString(25618)));
-                ytSincro = SaveData.cvp(ResourceLoader.GetCachedString(25644));
+                player.LoadVideo(SaveData.GetString(ResourceLoader.GetCachedString(25682)), SaveData.GetInt(ResourceLoader.GetCachedString(25657)), SaveData.GetString(ResourceLoader.GetCachedString(25613)), SaveData.GetInt(ResourceLoader.GetCachedString(25618)));
+                ytSincro = SaveData.GetFloat(ResourceLoader.GetCachedString(25644));
                 break;
         }
 
@@ -644,7 +644,7 @@ public class Musica : MonoBehaviour {
             mixChannels = true;
             // The saved offset is converted to a percentage of the clip length. For example, a 0.6
             // s offset on a 120 s clip gives syncPercent 0.5.
-            syncPercent = SaveData.cvp(ResourceLoader.GetCachedString(23677)) * 100 / GetComponent<AudioSource>().clip.length;
+            syncPercent = SaveData.GetFloat(ResourceLoader.GetCachedString(23677)) * 100 / GetComponent<AudioSource>().clip.length;
         }
     }
 }

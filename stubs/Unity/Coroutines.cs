@@ -18,6 +18,16 @@ namespace UnityEngine
         }
     }
 
+    public sealed class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float seconds;
+
+        public WaitForSecondsRealtime(float seconds)
+        {
+            this.seconds = seconds;
+        }
+    }
+
     public sealed class WaitForEndOfFrame : YieldInstruction
     {
     }
@@ -44,6 +54,9 @@ namespace UnityEngine
             WaitForSeconds seconds = instruction as WaitForSeconds;
             if (seconds != null)
                 resumeAt = Engine.time + seconds.seconds;
+            WaitForSecondsRealtime realSeconds = instruction as WaitForSecondsRealtime;
+            if (realSeconds != null)
+                resumeAt = Engine.RealTime + realSeconds.seconds;
         }
 
         internal bool Ready(bool endOfFrame)
@@ -54,6 +67,8 @@ namespace UnityEngine
                 return false;
             if (waitingFor is WaitForSeconds)
                 return Engine.time >= resumeAt;
+            if (waitingFor is WaitForSecondsRealtime)
+                return Engine.RealTime >= resumeAt;
             Coroutine other = waitingFor as Coroutine;
             if (other != null)
                 return other.done;

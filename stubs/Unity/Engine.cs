@@ -15,7 +15,7 @@ namespace UnityEngine
     public static class Engine
     {
         public const float FrameTime = 1f / 60f;
-        const float FixedStep = 0.02f;
+        internal const float FixedStep = 0.02f;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Component> components = new List<Component>();
@@ -41,6 +41,8 @@ namespace UnityEngine
         internal static float time;
         internal static float fixedTime;
         internal static float timeScale = 1f;
+        internal static float levelLoadTime;
+        internal static bool inFixedUpdate;
         internal static int frameCount;
         internal static float RealTime { get { return (float)clock.Elapsed.TotalSeconds; } }
 
@@ -73,6 +75,7 @@ namespace UnityEngine
             foreach (GameObject go in objects.Where(o => !o.destroyed && o.transform.parent == null && !o.keepOnLoad).ToList())
                 DestroyNow(go);
             SceneName = name;
+            levelLoadTime = time;
             Output.WriteLine("scene: " + name);
             SceneBuilder(name);
         }
@@ -97,7 +100,9 @@ namespace UnityEngine
             while (fixedTime + FixedStep <= time)
             {
                 fixedTime += FixedStep;
+                inFixedUpdate = true;
                 Broadcast("FixedUpdate");
+                inFixedUpdate = false;
             }
             foreach (MonoBehaviour mb in Live().OfType<MonoBehaviour>().Where(m => m.awoken && !m.started))
             {

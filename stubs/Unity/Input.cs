@@ -37,6 +37,9 @@ namespace UnityEngine
 
         public static int touchCount { get { return touches.Count; } }
 
+        // The device's tilt in g; lying flat, face up.
+        public static Vector3 acceleration { get; private set; } = new Vector3(0f, 0f, -1f);
+
         public static Touch GetTouch(int index)
         {
             return touches[index];
@@ -69,6 +72,12 @@ namespace UnityEngine
                 touches[i] = touch;
         }
 
+        // The host's side: the accelerometer's reading from this frame on.
+        public static void SetAcceleration(Vector3 value)
+        {
+            acceleration = value;
+        }
+
         public static void PressKey(string name)
         {
             if (held.Add(name))
@@ -99,6 +108,7 @@ namespace UnityEngine
         internal static void Clear()
         {
             touches.Clear();
+            acceleration = new Vector3(0f, 0f, -1f);
             held.Clear();
             down.Clear();
             up.Clear();

@@ -1,5 +1,16 @@
 // Stand-in for the engine's networking namespace: a web request is the WWW stand-in's real GET
-// (or file read), done at the next frame; a texture request's content is that WWW's texture.
+// (or file read), done at the next frame; a texture request's content is that WWW's texture, an
+// audio clip request's content the clip of that WWW's WAV file.
+namespace UnityEngine
+{
+    public enum AudioType
+    {
+        UNKNOWN,
+        MPEG,
+        WAV
+    }
+}
+
 namespace UnityEngine.Networking
 {
     public class DownloadHandler
@@ -18,6 +29,16 @@ namespace UnityEngine.Networking
         }
     }
 
+    public class DownloadHandlerAudioClip : DownloadHandler
+    {
+        public bool compressed { get; set; }
+
+        public static AudioClip GetContent(UnityWebRequest request)
+        {
+            return AudioClip.FromWav(request.url, request.downloadHandler.www.bytes);
+        }
+    }
+
     public class UnityWebRequestAsyncOperation : YieldInstruction
     {
         internal WWW www;
@@ -27,10 +48,14 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : System.IDisposable
     {
-        public UnityWebRequest(string url)
+        public UnityWebRequest(string url) : this(url, new DownloadHandler())
+        {
+        }
+
+        internal UnityWebRequest(string url, DownloadHandler handler)
         {
             this.url = url;
-            downloadHandler = new DownloadHandler();
+            downloadHandler = handler;
         }
 
         public string url { get; private set; }
@@ -51,6 +76,14 @@ namespace UnityEngine.Networking
 
         public void Dispose()
         {
+        }
+    }
+
+    public static class UnityWebRequestMultimedia
+    {
+        public static UnityWebRequest GetAudioClip(string uri, AudioType audioType)
+        {
+            return new UnityWebRequest(uri, new DownloadHandlerAudioClip());
         }
     }
 

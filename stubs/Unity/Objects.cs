@@ -335,6 +335,19 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
+        public Vector3 localEulerAngles { get; set; }
+        public Quaternion localRotation { get; set; }
+
+        public Vector3 eulerAngles
+        {
+            get { return parentTransform == null ? localEulerAngles : parentTransform.eulerAngles + localEulerAngles; }
+            set { localEulerAngles = parentTransform == null ? value : value - parentTransform.eulerAngles; }
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle)
+        {
+            localEulerAngles += new Vector3(xAngle, yAngle, zAngle);
+        }
 
         public Transform parent
         {

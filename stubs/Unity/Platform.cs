@@ -70,7 +70,9 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get { return Engine.time; } }
-        public static float deltaTime { get { return Engine.FrameTime * Engine.timeScale; } }
+        public static float deltaTime { get { return (Engine.inFixedUpdate ? Engine.FixedStep : Engine.FrameTime) * Engine.timeScale; } }
+        public static float smoothDeltaTime { get { return Engine.FrameTime * Engine.timeScale; } }
+        public static float timeSinceLevelLoad { get { return Engine.time - Engine.levelLoadTime; } }
         public static float realtimeSinceStartup { get { return Engine.RealTime; } }
 
         public static float timeScale
@@ -197,6 +199,11 @@ namespace UnityEngine
         static readonly System.Random random = new System.Random();
 
         public static float value { get { return (float)random.NextDouble(); } }
+
+        public static int Range(int min, int max)
+        {
+            return min < max ? random.Next(min, max) : min;
+        }
     }
 
     public static class Debug

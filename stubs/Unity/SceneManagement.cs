@@ -14,3 +14,12 @@ namespace UnityEngine.SceneManagement
         }
     }
 }
+
+// The engine's social platforms namespace, which a script imports without using it: its platform
+// interface stands in for it.
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ISocialPlatform
+    {
+    }
+}

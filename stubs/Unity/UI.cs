@@ -95,6 +95,7 @@ namespace UnityEngine.UI
     {
         public string text { get; set; } = string.Empty;
         public int fontSize { get; set; } = 14;
+        public Material material { get; set; }
     }
 
     public class RawImage : Graphic

@@ -72,6 +72,11 @@ namespace UnityEngine
             return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
+        public static Vector3 operator *(Vector3 a, float d)
+        {
+            return new Vector3(a.x * d, a.y * d, a.z * d);
+        }
+
         public override string ToString()
         {
             return "(" + x + ", " + y + ", " + z + ")";
@@ -90,6 +95,8 @@ namespace UnityEngine
 
     public struct Color
     {
+        public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+
         public float r;
         public float g;
         public float b;

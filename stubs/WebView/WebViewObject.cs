@@ -25,6 +25,11 @@ public class WebViewObject : MonoBehaviour
         Engine.Output.WriteLine("webview: " + url + (string.IsNullOrEmpty(error) ? string.Empty : " (" + error + ")"));
     }
 
+    // The page runs no script here.
+    public void EvaluateJS(string js)
+    {
+    }
+
     public void SetMargins(int left, int top, int right, int bottom)
     {
     }
