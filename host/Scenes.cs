@@ -244,9 +244,4 @@ public static partial class Scenes
     }
 
 
-    // The multiplayer lobby: the socket object that the lobby makes, which connects and logs in.
-    static void BuildLobby()
-    {
-        Obj(ResourceLoader.GetCachedString(17512), null, 0f, 0f).AddComponent<MpSocket>();
-    }
 }

@@ -134,6 +134,7 @@ public class Multiplayer : MonoBehaviour
         askPlayButton.GetComponent<Button>().onClick.AddListener(OnAskPlayClicked);
         askPlayButton.SetActive(false);
         sendChatButton = GameObject.Find(ResourceLoader.GetCachedString(31913));
+        sendChatButton.GetComponent<Button>().onClick.AddListener(() => SendChatMessage(chatInput.GetComponent<InputField>()));
         sendChatButton.SetActive(false);
         GameObject.Find(ResourceLoader.GetCachedString(31906)).GetComponent<Button>().onClick.AddListener(OnChoice0Clicked);
         GameObject.Find(ResourceLoader.GetCachedString(31930)).GetComponent<Button>().onClick.AddListener(OnChoice1Clicked);
@@ -157,6 +158,7 @@ public class Multiplayer : MonoBehaviour
 
         if (socketCreated)
         {
+            SlidePanel(homePanel, true, false);
             SlidePanel(playerPanel, false, false);
             SlidePanel(roomPanel, false, false);
         }

@@ -1,6 +1,6 @@
 // Stand-in for the DOTween tweening library: a tween moves a value from where it is to the end
 // value over the duration, evenly, one step each frame of the engine stand-in, through the getter
-// and setter it is given.
+// and setter it is given. As in the library's safe mode, a tween whose target is gone stops.
 using System;
 using DG.Tweening.Core;
 using DG.Tweening.Core.Surrogates;
@@ -69,7 +69,14 @@ namespace DG.Tweening
             {
                 elapsed += Time.deltaTime;
                 float t = duration <= 0f ? 1f : Math.Min(1f, elapsed / duration);
-                apply(t);
+                try
+                {
+                    apply(t);
+                }
+                catch (NullReferenceException)
+                {
+                    return false;
+                }
                 return t < 1f;
             });
             return new Tweener();

@@ -198,13 +198,18 @@ namespace UnityEngine
             return copy;
         }
 
-        // Public fields, and the settable public properties of the engine's own components.
+        // Public fields (a copy keeps its own events and other plain objects, as the engine makes
+        // them anew), and the settable public properties of the engine's own components.
         static void CopyValues(object from, object to)
         {
             for (Type t = from.GetType(); t != null && t != typeof(Component); t = t.BaseType)
             {
                 foreach (var field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
-                    field.SetValue(to, field.GetValue(from));
+                {
+                    object value = field.GetValue(from);
+                    if (value == null || value is ValueType || value is string || value is Object || value is Array)
+                        field.SetValue(to, value);
+                }
                 if (t.Assembly != typeof(GameObject).Assembly)
                     continue;
                 foreach (var property in t.GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
