@@ -102,6 +102,12 @@ public static class Program
                 Engine.Frame();
                 Engine.RunFor(SettleTime);
                 break;
+            case "shake":
+                Input.SetAcceleration(new Vector3(0f, 1f, 0f));
+                Engine.RunFor(HoldTime);
+                Input.SetAcceleration(new Vector3(0f, 0f, -1f));
+                Engine.RunFor(SettleTime);
+                break;
             case "pause":
                 Engine.Pause(words[1] == "on");
                 break;

@@ -40,13 +40,13 @@ public class Chart : MonoBehaviour {
 		string chartLevelTxt = string.Empty;
 
 		// Local file
-		if(flag == 0)
+		if(flag == int.Parse(ResourceLoader.GetCachedString(19004)))
 		{
 		    chartLevel = Resources.Load("Charts/"+levelChart+musicaS) as TextAsset;
 	    	chartLevelTxt = chartLevel.text;
 		}
 		// Files on persistent -> txt no aparelho
-		else if(flag == 1 || flag == 2 || flag == 3 || flag == 4)
+		else if(flag == int.Parse(ResourceLoader.GetCachedString(19206)) || flag == int.Parse(ResourceLoader.GetCachedString(20705)) || flag == 3 || flag == int.Parse(ResourceLoader.GetCachedString(23624)))
 		{
 			string path = "file://"+Application.persistentDataPath+ResourceLoader.GetCachedString(17691)+SaveData.HashKey(ResourceLoader.GetCachedString(17664)+levelChart+musicaS)+ResourceLoader.GetCachedString(16449);
 
@@ -113,7 +113,7 @@ public class Chart : MonoBehaviour {
 				if (nome1 == "level") { level = attr1; }
 				if (nome1 == "chartTime") { chartTime = float.Parse(attr1, numberFormat); }
 
-				if(flag > 0)
+				if(flag != int.Parse(ResourceLoader.GetCachedString(19004)))
 				{
 					if (nome1 == "idSong") { chartError2++; if(levelChart != int.Parse(attr1)) {chartError = true;} }
 					if (nome1 == "idMusica") { chartError2++; if(musicaS != attr1) {chartError = true;} }
@@ -123,7 +123,7 @@ public class Chart : MonoBehaviour {
         
         Debug.Log("UNITYGF // Chart Error: "+chartError);
 
-		if(flag > 0 && chartError2 < 2) {chartError = true;}
+		if(flag != int.Parse(ResourceLoader.GetCachedString(19004)) && chartError2 < 2) {chartError = true;}
 
 		if(chartError)
 		{

@@ -594,7 +594,7 @@ public partial class GameController : MonoBehaviour{
 		// CurrentPhase term, so tutorialTimer measures only those two later changes.
 		lastBeatTime = BaseOffset;
 		
-		if(Difficulty == 2){
+		if(Difficulty == int.Parse(ResourceLoader.GetCachedString(20705))){
 			BaseOffset += SaveData.GetFloat(ResourceLoader.GetCachedString(19985));
 		}
 		

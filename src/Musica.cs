@@ -559,13 +559,12 @@ public class Musica : MonoBehaviour {
 
         switch (source)
         {
-            case 0:
+            case int bundled when bundled == int.Parse(ResourceLoader.GetCachedString(19004)):
                 GetComponent<AudioSource>().clip = Resources.Load(ResourceLoader.GetCachedString(2352) + id) as AudioClip;
                 channelFilter = true;
                 break;
 
-            case 1:
-            case 4:
+            case int stored when stored == int.Parse(ResourceLoader.GetCachedString(19206)) || stored == int.Parse(ResourceLoader.GetCachedString(23624)):
                 // Sources 1 and 4 load the same stored file. They differ only in whether the
                 // channel filter is enabled.
                 mp3 = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + id);
@@ -585,7 +584,7 @@ public class Musica : MonoBehaviour {
                         GetComponent<AudioSource>().clip = DownloadHandlerAudioClip.GetContent(uwr);
 
                     }
-                    if (source == 1)
+                    if (source == int.Parse(ResourceLoader.GetCachedString(19206)))
                     {
                         channelFilter = true;
                     }
@@ -596,7 +595,7 @@ public class Musica : MonoBehaviour {
                 }
                 break;
 
-            case 2:
+            case int own when own == int.Parse(ResourceLoader.GetCachedString(20705)):
                 dataPath = StoragePathResolver.ResolveStoragePath();
                 dataPath = dataPath.Replace(ResourceLoader.GetCachedString(21585), string.Empty);
                 mp3 = SaveData.GetString(ResourceLoader.GetCachedString(25907));

@@ -11,14 +11,14 @@ public class GameSceneTests
     static readonly string[] Lanes = { "17805", "19907", "19909", "19911", "19929" };
     static Musica music;
 
-    // What the song menu's play button and the difficulty menu save (song, bundled kind 0, lanes),
+    // What the song menu's play button and the difficulty menu save (song, bundled kind 19004, lanes),
     // then the scene.
     static void Play(string lanes = "18944", bool newPlayer = true)
     {
         if (newPlayer)
             Game.UseDataFolder(Game.NewDataFolder());
         SaveData.SetInt("20179", 2516);
-        SaveData.SetInt("17520", 0);
+        SaveData.SetInt("17520", 19004);
         SaveData.SetString("17712", lanes);
         Engine.Output = TextWriter.Null;
         Engine.SceneBuilder = Scenes.Build;

@@ -32,14 +32,14 @@ public class MpSocketTests
         return value?.ToString();
     }
 
-    // The lobby scene of a new player, with a server stand-in of its own whose log the test reads.
+    // A new player in the lobby (made empty here: each test makes its sockets, as the lobby makes its
+    // own from a prefab), with a server stand-in of its own whose log the test reads.
     static void InLobby(Action<Process, StringBuilder> test)
     {
         StringBuilder log = new StringBuilder();
         using Process server = Game.MpServer(out string url, log);
         Environment.SetEnvironmentVariable("MP_URL", url);
         Game.UseDataFolder(Game.NewDataFolder());
-        Engine.SceneBuilder = Scenes.Build;
         Engine.LoadScene(Scenes.Lobby);
         try
         {
@@ -63,7 +63,7 @@ public class MpSocketTests
         InLobby((server, log) =>
         {
             List<string> heard = new List<string>();
-            MpSocket socket = Player("Ana", "7", heard, GameObject.Find("17512").GetComponent<MpSocket>());
+            MpSocket socket = Player("Ana", "7", heard);
             socket.SendEvent("32222", string.Empty, "19206", "17805", string.Empty, string.Empty);
             WaitFor(() => heard.Any(h => h.StartsWith("room {")));
 
@@ -83,7 +83,7 @@ public class MpSocketTests
         {
             List<string> ana = new List<string>();
             List<string> bia = new List<string>();
-            MpSocket first = Player("Ana", "7", ana, GameObject.Find("17512").GetComponent<MpSocket>());
+            MpSocket first = Player("Ana", "7", ana);
             MpSocket second = Player("Bia", "8", bia);
             first.SendEvent("32144", "oi", string.Empty, string.Empty, string.Empty, string.Empty);
             second.SendEvent("32144", "ola", string.Empty, string.Empty, string.Empty, string.Empty);
@@ -102,7 +102,7 @@ public class MpSocketTests
         InLobby((server, log) =>
         {
             List<string> heard = new List<string>();
-            Player("Ana", "7", heard, GameObject.Find("17512").GetComponent<MpSocket>());
+            Player("Ana", "7", heard);
             Process.Start("kill", "-STOP " + server.Id).WaitForExit();
             Engine.LoadScene(ResourceLoader.GetCachedString(17751));
             Engine.RunFor(20f);

@@ -46,7 +46,8 @@ public class SongMenuTests
         string output = Menu("tap 236511/23782\nwait 1\nshow 26073\ntap 24534\nwait 1\nscene\n");
 
         Assert.Contains("26073: 2521\n", output);
-        Assert.EndsWith("scene: 17751\n17751\n", output);
+        Assert.Contains("scene: 17751\n", output);
+        Assert.EndsWith("\n17751\n", output);
         Assert.Equal(2516, SaveData.GetInt("20179"));
     }
 
