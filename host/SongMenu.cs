@@ -72,6 +72,14 @@ public static partial class Scenes
 
         GameObject audio = Obj("audioSrc", null, 0f, 0f);
         audio.AddComponent<AudioSource>();
+        // A legacy button with the press feedback of BotaoD.
+        GameObject legacy = Button("botaoD", null, 0.1f, 0.1f, 0.1f, 0.1f);
+        BotaoD botaoD = legacy.AddComponent<BotaoD>();
+        botaoD.nome = "nome";
+        botaoD.nomeEN = "nomeEN";
+        botaoD.nomeES = "nomeES";
+        botaoD.nomeBotao = Text("nomeBotao", legacy, 0f, 0f).GetComponent<GUIText>();
+        botaoD.audioSrc = audio;
         GameObject menu = Obj(SongMenu, null, 0f, 0f);
         menu.AddComponent<FadeUI>();
         menu.AddComponent<MusList>();

@@ -153,4 +153,14 @@ public class SongMenuTests
         Assert.EndsWith("\n17648\n", output);
         Assert.Equal("28818", SaveData.GetString("17507"));
     }
+
+    [Fact]
+    public void TheLegacyButtonAnswersAPressButNotWhileTheRankPanelShows()
+    {
+        Menu("press botaoD\n");
+        Assert.Equal("PressButton", GameObject.Find("botaoD").GetComponent<Animator>().state);
+
+        Menu("tap 236511/23782\nwait 1\npress botaoD\n");
+        Assert.NotEqual("PressButton", GameObject.Find("botaoD").GetComponent<Animator>().state);
+    }
 }
