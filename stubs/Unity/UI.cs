@@ -111,8 +111,6 @@ namespace UnityEngine.UI
     // Layout and scaling components: plain holders here.
     public class RectOffset
     {
-        public int left { get; set; }
-        public int right { get; set; }
         public int top { get; set; }
         public int bottom { get; set; }
     }
@@ -133,7 +131,6 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Behaviour
     {
-        public float value { get; set; }
     }
 
     public class ScrollRect : Behaviour
@@ -169,7 +166,6 @@ namespace UnityEngine.UI
     {
         public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
     }
 
     public class Button : Selectable
