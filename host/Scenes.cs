@@ -154,6 +154,8 @@ public static partial class Scenes
         botao.audioSrc = audio;
 
         Obj("controller", null, 0f, 0f).AddComponent<Inicio>().audioSrc = audio;
+        // The friends cache that the rankings read, kept from here on.
+        Obj("gameStatus", null, 0f, 0f).AddComponent<GameStatus>();
 
         // The Facebook button: its login syncs with the site, reading the song catalogue beside it.
         fb.AddComponent<MusList>();

@@ -32,7 +32,7 @@ public static partial class Scenes
         24441, 24444, 24393, 24384, 24410, 24353, 24380, 24374, 24327, 24339, 24524, 24541, 24534, 24480, 24510,
         24456, 24450, 24479, 24470, 24162, 24190, 24137, 24130, 24154, 24148, 24096, 24124, 24116, 24079, 24088, 18863,
         24094, 24297, 24300, 24295, 24305, 24258, 24281, 24286, 24278, 24227, 24222, 23913, 23904, 23883, 23878, 24050,
-        24002, 23964, 23657, 23594, 23588, 25131, 25120, 25076, 25791, 30494, 30304, 30332, 31054, 31066,
+        24002, 23964, 23657, 23594, 23588, 25131, 25120, 25076, 25791, 30494, 30304, 30332, 31054,
     };
 
     static readonly int[] MenuTexts =
@@ -69,6 +69,15 @@ public static partial class Scenes
         UI(S(31414), null, 0.5f, 0.5f, typeof(ScrollRect));
         UI(S(23626), null, 0.5f, 0.5f, typeof(Scrollbar));
         UI(S(24029), null, 0f, 0f).AddComponent<UnityDeeplinks>();
+        // The own photo of the general ranking, and the labels and photo of the ranking's rows,
+        // found by names joined from hidden strings (flat names here).
+        UI(S(31066), null, 0.5f, 0.5f, typeof(RawImage));
+        for (int row = 0; row <= 50; row++)
+        {
+            foreach (int label in new[] { 31087, 31078, 31088 })
+                UI(S(31388) + row + S(label), null, 0.5f, 0.5f, typeof(Text));
+            UI(S(31388) + row + S(31380), null, 0.5f, 0.5f, typeof(RawImage));
+        }
 
         GameObject audio = Obj("audioSrc", null, 0f, 0f);
         audio.AddComponent<AudioSource>();

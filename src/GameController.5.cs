@@ -392,6 +392,7 @@ public partial class GameController : MonoBehaviour {
 		Music.SetMonoOutput (isAutoPlay);
 
 		IsStarted = false;
+		Attempts = 0;
 		laneCount = 0;
 		spawnedCount = 0;
 		sceneIndex = 0;

@@ -323,9 +323,12 @@ public partial class GameController : MonoBehaviour {
 			if (!string.IsNullOrEmpty(scoreRequest.error)) {
 				Debug.Log(scoreRequest.error);
 				ErrorLogger.SetInt(ResourceLoader.GetCachedString(22261) + trackId + nickname, 1);
+				ErrorLogger.Save();
 				SaveData.SetString(ResourceLoader.GetCachedString(19353), string.Empty);
 			}
-			SaveData.SetString(ResourceLoader.GetCachedString(19353), scoreRequest.text);
+			else {
+				SaveData.SetString(ResourceLoader.GetCachedString(19353), scoreRequest.text);
+			}
 			string statusValue = GameStatus.JoinFriendIds();
 			// When there are no friend ids, the player's own id is sent in their place.
 			if (statusValue == string.Empty) {

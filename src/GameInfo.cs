@@ -62,8 +62,10 @@ public class GameInfo {
 	public static string cacheDataApagar { get { return "cacheDataApagar"; } }
 	public static string shaderVersion { get { return "shaderVersion"; } }
 	public static string SdkChecaConexao { get { return "SdkChecaConexao"; } }
-	public static string cache2 { get { return "cache2"; } }
-	public static string cache { get { return "cache"; } }
+	// The folders of the rank, friends and photo caches and of the cover and house-ad caches,
+	// whose writers check that they exist.
+	public static string cache { get { return ResourceLoader.GetCachedString(19255); } }
+	public static string cache2 { get { return ResourceLoader.GetCachedString(16440); } }
 	public static string temp { get { return "temp"; } }
 	public static string SwitchBall { get { return "SwitchBall"; } }
 	public static string PlayerLevels { get { return "PlayerLevels"; } }

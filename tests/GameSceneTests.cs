@@ -13,7 +13,7 @@ public class GameSceneTests
 
     // What the song menu's play button and the difficulty menu save (song, bundled kind 19004, lanes),
     // then the scene.
-    static void Play(string lanes = "18944", bool newPlayer = true)
+    internal static void Play(string lanes = "18944", bool newPlayer = true)
     {
         if (newPlayer)
             Game.UseDataFolder(Game.NewDataFolder());
@@ -26,7 +26,7 @@ public class GameSceneTests
         music = GameObject.Find("controller").GetComponent<Musica>();
     }
 
-    static void UntilClock(float time)
+    internal static void UntilClock(float time)
     {
         for (int i = 0; i < 900 && !(music.GetDisplayTime() >= time); i++)
             Engine.Frame();
@@ -41,7 +41,7 @@ public class GameSceneTests
     }
 
     // Presses each note's lane (by key, or by a touch on the lane) in the middle of its hit band.
-    static void HitNotes(int from, int to, bool touch = false)
+    internal static void HitNotes(int from, int to, bool touch = false)
     {
         for (int i = from; i < to; i++)
         {

@@ -79,16 +79,29 @@ public class SongMenuTests
         Assert.EndsWith("scene: 17759\n17759\n", output);
     }
 
+    // Song 2163 (row 4) is a download: its charts and audio come from the site, then its rank panel
+    // opens and its chart plays; with the site down the error shows and cancel closes the box.
     [Fact]
-    public void ADownloadSongIsFetchedFromTheSiteThenItsRankPanelOpens()
+    public void ADownloadSongIsFetchedFromTheSiteThenItsRankPanelOpensAndItsChartPlays()
     {
-        string[] suffixes = { "30101", "29803", "29793", "29799" };
-        foreach (string suffix in suffixes)
-            File.WriteAllText(Path.Combine(Game.SiteFolder, "30140" + "2163" + suffix), "chart " + suffix);
-        string output = Menu("tap 236514/23782\nwait 2\nshow 26073\n", data => SaveData.SetInt("19454", 5));
+        string output = Menu("tap 236514/23782\nwait 2\nshow 26073\ntap 24534\nwait 1\n", data => SaveData.SetInt("19454", 5));
 
         Assert.Contains("26073: 2153\n", output);
-        Assert.Equal("chart 30101", File.ReadAllText(Application.persistentDataPath + "17691" + SaveData.HashKey("17664" + "2163" + "17805") + "16449"));
+        Assert.Equal(File.ReadAllBytes(Path.Combine(Game.SiteFiles, "30140216330101")),
+            File.ReadAllBytes(Application.persistentDataPath + "17691" + SaveData.HashKey("17664" + "2163" + "17805") + "16449"));
+        Assert.Equal(28, GameObject.Find("controller").GetComponent<Chart>().GetRowCount());
+
+        string site = Environment.GetEnvironmentVariable("SITE_URL");
+        Environment.SetEnvironmentVariable("SITE_URL", "http://127.0.0.1:9/");
+        try
+        {
+            Assert.Contains("23794: 25043\n", Menu("tap 236514/23782\nwait 1\nshow 23794\ntap 24079\nwait 1\n", data => SaveData.SetInt("19454", 5)));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("SITE_URL", site);
+        }
+        Assert.Equal(new Vector3(0, 1, 1), GameObject.Find("musPanel").transform.localScale);
     }
 
     // From ten unlocks the play pass lasts 24 hours from its stamp; without it, play opens the pay

@@ -45,7 +45,7 @@ public class TitleScreenTests
     public void CacheOlderThanSevenDaysIsWipedAndTheCountStartsAgain()
     {
         string data = Game.NewDataFolder();
-        string cached = Path.Combine(data, "cache", "old");
+        string cached = Path.Combine(data, GameInfo.cache, "old");
         Directory.CreateDirectory(Path.GetDirectoryName(cached));
         File.WriteAllText(cached, "x");
         Game.UseDataFolder(data);

@@ -1,7 +1,8 @@
 // The site stand-in's players: the Facebook login post (site/fbLogin.php) registers or finds the
 // player by social id and answers its counters, unlock count and best scores with the checksum
 // that the game checks; the score sync post (hidden string 19136) and the score upload of the game
-// scene (22018) keep the better bests. They are refused when their check hash is wrong. Hashes are the game's own (SaveData.HashKey); the
+// scene (22018) keep the better bests. They are refused when their check hash is wrong. The
+// rankings (song 22173, friends 22227, general 21848) are computed from the kept bests. Hashes are the game's own (SaveData.HashKey); the
 // separators of the score lists are the ones the game writes ("&", "&&" and hidden string 18974,
 // none when hidden string 19004).
 using System;
@@ -50,6 +51,12 @@ public static class Players
                 reply = Sync(players, form);
             else if (name == "22018")
                 reply = Upload(players, form);
+            else if (name == "22173")
+                reply = SongRanking(players, form);
+            else if (name == "22227")
+                reply = FriendsRanking(players, form);
+            else if (name == "21848")
+                reply = GeneralRanking(players, form);
             if (reply != null)
                 File.WriteAllText(path, JsonSerializer.Serialize(players));
         }
@@ -128,7 +135,7 @@ public static class Players
     static string Upload(List<Player> players, Dictionary<string, string> form)
     {
         string[] fields = { Field(form, "19451"), Field(form, "19397"), Field(form, "22088"), Field(form, "17664"), Field(form, "22092"), Field(form, "19363") };
-        int mode = Array.IndexOf(new[] { "17805", "18946", "18944" }, fields[4]);
+        int mode = Mode(form);
         Player player = players.FirstOrDefault(p => p.Id.ToString() == fields[0]);
         int score;
         if (player == null || mode < 0 || !int.TryParse(fields[2], out score) || SaveData.HashKey(string.Join("19203", fields)) != Field(form, "19344").ToUpperInvariant())
@@ -139,6 +146,80 @@ public static class Players
         bests[mode] = Math.Max(bests[mode], score);
         player.Token = Guid.NewGuid().ToString("N");
         return player.Token;
+    }
+
+    const string EntrySeparator = "19201";
+    const string FieldSeparator = "19203";
+    // The second field of an entry that the game keeps as a hidden row.
+    const string HiddenRow = "31051";
+
+    // The mode's index among the game's three modes (their ids), or -1.
+    static int Mode(Dictionary<string, string> form)
+    {
+        return Array.IndexOf(new[] { "17805", "18946", "18944" }, Field(form, "22092"));
+    }
+
+    record Entry(Player Player, int Score);
+
+    // The song ranking (the game scene's sync and the song menu's rank panel): song, mode and the
+    // asking player; a score sent with it (hashed with the separator 19203) is kept first.
+    static string SongRanking(List<Player> players, Dictionary<string, string> form)
+    {
+        string song = Field(form, "22222");
+        int mode = Mode(form);
+        string player = Field(form, "19205");
+        if (mode < 0)
+            return null;
+        if (form.ContainsKey("22148"))
+        {
+            int score;
+            if (!int.TryParse(Field(form, "22148"), out score)
+                || SaveData.HashKey(string.Join(FieldSeparator, player, score, song, Field(form, "22092"))) != Field(form, "19344").ToUpperInvariant())
+                return null;
+            Player own = players.FirstOrDefault(p => p.Id.ToString() == player);
+            if (own != null)
+            {
+                if (!own.Bests.ContainsKey(song))
+                    own.Bests[song] = new int[3];
+                own.Bests[song][mode] = Math.Max(own.Bests[song][mode], score);
+            }
+        }
+        return Ranking(players.Select(p => new Entry(p, p.Bests.TryGetValue(song, out int[] b) ? b[mode] : 0)), player);
+    }
+
+    // "name, social id, score" of each player with a score, best first. Up to 50 entries; a player
+    // placed below them gets the 51-entry form that the game reads: the first 39, a hidden entry
+    // whose third field is the player's place, the ten places from five above the player's, and a
+    // hidden entry (hidden entries pad a shorter window).
+    static string Ranking(IEnumerable<Entry> scores, string player)
+    {
+        List<Entry> ranked = scores.Where(e => e.Score > 0).OrderByDescending(e => e.Score).ThenBy(e => e.Player.Id).ToList();
+        Func<Entry, string> line = e => string.Join(FieldSeparator, e.Player.Name, e.Player.Social, e.Score);
+        int place = ranked.FindIndex(e => e.Player.Id.ToString() == player) + 1;
+        if (place <= 50)
+            return string.Join(EntrySeparator, ranked.Take(50).Select(line));
+        string hidden = string.Join(FieldSeparator, string.Empty, HiddenRow, place);
+        IEnumerable<string> window = ranked.Skip(place - 6).Take(10).Select(line);
+        return string.Join(EntrySeparator, ranked.Take(39).Select(line).Append(hidden).Concat(window)
+            .Concat(Enumerable.Repeat(hidden, 11 - window.Count())));
+    }
+
+    // The players' sums of their bests in a mode, with the asking player.
+    static string GeneralRanking(List<Player> players, Dictionary<string, string> form)
+    {
+        int mode = Mode(form);
+        return mode < 0 ? null : Ranking(players.Select(p => new Entry(p, p.Bests.Values.Sum(b => b[mode]))), Field(form, "19451"));
+    }
+
+    // The friends' scores in a song, "game id, score", best first: in the mode asked, else the best
+    // of the three modes (the game scene asks without one).
+    static string FriendsRanking(List<Player> players, Dictionary<string, string> form)
+    {
+        string[] ids = Field(form, "22233").Split("17032");
+        int mode = Mode(form);
+        return string.Join(EntrySeparator, players.Where(p => ids.Contains(p.Id.ToString()) && p.Bests.ContainsKey(Field(form, "22222")))
+            .Select(p => new Entry(p, mode < 0 ? p.Bests[Field(form, "22222")].Max() : p.Bests[Field(form, "22222")][mode]))
+            .Where(e => e.Score > 0).OrderByDescending(e => e.Score).Select(e => e.Player.Id + FieldSeparator + e.Score));
     }
 
     static string Sync(List<Player> players, Dictionary<string, string> form)

@@ -4,7 +4,9 @@
 // content is the reply: "DadosURL" holds the newest version number of the game; o/ is the house
 // ad's bucket, whose images are files by name and whose one text object, the ad's config, is o/config.
 // A path ending in "/" is a page of the site, answered empty; the notice pages (regras-app/…) are
-// the one page regras-app/page. The player posts (Facebook login
+// the one page regras-app/page; a player's photo (21983 + social id + …) is the one blank image
+// 21983. Song 2163 (a download of the catalogue) has its three charts and a blank audio file under
+// the names that the game asks (30140 + song + suffix). The player posts (Facebook login
 // and score sync) are computed from the players kept in players.json in the files folder.
 using System;
 using System.IO;
@@ -65,6 +67,8 @@ public static class Site
             name = "o/config";
         else if (name.StartsWith("regras-app/", StringComparison.Ordinal))
             name = "regras-app/page";
+        else if (name.StartsWith("21983", StringComparison.Ordinal))
+            name = "21983";
         string path = Path.Combine(files, name);
         byte[] body = new byte[0];
         if (name.Length > 0 && !name.Contains("..") && File.Exists(path))
