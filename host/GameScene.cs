@@ -52,7 +52,7 @@ public static partial class Scenes
         }
         foreach (string name in new[] { "mpTestGrid", "mpSetFret", "destino_pontilhado", "linha_destino", "velocidadeTX", "percentoTX",
             "notePointTX", "notePointTX1", "notePointTX2", "notePointTX3", "timeTX", "lixoSevlong", "lixoSevlongD", "redCircle",
-            "documento7", "NSsevlongUmbraGO", "tabCover", "verticalCut", "spriteEtcSuggest", "Circle", "videoYt", "fullscreenRect",
+            "documento7", "NSsevlongUmbraGO", "Circle", "videoYt", "fullscreenRect",
             "ytPlatPrefab", Gs(20357), Gs(18574) })
             Obj(name, null, 0f, 0f);
         foreach (string part in new[] { "txtPartTranspasa", "txtPartTranspasa1", "txtPartTranspasa2", "txtPartTranspasa3", "txtPartTranspasa4",
@@ -101,6 +101,12 @@ public static partial class Scenes
         GameUI("pauseControl", canvas, 0.5f, 0.9f);
         GameUI("mainPanel", canvas, 0.5f, 0.5f);
         Text("recordTX", canvas, 0.05f, 0.05f);
+        // The video's frame (its panels, the start button that comes back after a failed load),
+        // the load bar and the load message.
+        foreach (string name in new[] { "tabCover", "verticalCut", "spriteEtcSuggest", "verticalCutNoVisible" })
+            GameUI(name, canvas, 0.5f, 0.5f);
+        Obj(Gs(22120), null, 0.5f, 0.3f);
+        Text(Gs(21205), null, 0.5f, 0.35f);
 
         // The result buttons' object is also the pause menu's config button (the scripts find it as
         // both).

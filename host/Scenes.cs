@@ -27,6 +27,8 @@ public static partial class Scenes
             BuildLobby();
         else if (name == GameScene)
             BuildGameScene();
+        else if (name == CutScreen)
+            BuildCutScreen();
         else if (name == "MenuDif")
             BuildMenuDif();
         else if (name == "AjustaAudio")
@@ -40,6 +42,9 @@ public static partial class Scenes
 
     // The game scene's builder, in host/GameScene.cs.
     static partial void BuildGameScene();
+
+    // The mp3 cut screen's builder, in host/CutScene.cs.
+    static partial void BuildCutScreen();
 
     // "path: text" for each active, enabled text on screen, optionally only under one object.
     public static IEnumerable<string> Texts(string under)

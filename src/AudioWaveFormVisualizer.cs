@@ -55,7 +55,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        linguagem = PlayerPrefs.GetString("linguagem");
+        linguagem = PlayerPrefs.GetString(ResourceLoader.GetCachedString(16874));
         textoLang(linguagem);
 
         fade = GetComponent<Fade>();
@@ -159,7 +159,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
         if (!geraImg)
         {
             currDir = Application.persistentDataPath;
-            currDir = currDir.Replace("/Data", "");
+            currDir = currDir.Replace(ResourceLoader.GetCachedString(21585), "");
             musFile = SaveData.GetString(ResourceLoader.GetCachedString(25907));
 
             dir = ResourceLoader.GetCachedString(16434) + currDir + ResourceLoader.GetCachedString(26422) + musFile;
@@ -280,7 +280,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
         //Le os valores do corte
         if (!geraImg)
         {
-            string nomeArq = SaveData.EncodeName(ResourceLoader.GetCachedString(17664) + SaveData.GetInt(ResourceLoader.GetCachedString(20179)) + ResourceLoader.GetCachedString(17668));
+            string nomeArq = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + SaveData.GetInt(ResourceLoader.GetCachedString(20179)) + ResourceLoader.GetCachedString(17668));
             string caminhoArq = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + nomeArq + ResourceLoader.GetCachedString(16449);
             string conteudo = FileUtil.ReadAllText(caminhoArq);
 
@@ -755,7 +755,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
                                         // Start and end are stored together only once both are
                                         // chosen, then written to the cut text file before leaving
                                         // the scene.
-                                        SaveData.SetFloat("tempCut", cutInicio);
+                                        SaveData.SetFloat(ResourceLoader.GetCachedString(19985), cutInicio);
                                         SaveData.SetFloat(ResourceLoader.GetCachedString(23677), cutFim);
                                         string txtCutTmp2 = ResourceLoader.GetCachedString(12427) + cutInicio + ResourceLoader.GetCachedString(12417) + cutFim + ResourceLoader.GetCachedString(12441) + SaveData.GetString(ResourceLoader.GetCachedString(25867));
                                         FileUtil.WriteAllText(currDir + ResourceLoader.GetCachedString(26422) + SaveData.GetString(ResourceLoader.GetCachedString(25863)) + ResourceLoader.GetCachedString(25901), txtCutTmp2);
@@ -896,11 +896,11 @@ public class AudioWaveFormVisualizer : MonoBehaviour
         // reads.
         if (cutting < 1000)
         {
-            file2m = SaveData.EncodeName(ResourceLoader.GetCachedString(17664) + cutting);
+            file2m = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + cutting);
         }
         else
         {
-            file2m = SaveData.EncodeName(ResourceLoader.GetCachedString(17664) + cutting + ResourceLoader.GetCachedString(17668));
+            file2m = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + cutting + ResourceLoader.GetCachedString(17668));
         }
 
         bool fileExists = FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + file2m + ResourceLoader.GetCachedString(16449));

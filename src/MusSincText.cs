@@ -10,7 +10,7 @@ public class MusSincText : MonoBehaviour {
 	int txtErro;
 
 	void Start () {		
-		int idiomaCurrent = SaveData.cvn (ResourceLoader.GetCachedString (20179));
+		int idiomaCurrent = SaveData.GetInt (ResourceLoader.GetCachedString (20179));
 		if (idiomaCurrent > 0) {
 			StartCoroutine (txtIdiomas (idiomaCurrent, false));
 		}
@@ -21,7 +21,7 @@ public class MusSincText : MonoBehaviour {
 		if (lowRes) {
 			qualitySuffix = ResourceLoader.GetCachedString (12159);
 		}
-		string imageFileName = SaveData.cvt (ResourceLoader.GetCachedString (17664) + imageId + ResourceLoader.GetCachedString (29809) + qualitySuffix);
+		string imageFileName = SaveData.HashKey (ResourceLoader.GetCachedString (17664) + imageId + ResourceLoader.GetCachedString (29809) + qualitySuffix);
 		WWW textureRequest;
 		textureRequest = new WWW (ResourceLoader.GetCachedString (16434) + Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + imageFileName + ResourceLoader.GetCachedString (16449));
 		yield return textureRequest;
@@ -42,7 +42,7 @@ public class MusSincText : MonoBehaviour {
 		this.GetComponent<GUITexture>().texture = texto1;
 	}
 	public void ReloadTexture(){
-		int idiomaCurrent = SaveData.cvn (ResourceLoader.GetCachedString (20179));
+		int idiomaCurrent = SaveData.GetInt (ResourceLoader.GetCachedString (20179));
 		if (idiomaCurrent > 0) {			
 			StartCoroutine (txtIdiomas (idiomaCurrent, true));
 		}

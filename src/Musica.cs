@@ -624,6 +624,7 @@ public class Musica : MonoBehaviour {
                 while (player == null)
                 {
                     yield return null;
+                    player = GetComponent<ytPlayer>();
                 }
 
                 while (!player.IsWebViewVisible())

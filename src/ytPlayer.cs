@@ -13,8 +13,8 @@ public class ytPlayer : MonoBehaviour
 		private float currentPos;
 		private float dur = 1000f;
 		
-		private string ytUrl = "http://player.example/services/ytPlayer/player.html";
-		private string baseUrl = "http://player.example/services/ytPlayer/";
+		private string ytUrl = GameInfo.Http + "services/ytPlayer/player.html";
+		private string baseUrl = GameInfo.Http + "services/ytPlayer/";
 		private string ytFunction = "";
 		public bool pauseForcado = false;
 		

@@ -153,6 +153,9 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (components.All(c => !require.type.IsInstanceOfType(c)))
+                    AddComponent(require.type);
             Component component = (Component)Activator.CreateInstance(type);
             Attach(component);
             if (activeInHierarchy)
@@ -299,6 +302,18 @@ namespace UnityEngine
                     return found;
             }
             return default(T);
+        }
+    }
+
+    // A component's need of another on its object, which adding it adds first.
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class RequireComponent : Attribute
+    {
+        public readonly Type type;
+
+        public RequireComponent(Type type)
+        {
+            this.type = type;
         }
     }
 

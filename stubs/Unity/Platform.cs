@@ -115,6 +115,7 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static int processorCount { get { return 4; } }
+        public static int systemMemorySize { get { return 4096; } }
         public static string operatingSystem { get { return "Android OS 13 / API-33 (TQ3A.230805.001)"; } }
         public static string deviceUniqueIdentifier { get { return "5f3c0e1a9b7d4c2e"; } }
     }

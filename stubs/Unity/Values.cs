@@ -96,6 +96,8 @@ namespace UnityEngine
     public struct Color
     {
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 
         public float r;
         public float g;

@@ -72,6 +72,13 @@ namespace UnityEngine
             }
         }
 
+        // The clip in the downloaded bytes, read as a WAV file whatever the type, as the other clip
+        // downloads are.
+        public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType)
+        {
+            return AudioClip.FromWav(url, bytes);
+        }
+
         int BigEndian(int at)
         {
             return bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
