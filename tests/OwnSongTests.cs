@@ -71,4 +71,59 @@ public class OwnSongTests
 
         Assert.EndsWith("\n17808\n", output);
     }
+
+    // The game scene on song 2089 as an online video (kind 3) of the given id, with the song's
+    // chart (the bundled five-lane one, as the site gives it: with its song and lanes) downloaded.
+    static ytPlayer Video(string id, float seconds)
+    {
+        Game.UseDataFolder(Game.NewDataFolder());
+        SaveData.SetInt("20179", 2089);
+        SaveData.SetInt("17520", 3);
+        SaveData.SetString("25682", id);
+        DesCipher cipher = new DesCipher();
+        cipher.DecryptStringFromBytes(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../src/Resources/Charts/251618944.txt")), "marique", out string chart);
+        chart = chart.Replace("<chartTime>", "<idSong>2089</idSong><idMusica>18944</idMusica><chartTime>");
+        File.WriteAllText(Application.persistentDataPath + "17691" + SaveData.HashKey("17664" + "2089" + "18944") + "16449", cipher.Encrypt(chart, "marique"));
+        Engine.Output = TextWriter.Null;
+        Engine.SceneBuilder = Scenes.Build;
+        Engine.LoadScene(Scenes.GameScene);
+        Engine.RunFor(seconds);
+        return GameObject.Find("controller").GetComponent<ytPlayer>();
+    }
+
+    // The player page loads the video that the site knows (its load bar full), or says that it
+    // can't, and the load message and the start button come back.
+    [Fact]
+    public void AnOnlineVideoSongLoadsItsVideoInThePlayerPage()
+    {
+        Assert.True(Video("2092", 2f).IsWebViewVisible());
+        Assert.Equal(1f, GameObject.Find("22120").transform.localScale.x);
+
+        Assert.True(Video("404", 2f).errorVideo);
+        Assert.Equal("22449", GameObject.Find("21205").GetComponent<GUIText>().text);
+        Assert.NotNull(GameObject.Find("verticalCutNoVisible"));
+    }
+
+    // The page's messages: a bare number is the video's time, "time a,a buffer" both, then the
+    // play state and the load progress that the song clock and the load bar read.
+    [Fact]
+    public void ThePagesMessagesGiveTheVideoTimeBufferPlayStateAndLoadProgress()
+    {
+        ytPlayer player = Video("2092", 1f);
+        WebViewObject page = GameObject.Find("WebViewObject").GetComponent<WebViewObject>();
+        Musica music = GameObject.Find("controller").GetComponent<Musica>();
+
+        page.Message("12.5");
+        Assert.Equal(12.5f, player.GetVideoTime());
+        page.Message("3.25a,a7.5");
+        Assert.Equal(3.25f, player.GetVideoTime());
+        Assert.Equal(7.5f, music.GetBuffer());
+        page.Message("isPlaying");
+        Assert.True(player.IsPlaying());
+        page.Message("isPaused");
+        Assert.True(player.pauseForcado);
+        Assert.False(player.IsPlaying());
+        page.Message("sLoad2.5");
+        Assert.Equal(2.5f, music.GetLoadProgress());
+    }
 }
