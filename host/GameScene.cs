@@ -158,6 +158,30 @@ public static partial class Scenes
         foreach (string name in new[] { "AdGfPanelMessage", Gs(16816), Gs(16847) })
             GameUI(name, ad, 0f, 0.1f, typeof(Text));
 
+        // The match (when the socket object is in the scene): the live ranking's rows under
+        // "Competiton" with its title, the wait for players, the final ranking's list on the result
+        // screen, and the panels that the match moves; the rows' photos are found by flat names
+        // joined from ids.
+        GameObject ranking = GameUI("Competiton", null, 0f, 0f);
+        GameUI("tituloLabel", null, 0.5f, 0.95f, typeof(Text));
+        foreach (string name in new[] { "goLinkPanel", "linkYtPanel", Gs(18847), Gs(18539), "nBar1" })
+            GameUI(name, null, 0f, 0f);
+        foreach (string name in new[] { "playVYtButton", "okButton", "btncloseLinkYt" })
+            GameUI(name, null, 0f, 0f, typeof(Button));
+        Text("txtWaitingPlayer", null, 0.5f, 0.5f);
+        Text(Gs(21791), null, 0.5f, 0.45f);
+        GameUI("ListFinalScreen", results, 0f, 0f);
+        for (int n = 1; n <= 10; n++)
+        {
+            GameUI(Gs(22381) + n + Gs(21896), null, 0f, 0f, typeof(RawImage));
+            GameUI(Gs(22310) + n + Gs(21889), results, 0f, 0f, typeof(RawImage));
+        }
+        GameObject row = GameUI("mpObjJog", prefabs, 0f, 0f);
+        GameUI("Text", row, 0f, 0f, typeof(Text));
+        GameObject rankRow = GameUI("mpRankJog", prefabs, 0f, 0f);
+        foreach (string name in new[] { "mpScoreRank", "mpScore", "mpNumRank" })
+            GameUI(name, rankRow, 0f, 0f, typeof(Text));
+
         GameObject errorAudio = Obj("audioErro", null, 0f, 0f);
         errorAudio.AddComponent<AudioSource>();
         GameObject controller = Obj("controller", null, 0f, 0f);
@@ -190,5 +214,8 @@ public static partial class Scenes
         game.canvasGO = canvas;
         game.audioSrc = audio;
         game.audioErro = errorAudio;
+        game.mpObjJog = row;
+        game.mpRankJog = rankRow;
+        game.mpFoto = new Texture2D(8, 8);
     }
 }

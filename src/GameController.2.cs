@@ -74,7 +74,7 @@ public partial class GameController : MonoBehaviour{
 			pauseGO.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(512f,400f,0f);
 			pauseGO.SetActive(false);
 			
-			localName = SaveData.GetString("vCode");
+			localName = SaveData.GetString(ResourceLoader.GetCachedString(17537));
 			mpRankTitle = GameObject.Find("tituloLabel").GetComponent<Text>();
 			bottomPanel = GameObject.Find("goLinkPanel").GetComponent<RectTransform>();
 			

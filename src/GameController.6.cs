@@ -134,7 +134,7 @@ public partial class GameController : MonoBehaviour
                 return;
             }
             Dictionary<string, object> dictionary = arg1 as Dictionary<string, object>;
-            if (!dictionary.ContainsKey("op") || !(dictionary["op"].ToString() == "message"))
+            if (!dictionary.ContainsKey(ResourceLoader.GetCachedString(20498)) || !(dictionary[ResourceLoader.GetCachedString(20498)].ToString() == ResourceLoader.GetCachedString(20503)))
             {
                 return;
             }
@@ -142,7 +142,7 @@ public partial class GameController : MonoBehaviour
             // late errors after the end are ignored.
             if ((dictionary[ResourceLoader.GetCachedString(19248)].ToString() == "error") && ((gameState == 3) && !finished))
             {
-                if (dictionary["message"].ToString() == ResourceLoader.GetCachedString(19206))
+                if (dictionary[ResourceLoader.GetCachedString(20709)].ToString() == ResourceLoader.GetCachedString(19206))
                 {
                     // countdownStarted keeps repeated waiting messages from starting a second
                     // countdown coroutine; the 40 and the label are set before it starts so it
@@ -150,15 +150,15 @@ public partial class GameController : MonoBehaviour
                     if (!countdownStarted)
                     {
                         countdown = 40;
-                        pendingMessage = "WAITING FOR PLAYER";
+                        pendingMessage = ResourceLoader.GetCachedString(20711);
                         countdownStarted = true;
                         base.StartCoroutine(BuildCountdownIterator());
                     }
 
-                    if (dictionary.ContainsKey("member") && dictionary.ContainsKey("count"))
+                    if (dictionary.ContainsKey(ResourceLoader.GetCachedString(20722)) && dictionary.ContainsKey(ResourceLoader.GetCachedString(20681)))
                     {
                         int value;
-                        if (!int.TryParse(dictionary["member"].ToString(), out value))
+                        if (!int.TryParse(dictionary[ResourceLoader.GetCachedString(20722)].ToString(), out value))
                         {
                             GameObject.Find("txtWaitingPlayer").GetComponent<GUIText>().text = "Waiting for player";
                         }
@@ -173,7 +173,7 @@ public partial class GameController : MonoBehaviour
                             GameObject.Find("txtWaitingPlayer").GetComponent<GUIText>().text = "Waiting for player";
                         }
                         int num3;
-                        if (!int.TryParse(dictionary["count"].ToString(), out num3))
+                        if (!int.TryParse(dictionary[ResourceLoader.GetCachedString(20681)].ToString(), out num3))
                         {
                             GameObject.Find("nBar1").transform.localScale = new Vector3(0.01f, 1f, 1f);
                         }
@@ -186,9 +186,9 @@ public partial class GameController : MonoBehaviour
                         }
                     }
                 }
-                else if (dictionary["message"].ToString() == ResourceLoader.GetCachedString(20705))
+                else if (dictionary[ResourceLoader.GetCachedString(20709)].ToString() == ResourceLoader.GetCachedString(20705))
                 {
-                    FadeController.BeginLoadLevel("click");
+                    FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17648));
                 }
             }
             // This check runs even when the error branch above did not, so a forced result moves
@@ -233,13 +233,13 @@ public partial class GameController : MonoBehaviour
                     obj2.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(620f, (float)(318 - (j * 118)), 0f);
                     obj2.transform.localRotation = Quaternion.identity;
                     obj2.transform.localScale = new Vector3(1.3f, 1.3f, 1f);
-                    obj2.name = "mpObjJog" + num2;
+                    obj2.name = ResourceLoader.GetCachedString(22381) + num2;
                     // The slot index is the parsed number minus one, so numbers must run from 1 to
                     // maxRankRows; 0 or anything above maxRankRows throws here. A duplicate number
                     // overwrites the earlier slot while its row object stays in the scene.
-                    mpPlayerGOs[num2 - 1] = GameObject.Find("mpObjJog" + num2);
-                    mpPlayerRects[num2 - 1] = GameObject.Find("mpObjJog" + num2).GetComponent<RectTransform>();
-                    mpRankTexts[num2 - 1] = GameObject.Find("mpObjJog" + num2 + "/Text").GetComponent<Text>();
+                    mpPlayerGOs[num2 - 1] = GameObject.Find(ResourceLoader.GetCachedString(22381) + num2);
+                    mpPlayerRects[num2 - 1] = GameObject.Find(ResourceLoader.GetCachedString(22381) + num2).GetComponent<RectTransform>();
+                    mpRankTexts[num2 - 1] = GameObject.Find(ResourceLoader.GetCachedString(22381) + num2 + "/Text").GetComponent<Text>();
                     base.StartCoroutine(BuildAvatarIterator(mpSongTable[j][0], mpSongTable[j][1], false));
                     mpRankScores[num2 - 1] = 0;
                     loadedCount++;
@@ -259,7 +259,7 @@ public partial class GameController : MonoBehaviour
 
                 // Shows the local player's number over the count of rows created; localRank keeps
                 // its previous value when no entry matches localName.
-                mpRankTitle.text = localRank + "/" + loadedCount;
+                mpRankTitle.text = localRank + ResourceLoader.GetCachedString(19201) + loadedCount;
             }
         }
 
@@ -271,11 +271,11 @@ public partial class GameController : MonoBehaviour
                 return;
             }
             Dictionary<string, object> dictionary = arg1 as Dictionary<string, object>;
-            if (!dictionary.ContainsKey("op"))
+            if (!dictionary.ContainsKey(ResourceLoader.GetCachedString(20498)))
             {
                 return;
             }
-            if (!(dictionary["op"].ToString() == "roomChanged") || !dictionary.ContainsKey(ResourceLoader.GetCachedString(19248)) || !dictionary.ContainsKey("status") || (!(dictionary["status"].ToString() == "close") && !(dictionary["status"].ToString() == ResourceLoader.GetCachedString(19206))))
+            if (!(dictionary[ResourceLoader.GetCachedString(20498)].ToString() == ResourceLoader.GetCachedString(22392)) || !dictionary.ContainsKey(ResourceLoader.GetCachedString(19248)) || !dictionary.ContainsKey(ResourceLoader.GetCachedString(22386)) || (!(dictionary[ResourceLoader.GetCachedString(22386)].ToString() == "close") && !(dictionary[ResourceLoader.GetCachedString(22386)].ToString() == ResourceLoader.GetCachedString(19206))))
             {
                 return;
             }
@@ -295,7 +295,7 @@ public partial class GameController : MonoBehaviour
             {
                 if (isMpFinished)
                 {
-                    FadeController.BeginLoadLevel("click");
+                    FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17648));
                 }
                 else if (GameObject.Find("ViewListener") != null)
                 {
@@ -415,10 +415,10 @@ public partial class GameController : MonoBehaviour
             }
             // A rank row is created once per player number; later results for that number reuse
             // the existing row.
-            if ((GameObject.Find("mpRankJog" + num) == null) && (GameObject.Find("ListFinalScreen") != null))
+            if ((GameObject.Find(ResourceLoader.GetCachedString(22310) + num) == null) && (GameObject.Find("ListFinalScreen") != null))
             {
                 GameObject obj2 = Instantiate<GameObject>(mpRankJog);
-                obj2.name = "mpRankJog" + num;
+                obj2.name = ResourceLoader.GetCachedString(22310) + num;
                 vector = obj2.transform.localScale;
                 obj2.transform.SetParent(GameObject.Find("ListFinalScreen").transform);
                 // The scale is restored after reparenting because SetParent keeps world scale by
@@ -434,8 +434,8 @@ public partial class GameController : MonoBehaviour
                 if (int.TryParse(fs[1], out num2))
                 {
                     this.mpRankScores[num - 1] = num2;
-                    GameObject.Find("mpRankJog" + num + "/mpScoreRank").GetComponent<Text>().text = fs[5];
-                    GameObject.Find("mpRankJog" + num + "/mpScore").GetComponent<Text>().text = fs[1];
+                    GameObject.Find(ResourceLoader.GetCachedString(22310) + num + "/mpScoreRank").GetComponent<Text>().text = fs[5];
+                    GameObject.Find(ResourceLoader.GetCachedString(22310) + num + "/mpScore").GetComponent<Text>().text = fs[1];
                 }
             }
             int[][] source = new int[maxRankRows][];
@@ -452,15 +452,15 @@ public partial class GameController : MonoBehaviour
             int num3 = 0;
             for (int index = 0; index < source.Length; index++)
             {
-                if (GameObject.Find("mpRankJog" + (source[index][0] + 1)) == null)
+                if (GameObject.Find(ResourceLoader.GetCachedString(22310) + (source[index][0] + 1)) == null)
                 {
                     continue;
                 }
                 num3++;
-                GameObject.Find("mpRankJog" + (source[index][0] + 1) + "/mpNumRank").GetComponent<Text>().text = num3.ToString();
+                GameObject.Find(ResourceLoader.GetCachedString(22310) + (source[index][0] + 1) + "/mpNumRank").GetComponent<Text>().text = num3.ToString();
                 // Sibling index follows the running rank, which counts only rows that exist, so
                 // gaps in player numbers do not leave holes in the list order.
-                GameObject.Find("mpRankJog" + (source[index][0] + 1)).transform.SetSiblingIndex(num3);
+                GameObject.Find(ResourceLoader.GetCachedString(22310) + (source[index][0] + 1)).transform.SetSiblingIndex(num3);
             }
         }
 

@@ -27,6 +27,9 @@ const SONGS = [
 ];
 const NO_VOTE = '2400';      // vote sent when the choice countdown ends without a choice
 const FIFTH_CHOICE = '19004'; // what the fifth choice button sends (its choice is never set)
+// A player ready in the game scene is told to wait for the others only if they are not ready this
+// long after it: players that load together start at once, without the game's 40-s wait.
+const WAIT_GRACE_MS = Number(process.env.MP_WAIT_GRACE_MS || 2000);
 
 const players = new Map(); // socket id -> { socket, name, uid, gfid, room, slot, state, score, ... }
 const rooms = new Map();   // room id -> { id, players: Set of socket ids, match: null | {...} }
@@ -88,8 +91,17 @@ function leaveMatch(p) {
   p.inMatch = false;
   p.state = 0;
   p.socket.leave(matchTarget(room));
-  if (matchPlayers(room).length === 0) room.match = null;
-  else { checkVotes(room); checkReady(room); }
+  const left = matchPlayers(room);
+  if (left.length === 0) room.match = null;
+  else if (room.match.phase === 'started' && left.length === 1) closeMatch(room, left[0]);
+  else { checkVotes(room); checkReady(room); checkStart(room); }
+}
+
+// The game scene's "room closed" (status "close", a literal of the game): the player's match is
+// over; it goes back to the lobby (or, still waiting to start, wins by default).
+function closeMatch(room, p) {
+  send(p.socket.id, '32061', { 20498: '22392', 19248: room.id, 22386: 'close' });
+  leaveMatch(p);
 }
 
 // Takes a player out of its room; the others get the new roster; an empty room is dropped.
@@ -150,10 +162,32 @@ function checkReady(room) {
   const list = matchPlayers(room);
   if (!room.match || room.match.phase !== 'files' || list.some((p) => !p.ready)) return;
   room.match.phase = 'play';
-  list.forEach((p) => { p.state = 4; });
+  list.forEach((p) => { p.state = 4; p.inGame = false; });
   send(matchTarget(room), '32044', { 20498: '20503', 19248: '23624' });
   sendRows(room);
   sendRoster(room);
+}
+
+// In the game scene: when every player of the match is ready (S20707), the forced start
+// ("playForcedResult", a literal of the game) and the rows; else, after WAIT_GRACE_MS, those ready
+// hear how many are ready (S20722) of how many (S20681) ("error" with S19206, literals of the game).
+function checkStart(room) {
+  const list = matchPlayers(room);
+  if (!room.match || room.match.phase !== 'play') return;
+  if (list.every((p) => p.inGame)) {
+    room.match.phase = 'started';
+    send(matchTarget(room), '32044', { 20498: '20503', 19248: 'playForcedResult' });
+    sendRows(room);
+    return;
+  }
+  clearTimeout(room.match.waitTimer);
+  room.match.waitTimer = setTimeout(() => {
+    const ready = list.filter((p) => p.inGame && p.inMatch);
+    if (room.match && room.match.phase === 'play' && ready.length < matchPlayers(room).length) {
+      ready.forEach((p) => send(p.socket.id, '32044', { 20498: '20503', 19248: 'error', 20709: '19206',
+        20722: String(ready.length), 20681: String(matchPlayers(room).length) }));
+    }
+  }, WAIT_GRACE_MS);
 }
 
 // Game-scene rows "socialId;number|...": numbers are positions 1..n in the match (the game scene's
@@ -196,13 +230,21 @@ function onStep(p, step, arg) {
     send(matchTarget(room), '32044', { 20498: '20503', 19248: '32682', 20709: '19206',
       20722: String(list.filter((q) => q.ready).length), 20681: String(list.length) });
     checkReady(room);
+  } else if (step === '20707' && p.inMatch && room.match.phase === 'play') { // ready in the game scene
+    p.inGame = true;
+    checkStart(room);
+  } else if (step === '20614' && p.inMatch && room.match.phase === 'play') { // its wait is over
+    matchPlayers(room).filter((q) => !q.inGame).forEach(leaveMatch);
+  } else if (step === '19004' && p.inMatch) { // leaves the match (song not loaded, or won)
+    leaveMatch(p);
+  } else if (step === '21959' && p.inMatch) { // its result countdown is over
+    closeMatch(room, p);
   } else if (step === '23624' || step === '2402') { // back in the lobby / download timeout
     leaveMatch(p);
     p.state = 0;
     sendRoster(room);
     checkAsks(room);
   }
-  // Other steps ("21959", and the game scene's "19004", "20707", "20614") are only logged.
 }
 
 // E3 leave: exactly "32231". The player leaves its room and is forgotten (the game keeps the
