@@ -4,30 +4,52 @@ using UnityEngine;
 using Xunit;
 
 // The multiplayer lobby scene from the host, two players at once, against the multiplayer server
-// stand-in.
+// stand-in, and their match in the game scene.
 public class LobbyTests
 {
+    // A new data folder with the social id and name that the Facebook login saves.
+    static string Player(string socialId, string name)
+    {
+        string data = Game.NewDataFolder();
+        Game.UseDataFolder(data);
+        SaveData.SetString("17537", socialId);
+        SaveData.SetString("19224", name);
+        return data;
+    }
+
     [Fact]
-    public void TwoPlayersMeetChatVoteAndStartTheMatch()
+    public void TwoPlayersMeetChatVotePlayTheMatchAndComeBackToTheLobby()
     {
         StringBuilder log = new StringBuilder();
         using Process server = Game.MpServer(out string url, log);
         try
         {
             Dictionary<string, string> settings = new Dictionary<string, string> { { "MP_URL", url } };
-            string first = Game.NewDataFolder();
-            string second = Game.NewDataFolder();
+            string first = Player("101", "Ana");
+            string second = Player("202", "Bia");
             string play = "tap 31966\nwait 3\nshow\ntap 31906\nwait 10\nscene\n";
-            Task<string> other = Task.Run(() => Game.Run(second, "wait 3\n" + play, scene: "17648", settings: settings));
-            string output = Game.Run(first, "wait 3\ntype 31892 oi\nwait 1\n" + play, scene: "17648", settings: settings);
+            // In the game scene the first player touches the five lanes in turn through the song, the
+            // other plays nothing; then the live ranking, the final one, and the lobby after the result
+            // countdown.
+            string lanes = string.Concat(Enumerable.Repeat("240 440 640 840 1040".Split(' '), 60).SelectMany(x => x)
+                .Select(x => $"touch {x} 210 began\ntouch {x} 210 ended\n"));
+            string match = "show Competiton\nwait 6\nshow ListFinalScreen\nwait 34\nscene\n";
+            Task<string> other = Task.Run(() => Game.Run(second, "wait 3\n" + play + "wait 14\n" + match, scene: "17648", settings: settings));
+            string output = Game.Run(first, "wait 3\ntype 31892 oi\nwait 1\n" + play + "wait 4\n" + lanes + match, scene: "17648", settings: settings);
             string otherOutput = other.Result;
 
             Assert.Contains("1928/mpChatJogs(Clone)/1939: oi\n", otherOutput);
             Assert.Contains("22310222296: 0\n", output);
             Assert.Contains("34011: song1\n", output);
             Assert.Contains("34011: song1\n", otherOutput);
-            Assert.EndsWith("\n17751\n", output);
-            Assert.EndsWith("\n17751\n", otherOutput);
+            Assert.Contains("\n17751\n", output);
+            Assert.Contains("\n17751\n", otherOutput);
+            Assert.Matches("Competiton/223811/Text: [1-9][0-9]*\n", otherOutput);
+            Assert.Contains("Competiton/223812/Text: 0\n", otherOutput);
+            Assert.Contains("ListFinalScreen/223101/mpNumRank: 1\n", output);
+            Assert.Contains("ListFinalScreen/223101/mpNumRank: 1\n", otherOutput);
+            Assert.EndsWith("\n17648\n", output);
+            Assert.EndsWith("\n17648\n", otherOutput);
             Game.UseDataFolder(first);
             Assert.Equal(19206, SaveData.GetInt("20179"));
         }
