@@ -34,7 +34,9 @@ public class LobbyTests
             string lanes = string.Concat(Enumerable.Repeat("240 440 640 840 1040".Split(' '), 60).SelectMany(x => x)
                 .Select(x => $"touch {x} 210 began\ntouch {x} 210 ended\n"));
             string match = "show Competiton\nwait 6\nshow ListFinalScreen\nwait 34\nscene\n";
-            Task<string> other = Task.Run(() => Game.Run(second, "wait 3\n" + play + "wait 14\n" + match, scene: "17648", settings: settings));
+            // The second player votes last and sees both votes counted.
+            string lastVote = play.Replace("tap 31906\n", "tap 31906\nwait 1\nshow 3400\n");
+            Task<string> other = Task.Run(() => Game.Run(second, "wait 3\n" + lastVote + "wait 13\n" + match, scene: "17648", settings: settings));
             string output = Game.Run(first, "wait 3\ntype 31892 oi\nwait 1\n" + play + "wait 4\n" + lanes + match, scene: "17648", settings: settings);
             string otherOutput = other.Result;
 
@@ -42,6 +44,7 @@ public class LobbyTests
             Assert.Contains("22310222296: 0\n", output);
             Assert.Contains("34011: song1\n", output);
             Assert.Contains("34011: song1\n", otherOutput);
+            Assert.Contains("3400: 2\n", otherOutput);
             Assert.Contains("\n17751\n", output);
             Assert.Contains("\n17751\n", otherOutput);
             Assert.Matches("Competiton/223811/Text: [1-9][0-9]*\n", otherOutput);
