@@ -142,14 +142,15 @@ public class RankingTests
         Assert.Equal("1 Bia 700", Shown(0));
     }
 
-    // Bia logs in with Ana as a Facebook friend; Cid, who is not, has the best score.
+    // Bia logs in from the rank panel's login button, with Ana as a Facebook friend; Cid, who is
+    // not, has the best score.
     [Fact]
     public void TheFriendsRankingHoldsTheFriendsAndTheGeneralOneEveryone()
     {
         File.WriteAllText(PlayersFile, "[" + Player(1, "Ana", "\"2516\":[0,0,270]") + "," + Player(3, "Cid", "\"2516\":[0,0,900]") + "]");
         Dictionary<string, string> settings = new Dictionary<string, string> { { "FB_USER", "302:Bia" }, { "FB_FRIENDS", "301:Ana" } };
-        string output = Game.Run(Game.NewDataFolder(), "wait 1\ntap botaoFB\nwait 3\ntap botao\nwait 2\ntap botao5\nwait 2.5\n"
-            + "tap 236511/23782\nwait 2\ntap 24137\nwait 2\nshow\ntap 24393\nwait 2\nshow\n", SiteUrl, null, settings);
+        string output = Game.Run(Game.NewDataFolder(), "wait 2\ntap 236511/23782\nwait 1\ntap 24096\nwait 4\ntap botao\nwait 2\ntap botao5\nwait 2.5\n"
+            + "tap 236511/23782\nwait 2\ntap 24137\nwait 2\nshow\ntap 24393\nwait 2\nshow\n", SiteUrl, Scenes.SongMenu, settings);
         string[] tabs = output.Split("28599: ");
 
         Assert.StartsWith("31696\n", tabs[1]);
