@@ -34,9 +34,10 @@ public class LobbyTests
             string lanes = string.Concat(Enumerable.Repeat("240 440 640 840 1040".Split(' '), 60).SelectMany(x => x)
                 .Select(x => $"touch {x} 210 began\ntouch {x} 210 ended\n"));
             string match = "show Competiton\nwait 6\nshow ListFinalScreen\nwait 34\nscene\n";
-            // The second player votes last and sees both votes counted.
+            // The second player starts 2 s after the first, so that it takes the room's second slot and
+            // votes last, and sees both votes counted.
             string lastVote = play.Replace("tap 31906\n", "tap 31906\nwait 1\nshow 3400\n");
-            Task<string> other = Task.Run(() => Game.Run(second, "wait 3\n" + lastVote + "wait 13\n" + match, scene: "17648", settings: settings));
+            Task<string> other = Task.Run(() => Game.Run(second, "wait 5\n" + lastVote + "wait 13\n" + match, scene: "17648", settings: settings));
             string output = Game.Run(first, "wait 3\ntype 31892 oi\nwait 1\n" + play + "wait 4\n" + lanes + match, scene: "17648", settings: settings);
             string otherOutput = other.Result;
 
