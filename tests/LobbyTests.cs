@@ -28,28 +28,30 @@ public class LobbyTests
             string first = Player("101", "Ana");
             string second = Player("202", "Bia");
             string play = "tap 31966\nwait 3\nshow\ntap 31906\nwait 10\nscene\n";
-            // In the game scene the first player touches the five lanes in turn through the song, the
-            // other plays nothing; then the live ranking, the final one, and the lobby after the result
-            // countdown.
-            string lanes = string.Concat(Enumerable.Repeat("240 440 640 840 1040".Split(' '), 60).SelectMany(x => x)
+            // In the game scene the first player touches the five lanes in turn for 20 s from its
+            // load, long enough to meet the song's notes however much sooner or later than the other
+            // its host started; the other plays nothing. Then the live ranking, the final one, and
+            // the lobby after the result countdown.
+            string lanes = string.Concat(Enumerable.Repeat("240 440 640 840 1040".Split(' '), 120).SelectMany(x => x)
                 .Select(x => $"touch {x} 210 began\ntouch {x} 210 ended\n"));
             string match = "show Competiton\nwait 6\nshow ListFinalScreen\nwait 34\nscene\n";
-            // The second player starts 2 s after the first, so that it takes the room's second slot and
-            // votes last, and sees both votes counted.
-            string lastVote = play.Replace("tap 31906\n", "tap 31906\nwait 1\nshow 3400\n");
-            Task<string> other = Task.Run(() => Game.Run(second, "wait 5\n" + lastVote + "wait 13\n" + match, scene: "17648", settings: settings));
-            string output = Game.Run(first, "wait 3\ntype 31892 oi\nwait 1\n" + play + "wait 4\n" + lanes + match, scene: "17648", settings: settings);
+            // Each shows the vote counts 1 s after its vote; the second starts 2 s after the first.
+            play = play.Replace("tap 31906\n", "tap 31906\nwait 1\nshow 3400\n");
+            Task<string> other = Task.Run(() => Game.Run(second, "wait 5\n" + play + "wait 13\n" + match, scene: "17648", settings: settings));
+            string output = Game.Run(first, "wait 3\ntype 31892 oi\nwait 1\n" + play + lanes + match, scene: "17648", settings: settings);
             string otherOutput = other.Result;
 
             Assert.Contains("1928/mpChatJogs(Clone)/1939: oi\n", otherOutput);
             Assert.Contains("22310222296: 0\n", output);
             Assert.Contains("34011: song1\n", output);
             Assert.Contains("34011: song1\n", otherOutput);
-            Assert.Contains("3400: 2\n", otherOutput);
+            // Whichever host votes last sees both votes counted.
+            Assert.Contains("3400: 2\n", output + otherOutput);
             Assert.Contains("\n17751\n", output);
             Assert.Contains("\n17751\n", otherOutput);
-            Assert.Matches("Competiton/223811/Text: [1-9][0-9]*\n", otherOutput);
-            Assert.Contains("Competiton/223812/Text: 0\n", otherOutput);
+            // The live ranking's rows go by room slot, which the host that joined first takes.
+            Assert.Matches("Competiton/22381[12]/Text: [1-9][0-9]*\n", otherOutput);
+            Assert.Matches("Competiton/22381[12]/Text: 0\n", otherOutput);
             Assert.Contains("ListFinalScreen/223101/mpNumRank: 1\n", output);
             Assert.Contains("ListFinalScreen/223101/mpNumRank: 1\n", otherOutput);
             Assert.EndsWith("\n17648\n", output);
