@@ -52,8 +52,10 @@ public class LobbyTests
             // The live ranking's rows go by room slot, which the host that joined first takes.
             Assert.Matches("Competiton/22381[12]/Text: [1-9][0-9]*\n", otherOutput);
             Assert.Matches("Competiton/22381[12]/Text: 0\n", otherOutput);
-            Assert.Contains("ListFinalScreen/223101/mpNumRank: 1\n", output);
-            Assert.Contains("ListFinalScreen/223101/mpNumRank: 1\n", otherOutput);
+            // The final ranking's rows go by slot too: the one who scored is first on both.
+            string winner = "ListFinalScreen/(22310[12])/mpScore: [1-9][0-9]*\nfinalScreenGO/ListFinalScreen/\\1/mpNumRank: 1\n";
+            Assert.Matches(winner, output);
+            Assert.Matches(winner, otherOutput);
             Assert.EndsWith("\n17648\n", output);
             Assert.EndsWith("\n17648\n", otherOutput);
             Game.UseDataFolder(first);
