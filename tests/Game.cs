@@ -58,6 +58,21 @@ static class Game
         Environment.SetEnvironmentVariable("SITE_URL", url);
     }
 
+    // Runs the game in this test process with its site out of reach, then points it back.
+    public static void WithSiteDown(Action run)
+    {
+        string site = Environment.GetEnvironmentVariable("SITE_URL");
+        Environment.SetEnvironmentVariable("SITE_URL", "http://127.0.0.1:9/");
+        try
+        {
+            run();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("SITE_URL", site);
+        }
+    }
+
     // The site stand-in's own files folder.
     public static string SiteFiles { get { return Path.Combine(AppContext.BaseDirectory, "../../../../stubs/site/files"); } }
 

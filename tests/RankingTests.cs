@@ -76,15 +76,7 @@ public class RankingTests
     public void APostThatFailedIsSentByTheNextRankPanelOfTheSong()
     {
         AnaLoggedIn("");
-        Environment.SetEnvironmentVariable("SITE_URL", "http://127.0.0.1:9/");
-        try
-        {
-            PlaySong();
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("SITE_URL", SiteUrl);
-        }
+        Game.WithSiteDown(PlaySong);
         Assert.Equal("196722", GameObject.Find("19512").GetComponent<Text>().text);
         Assert.Equal(string.Empty, SaveData.GetString("19353"));
         typeof(ErrorLogger).TypeInitializer.Invoke(null, null);

@@ -91,16 +91,8 @@ public class SongMenuTests
             File.ReadAllBytes(Application.persistentDataPath + "17691" + SaveData.HashKey("17664" + "2163" + "17805") + "16449"));
         Assert.Equal(28, GameObject.Find("controller").GetComponent<Chart>().GetRowCount());
 
-        string site = Environment.GetEnvironmentVariable("SITE_URL");
-        Environment.SetEnvironmentVariable("SITE_URL", "http://127.0.0.1:9/");
-        try
-        {
-            Assert.Contains("23794: 25043\n", Menu("tap 236514/23782\nwait 1\nshow 23794\ntap 24079\nwait 1\n", data => SaveData.SetInt("19454", 5)));
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("SITE_URL", site);
-        }
+        Game.WithSiteDown(() =>
+            Assert.Contains("23794: 25043\n", Menu("tap 236514/23782\nwait 1\nshow 23794\ntap 24079\nwait 1\n", data => SaveData.SetInt("19454", 5))));
         Assert.Equal(new Vector3(0, 1, 1), GameObject.Find("musPanel").transform.localScale);
     }
 

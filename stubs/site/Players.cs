@@ -2,9 +2,9 @@
 // player by social id and answers its counters, unlock count and best scores with the checksum
 // that the game checks; the score sync post (hidden string 19136) and the score upload of the game
 // scene (22018) keep the better bests. They are refused when their check hash is wrong. The
-// rankings (song 22173, friends 22227, general 21848) are computed from the kept bests. Hashes are the game's own (SaveData.HashKey); the
-// separators of the score lists are the ones the game writes ("&", "&&" and hidden string 18974,
-// none when hidden string 19004).
+// rankings (song 22173, friends 22227, general 21848) are computed from the kept bests. Hashes are
+// the game's own (SaveData.HashKey); the separators of the score lists are the ones the game
+// writes ("&", "&&" and hidden string 18974, none when hidden string 19004).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +17,10 @@ public static class Players
 {
     const string None = "19004";
     const string ListSeparator = "18974";
+    const string EntrySeparator = "19201";
+    const string FieldSeparator = "19203";
+    // The second field of an entry that the game keeps as a hidden row.
+    const string HiddenRow = "31051";
 
     public class Player
     {
@@ -138,20 +142,21 @@ public static class Players
         int mode = Mode(form);
         Player player = players.FirstOrDefault(p => p.Id.ToString() == fields[0]);
         int score;
-        if (player == null || mode < 0 || !int.TryParse(fields[2], out score) || SaveData.HashKey(string.Join("19203", fields)) != Field(form, "19344").ToUpperInvariant())
+        if (player == null || mode < 0 || !int.TryParse(fields[2], out score) || SaveData.HashKey(string.Join(FieldSeparator, fields)) != Field(form, "19344").ToUpperInvariant())
             return null;
-        int[] bests;
-        if (!player.Bests.TryGetValue(fields[3], out bests))
-            player.Bests[fields[3]] = bests = new int[3];
-        bests[mode] = Math.Max(bests[mode], score);
+        KeepBest(player, fields[3], mode, score);
         player.Token = Guid.NewGuid().ToString("N");
         return player.Token;
     }
 
-    const string EntrySeparator = "19201";
-    const string FieldSeparator = "19203";
-    // The second field of an entry that the game keeps as a hidden row.
-    const string HiddenRow = "31051";
+    // The player's best in a song's mode, raised to the score if that is more.
+    static void KeepBest(Player player, string song, int mode, int score)
+    {
+        int[] bests;
+        if (!player.Bests.TryGetValue(song, out bests))
+            player.Bests[song] = bests = new int[3];
+        bests[mode] = Math.Max(bests[mode], score);
+    }
 
     // The mode's index among the game's three modes (their ids), or -1.
     static int Mode(Dictionary<string, string> form)
@@ -178,11 +183,7 @@ public static class Players
                 return null;
             Player own = players.FirstOrDefault(p => p.Id.ToString() == player);
             if (own != null)
-            {
-                if (!own.Bests.ContainsKey(song))
-                    own.Bests[song] = new int[3];
-                own.Bests[song][mode] = Math.Max(own.Bests[song][mode], score);
-            }
+                KeepBest(own, song, mode, score);
         }
         return Ranking(players.Select(p => new Entry(p, p.Bests.TryGetValue(song, out int[] b) ? b[mode] : 0)), player);
     }
@@ -216,9 +217,10 @@ public static class Players
     static string FriendsRanking(List<Player> players, Dictionary<string, string> form)
     {
         string[] ids = Field(form, "22233").Split("17032");
+        string song = Field(form, "22222");
         int mode = Mode(form);
-        return string.Join(EntrySeparator, players.Where(p => ids.Contains(p.Id.ToString()) && p.Bests.ContainsKey(Field(form, "22222")))
-            .Select(p => new Entry(p, mode < 0 ? p.Bests[Field(form, "22222")].Max() : p.Bests[Field(form, "22222")][mode]))
+        return string.Join(EntrySeparator, players.Where(p => ids.Contains(p.Id.ToString()) && p.Bests.ContainsKey(song))
+            .Select(p => new Entry(p, mode < 0 ? p.Bests[song].Max() : p.Bests[song][mode]))
             .Where(e => e.Score > 0).OrderByDescending(e => e.Score).Select(e => e.Player.Id + FieldSeparator + e.Score));
     }
 
@@ -232,13 +234,8 @@ public static class Players
             return null;
         foreach (string list in summary.Split(ListSeparator).Where(l => l != None))
             foreach (string[] song in list.Split("&&").Select(s => s.Split('&')).Where(s => s.Length == 4))
-            {
-                int[] bests;
-                if (!player.Bests.TryGetValue(song[0], out bests))
-                    player.Bests[song[0]] = bests = new int[3];
                 for (int mode = 0; mode < 3; mode++)
-                    bests[mode] = Math.Max(bests[mode], int.Parse(song[mode + 1]));
-            }
+                    KeepBest(player, song[0], mode, int.Parse(song[mode + 1]));
         player.Token = Guid.NewGuid().ToString("N");
         return player.Token;
     }
