@@ -17,12 +17,10 @@ public class OwnSongTests
         return data + "17691" + SaveData.HashKey("17664" + "2089" + "17668") + "16449";
     }
 
-    // The song menu with row 6 unlocked, its files on the site, its music folder, and an mp3 there
-    // or not.
+    // The song menu with row 6 unlocked (its files are on the site), its music folder, and an mp3
+    // there or not.
     static string Menu(string input, bool mp3, Action<string> seed = null)
     {
-        foreach (string suffix in new[] { "30101", "29803", "29793", "29818", "29813", "29771" })
-            File.WriteAllText(Path.Combine(Game.SiteFolder, "30140" + "2089" + suffix), "song file " + suffix);
         Game.UseDataFolder(Game.NewDataFolder());
         string data = Application.persistentDataPath;
         SaveData.SetInt("19454", 7);
@@ -42,6 +40,7 @@ public class OwnSongTests
 
         Assert.Contains("26073: 2117\n", output);
         Assert.Contains("scene: 17751\n", output);
+        Assert.Contains("Chart Error: False\n", output);
         Assert.Equal(3, SaveData.GetInt("17520"));
         Assert.Equal("2092", SaveData.GetString("25682"));
     }
@@ -73,17 +72,14 @@ public class OwnSongTests
     }
 
     // The game scene on song 2089 as an online video (kind 3) of the given id, with the song's
-    // chart (the bundled five-lane one, as the site gives it: with its song and lanes) downloaded.
+    // five-lane chart downloaded from the site.
     static ytPlayer Video(string id, float seconds)
     {
         Game.UseDataFolder(Game.NewDataFolder());
         SaveData.SetInt("20179", 2089);
         SaveData.SetInt("17520", 3);
         SaveData.SetString("25682", id);
-        DesCipher cipher = new DesCipher();
-        cipher.DecryptStringFromBytes(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../src/Resources/Charts/251618944.txt")), "marique", out string chart);
-        chart = chart.Replace("<chartTime>", "<idSong>2089</idSong><idMusica>18944</idMusica><chartTime>");
-        File.WriteAllText(Application.persistentDataPath + "17691" + SaveData.HashKey("17664" + "2089" + "18944") + "16449", cipher.Encrypt(chart, "marique"));
+        File.Copy(Path.Combine(Game.SiteFolder, "30140" + "2089" + "29793"), Application.persistentDataPath + "17691" + SaveData.HashKey("17664" + "2089" + "18944") + "16449");
         Engine.Output = TextWriter.Null;
         Engine.SceneBuilder = Scenes.Build;
         Engine.LoadScene(Scenes.GameScene);

@@ -5,9 +5,11 @@
 // ad's bucket, whose images are files by name and whose one text object, the ad's config, is o/config.
 // A path ending in "/" is a page of the site, answered empty; the notice pages (regras-app/…) are
 // the one page regras-app/page; a player's photo (21983 + social id + …) is the one blank image
-// 21983. Song 2163 (a download of the catalogue) has its three charts and a blank audio file under
-// the names that the game asks (30140 + song + suffix). The player posts (Facebook login
-// and score sync) are computed from the players kept in players.json in the files folder.
+// 21983. Songs 2163 and 2089 (downloads of the catalogue) have their three charts under the names
+// that the game asks (30140 + song + suffix), and 2163 a blank audio file, 2089 a blank cover and
+// two empty files (its cut settings and one whose presence opens the row's option panel). The
+// player posts (Facebook login and score sync) are computed from the players kept in players.json
+// in the files folder.
 using System;
 using System.IO;
 using System.Net;
