@@ -5,11 +5,16 @@ using Xunit;
 // song menu's row, its option panel, the mp3 cut screen and the online-video song in the game scene.
 public class OwnSongTests
 {
-    // The song's music folder as this machine spells it (artist 17676 title, then separator 19201),
-    // and its mp3 (pattern 26397).
+    // The song's music folder as the song menu makes it (artist 17676 title), and its mp3 (pattern
+    // 26397) in the folder as this machine spells it (then separator 19201).
+    static string Folder(string data)
+    {
+        return data + "26422" + "2117" + "17676" + "2131";
+    }
+
     static string Mp3(string data)
     {
-        return data + "26422" + "2117" + "17676" + "2131" + "19201" + "/26397";
+        return Folder(data) + "19201" + "/26397";
     }
 
     static string Preview(string data)
@@ -62,8 +67,8 @@ public class OwnSongTests
     {
         string output = Menu("tap 236516/23637\ntap 24374\nwait 2\nscene\n", true, data =>
         {
-            Directory.CreateDirectory(data + "26422" + "2117" + "17676" + "2131");
-            File.WriteAllText(data + "26422" + "2117" + "17676" + "2131" + "25901", string.Empty);
+            Directory.CreateDirectory(Folder(data));
+            File.WriteAllText(Folder(data) + "25901", string.Empty);
             File.WriteAllText(Preview(data), "preview");
             File.WriteAllText(data + "17691" + SaveData.HashKey("17664" + "2089" + "30547") + "16449", "song file");
         });
