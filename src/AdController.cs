@@ -12,7 +12,7 @@ public class AdController : MonoBehaviour
 	
 	string[] splited;
 	
-	float[] probabilities;
+	float[] probabilities = new float[0];
 
 	int maxAdvertisementRepeat = 2;
     public delegate void AdCompletionCallback(string name, bool message);

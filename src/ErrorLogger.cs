@@ -32,13 +32,13 @@ public static class ErrorLogger
     //存储地址 不加密和加密的文件
     static readonly string filePath = Application.persistentDataPath + "/member.xml";
     /// <summary>
-    /// On load the encrypted file wins over the plain one. Save writes only the file that matches
-    /// isCover.
+    /// On load the encrypted file wins over the plain one. Save writes the file that matches
+    /// isCover and deletes the other.
     /// </summary>
     static readonly string filePath_encrypt = Application.persistentDataPath + "/member_encrypt.xml";
 
     //是否已加密 判断标志
-    static bool isEncode = true;
+    static bool isEncode = false;
     //保存时是否加密 判断标志
     static bool isCover = true;
 
@@ -204,7 +204,7 @@ public static class ErrorLogger
         {
             // Returns the text form of a value of any stored type, or null when the key is
             // missing.
-            return data[key].ToString();
+            return data[key]?.ToString();
         }
 
         return null;
@@ -222,7 +222,7 @@ public static class ErrorLogger
             return defaultValue;
         }
 
-        return data[key].ToString();
+        return data[key]?.ToString();
     }
 
     public static int GetInt(string key)
@@ -316,12 +316,14 @@ public static class ErrorLogger
     public static void Remove(string key)
     {
         data.Remove(key);
+        dataChange = true;
     }
 
     //清空
     public static void Clear()
     {
         data.Clear();
+        dataChange = true;
     }
     #endregion
 
@@ -353,15 +355,15 @@ public static class ErrorLogger
                 string str = isCover ? Encrypt(saveXmlStr) : saveXmlStr;
 
                 FileUtil.WriteAllText(isCover ? filePath_encrypt : filePath, str);//保存xml文件写入磁盘
+                FileUtil.DeleteFile(isCover ? filePath : filePath_encrypt);
 
                 saveXmlStr = string.Empty;
             }
             catch (System.Exception e)
             {
-                // A failed save also empties the in-memory store.
+                // A failed save keeps the in-memory store, still marked as changed for the next Save.
                 Debug.LogException(e);
                 saveXmlStr = string.Empty;
-                Clear();
             }
         }
     }
@@ -379,6 +381,12 @@ public static class ErrorLogger
         bool start = true;
         while (Enumerator.MoveNext())
         {
+            // A null value is left out, so it reads back as a missing key.
+            if (Enumerator.Value == null)
+            {
+                continue;
+            }
+
             if (!start)
             {
                 xmlData.Append("\n");

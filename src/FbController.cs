@@ -426,6 +426,8 @@ public class FbController : MonoBehaviour {
                         }
                         WonEntries += mus.GetCell(Index, 5) + "&" + LocalCountA + "&" + LocalCountB + "&" + LocalCountC;
                     }
+
+                    HasError = false;
                 } else if (StoredCountA + StoredCountB + StoredCountC > 0) {
                     MaxA = LocalCountA > StoredCountA ? LocalCountA : StoredCountA;
                     MaxB = LocalCountB > StoredCountB ? LocalCountB : StoredCountB;

@@ -232,9 +232,8 @@ public static class SaveData
     {
         //判断是否有此键内值
         string saveKey = HashKey(key);
-        // Looks up the hash of the key alone, the name DeleteKey uses, not the prefixed name the
-        // setters write.
-        bool hasKey = PlayerPrefs.HasKey(saveKey);
+        // The prefixed name that the setters write, or the old form that the getters still read.
+        bool hasKey = PlayerPrefs.HasKey(HashKey(key + PlayerPrefsDefine.playerPrefix)) || PlayerPrefs.HasKey(saveKey);
         return hasKey;
     }
     #endregion
@@ -247,6 +246,7 @@ public static class SaveData
         MD5 md5 = MD5.Create();
         byte[] bytes = Encoding.UTF8.GetBytes(key);
         byte[] result = md5.ComputeHash(bytes);
+        md5.Dispose();
         StringBuilder sb = new StringBuilder();
         for (int i = 0; i < result.Length; i++)
         {

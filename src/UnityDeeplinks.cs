@@ -6,7 +6,7 @@ public class UnityDeeplinks : MonoBehaviour
     private static UnityDeeplinks instanceRef;
     private static bool criado;
     private void Start(){
-         if (!criado)
+         if (instanceRef != this)
             {
              if(instanceRef == null){
                instanceRef = this;

@@ -55,5 +55,13 @@ public class HelperTests
 
         links.onDeeplink("https://rhythm-app.example/mobile/link/2398742");
         Assert.Equal("2398742", links.deepVal);
+
+        // The first one stays through scene loads; the next scene's own is destroyed.
+        Engine.Frame();
+        Engine.LoadScene("16658");
+        UnityDeeplinks second = new GameObject("24029").AddComponent<UnityDeeplinks>();
+        Engine.Frame();
+        Assert.True(second == null);
+        Assert.Same(links, GameObject.Find("24029").GetComponent<UnityDeeplinks>());
     }
 }

@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Runtime.Loader;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,8 @@ public class StoreTests
         Assert.Equal(42, SaveData.GetInt("stars"));
         Assert.Equal(0.25f, SaveData.GetFloat("offset"));
         Assert.False(PlayerPrefs.HasKey("name"));
+        Assert.True(SaveData.HasKey("stars"));
+        Assert.False(SaveData.HasKey("missing"));
         Assert.Equal(string.Empty, SaveData.GetString("missing"));
     }
 
@@ -53,19 +56,60 @@ public class StoreTests
     public void ErrorLoggerReadsBackWhatItSaved()
     {
         Game.UseDataFolder(Game.NewDataFolder());
-        Reload();
-        ErrorLogger.SetString("token:1", "a;b:c&x");
-        ErrorLogger.SetInt("plays", 3);
-        ErrorLogger.Save();
+        Type store = Reload();
+        Call(store, "SetString", "token:1", "a;b:c&x");
+        Call(store, "SetInt", "plays", 3);
+        Call(store, "Save");
 
-        Reload();
-        Assert.Equal("a;b:c&x", ErrorLogger.GetString("token:1"));
-        Assert.Equal(3, ErrorLogger.GetInt("plays"));
+        store = Reload();
+        Assert.Equal("a;b:c&x", Call(store, "GetString", "token:1"));
+        Assert.Equal(3, Call(store, "GetInt", "plays"));
+        Call(store, "Remove", "plays");
+        Call(store, "Save");
+
+        store = Reload();
+        Assert.Equal(false, Call(store, "Contains", "plays"));
+        // A null value is saved as no entry, and the rest is written.
+        Call(store, "SetInt", "plays", 4);
+        Call(store, "SetString", "none", null);
+        Call(store, "Save");
+
+        store = Reload();
+        Assert.Equal(4, Call(store, "GetInt", "plays"));
+        Assert.Null(Call(store, "GetString", "none"));
+        // The plain file takes the encrypted one's place.
+        Call(store, "SetEncryption", false);
+        Call(store, "SetInt", "plays", 5);
+        Call(store, "Save");
+
+        store = Reload();
+        Assert.Equal(5, Call(store, "GetInt", "plays"));
+        Call(store, "Clear");
+        Call(store, "Save");
+
+        store = Reload();
+        Assert.Equal(false, Call(store, "Contains", "token:1"));
+        // A save that can't write keeps the store, and writes it once it can.
+        string file = Path.Combine(Application.persistentDataPath, "member_encrypt.xml");
+        File.Delete(file);
+        Directory.CreateDirectory(file);
+        Call(store, "SetInt", "plays", 6);
+        Call(store, "Save");
+        Assert.Equal(6, Call(store, "GetInt", "plays"));
+        Directory.Delete(file);
+        Call(store, "Save");
+        Assert.Equal(6, Call(Reload(), "GetInt", "plays"));
     }
 
-    // A new load of the store, as at the game's next start.
-    static void Reload()
+    // A new load of the store, as at the game's next start: a new copy of the game's scripts, on
+    // the same engine stand-in.
+    static Type Reload()
     {
-        typeof(ErrorLogger).TypeInitializer.Invoke(null, null);
+        return new AssemblyLoadContext(null, true).LoadFromAssemblyPath(typeof(ErrorLogger).Assembly.Location).GetType("ErrorLogger");
+    }
+
+    static object Call(Type store, string method, params object[] args)
+    {
+        return store.GetMethod(method).Invoke(null, args);
     }
 }

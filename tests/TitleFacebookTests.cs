@@ -82,6 +82,25 @@ public class TitleFacebookTests
         Assert.Contains("\"Counter\":9", File.ReadAllText(PlayersFile));
     }
 
+    // A synced device's bests that the site lacks are sent at the next login, also past a song
+    // whose kept entry does not match its best (here the first, 19206).
+    [Fact]
+    public void ASongWhoseEntryFailsItsCheckDoesNotHoldBackTheNextSongsBest()
+    {
+        File.WriteAllText(PlayersFile, "[{\"Id\":40,\"Social\":\"301\",\"Name\":\"Ana\"}]");
+        string data = Game.NewDataFolder();
+        Run(data, "wait 1\ntap botaoFB\nwait 3\n", "301:Ana");
+        Game.UseDataFolder(data);
+        typeof(ErrorLogger).TypeInitializer.Invoke(null, null);
+        ErrorLogger.SetInt("17664" + "19206" + "17805", 12);
+        ErrorLogger.SetInt("17664" + "2516" + "17805", 20);
+        ErrorLogger.Save();
+        SaveData.SetString("18948" + "19206" + "17805", string.Join("18972", "19206", "17805", "99", "0", "0", "0", "0", "0", "0", "0"));
+        Run(data, "wait 1\ntap gotoConfig\ntap botaoFB\ntap configSairBtn\ntap botaoFB\nwait 3\n", "301:Ana");
+
+        Assert.Contains("\"Bests\":{\"2516\":[20,0,0]}", File.ReadAllText(PlayersFile));
+    }
+
     [Fact]
     public void ALoginReplyWithAWrongChecksumLogsOut()
     {
