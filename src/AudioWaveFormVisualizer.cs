@@ -473,9 +473,9 @@ public class AudioWaveFormVisualizer : MonoBehaviour
                 {
                     dataOffset = 0;
 
-                    // GetData takes a frame offset, so the interleaved index is halved; this
-                    // assumes two channels.
-                    clip.GetData(sampleInfo, cutSplitArr[k] / 2);
+                    // GetData takes a frame offset, so the interleaved index is divided by the
+                    // clip's channel count.
+                    clip.GetData(sampleInfo, cutSplitArr[k] / clip.channels);
                 }
 
                 //2.2

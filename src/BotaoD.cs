@@ -48,6 +48,10 @@ public class BotaoD : MonoBehaviour
 			{
 				liberado = true;
 			}
+			else
+			{
+				liberado = false;
+			}
 
 		}
 		if (menuMusica) {

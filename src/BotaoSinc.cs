@@ -95,6 +95,7 @@ public class BotaoSinc : MonoBehaviour {
 							
 							
 							valor.text = "" + GameController.CurrentPhase;
+							botaoAnim.Play("botao_normal");
 						}
 						else{
 							

@@ -417,6 +417,7 @@ public partial class GameController : MonoBehaviour {
 								(hitNotes[i]).GetComponent<Renderer>().material = noteMaterials[x];//Normal sustain color
 							}
 						}
+						noteScript.status = 0;//Status is changed back to sp off
 					}
 				}
 				// Notes only move toward the hit line, with z decreasing. zDif is negative, so the

@@ -164,10 +164,9 @@ public partial class GameController : MonoBehaviour
 				// Otherwise the video is left to play from wherever it is.
 				if (SongChart.GetValue (0, 0) + 4.425f <= 12f) {
 					// Worked example: first note at 5 s and 2 s since the video started gives 12 -
-					// (9.425 - 3.7) = 6.275 s, scaled to 6275 and back. The int cast then
-					// truncates the seek to whole seconds, so it lands on 6.
+					// (9.425 - 3.7) = 6.275 s, scaled to 6275 and back, so it lands on 6.275.
 					float timeSync = (12 - ((SongChart.GetValue (0, 0) + 4.425f) - (1.7f + (Time.timeSinceLevelLoad - VideoStartTime)))) * 1000;
-					IntroVideo.time = (int)(timeSync / 1000);
+					IntroVideo.time = timeSync / 1000;
 				}
 			}	
 		}

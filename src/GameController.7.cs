@@ -84,10 +84,9 @@ public partial class GameController : MonoBehaviour {
 					if (SongChart.GetValue(0, 0) <= 12f) {
 						float leadTime = 0.75f;
 						// For example, if are(0,0) is 10, the delay is (12 - (10 - 0.75)) * 1000 =
-						// 2750 ms. The video time then becomes 2, because the cast truncates the
-						// seconds.
+						// 2750 ms. The video time then becomes 2.75.
 						float delay = (12f - (SongChart.GetValue(0, 0) - leadTime)) * 1000f;
-						IntroVideo.time = (int)(delay / 1000f);
+						IntroVideo.time = delay / 1000f;
 					}
 				}
 				// The realignment and fade above run only on the first connection. Later passes

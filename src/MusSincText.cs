@@ -28,7 +28,12 @@ public class MusSincText : MonoBehaviour {
 		if (!string.IsNullOrEmpty (textureRequest.error)){
 			Debug.Log(ResourceLoader.GetCachedString (12145) + textureRequest.error);
 			txtErro = 3;
-		} else if (textureRequest.texture.width == 8 && textureRequest.texture.height == 8) {
+			textureRequest.Dispose ();
+			yield break;
+		}
+		// The texture property makes a new texture at each read, so it is read once.
+		Texture2D texto1 = textureRequest.texture;
+		if (texto1.width == 8 && texto1.height == 8) {
 			txtErro = 3;
 		} else {
 			if (!lowRes) {
@@ -37,8 +42,8 @@ public class MusSincText : MonoBehaviour {
 				txtErro = 2;
 			}
 		}
-		Debug.Log(ResourceLoader.GetCachedString (12096) + textureRequest.texture.width);
-		Texture2D texto1 = textureRequest.texture;
+		Debug.Log(ResourceLoader.GetCachedString (12096) + texto1.width);
+		textureRequest.Dispose ();
 		this.GetComponent<GUITexture>().texture = texto1;
 	}
 	public void ReloadTexture(){

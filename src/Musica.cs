@@ -323,19 +323,19 @@ public class Musica : MonoBehaviour {
                     }
                     else if (currentTimeDif() > 0.020f)
                     {
-                        currentTimeAux += Time.smoothDeltaTime / 2;
+                        currentTimeAux += Time.deltaTime / 2;
                     }
                     else if (currentTimeDif() > 0.0f)
                     {
-                        currentTimeAux += Time.smoothDeltaTime;
+                        currentTimeAux += Time.deltaTime;
                     }
                     else if (currentTimeDif() > -0.020f)
                     {
-                        currentTimeAux += Time.smoothDeltaTime;
+                        currentTimeAux += Time.deltaTime;
                     }
                     else if (currentTimeDif() > -0.040f - 0.020f)
                     {
-                        currentTimeAux += Time.smoothDeltaTime * 2;
+                        currentTimeAux += Time.deltaTime * 2;
                     }
                     else
                     {
@@ -359,7 +359,7 @@ public class Musica : MonoBehaviour {
                 if (player.GetVideoTime() > 0)
                 {
                     // The video time updates in coarse jumps. Steering is applied only when a new
-                    // value arrives; otherwise the clock free-runs on smoothDeltaTime. The snap
+                    // value arrives; otherwise the clock free-runs on the step time. The snap
                     // thresholds here are wider (±0.6 s) than for audio.
                     if (Mathf.Abs(player.GetVideoTime() - lastVideoTime) > 0.005f)
                     {
@@ -370,23 +370,23 @@ public class Musica : MonoBehaviour {
                         }
                         else if (currentTimeDif() > 0.020f)
                         {
-                            currentTimeAux += Time.smoothDeltaTime / 2;
+                            currentTimeAux += Time.deltaTime / 2;
                         }
                         else if (currentTimeDif() > 0.0f)
                         {
-                            currentTimeAux += Time.smoothDeltaTime;
+                            currentTimeAux += Time.deltaTime;
                         }
                         else if (currentTimeDif() > -0.020f)
                         {
-                            currentTimeAux += Time.smoothDeltaTime;
+                            currentTimeAux += Time.deltaTime;
                         }
                         else if (currentTimeDif() > -0.040f - 0.020f)
                         {
-                            currentTimeAux += Time.smoothDeltaTime * 2;
+                            currentTimeAux += Time.deltaTime * 2;
                         }
                         else if (currentTimeDif() > -0.6f)
                         {
-                            currentTimeAux += Time.smoothDeltaTime * 2;
+                            currentTimeAux += Time.deltaTime * 2;
                         }
                         else
                         {
@@ -395,7 +395,7 @@ public class Musica : MonoBehaviour {
                     }
                     else
                     {
-                        currentTimeAux += Time.smoothDeltaTime;
+                        currentTimeAux += Time.deltaTime;
                     }
 
 

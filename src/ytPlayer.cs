@@ -31,6 +31,7 @@ public class ytPlayer : MonoBehaviour
 		public bool errorVideo;
 		public bool reserva = false;
 		private bool baseUrlLoaded = false;
+		private bool playerReloaded = false;
 		
 		public bool enableWKWebView = false;
 		
@@ -74,7 +75,7 @@ public class ytPlayer : MonoBehaviour
 				{
 						// A message that parses as a bare number is the playback position;
 						// anything else falls through to the keyword chain below.
-						if(float.TryParse(msg,out currentPos)){
+						if(float.TryParse(msg,NumberStyles.Float,provider,out currentPos)){
 						}else{
 								Debug.Log(msg);
 								if(msg.Contains("a,a")){
@@ -151,10 +152,11 @@ public class ytPlayer : MonoBehaviour
 				}, true, string.Empty, (msg)=> { Debug.Log(string.Format("CallFromJS[{0}]", msg));
 				}, null, x => {
 						Debug.Log (string.Format ("webView:{0}", x));
-						// After a page load, only if the last URL held "http": it hides the view,
+						// After the first page load whose URL held "http": it hides the view,
 						// sends the current time and a time shifted by 30 days, then reloads the
-						// player.
-						if(currentYtStringLog.Contains("http")){
+						// player once.
+						if(currentYtStringLog.Contains("http") && !playerReloaded){
+								playerReloaded = true;
 								ytBrowserActive(false);
 								long now = (long)System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1)).TotalMilliseconds;
 								long shifted = (long)System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1).AddDays(-30d)).TotalMilliseconds;
@@ -280,7 +282,7 @@ public class ytPlayer : MonoBehaviour
 		{
 			if (webViewObject != null)
 			{
-				webViewObject.EvaluateJS (ResourceLoader.GetCachedString(14972) + position + ResourceLoader.GetCachedString(15293));
+				webViewObject.EvaluateJS (ResourceLoader.GetCachedString(14972) + position.ToString(provider) + ResourceLoader.GetCachedString(15293));
 			}
 		}
 

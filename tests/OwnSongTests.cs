@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -93,12 +94,17 @@ public class OwnSongTests
     }
 
     // The player page loads the video that the site knows (its load bar full), or says that it
-    // can't, and the load message and the start button come back.
+    // can't, and the load message and the start button come back. After its first load the page
+    // is loaded once more, and no more.
     [Fact]
     public void AnOnlineVideoSongLoadsItsVideoInThePlayerPage()
     {
         Assert.True(Video("2092", 2f).IsWebViewVisible());
         Assert.Equal(1f, GameObject.Find("22120").transform.localScale.x);
+        StringWriter log = new StringWriter();
+        Engine.Output = log;
+        Engine.RunFor(3f);
+        Assert.DoesNotContain("webview:", log.ToString());
 
         Assert.True(Video("404", 2f).errorVideo);
         Assert.Equal("22449", GameObject.Find("21205").GetComponent<GUIText>().text);
@@ -107,8 +113,24 @@ public class OwnSongTests
 
     // The page's messages: a bare number is the video's time, "time a,a buffer" both, then the
     // play state and the load progress that the song clock and the load bar read.
+    // On a device whose numbers have a decimal comma, as the game's own language has, the page's
+    // dotted numbers still read and a seek is sent dotted.
     [Fact]
     public void ThePagesMessagesGiveTheVideoTimeBufferPlayStateAndLoadProgress()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("pt-BR");
+        try
+        {
+            PageMessages();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    static void PageMessages()
     {
         ytPlayer player = Video("2092", 1f);
         WebViewObject page = GameObject.Find("WebViewObject").GetComponent<WebViewObject>();
@@ -126,5 +148,9 @@ public class OwnSongTests
         Assert.False(player.IsPlaying());
         page.Message("sLoad2.5");
         Assert.Equal(2.5f, music.GetLoadProgress());
+        player.SeekTo(1.5f);
+        player.ResumePlayback();
+        Engine.Frame();
+        Assert.InRange(player.GetVideoTime(), 1.5f, 1.6f);
     }
 }

@@ -71,7 +71,6 @@ namespace UnityEngine
     {
         public static float time { get { return Engine.time; } }
         public static float deltaTime { get { return (Engine.inFixedUpdate ? Engine.FixedStep : Engine.FrameTime) * Engine.timeScale; } }
-        public static float smoothDeltaTime { get { return Engine.FrameTime * Engine.timeScale; } }
         public static float timeSinceLevelLoad { get { return Engine.time - Engine.levelLoadTime; } }
         public static float realtimeSinceStartup { get { return Engine.RealTime; } }
 

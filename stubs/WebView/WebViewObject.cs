@@ -1,6 +1,7 @@
 // Stand-in for the web view plug-in: no page is drawn here. A URL is loaded with a real GET and
 // printed for the host ("webview: URL", and the error of a failed load), and the host's
 // `page NAME TEXT` hands a message to the page's callback, as a click in the page would send it.
+// A page that loads is reported to the loaded callback in the next frame, as the plug-in does.
 // A loaded page plays the part of the video player page too: it says "on" when ready and answers
 // the player's commands (load, play, pause, resume, seek, stop, built from the game's hidden
 // strings) with the messages that the player page sends, in later frames: the load progress, the
@@ -14,6 +15,8 @@ using UnityEngine;
 public class WebViewObject : MonoBehaviour
 {
     Action<string> onMessage;
+    Action<string> onLoaded;
+    string loadedUrl;
     readonly Queue<string> sent = new Queue<string>();
     float length = -1f;
     float position;
@@ -27,6 +30,7 @@ public class WebViewObject : MonoBehaviour
         Action<string> started = null)
     {
         onMessage = cb;
+        onLoaded = ld;
     }
 
     public void LoadURL(string url)
@@ -36,7 +40,10 @@ public class WebViewObject : MonoBehaviour
         Engine.Output.WriteLine("webview: " + url + (string.IsNullOrEmpty(error) ? string.Empty : " (" + error + ")"));
         playing = false;
         if (string.IsNullOrEmpty(error))
+        {
+            loadedUrl = url;
             sent.Enqueue("on");
+        }
     }
 
     static string S(int id)
@@ -87,6 +94,12 @@ public class WebViewObject : MonoBehaviour
 
     void Update()
     {
+        if (loadedUrl != null)
+        {
+            string loaded = loadedUrl;
+            loadedUrl = null;
+            onLoaded?.Invoke(loaded);
+        }
         if (playing)
         {
             position = Math.Min(position + Time.deltaTime, length);
