@@ -553,7 +553,7 @@ public partial class MenuMus : MonoBehaviour
 		downloadPanelGO.GetComponent<VerticalLayoutGroup>().enabled = false;
 
 		// A saved scroll position of 1 is the default top, so only lower positions are restored.
-		if (useFade && PlayerPrefs.GetFloat(ResourceLoader.GetCachedString(22722)) < 1f)
+		if (useFade && PlayerPrefs.GetFloat(ResourceLoader.GetCachedString(22722), 1f) < 1f)
 		{
 			scrollRect.verticalNormalizedPosition = PlayerPrefs.GetFloat(ResourceLoader.GetCachedString(22722));
 		}

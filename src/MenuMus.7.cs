@@ -23,9 +23,9 @@ public partial class MenuMus : MonoBehaviour
         bool IsLoading = false;
         bool HasFailed = false;
 
-        // This is a random token for this call. Each row pass compares it with rankPageIndex and
+        // This is a new token for this call. Each row pass compares it with rankPageIndex and
         // stops as soon as a newer call has replaced it.
-        rankPageIndex = (int)(UnityEngine.Random.value * 100);
+        rankPageIndex++;
         int Index = rankPageIndex;
 
         // Without the auto-load flag, state 0 is forced unless state 2 is active.
@@ -671,7 +671,7 @@ public partial class MenuMus : MonoBehaviour
                         string Language = Paths[1];
 
 
-                        if (Region == fbRewardCount.ToString())
+                        if (Region == fbRewardCount.ToString() && !IsCancelled)
                         {
                             Priority = FileIndex;
                         }
@@ -719,6 +719,7 @@ public partial class MenuMus : MonoBehaviour
                                             Language = TrackCount.ToString();
                                             IsCancelled = true;
                                             Retries--;
+                                            Priority = FileIndex;
                                         }
                                     }
                                 }

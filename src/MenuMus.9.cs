@@ -24,9 +24,8 @@ public partial class MenuMus : MonoBehaviour {
 
         if (!string.IsNullOrEmpty(hs_post.error)){
             Debug.Log(hs_post.error);
-            yield break;
 	    }
-              if (hs_post.text != string.Empty && hs_post.text.IndexOf(ResourceLoader.GetCachedString(19201), StringComparison.CurrentCultureIgnoreCase) != -1){
+              else if (hs_post.text != string.Empty && hs_post.text.IndexOf(ResourceLoader.GetCachedString(19201), StringComparison.CurrentCultureIgnoreCase) != -1){
 							string[] chuoi = hs_post.text.Split (new string[]{ResourceLoader.GetCachedString(19201)}, StringSplitOptions.None);
 							if(chuoi.Length==2){
 							int scoreDB=0;

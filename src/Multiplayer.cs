@@ -1178,6 +1178,7 @@ public class Multiplayer : MonoBehaviour
             if (countdownMode == string.Empty)
             {
                 countdownText.text = ResourceLoader.GetCachedString(1981);
+                countdownRunning = false;
                 yield break;
             }
             if (language == "PT")
@@ -1275,7 +1276,7 @@ public class Multiplayer : MonoBehaviour
             GameObject.Find(ResourceLoader.GetCachedString(3063)).GetComponent<RectTransform>().anchoredPosition = new Vector2((percent * 160f / 100f - 160f) / 2f, 0f);
             GameObject.Find(ResourceLoader.GetCachedString(3063)).GetComponent<RectTransform>().sizeDelta = new Vector2(percent * 160f / 100f, 18f);
         }
-        if (percent > 99f)
+        if (percent > 99f && roomState != 3)
         {
             roomState = 3;
             socket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(32682), string.Empty, string.Empty, string.Empty, string.Empty);
@@ -1666,7 +1667,10 @@ public class Multiplayer : MonoBehaviour
 
     private void OnChatEndEdit(string text)
     {
-        SendChatMessage(chatInput.GetComponent<InputField>());
+        if (text.Length > 0)
+        {
+            SendChatMessage(chatInput.GetComponent<InputField>());
+        }
     }
 
     private void OnChatValueChanged(string text)

@@ -181,6 +181,16 @@ public class MultiplayerRulesTests
             Assert.True(RunUntil(() => Count(log, Step("2402")) == 1, 3f));
             Engine.RunFor(1.1f);
             Assert.False(Shown("31898"));
+
+            // A roster of status 0 while the vote counts down ends that countdown; the room's next
+            // countdown runs.
+            Hear("32044", "{'20498':'20503','19248':'20705','17664':'19004'}");
+            Hear("32044", vote);
+            Roster("0", "1:1:7:0");
+            Engine.RunFor(1.1f);
+            Roster("1", "1:1:7:0");
+            Set(lobby, "countdown", 1);
+            Assert.True(RunUntil(() => Count(log, again) == 2, 3f));
         });
     }
 
