@@ -103,12 +103,12 @@ public class StoreTests
 
     // A new load of the store, as at the game's next start: a new copy of the game's scripts, on
     // the same engine stand-in.
-    static Type Reload()
+    internal static Type Reload()
     {
         return new AssemblyLoadContext(null, true).LoadFromAssemblyPath(typeof(ErrorLogger).Assembly.Location).GetType("ErrorLogger");
     }
 
-    static object Call(Type store, string method, params object[] args)
+    internal static object Call(Type store, string method, params object[] args)
     {
         return store.GetMethod(method).Invoke(null, args);
     }

@@ -91,10 +91,10 @@ public class TitleFacebookTests
         string data = Game.NewDataFolder();
         Run(data, "wait 1\ntap botaoFB\nwait 3\n", "301:Ana");
         Game.UseDataFolder(data);
-        typeof(ErrorLogger).TypeInitializer.Invoke(null, null);
-        ErrorLogger.SetInt("17664" + "19206" + "17805", 12);
-        ErrorLogger.SetInt("17664" + "2516" + "17805", 20);
-        ErrorLogger.Save();
+        Type store = StoreTests.Reload();
+        StoreTests.Call(store, "SetInt", "17664" + "19206" + "17805", 12);
+        StoreTests.Call(store, "SetInt", "17664" + "2516" + "17805", 20);
+        StoreTests.Call(store, "Save");
         SaveData.SetString("18948" + "19206" + "17805", string.Join("18972", "19206", "17805", "99", "0", "0", "0", "0", "0", "0", "0"));
         Run(data, "wait 1\ntap gotoConfig\ntap botaoFB\ntap configSairBtn\ntap botaoFB\nwait 3\n", "301:Ana");
 
