@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The fade of the scenes built with the engine's UI (the song menu and the lobby): an overlay that
-/// lifts when the scene opens or ath() is called, shows the loading progress given to atj(), and
-/// on ati(scene) covers the scene and loads it; the fade-only name (S17483) covers and lifts
-/// without loading.
+/// lifts when the scene opens or ShowFadeOut() is called, shows the loading progress given to
+/// SetProgress(), and on BeginLoadLevel(scene) covers the scene and loads it; the fade-only name
+/// (id 17483) covers and lifts without loading.
 /// </summary>
 public class FadeUI : MonoBehaviour
 {
@@ -14,18 +14,18 @@ public class FadeUI : MonoBehaviour
 	bool covering;
 	string nextScene;
 
-	public void ati(string scene)
+	public void BeginLoadLevel(string scene)
 	{
 		nextScene = scene == ResourceLoader.GetCachedString(17483) ? null : scene;
 		covering = true;
 	}
 
-	public void ath()
+	public void ShowFadeOut()
 	{
 		covering = false;
 	}
 
-	public void atj(float value)
+	public void SetProgress(float value)
 	{
 		progress = value;
 	}

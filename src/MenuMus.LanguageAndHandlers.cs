@@ -131,7 +131,7 @@ public partial class MenuMus : MonoBehaviour {
 		isRankLoaded = true;
 		
 		//controla troca de tela
-		clFade.ati(ResourceLoader.GetCachedString(22746));
+		clFade.BeginLoadLevel(ResourceLoader.GetCachedString(22746));
 	}
 	
 	/// <summary>
@@ -146,7 +146,7 @@ public partial class MenuMus : MonoBehaviour {
 		isRankLoaded = true;
 		
 		//controla troca de tela
-		clFade.ati(ResourceLoader.GetCachedString(17648));
+		clFade.BeginLoadLevel(ResourceLoader.GetCachedString(17648));
 	}
 	
 	private IEnumerator RefreshRoutine(){

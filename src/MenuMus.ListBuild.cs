@@ -278,7 +278,7 @@ public partial class MenuMus : MonoBehaviour
 			if (useFade && itemIndex % 10 == 0)
 			{
 				yield return new WaitForSeconds(0.05F);
-				clFade.atj(itemIndex * 1F / itemCount);
+				clFade.SetProgress(itemIndex * 1F / itemCount);
 			}
 
 			if (isRefresh && itemIndex < currentMusicIndex)
@@ -544,7 +544,7 @@ public partial class MenuMus : MonoBehaviour
 
 		if (useFade)
 		{
-			clFade.ath();
+			clFade.ShowFadeOut();
 		}
 
 		yield return new WaitForSeconds(0.1F);

@@ -227,7 +227,7 @@ public partial class MenuMus : MonoBehaviour
 			SaveData.SetString(ResourceLoader.GetCachedString(25907), cacheDirPath + ResourceLoader.GetCachedString(19201) + chartName);
 			SaveData.SetString(ResourceLoader.GetCachedString(25867), chartName);
 			SaveData.SetString(ResourceLoader.GetCachedString(25863), cacheDirPath);
-			clFade.ati(ResourceLoader.GetCachedString(17808));
+			clFade.BeginLoadLevel(ResourceLoader.GetCachedString(17808));
 			return;
 		}
 		string content = FileUtil.ReadAllText(rankFile);
@@ -499,7 +499,7 @@ public partial class MenuMus : MonoBehaviour
 		SaveData.SetInt(ResourceLoader.GetCachedString(19975), int.Parse(musicList.GetCell(currentIndex, 6), (IFormatProvider)numberFormat));
 		PlayerPrefs.SetString(ResourceLoader.GetCachedString(26430), musicList.GetCell(currentIndex, 4));
 		isRankLoaded = (true);
-		clFade.ati(ResourceLoader.GetCachedString(17751));
+		clFade.BeginLoadLevel(ResourceLoader.GetCachedString(17751));
 	}
 
 	private IEnumerator ToggleRoutine(bool muteAudio)
@@ -632,7 +632,7 @@ public partial class MenuMus : MonoBehaviour
 		{
 			return;
 		}
-		clFade.ati(ResourceLoader.GetCachedString(17483));
+		clFade.BeginLoadLevel(ResourceLoader.GetCachedString(17483));
 		// The current landscape side is kept so convFriendsCB can go back to it after the
 		// portrait-only request dialog.
 		if (Screen.orientation == ScreenOrientation.LandscapeLeft)
@@ -665,7 +665,7 @@ public partial class MenuMus : MonoBehaviour
 		// The orientation is set to the saved side first, then autorotation is allowed, so the
 		// screen opens on the side it was on before.
 		Screen.orientation = ScreenOrientation.AutoRotation;
-		clFade.ath();
+		clFade.ShowFadeOut();
 	}
 
 	private void OnLoginClick()
@@ -674,7 +674,7 @@ public partial class MenuMus : MonoBehaviour
 		component.Play();
 		PlayerPrefs.SetString("logaIni", "true");
 		isRankLoaded = (true);
-		clFade.ati(ResourceLoader.GetCachedString(22746));
+		clFade.BeginLoadLevel(ResourceLoader.GetCachedString(22746));
 	}
 
 	private void OnMenuClick()

@@ -538,7 +538,7 @@ public partial class MenuMus : MonoBehaviour {
 		AudioSource clickSound = audioSrc.GetComponent<AudioSource> ();
 		clickSound.Play ();
 		// currentIndex is set to -1 after the fade starts, marking that no item is selected.
-		clFade.ati (ResourceLoader.GetCachedString (17759));
+		clFade.BeginLoadLevel (ResourceLoader.GetCachedString (17759));
 		currentIndex = -1;
 	}
 

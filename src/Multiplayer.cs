@@ -231,7 +231,7 @@ public class Multiplayer : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         Destroy(GameObject.Find(ResourceLoader.GetCachedString(17512)));
         stopDownloads = true;
-        clFade.ati(ResourceLoader.GetCachedString(16658));
+        clFade.BeginLoadLevel(ResourceLoader.GetCachedString(16658));
         isLeaving = true;
     }
 
@@ -1320,7 +1320,7 @@ public class Multiplayer : MonoBehaviour
         }
         SaveData.SetInt(ResourceLoader.GetCachedString(19975), int.Parse(musList.GetCell(songIndex, 6), numberFormat));
         PlayerPrefs.SetString(ResourceLoader.GetCachedString(26430), musList.GetCell(songIndex, 4));
-        clFade.ati(ResourceLoader.GetCachedString(17751));
+        clFade.BeginLoadLevel(ResourceLoader.GetCachedString(17751));
     }
 
     private IEnumerator RankRoutine(int rank, int mode)
