@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using System.IO;
 
 public class AdGfAds : MonoBehaviour
 {
@@ -87,7 +88,7 @@ public class AdGfAds : MonoBehaviour
             string pathBanner = Application.persistentDataPath + "/" + bannerName + ".dat";
 
             WWW wwwBanner;
-            if (FileUtil.FileExists(pathBanner) == false)
+            if (File.Exists(pathBanner) == false)
             {
                 wwwBanner = new WWW(bucketURL + "/o/" + datas[0]);
                 while (!wwwBanner.isDone)
@@ -95,8 +96,8 @@ public class AdGfAds : MonoBehaviour
 
                 if (string.IsNullOrEmpty(wwwBanner.error))
                 {
-                    if (DirectoryUtil.DirectoryExists(Application.persistentDataPath + ResourceLoader.GetCachedString(16440)))
-                        FileUtil.WriteAllBytes(pathBanner, wwwBanner.bytes);
+                    if (Directory.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(16440)))
+                        File.WriteAllBytes(pathBanner, wwwBanner.bytes);
                 }
                 else
                 {
@@ -118,7 +119,7 @@ public class AdGfAds : MonoBehaviour
             string pathIcon = Application.persistentDataPath + "/" + appIconName + ".dat";
 
             WWW wwwIcon;
-            if (FileUtil.FileExists(pathIcon) == false)
+            if (File.Exists(pathIcon) == false)
             {
                 wwwIcon = new WWW(bucketURL + "/o/" + datas[1]);
                 while (!wwwIcon.isDone)
@@ -126,8 +127,8 @@ public class AdGfAds : MonoBehaviour
 
                 if (wwwIcon.isDone && string.IsNullOrEmpty(wwwIcon.error))
                 {
-                    if (DirectoryUtil.DirectoryExists(Application.persistentDataPath + ResourceLoader.GetCachedString(16440)))
-                        FileUtil.WriteAllBytes(pathIcon, wwwIcon.bytes);
+                    if (Directory.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(16440)))
+                        File.WriteAllBytes(pathIcon, wwwIcon.bytes);
                 }
                 else
                 {

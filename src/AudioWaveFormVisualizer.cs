@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Globalization;             // NumberFormatInfo
+using System.IO;
 
 public class AudioWaveFormVisualizer : MonoBehaviour
 {
@@ -282,7 +283,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
         {
             string nomeArq = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + SaveData.GetInt(ResourceLoader.GetCachedString(20179)) + ResourceLoader.GetCachedString(17668));
             string caminhoArq = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + nomeArq + ResourceLoader.GetCachedString(16449);
-            string conteudo = FileUtil.ReadAllText(caminhoArq);
+            string conteudo = File.ReadAllText(caminhoArq);
 
             foreach (string linha in conteudo.Split(ResourceLoader.GetCachedString(25895)[0]))
             {
@@ -572,7 +573,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
             if (geraImg)
             {
                 string gerImg = "waveform2.png";
-                FileUtil.WriteAllBytes(gerImg, focusTex.EncodeToPNG());
+                File.WriteAllBytes(gerImg, focusTex.EncodeToPNG());
             }
 
 
@@ -638,9 +639,9 @@ public class AudioWaveFormVisualizer : MonoBehaviour
                         if (cutUseCase == 0)
                         {
                             Debug.Log("Clique 0 " + dir);
-                            if (FileUtil.FileExists(dir))
+                            if (File.Exists(dir))
                             {
-                                FileUtil.DeleteFile(dir);
+                                File.Delete(dir);
                             }
                             GameObject.Find("botao").GetComponent<Animator>().Play(ResourceLoader.GetCachedString(17735));
                             fade.BeginLoadLevel("sair");
@@ -758,7 +759,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
                                         SaveData.SetFloat(ResourceLoader.GetCachedString(19985), cutInicio);
                                         SaveData.SetFloat(ResourceLoader.GetCachedString(23677), cutFim);
                                         string txtCutTmp2 = ResourceLoader.GetCachedString(12427) + cutInicio + ResourceLoader.GetCachedString(12417) + cutFim + ResourceLoader.GetCachedString(12441) + SaveData.GetString(ResourceLoader.GetCachedString(25867));
-                                        FileUtil.WriteAllText(currDir + ResourceLoader.GetCachedString(26422) + SaveData.GetString(ResourceLoader.GetCachedString(25863)) + ResourceLoader.GetCachedString(25901), txtCutTmp2);
+                                        File.WriteAllText(currDir + ResourceLoader.GetCachedString(26422) + SaveData.GetString(ResourceLoader.GetCachedString(25863)) + ResourceLoader.GetCachedString(25901), txtCutTmp2);
                                         fade.BeginLoadLevel(ResourceLoader.GetCachedString(17751));
                                     }
 
@@ -903,11 +904,11 @@ public class AudioWaveFormVisualizer : MonoBehaviour
             file2m = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + cutting + ResourceLoader.GetCachedString(17668));
         }
 
-        bool fileExists = FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + file2m + ResourceLoader.GetCachedString(16449));
+        bool fileExists = File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + file2m + ResourceLoader.GetCachedString(16449));
 
         if (fileExists)
         {
-            FileUtil.DeleteFile(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + file2m + ResourceLoader.GetCachedString(16449));
+            File.Delete(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + file2m + ResourceLoader.GetCachedString(16449));
         }
 
         PlayerPrefs.SetInt("firstTime", 2);

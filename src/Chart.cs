@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Xml;
 using System.Globalization;
+using System.IO;
 
 public class Chart : MonoBehaviour {
 
@@ -191,9 +192,9 @@ public class Chart : MonoBehaviour {
 			namefile = SaveData.HashKey(ResourceLoader.GetCachedString(17664)+x+ResourceLoader.GetCachedString(17668));
 		}
 			
-		if(FileUtil.FileExists(Application.persistentDataPath +ResourceLoader.GetCachedString(17691)+namefile+ResourceLoader.GetCachedString(16449)))
+		if(File.Exists(Application.persistentDataPath +ResourceLoader.GetCachedString(17691)+namefile+ResourceLoader.GetCachedString(16449)))
 		{
-			FileUtil.DeleteFile(Application.persistentDataPath +ResourceLoader.GetCachedString(17691)+namefile+ResourceLoader.GetCachedString(16449));
+			File.Delete(Application.persistentDataPath +ResourceLoader.GetCachedString(17691)+namefile+ResourceLoader.GetCachedString(16449));
 		}
 
 		fileErased = true;

@@ -59,9 +59,9 @@ public static class ErrorLogger
         //获得加密字符串
         desKey = Encoding.ASCII.GetBytes("Apqm" + SystemInfo.deviceUniqueIdentifier.Substring(0, 4));
 
-        if (FileUtil.FileExists(filePath_encrypt))
+        if (File.Exists(filePath_encrypt))
         {
-            string file = FileUtil.ReadAllText(filePath_encrypt);//读取已经编码过的XML
+            string file = File.ReadAllText(filePath_encrypt);//读取已经编码过的XML
             isEncode = true;//表示已经加密
 
             // A failed decrypt is logged and leaves the store empty. An exception escaping a
@@ -80,9 +80,9 @@ public static class ErrorLogger
 
         }
         //检查是否有此文件
-        else if (FileUtil.FileExists(filePath))
+        else if (File.Exists(filePath))
         {
-            string file = FileUtil.ReadAllText(filePath);
+            string file = File.ReadAllText(filePath);
 
             loadXmlStr = file;
         }
@@ -354,8 +354,8 @@ public static class ErrorLogger
                 //是否采取加密
                 string str = isCover ? Encrypt(saveXmlStr) : saveXmlStr;
 
-                FileUtil.WriteAllText(isCover ? filePath_encrypt : filePath, str);//保存xml文件写入磁盘
-                FileUtil.DeleteFile(isCover ? filePath : filePath_encrypt);
+                File.WriteAllText(isCover ? filePath_encrypt : filePath, str);//保存xml文件写入磁盘
+                File.Delete(isCover ? filePath : filePath_encrypt);
 
                 saveXmlStr = string.Empty;
             }

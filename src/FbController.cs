@@ -6,6 +6,7 @@ using Facebook.MiniJSON;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 
 
 public class FbController : MonoBehaviour {
@@ -111,8 +112,8 @@ public class FbController : MonoBehaviour {
 
                 string contID = SaveData.HashKey(ResourceLoader.GetCachedString(19256));
 
-                if (FileUtil.FileExists(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449))) {
-                    fruit = FileUtil.ReadAllText(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449));
+                if (File.Exists(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449))) {
+                    fruit = File.ReadAllText(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449));
 
                     string[] arrayDat = fruit.Split(new string[] { ResourceLoader.GetCachedString(19201) }, System.StringSplitOptions.None);
 
@@ -260,7 +261,7 @@ public class FbController : MonoBehaviour {
         string[] Fields;
 
         if (Friendships != string.Empty && Friendships != "found" && Friendships != ResourceLoader.GetCachedString(19004)) {
-            if (DirectoryUtil.DirectoryExists(caminhoArquivos + ResourceLoader.GetCachedString(19255))) {
+            if (Directory.Exists(caminhoArquivos + ResourceLoader.GetCachedString(19255))) {
                 Parts = Friendships.Split(new string[] { "&&" }, System.StringSplitOptions.None);
 
                 Index = 0;
@@ -285,7 +286,7 @@ public class FbController : MonoBehaviour {
 
                 string contID = SaveData.HashKey(ResourceLoader.GetCachedString(19256));
 
-                FileUtil.WriteAllText(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449), ReadyFriends);
+                File.WriteAllText(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449), ReadyFriends);
             }
         }
 

@@ -573,9 +573,9 @@ public partial class GameController : MonoBehaviour
 			if (string.IsNullOrEmpty(Download.error))
 			{
 				GameStatus.CacheTexture(idFB, Download.texture);
-				FileUtil.WriteAllBytes(PhotoDirectory + idFB + ResourceLoader.GetCachedString(21941), Download.bytes);
+				File.WriteAllBytes(PhotoDirectory + idFB + ResourceLoader.GetCachedString(21941), Download.bytes);
 			}
-			else if (FileUtil.FileExists(PhotoDirectory + idFB + ResourceLoader.GetCachedString(21941)))
+			else if (File.Exists(PhotoDirectory + idFB + ResourceLoader.GetCachedString(21941)))
 			{
 				// The disk copy is read through WWW, so the path is prefixed with the string from
 				// 16434.

@@ -6,6 +6,7 @@ using DG.Tweening;
 using UnityEngine.Video;
 using System;
 using UnityEngine.Networking;
+using System.IO;
 
 public partial class GameController : MonoBehaviour {
 
@@ -346,8 +347,8 @@ public partial class GameController : MonoBehaviour {
 				string folder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
 				// Receipts are written only into a folder that already exists. A missing folder
 				// means the response is silently not saved.
-				if (DirectoryUtil.DirectoryExists(folder)) {
-					FileUtil.WriteAllText(folder + fileName + ResourceLoader.GetCachedString(16449), checkRequest.text);
+				if (Directory.Exists(folder)) {
+					File.WriteAllText(folder + fileName + ResourceLoader.GetCachedString(16449), checkRequest.text);
 				}
 			}
 		}
@@ -415,8 +416,8 @@ public partial class GameController : MonoBehaviour {
 		}
 		string syncFileName = SaveData.HashKey(ResourceLoader.GetCachedString(21824) + trackId + nickname);
 		string syncFolder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
-		if (DirectoryUtil.DirectoryExists(syncFolder)) {
-			FileUtil.WriteAllText(syncFolder + syncFileName + ResourceLoader.GetCachedString(16449), syncRequest.text);
+		if (Directory.Exists(syncFolder)) {
+			File.WriteAllText(syncFolder + syncFileName + ResourceLoader.GetCachedString(16449), syncRequest.text);
 		}
 		// In offline mode a successful sync is the whole upload, so it counts as success here.
 		if (onlineEnabled != "true") {
@@ -449,8 +450,8 @@ public partial class GameController : MonoBehaviour {
 		}
 		string submitFileName = SaveData.HashKey(ResourceLoader.GetCachedString(21774) + nickname);
 		string submitFolder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
-		if (DirectoryUtil.DirectoryExists(submitFolder)) {
-			FileUtil.WriteAllText(submitFolder + submitFileName + ResourceLoader.GetCachedString(16449), submitRequest.text);
+		if (Directory.Exists(submitFolder)) {
+			File.WriteAllText(submitFolder + submitFileName + ResourceLoader.GetCachedString(16449), submitRequest.text);
 		}
 		Attempts = 1;
 		if (finalScreenGO.activeSelf) {

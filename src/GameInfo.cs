@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 
 public class SyncSettings {
@@ -161,48 +160,4 @@ class RandomGenerator
         // negative before Abs is applied.
         return System.Math.Abs((min + (_NextToRandomBits() % (max - min))));
     }
-}
-
-public class DirectoryUtil
-{
-	public static bool DirectoryExists(string path)
-	{
-		return Directory.Exists(path);
-	}
-	public static void CreateDirectory(string path)
-	{
-		Directory.CreateDirectory (path);
-	}
-	public static string[] GetFiles(string path, string patt)
-	{
-		return Directory.GetFiles (path, patt);
-	}
-}
-
-public class FileUtil
-{
-	public static bool FileExists(string path)
-	{
-		return File.Exists(path);
-	}
-	public static string ReadAllText(string path)
-	{
-		return File.ReadAllText (path);
-	}
-	public static byte[] ReadAllBytes(string path)
-	{
-		return File.ReadAllBytes (path);
-	}
-	public static void WriteAllBytes(string path, byte[] data)
-	{
-		File.WriteAllBytes (path, data);
-	}
-	public static void WriteAllText(string path, string data)
-	{
-		File.WriteAllText (path, data);
-	}
-	public static void DeleteFile(string path)
-	{
-		File.Delete (path);
-	}
 }

@@ -36,9 +36,9 @@ public class GameStatus : MonoBehaviour
 		string fileHash = SaveData.HashKey(ResourceLoader.GetCachedString(19256));
 		// Each record splits into exactly three fields: id, name and key. Records with any other
 		// count are skipped.
-		if(FileUtil.FileExists(GameStatus.dataPath + ResourceLoader.GetCachedString(19255) + fileHash + ResourceLoader.GetCachedString(16449)))
+		if(File.Exists(GameStatus.dataPath + ResourceLoader.GetCachedString(19255) + fileHash + ResourceLoader.GetCachedString(16449)))
 		{
-			string text = FileUtil.ReadAllText(GameStatus.dataPath + ResourceLoader.GetCachedString(19255) + fileHash + ResourceLoader.GetCachedString(16449));
+			string text = File.ReadAllText(GameStatus.dataPath + ResourceLoader.GetCachedString(19255) + fileHash + ResourceLoader.GetCachedString(16449));
 			string[] array = text.Split(new string[]
 			{
 				ResourceLoader.GetCachedString(19201)
@@ -129,7 +129,7 @@ public class GameStatus : MonoBehaviour
         } else if (kind == 2) {
             path2 = SaveData.HashKey(ResourceLoader.GetCachedString(21774) + nameXML);
         }
-        if (FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(19255) + path2 + ResourceLoader.GetCachedString(16449))) {
+        if (File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(19255) + path2 + ResourceLoader.GetCachedString(16449))) {
             FileInfo fileInfo = new FileInfo(Application.persistentDataPath + ResourceLoader.GetCachedString(19255) + path2 + ResourceLoader.GetCachedString(16449));
             // The file age is measured from its last write in UTC. A file touched 2 h 15 min ago
             // gives 2*60 + 15 = 135.

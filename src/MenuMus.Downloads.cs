@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
+using System.IO;
 
 public partial class MenuMus : MonoBehaviour
 {
@@ -217,7 +218,7 @@ public partial class MenuMus : MonoBehaviour
         }
         string hashOne = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(17805));
         string pathOne = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashOne + ResourceLoader.GetCachedString(16449);
-        FileUtil.WriteAllBytes(pathOne, requestOne.bytes);
+        File.WriteAllBytes(pathOne, requestOne.bytes);
         // Categories 1 and 4 keep the early steps small (0.05, 0.1, 0.15) because their fourth
         // file drives the bar with its own progress up to 1. Category 2 moves in fixed steps of
         // 0.2, 0.4, 0.6, 0.75, 0.9 and 1.
@@ -246,7 +247,7 @@ public partial class MenuMus : MonoBehaviour
         }
         string hashTwo = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(18946));
         string pathTwo = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashTwo + ResourceLoader.GetCachedString(16449);
-        FileUtil.WriteAllBytes(pathTwo, requestTwo.bytes);
+        File.WriteAllBytes(pathTwo, requestTwo.bytes);
         if (category == 1 || category == 4)
         {
             GameObject.Find(ResourceLoader.GetCachedString(25131)).transform.localScale = new Vector3(0.1f, 1, 1);
@@ -272,7 +273,7 @@ public partial class MenuMus : MonoBehaviour
         }
         string hashThree = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(18944));
         string pathThree = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashThree + ResourceLoader.GetCachedString(16449);
-        FileUtil.WriteAllBytes(pathThree, requestThree.bytes);
+        File.WriteAllBytes(pathThree, requestThree.bytes);
         if (category == 1 || category == 4)
         {
             GameObject.Find(ResourceLoader.GetCachedString(25131)).transform.localScale = new Vector3(0.15f, 1, 1);
@@ -313,7 +314,7 @@ public partial class MenuMus : MonoBehaviour
             // path differs from theirs.
             string hashFour = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId);
             string pathFour = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashFour + ResourceLoader.GetCachedString(16449);
-            FileUtil.WriteAllBytes(pathFour, requestFour.bytes);
+            File.WriteAllBytes(pathFour, requestFour.bytes);
             // Set before ShowRankPanel. DelayedCloseRoutine2 clears it again after its first wait.
             clickSoundPlayed = true;
             ShowRankPanel();
@@ -336,7 +337,7 @@ public partial class MenuMus : MonoBehaviour
             }
             string hashFive = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(29809));
             string pathFive = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashFive + ResourceLoader.GetCachedString(16449);
-            FileUtil.WriteAllBytes(pathFive, requestFive.bytes);
+            File.WriteAllBytes(pathFive, requestFive.bytes);
             GameObject.Find(ResourceLoader.GetCachedString(25131)).transform.localScale = new Vector3(0.75f, 1, 1);
 
             WWW requestSix = new WWW(buildVersion + ResourceLoader.GetCachedString(30140) + itemId + ResourceLoader.GetCachedString(29813));
@@ -355,7 +356,7 @@ public partial class MenuMus : MonoBehaviour
             }
             string hashSix = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(30547));
             string pathSix = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashSix + ResourceLoader.GetCachedString(16449);
-            FileUtil.WriteAllBytes(pathSix, requestSix.bytes);
+            File.WriteAllBytes(pathSix, requestSix.bytes);
             GameObject.Find(ResourceLoader.GetCachedString(25131)).transform.localScale = new Vector3(0.9f, 1, 1);
 
             WWW requestSeven = new WWW(buildVersion + ResourceLoader.GetCachedString(30140) + itemId + ResourceLoader.GetCachedString(29771));
@@ -374,7 +375,7 @@ public partial class MenuMus : MonoBehaviour
             }
             string hashSeven = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId + ResourceLoader.GetCachedString(17668));
             string pathSeven = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashSeven + ResourceLoader.GetCachedString(16449);
-            FileUtil.WriteAllBytes(pathSeven, requestSeven.bytes);
+            File.WriteAllBytes(pathSeven, requestSeven.bytes);
             GameObject.Find(ResourceLoader.GetCachedString(25131)).transform.localScale = new Vector3(1, 1, 1);
             LoadSongData(true, false);
         }
@@ -389,7 +390,7 @@ public partial class MenuMus : MonoBehaviour
     {
         string cacheName = SaveData.HashKey(ResourceLoader.GetCachedString(29774) + folderName + fileName);
         string cachePath = Application.persistentDataPath + ResourceLoader.GetCachedString(16500) + cacheName + ResourceLoader.GetCachedString(16449);
-        if (FileUtil.FileExists(cachePath))
+        if (File.Exists(cachePath))
         {
             // A cached file that fails to load returns here with no server fallback, so a bad
             // cached file stays in use.
@@ -428,9 +429,9 @@ public partial class MenuMus : MonoBehaviour
             }
             // The cache is written only when its folder already exists, and this routine never
             // creates that folder.
-            if (DirectoryUtil.DirectoryExists(Application.persistentDataPath + ResourceLoader.GetCachedString(16440)))
+            if (Directory.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(16440)))
             {
-                FileUtil.WriteAllBytes(cachePath, download.bytes);
+                File.WriteAllBytes(cachePath, download.bytes);
             }
             // The target is looked up again after the wait because it may have been destroyed
             // during the download.

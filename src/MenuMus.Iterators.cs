@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using UnityEngine.Networking;
 using UnityEngine.Events;
 using Facebook.Unity;
+using System.IO;
 
 
 public partial class MenuMus : MonoBehaviour {
@@ -50,7 +51,7 @@ public partial class MenuMus : MonoBehaviour {
                     }
                     // The disk path built here must match the one written in PollDownload, or
                     // cached files are never found again.
-                    if (FileUtil.FileExists(cachePrefix + photoId + ResourceLoader.GetCachedString(21941))) {
+                    if (File.Exists(cachePrefix + photoId + ResourceLoader.GetCachedString(21941))) {
                         // The disk copy is loaded through UnityWebRequest as well, so it decodes
                         // the same way as a network download.
                         cachedRequest = UnityWebRequestTexture.GetTexture(ResourceLoader.GetCachedString(17787) + cachePrefix + photoId + ResourceLoader.GetCachedString(21941));
@@ -112,7 +113,7 @@ public partial class MenuMus : MonoBehaviour {
                 // Memory and disk are written only on success, so a failed download is retried
                 // next time instead of being cached.
                 GameStatus.CacheTexture(photoId, DownloadHandlerTexture.GetContent(webRequest));
-                FileUtil.WriteAllBytes(cachePrefix + photoId + ResourceLoader.GetCachedString(21941), webRequest.downloadHandler.data);
+                File.WriteAllBytes(cachePrefix + photoId + ResourceLoader.GetCachedString(21941), webRequest.downloadHandler.data);
             }
             // ApplyTexture runs on failure too, and then shows the placeholder photo.
             ApplyTexture();

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using System.IO;
 
 public partial class MenuMus : MonoBehaviour
 {
@@ -412,22 +413,22 @@ public partial class MenuMus : MonoBehaviour
 					// The entry can only be used if its folder, its marker file and the cached
 					// file all exist. A missing folder is created when the cache is enabled, but
 					// the entry still counts as not ready on this pass.
-					if (!DirectoryUtil.DirectoryExists(persistentDirPath + ResourceLoader.GetCachedString(26422) + cacheDirPath))
+					if (!Directory.Exists(persistentDirPath + ResourceLoader.GetCachedString(26422) + cacheDirPath))
 					{
 						if (cacheEnabled)
 						{
-							DirectoryUtil.CreateDirectory(persistentDirPath + ResourceLoader.GetCachedString(26422) + cacheDirPath);
+							Directory.CreateDirectory(persistentDirPath + ResourceLoader.GetCachedString(26422) + cacheDirPath);
 						}
 						skipItem = true;
 					}
-					else if (!FileUtil.FileExists(persistentDirPath + ResourceLoader.GetCachedString(26422) + cacheDirPath + ResourceLoader.GetCachedString(25901)))
+					else if (!File.Exists(persistentDirPath + ResourceLoader.GetCachedString(26422) + cacheDirPath + ResourceLoader.GetCachedString(25901)))
 					{
 						skipItem = true;
 					}
 					else
 					{
 						cachedFile = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + musicList.GetCell(itemIndex, 5) + ResourceLoader.GetCachedString(30547));
-						if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + cachedFile + ResourceLoader.GetCachedString(16449)))
+						if (!File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + cachedFile + ResourceLoader.GetCachedString(16449)))
 						{
 							skipItem = true;
 						}

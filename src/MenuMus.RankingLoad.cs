@@ -7,6 +7,7 @@ using System;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using UnityEngine.Networking;
+using System.IO;
 
 public partial class MenuMus : MonoBehaviour
 {
@@ -254,9 +255,9 @@ public partial class MenuMus : MonoBehaviour
             // The cache file is used only when it is under 1440 minutes (one day) old and no
             // reload is forced. Past 10 minutes it is still used, but the help button is shown at
             // the end.
-            if (Step < 1440 && !IsDone && FileUtil.FileExists(CacheKey + FilePath + ResourceLoader.GetCachedString(16449)))
+            if (Step < 1440 && !IsDone && File.Exists(CacheKey + FilePath + ResourceLoader.GetCachedString(16449)))
             {
-                ErrorMessage = FileUtil.ReadAllText(CacheKey + FilePath + ResourceLoader.GetCachedString(16449));
+                ErrorMessage = File.ReadAllText(CacheKey + FilePath + ResourceLoader.GetCachedString(16449));
 
                 if (Step > 10)
                 {
@@ -342,9 +343,9 @@ public partial class MenuMus : MonoBehaviour
                 {
                     Debug.Log(Request.error);
 
-                    if (FileUtil.FileExists(CacheKey + FilePath + ResourceLoader.GetCachedString(16449)))
+                    if (File.Exists(CacheKey + FilePath + ResourceLoader.GetCachedString(16449)))
                     {
-                        ErrorMessage = FileUtil.ReadAllText(CacheKey + FilePath + ResourceLoader.GetCachedString(16449));
+                        ErrorMessage = File.ReadAllText(CacheKey + FilePath + ResourceLoader.GetCachedString(16449));
                     }
                     else if (menuState == 1)
                     {
@@ -361,11 +362,11 @@ public partial class MenuMus : MonoBehaviour
                     }
                     ErrorMessage = Request.text;
 
-                    if (DirectoryUtil.DirectoryExists(CacheKey))
+                    if (Directory.Exists(CacheKey))
                     {
                         // The cache is written only if its directory already exists; no directory
                         // is created here.
-                        FileUtil.WriteAllText(CacheKey + FilePath + ResourceLoader.GetCachedString(16449), ErrorMessage);
+                        File.WriteAllText(CacheKey + FilePath + ResourceLoader.GetCachedString(16449), ErrorMessage);
                     }
                 }
 

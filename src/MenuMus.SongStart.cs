@@ -18,7 +18,7 @@ public partial class MenuMus : MonoBehaviour
 			// The file name goes through SaveData.HashKey before the path is built; DeleteCachedSong
 			// builds the same path, so both must keep this form.
 			fileName = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songIndex);
-			if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileName + ResourceLoader.GetCachedString(16449)))
+			if (!File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileName + ResourceLoader.GetCachedString(16449)))
 			{
 				StartCoroutine(DownloadSongRoutine(songIndex, mode));
 			}
@@ -30,7 +30,7 @@ public partial class MenuMus : MonoBehaviour
 		else if (mode == 2)
 		{
 			fileName = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songIndex + ResourceLoader.GetCachedString(17668));
-			if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileName + ResourceLoader.GetCachedString(16449)))
+			if (!File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileName + ResourceLoader.GetCachedString(16449)))
 			{
 				StartCoroutine(DownloadSongRoutine(songIndex, mode));
 			}
@@ -115,14 +115,14 @@ public partial class MenuMus : MonoBehaviour
 		string songFolder = persistentDirPath + ResourceLoader.GetCachedString(26422) + cacheDirPath;
 		// With the cache disabled no folder is made and the file list is forced empty, so the song
 		// always takes the message or online path below.
-		if (!DirectoryUtil.DirectoryExists(songFolder) && cacheEnabled)
+		if (!Directory.Exists(songFolder) && cacheEnabled)
 		{
-			DirectoryUtil.CreateDirectory(songFolder);
+			Directory.CreateDirectory(songFolder);
 		}
 		string[] files;
 		if (cacheEnabled)
 		{
-			files = DirectoryUtil.GetFiles(songFolder + ResourceLoader.GetCachedString(19201), ResourceLoader.GetCachedString(26397));
+			files = Directory.GetFiles(songFolder + ResourceLoader.GetCachedString(19201), ResourceLoader.GetCachedString(26397));
 		}
 		else
 		{
@@ -198,7 +198,7 @@ public partial class MenuMus : MonoBehaviour
 		// The preview file is checked by the song number from column 5, not by currentIndex; if it
 		// is missing it is downloaded in mode 2 and nothing else is loaded now.
 		string previewName = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + musicList.GetCell(currentIndex, 5) + ResourceLoader.GetCachedString(17668));
-		if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + previewName + ResourceLoader.GetCachedString(16449)))
+		if (!File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + previewName + ResourceLoader.GetCachedString(16449)))
 		{
 			StartCoroutine(DownloadSongRoutine(int.Parse(musicList.GetCell(currentIndex, 5), numberFormat), 2));
 			if (autoOpenNext)
@@ -212,7 +212,7 @@ public partial class MenuMus : MonoBehaviour
 		// forceDefault rebuilds the chart paths from the folder listing even when a rank file
 		// exists, so saved offsets are skipped and the two float settings stay at the 0 written at
 		// the top.
-		if (!FileUtil.FileExists(rankFile) || forceDefault)
+		if (!File.Exists(rankFile) || forceDefault)
 		{
 			// The name is rewritten before it is stored, so the saved path and the saved name
 			// always hold the rewritten form.
@@ -230,7 +230,7 @@ public partial class MenuMus : MonoBehaviour
 			clFade.BeginLoadLevel(ResourceLoader.GetCachedString(17808));
 			return;
 		}
-		string content = FileUtil.ReadAllText(rankFile);
+		string content = File.ReadAllText(rankFile);
 		// Only the first character of the cached string is used as the line separator; the same
 		// string is also the text replaced in chart names above.
 		string[] lines = content.Split(new char[] { ResourceLoader.GetCachedString(25895)[0] });
@@ -733,15 +733,15 @@ public partial class MenuMus : MonoBehaviour
 		{
 			text = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songIndex);
 		}
-		if (FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449)))
+		if (File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449)))
 		{
-			FileUtil.DeleteFile(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449));
+			File.Delete(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449));
 			return;
 		}
 		text = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songIndex);
-		if (FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449)))
+		if (File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449)))
 		{
-			FileUtil.DeleteFile(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449));
+			File.Delete(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + text + ResourceLoader.GetCachedString(16449));
 		}
 	}
 }

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using PartaGames.Android;
 using Facebook.Unity;
+using System.IO;
 
 public partial class MenuMus : MonoBehaviour {
 	protected FadeUI clFade;
@@ -231,10 +232,10 @@ public partial class MenuMus : MonoBehaviour {
 		cacheEnabled = PermissionGranterUnity.IsPermissionGranted (ResourceLoader.GetCachedString (16624));
 		// Folders are only created when the permission is granted. The second folder is only
 		// checked when the first one is missing.
-		if (!DirectoryUtil.DirectoryExists (persistentDirPath + ResourceLoader.GetCachedString (21518)) && cacheEnabled) {
-			DirectoryUtil.CreateDirectory (persistentDirPath + ResourceLoader.GetCachedString (21518));
-			if (!DirectoryUtil.DirectoryExists (persistentDirPath + ResourceLoader.GetCachedString (21718))) {
-				DirectoryUtil.CreateDirectory (persistentDirPath + ResourceLoader.GetCachedString (21718));
+		if (!Directory.Exists (persistentDirPath + ResourceLoader.GetCachedString (21518)) && cacheEnabled) {
+			Directory.CreateDirectory (persistentDirPath + ResourceLoader.GetCachedString (21518));
+			if (!Directory.Exists (persistentDirPath + ResourceLoader.GetCachedString (21718))) {
+				Directory.CreateDirectory (persistentDirPath + ResourceLoader.GetCachedString (21718));
 			}
 		}
 		// Zero scale hides the panel while it stays active, so its children can still be found and

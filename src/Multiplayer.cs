@@ -1113,7 +1113,7 @@ public class Multiplayer : MonoBehaviour
             }
             if (!string.IsNullOrEmpty(download.error))
             {
-                if (FileUtil.FileExists(folder + idFB + ResourceLoader.GetCachedString(21941)))
+                if (File.Exists(folder + idFB + ResourceLoader.GetCachedString(21941)))
                 {
                     WWW fallback = new WWW(ResourceLoader.GetCachedString(16434) + folder + idFB + ResourceLoader.GetCachedString(21941));
                     while (!fallback.isDone)
@@ -1126,7 +1126,7 @@ public class Multiplayer : MonoBehaviour
             else
             {
                 GameStatus.CacheTexture(idFB, download.texture);
-                FileUtil.WriteAllBytes(folder + idFB + ResourceLoader.GetCachedString(21941), download.bytes);
+                File.WriteAllBytes(folder + idFB + ResourceLoader.GetCachedString(21941), download.bytes);
             }
         }
         if (GameObject.Find(ResourceLoader.GetCachedString(22310) + slot + ResourceLoader.GetCachedString(21889)) != null)
@@ -1352,7 +1352,7 @@ public class Multiplayer : MonoBehaviour
         if (mode == 1)
         {
             fileId = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + rank);
-            if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileId + ResourceLoader.GetCachedString(16449)))
+            if (!File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileId + ResourceLoader.GetCachedString(16449)))
             {
                 StartCoroutine(DownloadRoutine(rank, mode));
             }
@@ -1367,7 +1367,7 @@ public class Multiplayer : MonoBehaviour
             yield break;
         }
         fileId = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + rank + ResourceLoader.GetCachedString(17668));
-        if (!FileUtil.FileExists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileId + ResourceLoader.GetCachedString(16449)))
+        if (!File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileId + ResourceLoader.GetCachedString(16449)))
         {
             StartCoroutine(DownloadRoutine(rank, mode));
         }
@@ -1393,7 +1393,7 @@ public class Multiplayer : MonoBehaviour
             yield break;
         }
         string stage1Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(17805));
-        FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage1Key + ResourceLoader.GetCachedString(16449), stage1.bytes);
+        File.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage1Key + ResourceLoader.GetCachedString(16449), stage1.bytes);
         SetProgress(mode == 1 ? 5f : 20f);
 
         WWW stage2 = new WWW(serverUrl + ResourceLoader.GetCachedString(30140) + songId + ResourceLoader.GetCachedString(29803));
@@ -1408,7 +1408,7 @@ public class Multiplayer : MonoBehaviour
             yield break;
         }
         string stage2Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(18946));
-        FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage2Key + ResourceLoader.GetCachedString(16449), stage2.bytes);
+        File.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage2Key + ResourceLoader.GetCachedString(16449), stage2.bytes);
         SetProgress(mode == 1 ? 10f : 40f);
 
         WWW stage3 = new WWW(serverUrl + ResourceLoader.GetCachedString(30140) + songId + ResourceLoader.GetCachedString(29793));
@@ -1423,7 +1423,7 @@ public class Multiplayer : MonoBehaviour
             yield break;
         }
         string stage3Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(18944));
-        FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage3Key + ResourceLoader.GetCachedString(16449), stage3.bytes);
+        File.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage3Key + ResourceLoader.GetCachedString(16449), stage3.bytes);
         SetProgress(mode == 1 ? 15f : 60f);
 
         if (mode == 1)
@@ -1445,7 +1445,7 @@ public class Multiplayer : MonoBehaviour
             }
             SetProgress(100f);
             string stage4Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId);
-            FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage4Key + ResourceLoader.GetCachedString(16449), stage4.bytes);
+            File.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage4Key + ResourceLoader.GetCachedString(16449), stage4.bytes);
         }
         else if (mode == 2)
         {
@@ -1461,7 +1461,7 @@ public class Multiplayer : MonoBehaviour
                 yield break;
             }
             string stage5Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(29809));
-            FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage5Key + ResourceLoader.GetCachedString(16449), stage5.bytes);
+            File.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage5Key + ResourceLoader.GetCachedString(16449), stage5.bytes);
             SetProgress(75f);
 
             WWW stage6 = new WWW(serverUrl + ResourceLoader.GetCachedString(30140) + songId + ResourceLoader.GetCachedString(29813));
@@ -1476,7 +1476,7 @@ public class Multiplayer : MonoBehaviour
                 yield break;
             }
             string stage6Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(30547));
-            FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage6Key + ResourceLoader.GetCachedString(16449), stage6.bytes);
+            File.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage6Key + ResourceLoader.GetCachedString(16449), stage6.bytes);
             SetProgress(90f);
 
             WWW stage7 = new WWW(serverUrl + ResourceLoader.GetCachedString(30140) + songId + ResourceLoader.GetCachedString(29771));
@@ -1491,7 +1491,7 @@ public class Multiplayer : MonoBehaviour
                 yield break;
             }
             string stage7Key = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(17668));
-            FileUtil.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage7Key + ResourceLoader.GetCachedString(16449), stage7.bytes);
+            File.WriteAllBytes(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + stage7Key + ResourceLoader.GetCachedString(16449), stage7.bytes);
             SetProgress(95f);
             PrepareLocalSong(songId);
         }
@@ -1514,7 +1514,7 @@ public class Multiplayer : MonoBehaviour
             SetProgress(100f);
             return;
         }
-        if (!DirectoryUtil.DirectoryExists(storagePath + ResourceLoader.GetCachedString(26422) + folder))
+        if (!Directory.Exists(storagePath + ResourceLoader.GetCachedString(26422) + folder))
         {
             if (musList.GetCell(songIndex, 9) != string.Empty)
             {
@@ -1524,7 +1524,7 @@ public class Multiplayer : MonoBehaviour
             }
             return;
         }
-        string[] files = DirectoryUtil.GetFiles(storagePath + ResourceLoader.GetCachedString(26422) + folder + ResourceLoader.GetCachedString(19201), ResourceLoader.GetCachedString(26397));
+        string[] files = Directory.GetFiles(storagePath + ResourceLoader.GetCachedString(26422) + folder + ResourceLoader.GetCachedString(19201), ResourceLoader.GetCachedString(26397));
         if (files.Length == 0)
         {
             if (musList.GetCell(songIndex, 9) != string.Empty)
@@ -1536,7 +1536,7 @@ public class Multiplayer : MonoBehaviour
             return;
         }
         string fileName = Path.GetFileName(files[0]);
-        if (!FileUtil.FileExists(storagePath + ResourceLoader.GetCachedString(26422) + folder + ResourceLoader.GetCachedString(25901)))
+        if (!File.Exists(storagePath + ResourceLoader.GetCachedString(26422) + folder + ResourceLoader.GetCachedString(25901)))
         {
             if (musList.GetCell(songIndex, 9) != string.Empty)
             {
@@ -1546,7 +1546,7 @@ public class Multiplayer : MonoBehaviour
             }
             return;
         }
-        string settings = FileUtil.ReadAllText(storagePath + ResourceLoader.GetCachedString(26422) + folder + ResourceLoader.GetCachedString(25901));
+        string settings = File.ReadAllText(storagePath + ResourceLoader.GetCachedString(26422) + folder + ResourceLoader.GetCachedString(25901));
         string[] lines = settings.Split(new char[] { ResourceLoader.GetCachedString(25895)[0] });
         float start = 0f;
         float end = 0f;

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using UnityEngine.Advertisements;
 using System;
 using System.Xml;
+using System.IO;
 
 
 public partial class MusList : MonoBehaviour {
@@ -47,7 +48,7 @@ public partial class MusList : MonoBehaviour {
 							fileSuffix = SaveData.HashKey (ResourceLoader.GetCachedString (2534));
 						}
 						string savePath = Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + fileSuffix + ResourceLoader.GetCachedString (16449);
-						FileUtil.WriteAllBytes (savePath, bytesRequest.bytes);
+						File.WriteAllBytes (savePath, bytesRequest.bytes);
 						PlayerPrefs.SetInt (ResourceLoader.GetCachedString (19382), 1);
 						PlayerPrefs.SetInt (ResourceLoader.GetCachedString (2305), remoteVersion);
 						localVersion = remoteVersion;
@@ -71,7 +72,7 @@ public partial class MusList : MonoBehaviour {
 			cacheFileName = SaveData.HashKey (ResourceLoader.GetCachedString (2542));
 		else
 			cacheFileName = SaveData.HashKey (ResourceLoader.GetCachedString (2534));
-		if (FileUtil.FileExists (Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + cacheFileName + ResourceLoader.GetCachedString (16449))) {
+		if (File.Exists (Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + cacheFileName + ResourceLoader.GetCachedString (16449))) {
 			WWW configRequest = new WWW (ResourceLoader.GetCachedString (16434) + Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + cacheFileName + ResourceLoader.GetCachedString (16449));
 			while (!configRequest.isDone)
 				yield return null;

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 
 public partial class MusList : MonoBehaviour {
 
@@ -50,7 +51,7 @@ public partial class MusList : MonoBehaviour {
 			fileName = SaveData.HashKey (ResourceLoader.GetCachedString (2534));
 		}
 
-		if (FileUtil.FileExists (Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + fileName + ResourceLoader.GetCachedString (16449))) {
+		if (File.Exists (Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + fileName + ResourceLoader.GetCachedString (16449))) {
 			StartCoroutine (DownloadRoutine (true));
 			return;
 		}
