@@ -591,7 +591,7 @@ public partial class GameController : MonoBehaviour
 	}	
 	
 	
-	private void TryRevive ()
+	private void RetrySong ()
 	{
 		// The click sound plays before any guard, so it is heard even when the click is ignored.
 		PlaySound (6);
@@ -615,7 +615,7 @@ public partial class GameController : MonoBehaviour
 		StartCoroutine (EndGameRoutine(false));
 	}	
 	
-	private void OnContinueClicked ()
+	private void QuitToMenu ()
 	{
 		PlaySound (6);
 		
@@ -688,7 +688,7 @@ public partial class GameController : MonoBehaviour
 		}
 	}
 	
-	private void RetryWithoutAd ()
+	private void SkipRewardedAd ()
 	{
 		PlaySound (6);
 		
@@ -716,7 +716,7 @@ public partial class GameController : MonoBehaviour
 		GameObject.Find (ResourceLoader.GetCachedString (19846)).GetComponent<Animator> ().Play (ResourceLoader.GetCachedString (19871));
 	}
 	
-	private void OpenConfigScreen ()
+	private void ExitToLobby ()
 	{
 		PlaySound (6);
 		
@@ -726,7 +726,7 @@ public partial class GameController : MonoBehaviour
 		}
 	}
 	
-	private void FadeInLeftPanel ()
+	private void ShowLinkPanel ()
 	{	
 		PlaySound (6);
 		
@@ -740,19 +740,19 @@ public partial class GameController : MonoBehaviour
 		GameObject.Find (ResourceLoader.GetCachedString (18870)).GetComponent<Image> ().color = new Color (0, 0, 0, 0.7f);
 		
 		// The tween delegates are created once and reused on later clicks.
-		if (LeftPanelGetter == null) {
-			LeftPanelGetter = new DOGetter<Vector2Wrapper> (ReadPanelPos);
+		if (LinkPanelGetter == null) {
+			LinkPanelGetter = new DOGetter<Vector2Wrapper> (ReadPanelPos);
 		}
-		if (LeftPanelSetter == null) {
-			LeftPanelSetter = new DOSetter<Vector2Wrapper> (WritePanelPos);
+		if (LinkPanelSetter == null) {
+			LinkPanelSetter = new DOSetter<Vector2Wrapper> (WritePanelPos);
 		}
 		
-		// Slides the left panel to the origin over 0.4 s. The right panel below goes to x 685
-		// instead.
-		DOTween.To (LeftPanelGetter, LeftPanelSetter, (Vector2) Vector3.zero, 0.4f);
+		// Slides the link panel to the origin over 0.4 s. HideLinkPanel below moves it back to x
+		// 685.
+		DOTween.To (LinkPanelGetter, LinkPanelSetter, (Vector2) Vector3.zero, 0.4f);
 	}	
 	
-	private void FadeInRightPanel ()
+	private void HideLinkPanel ()
 	{	 
 		PlaySound (6);
 		
@@ -764,13 +764,13 @@ public partial class GameController : MonoBehaviour
 		GameObject.Find (ResourceLoader.GetCachedString (18870)).GetComponent<Image> ().color = new Color (0.3f, 0.3f, 0.3f, 0.7f);
 		GameObject.Find (ResourceLoader.GetCachedString (18877)).GetComponent<Image> ().color = new Color (0, 0, 0, 0.7f);				
 		
-		if (RightPanelGetter == null) {
-			RightPanelGetter = new DOGetter<Vector2Wrapper> (ReadPanelPosCopy);
+		if (LinkPanelGetter == null) {
+			LinkPanelGetter = new DOGetter<Vector2Wrapper> (ReadPanelPos);
 		}
-		if (RightPanelSetter == null) {
-			RightPanelSetter = new DOSetter<Vector2Wrapper> (WritePanelPosCopy);
+		if (LinkPanelSetter == null) {
+			LinkPanelSetter = new DOSetter<Vector2Wrapper> (WritePanelPos);
 		}
 		
-		DOTween.To (RightPanelGetter, RightPanelSetter, (Vector2) new Vector3 (685, 0, 0), 0.4f);
+		DOTween.To (LinkPanelGetter, LinkPanelSetter, (Vector2) new Vector3 (685, 0, 0), 0.4f);
 	}	
 }

@@ -287,7 +287,7 @@ public partial class GameController : MonoBehaviour
 			}
 			if (SortComparer == null)
 			{
-				SortComparer = new Comparison<int[]>(CompareSecondElement);
+				SortComparer = new Comparison<int[]>(CompareByScore);
 			}
 			// Sorting ascending and then reversing gives highest score first. Array.Sort is not
 			// stable, so players with equal scores may swap places between passes.
@@ -368,11 +368,6 @@ public partial class GameController : MonoBehaviour
 		public void Reset()
 		{
 			throw new NotSupportedException();
-		}
-
-		private static int CompareSecondElement(int[] a, int[] b)
-		{
-			return a[1].CompareTo(b[1]);
 		}
 	}
 

@@ -91,13 +91,13 @@ public partial class GameController : MonoBehaviour
 
             // The buttons are wired but left non-interactable; every call adds another listener,
             // so repeated resets stack handlers.
-            ContinueButton.GetComponent<Button>().onClick.AddListener(OnFirstClick);
+            ContinueButton.GetComponent<Button>().onClick.AddListener(OnContinueButtonClick);
             ContinueButton.GetComponent<Button>().interactable = false;
-            QuitButton.GetComponent<Button>().onClick.AddListener(OnSecondClick);
+            QuitButton.GetComponent<Button>().onClick.AddListener(OnQuitButtonClick);
             QuitButton.GetComponent<Button>().interactable = false;
-            AdRewardButton.GetComponent<Button>().onClick.AddListener(OnThirdClick);
+            AdRewardButton.GetComponent<Button>().onClick.AddListener(OnAdRewardButtonClick);
             AdRewardButton.GetComponent<Button>().interactable = false;
-            ExtraLifeButton.GetComponent<Button>().onClick.AddListener(OnFourthClick);
+            ExtraLifeButton.GetComponent<Button>().onClick.AddListener(OnExtraLifeButtonClick);
             ExtraLifeButton.GetComponent<Button>().interactable = false;
 
             if (!finalScreenGO.activeSelf)
@@ -329,7 +329,7 @@ public partial class GameController : MonoBehaviour
 
         private void HandlePlayerList(string msg)
         {
-            string[][] stringArray2 = msg.Split(new char[] { '|' }).Select(SplitBySemicolonAlt).ToArray();
+            string[][] stringArray2 = msg.Split(new char[] { '|' }).Select(SplitBySemicolon).ToArray();
             for (int index = 0; index < stringArray2.Length; index++)
             {
                 int num2;
@@ -468,44 +468,44 @@ public partial class GameController : MonoBehaviour
 
         #endregion
 
-        private void RunFirstAction()
+        private void OnPlayVYtButtonClick()
         {
-            FadeInLeftPanel();
+            ShowLinkPanel();
         }
 
-        private void RunSecondAction()
+        private void OnOkButtonClick()
         {
-            FadeInRightPanel();
+            HideLinkPanel();
         }
 
-        private void RunThirdAction()
+        private void OnCloseLinkYtButtonClick()
         {
-            OpenConfigScreen();
+            ExitToLobby();
         }
 
-        private void RunFourthAction()
+        private void OnPauseButtonClick()
         {
             PauseGame();
         }
 
-        private void RunFifthAction()
+        private void OnContinueButtonClick()
         {
-            TryRevive();
+            RetrySong();
         }
 
-        private void RunSixthAction()
+        private void OnQuitButtonClick()
         {
-            OnContinueClicked();
+            QuitToMenu();
         }
 
-        private void RunSeventhAction()
+        private void OnAdRewardButtonClick()
         {
             ShowRewardedAd();
         }
 
-        private void RunEighthAction()
+        private void OnExtraLifeButtonClick()
         {
-            RetryWithoutAd();
+            SkipRewardedAd();
         }
 
         private static Vector2Wrapper ReadPanelPos()
@@ -518,42 +518,7 @@ public partial class GameController : MonoBehaviour
             GameObject.Find(ResourceLoader.GetCachedString(18847)).GetComponent<RectTransform>().anchoredPosition = value;
         }
 
-        private static Vector2Wrapper ReadPanelPosCopy()
-        {
-            return GameObject.Find(ResourceLoader.GetCachedString(18847)).GetComponent<RectTransform>().anchoredPosition;
-        }
-
-        private static void WritePanelPosCopy(Vector2Wrapper value)
-        {
-            GameObject.Find(ResourceLoader.GetCachedString(18847)).GetComponent<RectTransform>().anchoredPosition = value;
-        }
-
         private static string[] SplitBySemicolon(string x)
-        {
-            return x.Split(new char[] { ';' });
-        }
-
-        private void OnFirstClick()
-        {
-            TryRevive();
-        }
-
-        private void OnSecondClick()
-        {
-            OnContinueClicked();
-        }
-
-        private void OnThirdClick()
-        {
-            ShowRewardedAd();
-        }
-
-        private void OnFourthClick()
-        {
-            RetryWithoutAd();
-        }
-
-        private static string[] SplitBySemicolonAlt(string x)
         {
             return x.Split(new char[] { ';' });
         }

@@ -85,9 +85,9 @@ public partial class GameController : MonoBehaviour{
 			}
 			
 			
-			GameObject.Find("playVYtButton").GetComponent<Button>().onClick.AddListener(RunFirstAction);
-			GameObject.Find("okButton").GetComponent<Button>().onClick.AddListener(RunSecondAction);
-			GameObject.Find("btncloseLinkYt").GetComponent<Button>().onClick.AddListener(RunThirdAction);
+			GameObject.Find("playVYtButton").GetComponent<Button>().onClick.AddListener(OnPlayVYtButtonClick);
+			GameObject.Find("okButton").GetComponent<Button>().onClick.AddListener(OnOkButtonClick);
+			GameObject.Find("btncloseLinkYt").GetComponent<Button>().onClick.AddListener(OnCloseLinkYtButtonClick);
 			
 			GameObject.Find(ResourceLoader.GetCachedString(18847)).GetComponent<RectTransform>().anchoredPosition = new Vector3(685,0,0);
 		} else {
@@ -349,7 +349,7 @@ public partial class GameController : MonoBehaviour{
 		LeftHandAnimator = GameObject.Find("stregth_red").GetComponent<Animator>();
 		RightHandAnimator = GameObject.Find("stregthyt").GetComponent<Animator>();
 		
-		pauseButton.onClick.AddListener(RunFourthAction);
+		pauseButton.onClick.AddListener(OnPauseButtonClick);
 		
 		if(SaveData.GetString(ResourceLoader.GetCachedString(17712)) != string.Empty){
 			ModeKey = SaveData.GetString(ResourceLoader.GetCachedString(17712));
@@ -616,16 +616,16 @@ public partial class GameController : MonoBehaviour{
 		// Outside free play, the result buttons get their listeners but start out
 		// non-interactable.
 		if(!IsFreePlay){
-			ContinueButton.GetComponent<Button>().onClick.AddListener(RunFifthAction);
+			ContinueButton.GetComponent<Button>().onClick.AddListener(OnContinueButtonClick);
 			ContinueButton.GetComponent<Button>().interactable = (false);
 			
-			QuitButton.GetComponent<Button>().onClick.AddListener(RunSixthAction);
+			QuitButton.GetComponent<Button>().onClick.AddListener(OnQuitButtonClick);
 			QuitButton.GetComponent<Button>().interactable = (false);
 			
-			AdRewardButton.GetComponent<Button>().onClick.AddListener(RunSeventhAction);
+			AdRewardButton.GetComponent<Button>().onClick.AddListener(OnAdRewardButtonClick);
 			AdRewardButton.GetComponent<Button>().interactable = (false);
 			
-			ExtraLifeButton.GetComponent<Button>().onClick.AddListener(RunEighthAction);
+			ExtraLifeButton.GetComponent<Button>().onClick.AddListener(OnExtraLifeButtonClick);
 			ExtraLifeButton.GetComponent<Button>().interactable = (false);
 			
 			mpPanelGO.SetActive(false);

@@ -615,9 +615,9 @@ public partial class GameController : MonoBehaviour {
 
     private Vector3 TouchPosition, TouchStartPosition;
 
-    private DG.Tweening.Core.DOGetter<DG.Tweening.Core.Surrogates.Vector2Wrapper> LeftPanelGetter, RightPanelGetter;
+    private DG.Tweening.Core.DOGetter<DG.Tweening.Core.Surrogates.Vector2Wrapper> LinkPanelGetter;
 
-    private DG.Tweening.Core.DOSetter<DG.Tweening.Core.Surrogates.Vector2Wrapper> LeftPanelSetter, RightPanelSetter;
+    private DG.Tweening.Core.DOSetter<DG.Tweening.Core.Surrogates.Vector2Wrapper> LinkPanelSetter;
 
     /// <summary>
     /// Unity creates MonoBehaviours itself through AddComponent or scene loading, so setup belongs
