@@ -44,7 +44,7 @@ public class BotaoD : MonoBehaviour
 	void Update ()
 	{
 		if (inMenu) {
-			if(GameController.IsFinished2 || GameController.IsAutoMode)
+			if(GameController.IsPaused || GameController.IsSongOver)
 			{
 				liberado = true;
 			}

@@ -41,8 +41,8 @@ public class BotaoSinc : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		// Touches are read only once GameController.IsFinished2 is true.
-		if (GameController.IsFinished2 == true && !ativado) {
+		// Touches are read only once GameController.IsPaused is true.
+		if (GameController.IsPaused == true && !ativado) {
 
 			//Caso algum toque ocorra
 			//Input.touchCount se refere ao número atual de toques na tela

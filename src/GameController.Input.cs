@@ -8,41 +8,41 @@ using DG.Tweening.Core.Surrogates;
 
 public partial class GameController : MonoBehaviour
 {
-	private void StartSequence ()
+	private void LoseLife ()
 	{
 		// Each call moves the scroll 2 steps closer to 0. The start or menu branch only runs once
 		// it is no longer positive.
-		if (ScrollPosition > 0) {
-			ScrollPosition -= 2;
-		} else if (IsFreePlay) {
+		if (Life > 0) {
+			Life -= 2;
+		} else if (IsMatchMode) {
 			if (!IsStarted) {
 				IsStarted = true;
-				StartCoroutine (BuildRankIterator ());
+				StartCoroutine (BuildMarkerAnimationIterator ());
 			}
 		} else {
 			StartCoroutine (MenuRoutine ());
 			IsWaiting = true;
 		}
 		
-		RefreshScoreMarker ();
+		RefreshLifeMeter ();
 	}
 	
-	private void RefreshScoreMarker ()
+	private void RefreshLifeMeter ()
 	{	//sprite da marcação		
 		// Above 40 the tier is 1, 21 to 40 is 0, and 1 to 20 is 2. At 0 or below the last tier is
 		// kept.
-		if (ScrollPosition > 40) {
+		if (Life > 40) {
 			ScoreTier = 1;
-		} else if (ScrollPosition > 20) {
+		} else if (Life > 20) {
 			ScoreTier = 0;
-		} else if (ScrollPosition > 0) {
+		} else if (Life > 0) {
 			ScoreTier = 2;
 		}
 		
 		if (!IsStarted) { 
-			// The track only slides while not started. Z = -10.65 + ScrollPosition * 0.0575, so 40
+			// The track only slides while not started. Z = -10.65 + Life * 0.0575, so 40
 			// gives -8.35 and 0 gives -10.65.
-			TrackTransform.localPosition = new Vector3 (TrackTransform.localPosition.x, TrackTransform.localPosition.y, -10.65f + ((ScrollPosition) * 0.0575f)); 
+			TrackTransform.localPosition = new Vector3 (TrackTransform.localPosition.x, TrackTransform.localPosition.y, -10.65f + ((Life) * 0.0575f)); 
 		}
 		
 		// The sprite is swapped only when the tier changes, and only before start.
@@ -53,16 +53,16 @@ public partial class GameController : MonoBehaviour
 		PreviousScoreTier = ScoreTier;
 	}
 	
-	private void HandleFailure ()
+	private void ActivateStarPower ()
 	{
-		// A failure only counts after stage 2 is reached, during the intro phase, and with
-		// HasFailed set.
-		if (ComboStage <= 1 || !IsIntro || !HasFailed) {
+		// Star power starts only after stage 2 is reached, while IsIntro is set, and with
+		// IsSongRunning set.
+		if (ComboStage <= 1 || !IsIntro || !IsSongRunning) {
 			return;
 		}
 		
-		// Once either finish flag is set, the failure animation and sound are not replayed.
-		if (!IsFinished && !IsFinished2) {
+		// While restarting or paused, the star-power animation and sound are not played.
+		if (!IsFinished && !IsPaused) {
 			StreakAnimator.enabled = false;
 			CharacterAnimator.Play (ResourceLoader.GetCachedString (20120));
 			LeftHandAnimator.Play (ResourceLoader.GetCachedString (19948));
@@ -70,13 +70,13 @@ public partial class GameController : MonoBehaviour
 			multiplicador.GetComponent<Text> ().material = notaCor [14];
 			multiplicador.text = ResourceLoader.GetCachedString (20095) + (Combo * 2);
 			
-			IsEnding = true;
+			IsSpActive = true;
 			IsFinalStage = true;
 			PlaySound (1);
 		}
 	}
 	
-	private void ProcessNoteHit (int noteIndex, int lane)
+	private void CompleteSpPhrase (int noteIndex, int lane)
 	{
 		// A hit is taken only while both counters agree. Both are zeroed below, so the next hit
 		// starts from a matched pair.
@@ -128,16 +128,16 @@ public partial class GameController : MonoBehaviour
 	
 	void Update ()
 	{
-		// A forced pause is undone at once in free play. In other modes it opens the pause menu.
+		// A forced pause is undone at once in match mode. Otherwise it opens the pause menu.
 		if (Music.pauseForcado) {
-			if (IsFreePlay) {
+			if (IsMatchMode) {
 				Music.Resume ();
 			} else {
 				PauseGame ();
 			}
 		}
 		
-		if (!IsFinished2) {
+		if (!IsPaused) {
 			// Keeps the angle in 0..360 at 2 degrees per frame, and it stops while the pause menu
 			// is up.
 			SpinAngle += 2;
@@ -173,7 +173,7 @@ public partial class GameController : MonoBehaviour
 		
 		
 		
-		if (!IsFinished2 && (GameState == 4) && !IsAutoMode && IsInputEnabled) {
+		if (!IsPaused && (GameState == 4) && !IsSongOver && IsInputEnabled) {
 			
 			if (Input.GetKeyDown (ResourceLoader.GetCachedString (17805))) { 					
 				AnyKeyDown = true;
@@ -223,7 +223,7 @@ public partial class GameController : MonoBehaviour
 			
 			if (Input.GetKeyDown (ResourceLoader.GetCachedString (19931))) {
 				InputCount += 1;
-				HandleFailure ();					
+				ActivateStarPower ();					
 			}
 			
 			// Releases and strum presses are counted but capped at 100.
@@ -239,13 +239,12 @@ public partial class GameController : MonoBehaviour
 				Vector3 tilt = Input.acceleration;
 				
 				// A jump of more than 0.5 from the baseline arms the shake first. Only a second
-				// jump inside the same window fires the failure handler, so a single jolt does
-				// nothing.
+				// jump inside the same window starts star power, so a single jolt does nothing.
 				if (Mathf.Abs (tilt.y - ShakeBaseline) > 0.5f) {					
 					if (!ShakeArmed) {
 						ShakeArmed = true;
 					} else {
-						HandleFailure ();
+						ActivateStarPower ();
 					}
 				}
 			}
@@ -284,13 +283,13 @@ public partial class GameController : MonoBehaviour
 			
 			if ((touch.phase == TouchPhase.Began) || (touch.phase == TouchPhase.Moved) || (touch.phase == TouchPhase.Stationary)) {					
 				
-				if (!IsFinished2 && (GameState == 4) && !IsAutoMode && !IsSpecialMode && IsInputEnabled) {
+				if (!IsPaused && (GameState == 4) && !IsSongOver && !IsSpecialMode && IsInputEnabled) {
 					Vector3 StartTrackCoordinate = Camera.main.ScreenToWorldPoint (new Vector3 (touch.position.x, touch.position.y, 10));
 					
 					//toque central				
 					if ( ((StartTrackCoordinate.y < 3.5f && StartTrackCoordinate.y > 0.1f && StartTrackCoordinate.x > -3f && StartTrackCoordinate.x < 10.5f) || 
 					(StartTrackCoordinate.y < 2.4f && StartTrackCoordinate.y > 0.1f && StartTrackCoordinate.x < -3f && StartTrackCoordinate.x > -10.5f))) {							
-						 HandleFailure ();
+						 ActivateStarPower ();
 					}
 					
 					// Lane zones are split by world x below y = 0. There are 3 lanes for the first
@@ -360,7 +359,7 @@ public partial class GameController : MonoBehaviour
 			
 			// The touch start and release are tracked only when the menus are active. The buttons
 			// below compare these against the current touch.
-			if (IsFinished2 || IsAutoMode || IsSpecialMode) {
+			if (IsPaused || IsSongOver || IsSpecialMode) {
 				if (touch.phase == TouchPhase.Began) {
 					TouchStartPosition = TouchPosition;		
 				} 
@@ -373,7 +372,7 @@ public partial class GameController : MonoBehaviour
 		}
 		
 		
-		if (IsFinished2) { 
+		if (IsPaused) { 
 			
 			if (pauseControlGO.activeSelf == true) {
 				
@@ -404,7 +403,7 @@ public partial class GameController : MonoBehaviour
 						StartCoroutine (CreateToggleRoutine (false));	
 						TouchStartPosition = new Vector3 (3000, 3000, 0); 
 						
-						IsFinished2 = false;
+						IsPaused = false;
 						
 						UnpauseGame ();
 						
@@ -424,7 +423,7 @@ public partial class GameController : MonoBehaviour
 						
 						GameObject.Find (ResourceLoader.GetCachedString (20173)).GetComponent<Animator> ().Play (ResourceLoader.GetCachedString (17735));
 						
-						if (!IsFreePlay) {
+						if (!IsMatchMode) {
 							FadeController.BeginLoadLevel (ResourceLoader.GetCachedString (16658));
 						} else {
 							FadeController.BeginLoadLevel (ResourceLoader.GetCachedString (17648));
@@ -449,7 +448,7 @@ public partial class GameController : MonoBehaviour
 						GameObject.Find (ResourceLoader.GetCachedString (20164)).GetComponent<Animator> ().Play (ResourceLoader.GetCachedString (17780));
 						GameObject.Find ("gotoConfig").GetComponent<Animator> ().Play (ResourceLoader.GetCachedString (17780));
 						
-						StartCoroutine (CreateIdleRoutine ());
+						StartCoroutine (CreateConfigPanelRoutine ());
 					}
 				}	
 				
@@ -488,9 +487,9 @@ public partial class GameController : MonoBehaviour
 						GameObject.Find (ResourceLoader.GetCachedString (19878)).GetComponent<Animator> ().Play ("configSai");
 						GameObject.Find (ResourceLoader.GetCachedString (19849)).GetComponent<Animator> ().Play ("configSai");
 						
-						// Difficulty 3 stores its phase under a separate key from the other
-						// difficulties.
-						if (Difficulty != 3) {
+						// SongSource 3 stores its phase under a separate key from the other
+						// sources.
+						if (SongSource != 3) {
 							SaveData.SetInt (ResourceLoader.GetCachedString (20336), CurrentPhase);
 						} else {
 							SaveData.SetInt (ResourceLoader.GetCachedString (20299), CurrentPhase);
@@ -513,7 +512,7 @@ public partial class GameController : MonoBehaviour
 				
 			// Touching outside the central area while paused closes the menu, unless an ad is
 			// showing.
-			if (IsFinished2 && IsDragEnabled && (TouchPosition.x < 2900f))  {	
+			if (IsPaused && IsDragEnabled && (TouchPosition.x < 2900f))  {	
 				Vector3 StartTrackCoordinate = Camera.main.ScreenToWorldPoint (new Vector3 (TouchPosition.x, TouchPosition.y, 10));
 				if (StartTrackCoordinate.y < -0.35f || StartTrackCoordinate.x < -14 || StartTrackCoordinate.x > 14) {
 					if (!IsAdShowing) {	
@@ -524,7 +523,7 @@ public partial class GameController : MonoBehaviour
 		}	
 		
 		if (IsSpecialMode) {
-			if (Difficulty == 3) {
+			if (SongSource == 3) {
 				if (StartButton != null) {
 					if (StartButton.GetComponent<GUITexture>().HitTest (TouchStartPosition)) {
 						if (!StartButton.GetComponent<GUITexture>().HitTest (TouchPosition)) {
@@ -596,14 +595,14 @@ public partial class GameController : MonoBehaviour
 		// The click sound plays before any guard, so it is heard even when the click is ignored.
 		PlaySound (6);
 		
-		if (IsFinished2) {
+		if (IsPaused) {
 			return;
 		}
 		if (!IsIntro) {
 			return;
 		}
-		// Reviving needs auto mode and at least one attempt left.
-		if (!IsAutoMode || Attempts == 0) {
+		// Retrying needs the song to be over and its upload status set (not 0).
+		if (!IsSongOver || uploadStatus == 0) {
 			return;
 		}
 		if (NextClickTime < Time.realtimeSinceStartup) {
@@ -619,13 +618,13 @@ public partial class GameController : MonoBehaviour
 	{
 		PlaySound (6);
 		
-		if (IsFinished2) {
+		if (IsPaused) {
 			return;
 		}
 		if (!IsIntro) {
 			return;
 		}
-		if (!IsAutoMode || Attempts == 0 || !(NextClickTime < Time.realtimeSinceStartup)) {
+		if (!IsSongOver || uploadStatus == 0 || !(NextClickTime < Time.realtimeSinceStartup)) {
 			return;
 		}
 		NextClickTime = Time.realtimeSinceStartup + 0.3f;
@@ -634,7 +633,7 @@ public partial class GameController : MonoBehaviour
 			StartCoroutine (CreateToggleRoutine (false));
 		}
 		
-		if (!IsFreePlay) {
+		if (!IsMatchMode) {
 			FadeController.BeginLoadLevel (ResourceLoader.GetCachedString (16658));
 		} else {
 			FadeController.BeginLoadLevel (ResourceLoader.GetCachedString (17648));
@@ -645,13 +644,13 @@ public partial class GameController : MonoBehaviour
 	{		
 		PlaySound (6);
 		
-		if (IsFinished2) {
+		if (IsPaused) {
 			return;
 		}
 		if (!IsIntro) {
 			return;
 		}
-		if (!IsAutoMode || Attempts == 0 || !(NextClickTime < Time.realtimeSinceStartup)) {
+		if (!IsSongOver || uploadStatus == 0 || !(NextClickTime < Time.realtimeSinceStartup)) {
 			return;
 		}
 		NextClickTime = Time.realtimeSinceStartup + 0.3f;
@@ -692,13 +691,13 @@ public partial class GameController : MonoBehaviour
 	{
 		PlaySound (6);
 		
-		if (IsFinished2) {
+		if (IsPaused) {
 			return;
 		}
 		if (!IsIntro) {
 			return;
 		}
-		if (!IsAutoMode || !(NextClickTime < Time.realtimeSinceStartup)) {
+		if (!IsSongOver || !(NextClickTime < Time.realtimeSinceStartup)) {
 			return;
 		}
 		NextClickTime = Time.realtimeSinceStartup + 0.3f;

@@ -78,14 +78,14 @@ public partial class GameController : MonoBehaviour
 		}
 	}
 
-	private sealed class IdleRoutine : IEnumerator, IDisposable, IEnumerator<object>
+	private sealed class ConfigPanelRoutine : IEnumerator, IDisposable, IEnumerator<object>
 	{
 		internal object Current;
 		internal bool IsDisposed;
 		internal int State;
 
 		[System.Diagnostics.DebuggerHidden]
-		public IdleRoutine()
+		public ConfigPanelRoutine()
 		{
 		}
 

@@ -15,9 +15,9 @@ public partial class GameController : MonoBehaviour
     
         private void OnDestroy()
         {
-            // Listeners are removed only while IsFreePlay is set; ResetToLobby clears the flag
+            // Listeners are removed only while IsMatchMode is set; ResetToLobby clears the flag
             // after removing them itself, so nothing is removed twice.
-            if (IsFreePlay)
+            if (IsMatchMode)
             {
                 mpSocket.mpOnMessage.RemoveListener(HandleMessage);
                 mpSocket.mpOnOnline.RemoveListener(HandleOnlineChanged);
@@ -57,7 +57,7 @@ public partial class GameController : MonoBehaviour
 
             }
 
-            if (Difficulty != 3 && pausePanelRect != null)
+            if (SongSource != 3 && pausePanelRect != null)
             {
                 pausePanelRect.DOAnchorPos3D(new Vector3(51, -48.5f, 0), 0.8f);
             }
@@ -71,7 +71,7 @@ public partial class GameController : MonoBehaviour
             }
 
             // The flag is cleared before listeners go, matching the check in OnDestroy.
-            IsFreePlay = false;
+            IsMatchMode = false;
 
             mpSocket.mpOnMessage.RemoveListener(HandleMessage);
             mpSocket.mpOnOnline.RemoveListener(HandleOnlineChanged);
@@ -365,7 +365,7 @@ public partial class GameController : MonoBehaviour
         }
 
 
-        private IEnumerator BuildRankIterator()
+        private IEnumerator BuildMarkerAnimationIterator()
         {
             GameController.MarcaAnimationRoutine local1 = new MarcaAnimationRoutine();
             local1.Controller = this;

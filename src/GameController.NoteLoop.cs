@@ -43,7 +43,7 @@ public partial class GameController : MonoBehaviour {
 		}else if(type == 4){
 			x = 5f;
 		}//X position	
-		Vector3 position = new Vector3(x, 0.1f, missWindow);
+		Vector3 position = new Vector3(x, 0.1f, spawnZ);
 		Quaternion rotation = Quaternion.identity;//Standard note position and rotation
 		Transform notaInstance;//Variable to store spawned note
 		notaInstance = PoolManager.Pools[ResourceLoader.GetCachedString(20136)].Spawn(nota.transform, position, rotation);//Spawn note prefab
@@ -62,14 +62,14 @@ public partial class GameController : MonoBehaviour {
 		if((sp == 1)&&(selectedSong == 1)){//Line contains sp
 			// nextNoteIndex holds the sequence already consumed by a hit or miss. Notes that join
 			// that sequence while it is in progress keep the plain look.
-			if((!isSongStarted)||(isSongStarted && nextNoteIndex != bestScore)){//Note is not part of chart or another note is already set as sp for one line
+			if((!isSongStarted)||(isSongStarted && nextNoteIndex != spPhraseCount)){//Note is not part of chart or another note is already set as sp for one line
 				(missedNotes[missedNotes.Count - 1]).GetComponent<MeshFilter>().mesh = notaMesh[1];//Change mesh
 				(missedNotes[missedNotes.Count - 1]).GetComponent<Renderer>().material = notaCor[type + 5];//Change color
 			}
-			// bestCombo counts sp notes on consecutive lines. It restarts at 0 on the first line
-			// without sp, so the second note of a chain gets notaSP 2.
-			bestCombo++;//Count how many times sp changed on current line
-			nt.notaSP = bestCombo;//Save sp count on line
+			// spChainLength counts sp notes on consecutive lines. It restarts at 0 on the first
+			// line without sp, so the second note of a chain gets notaSP 2.
+			spChainLength++;//Count how many times sp changed on current line
+			nt.notaSP = spChainLength;//Save sp count on line
 			spSet = true;//There's an sp on this line
 			// Looks ahead one line to decide the chain role. 4 is a lone sp note, 1 starts a
 			// chain, 2 continues it and 3 closes it. Hit handling branches on these values.
@@ -77,9 +77,9 @@ public partial class GameController : MonoBehaviour {
 				if((int)SongChart.GetValue(line + 1, 3) == 0){//No sp on next line
 					if(!isSongStarted){//Not part of chart
 						nt.notaSPab = 4;//Sp notes will be connected with particle
-						// bestScore is the running sequence id. It only grows when a new chain or
-						// lone note begins, so all notes of one chain share the same notaSPseq.
-						bestScore++;//Sp sequence
+						// spPhraseCount is the running sequence id. It only grows when a new chain
+						// or lone note begins, so all notes of one chain share the same notaSPseq.
+						spPhraseCount++;//Sp sequence
 					}else{
 						nt.notaSPab = 3;//Sp notes are not connected
 					}
@@ -87,13 +87,13 @@ public partial class GameController : MonoBehaviour {
 					if(!isSongStarted){//Not part of chart
 						nt.notaSPab = 1;//Start connection
 						isSongStarted = true;
-						bestScore++;//Sp sequence
+						spPhraseCount++;//Sp sequence
 					}else{
 						nt.notaSPab = 2;//Sp notes are connected
 					}
 				}
 			}
-			nt.notaSPseq = bestScore;//Sequence to be used in SP count
+			nt.notaSPseq = spPhraseCount;//Sequence to be used in SP count
 		}
 		if(!spSet){//No sp activated on that line
 			// The base mesh is swapped back only when the pooled note still carries another mesh,
@@ -107,7 +107,7 @@ public partial class GameController : MonoBehaviour {
 			// Clearing isSongStarted here ends any open chain. The next sp line then starts a new
 			// sequence.
 			isSongStarted = false;//End of possible sp chart
-			bestCombo = 0;
+			spChainLength = 0;
 		}
 		(missedNotes[missedNotes.Count - 1]).transform.eulerAngles = new Vector3(0f, 0f, 0f);
 		// The chart line number is encoded in the name and parsed back in FixedUpdate. Changing
@@ -153,8 +153,8 @@ public partial class GameController : MonoBehaviour {
 	/// <summary>
 	/// The actual countdown runs inside CountdownSequence; this returns it for StartCoroutine.
 	/// </summary>
-	IEnumerator SpawnRoutine(bool restart){
-		return CountdownSequence(restart);
+	IEnumerator SpawnRoutine(bool isSceneStart){
+		return CountdownSequence(isSceneStart);
 	}
 	void SetSectionFlag(int section){
 		if(section == 1){
@@ -200,9 +200,9 @@ public partial class GameController : MonoBehaviour {
 			// Values in between interpolate linearly.
 			pausePanelRect.localPosition = new Vector3(((mpSyncTimer - mpSyncTimer * mpTimer / 1f - mpLatency) * -1), mpProgress, 0f);//"Open" panel
 		}
-		if(HasFailed && !IsFinished && SongChart.IsLoaded()){//Song started, game started
-			spawnInterval = Music.GetDisplayTime();//Grab current music time
-			if(Difficulty == 3){//Training Mode
+		if(IsSongRunning && !IsFinished && SongChart.IsLoaded()){//Song started, game started
+			musicTime = Music.GetDisplayTime();//Grab current music time
+			if(SongSource == 3){//Training Mode
 				// Only in difficulty 3 does the saved percent bar move. It is recomputed only when
 				// the player drags it, to avoid rebuilding the rect every step.
 				if(connectTimer != Music.GetBuffer()){//Percent changed, songbar was moved
@@ -220,13 +220,13 @@ public partial class GameController : MonoBehaviour {
 			// The music clock may report the same time, to two decimals, on consecutive fixed
 			// steps, or it may jump ahead. Nudging by one GridStep keeps note motion steady.
 			// Without this, notes would stall or lurch.
-			if((Mathf.Round(spawnInterval * 100)/100) == (Mathf.Round(scrollOffset * 100)/100)){//Same time at two digits as previous frame
-				spawnInterval = spawnInterval + GridStep;
-			}else if((spawnInterval - scrollOffset) > 0.03){//Difference bigger than 0.03
-				spawnInterval = spawnInterval - GridStep;
+			if((Mathf.Round(musicTime * 100)/100) == (Mathf.Round(previousMusicTime * 100)/100)){//Same time at two digits as previous frame
+				musicTime = musicTime + GridStep;
+			}else if((musicTime - previousMusicTime) > 0.03){//Difference bigger than 0.03
+				musicTime = musicTime - GridStep;
 			}
-			scrollOffset = spawnInterval;//Time of previous frame
-			if(!IsIntro && spawnInterval > 1f && !IsAutoMode){
+			previousMusicTime = musicTime;//Time of previous frame
+			if(!IsIntro && musicTime > 1f && !IsSongOver){
 				SetSectionFlag(1);
 			}
 			// ytImediato is latched once the song is loaded and the first chart note lies more
@@ -234,9 +234,7 @@ public partial class GameController : MonoBehaviour {
 			if (Music.songLoaded && !Music.ytImediato && SongChart.GetValue(0, 0) - Music.ytSincro > 4f) {
 				Music.ytImediato = true;
 			}
-			// multiplier here is the index of the next chart line to spawn, not a score
-			// multiplier.
-			if(multiplier < SongChart.GetRowCount()){//Current line is lower then total lines
+			if(nextChartLine < SongChart.GetRowCount()){//Current line is lower then total lines
 				if(activeNotes.Count < SongChart.GetRowCount()){//Theres still lines to show that weren't spawned yet
 					// At most 4 lines spawn per step. Any further due lines are picked up on the
 					// following steps, so nothing is skipped, but a dense burst can appear up to a
@@ -245,10 +243,10 @@ public partial class GameController : MonoBehaviour {
 						// A line spawns once the song time plus lead time (0.1 + ScrollOffset)
 						// passes its chart time. Its z position is then driven from the time
 						// difference below.
-						if((spawnInterval + 0.1f + ScrollOffset) > SongChart.GetValue(multiplier, 0)){//Line time is going to show
-							SpawnNote(multiplier, (int)SongChart.GetValue(multiplier, 2), SongChart.GetValue(multiplier, 1), (int)SongChart.GetValue(multiplier, 3));//Add note to line, Type, Sustain, Note is SP
-							multiplier++;//Next line prepare
-							if(multiplier >= SongChart.GetRowCount()){//Check if line that will be spawned next is larger then total lines
+						if((musicTime + 0.1f + ScrollOffset) > SongChart.GetValue(nextChartLine, 0)){//Line time is going to show
+							SpawnNote(nextChartLine, (int)SongChart.GetValue(nextChartLine, 2), SongChart.GetValue(nextChartLine, 1), (int)SongChart.GetValue(nextChartLine, 3));//Add note to line, Type, Sustain, Note is SP
+							nextChartLine++;//Next line prepare
+							if(nextChartLine >= SongChart.GetRowCount()){//Check if line that will be spawned next is larger then total lines
 								break;
 							}
 						}else{
@@ -259,40 +257,40 @@ public partial class GameController : MonoBehaviour {
 			}else{//Every note has already been spawned
 				if(activeNotes.Count == 0){//No lines active, music is finishing
 					// The section flag drops a second before the end. The finish logic below runs
-					// only once, because IsAutoMode is set inside it.
-					if(spawnInterval + 1f > SongChart.GetStep() && !isTransitioning){//Music is almost finished
+					// only once, because IsSongOver is set inside it.
+					if(musicTime + 1f > SongChart.GetStep() && !isTransitioning){//Music is almost finished
 						SetSectionFlag(0);
 					}
-					if(spawnInterval + ScrollOffset > SongChart.GetStep() && !IsAutoMode){//End of music, executed only once
-						IsAutoMode = true;
+					if(musicTime + ScrollOffset > SongChart.GetStep() && !IsSongOver){//End of music, executed only once
+						IsSongOver = true;
 						SetSectionFlag(0);
-						Music.Stop2();//Stop music
+						Music.StopPlayback();//Stop music
 						// The score is rounded and parsed back to int with numberFormat. It is
 						// only submitted when InputCount is under 30 and IsStarted is false.
-						if(InputCount < 30 && !IsStarted) SubmitScore(int.Parse(string.Empty + Mathf.Round(noteSpeed), numberFormat), resultIndex, ModeKey);//Send score
+						if(InputCount < 30 && !IsStarted) SubmitScore(int.Parse(string.Empty + Mathf.Round(score), numberFormat), resultIndex, ModeKey);//Send score
 						StartCoroutine(EndGameRoutine(true));//Show winning panel
 					}
 				}
 			}
-			if(IsEnding && resultTimer == 0f){
+			if(IsSpActive && resultTimer == 0f){
 				// The power level is only granted when ComboStage sp sequences have been completed
 				// beyond those already spent (timeBonus). Each activation adds its level to
 				// timeBonus so the same sequences cannot be spent twice.
-				if(ComboStage <= bestScore && ComboStage + timeBonus <= bestScore){
+				if(ComboStage <= spPhraseCount && ComboStage + timeBonus <= spPhraseCount){
 					if(ComboStage == 2){//Sp2 (7.5 sec)
 						warningTimer = 7.5f;
 						// resultTimer is the song time at which sp ends. warningTimer counts the
 						// same span down separately in the branch below. Either one running out
 						// ends sp mode.
-						resultTimer = spawnInterval + 7.5f;
+						resultTimer = musicTime + 7.5f;
 						timeBonus = timeBonus + 2;
 					}else if(ComboStage == 3){//Sp3 (11.25 sec)
 						warningTimer = 11.25f;
-						resultTimer = spawnInterval + 11.25f;
+						resultTimer = musicTime + 11.25f;
 						timeBonus = timeBonus + 3;
 					}else if(ComboStage == 4){//Sp4 (15 sec)
 						warningTimer = 15f;
-						resultTimer = spawnInterval + 15f;
+						resultTimer = musicTime + 15f;
 						timeBonus = timeBonus + 4;
 					}
 					if(resultTimer != 0f){//Sp was activated, lane effects change to sp color
@@ -306,12 +304,12 @@ public partial class GameController : MonoBehaviour {
 					// another value is simply dropped.
 					ComboStage = 0;
 				}
-				comboTimer = spawnInterval;
-			}else if(IsEnding){//sp moding
+				comboTimer = musicTime;
+			}else if(IsSpActive){//sp moding
 				// Only the time elapsed since the last step is subtracted, so warningTimer tracks
 				// real song time even when steps are uneven.
-				warningTimer = warningTimer - (spawnInterval - comboTimer);//Reduce sp time
-				comboTimer = spawnInterval;
+				warningTimer = warningTimer - (musicTime - comboTimer);//Reduce sp time
+				comboTimer = musicTime;
 			}
 			for(int i=0;i<activeNotes.Count;i++){
 				Nota noteScript = activeNotes[i].GetComponent<Nota>();
@@ -319,25 +317,25 @@ public partial class GameController : MonoBehaviour {
 				int l = int.Parse(activeNotes[i].name.Replace(ResourceLoader.GetCachedString(20151), string.Empty));//Line
 				// The positive value is how far past its chart time the note is. It is snapped to
 				// the grid before being turned into a z position.
-				float xNota = spawnInterval + ScrollOffset - SongChart.GetValue(l, 0);//Time difference
+				float xNota = musicTime + ScrollOffset - SongChart.GetValue(l, 0);//Time difference
 				xNota = SnapToGrid (xNota);
-				// z = missWindow − (elapsed / GridStep) × (startX / 50). For example, with startX
-				// 50, a note two grid steps early sits at missWindow + 2, and one exactly on time
-				// sits at missWindow.
-				multiplierTimer = missWindow + xNota / GridStep * (startX / 50f) * -1;//Note position according to time left for the note to arrive to reception
+				// z = spawnZ − (elapsed / GridStep) × (startX / 50). For example, with startX
+				// 50, a note two grid steps early sits at spawnZ + 2, and one exactly on time
+				// sits at spawnZ.
+				multiplierTimer = spawnZ + xNota / GridStep * (startX / 50f) * -1;//Note position according to time left for the note to arrive to reception
 				if (selectedSong == 1) {
 					// Once a sequence is consumed (nextNoteIndex set by a hit during sp or by a
 					// miss), its remaining notes revert to plain notes and stop counting toward
 					// sp.
 					if(nextNoteIndex != 0 && noteScript.notaSPseq == nextNoteIndex){//This note belongs to the current sequence
 						missedNotes [i].GetComponent<MeshFilter>().mesh = notaMesh [0];
-						if(!IsEnding) (missedNotes [i]).GetComponent<Renderer>().material = notaCor [x];
+						if(!IsSpActive) (missedNotes [i]).GetComponent<Renderer>().material = notaCor [x];
 						noteScript.notaSP = 0;//This note is already off, reset its value
 					}
-					if(IsEnding){//Sp is on, decrease rectangle
-						if(resultTimer >= spawnInterval && warningTimer > 0f){
+					if(IsSpActive){//Sp is on, decrease rectangle
+						if(resultTimer >= musicTime && warningTimer > 0f){
 							if(IsFinalStage){//Change music only once
-								if(resultTimer - spawnInterval < 7f && CharacterAnimator.GetComponent<Renderer>().enabled){
+								if(resultTimer - musicTime < 7f && CharacterAnimator.GetComponent<Renderer>().enabled){
 									IsFinalStage = false;
 									CharacterAnimator.Play (ResourceLoader.GetCachedString(20120));
 								}else if(!CharacterAnimator.GetComponent<Renderer>().enabled){
@@ -346,7 +344,7 @@ public partial class GameController : MonoBehaviour {
 							}
 							// xSP is the remaining sp time as a percent of 15 seconds. It goes
 							// above 100 never, because the longest level is 15 s.
-							float xSP = (resultTimer - spawnInterval) * 100f / 15f;
+							float xSP = (resultTimer - musicTime) * 100f / 15f;
 							// At 100 % the track bar is at z −5.38 with scale 2.38. At 0 % it
 							// shrinks to z −8.01 with scale 0.12.
 							float yR = 2.63f * xSP / 100f - 8.01f;
@@ -400,7 +398,7 @@ public partial class GameController : MonoBehaviour {
 							}else{
 								multiplicador.text = ResourceLoader.GetCachedString(20095);
 							}
-							IsEnding = false;
+							IsSpActive = false;
 							resultTimer = 0f;
 						}
 					}else if(noteScript.status == 1){//Sp mode is off and last note this note saw was on
@@ -440,10 +438,10 @@ public partial class GameController : MonoBehaviour {
 					}
 				}
 				bool inHitZone = false;
-				// The hit zone is the z band between maxY and minY. A note already hit (acertada
-				// 1) is not judged again.
-				if (activeNotes [i].position.z < minY) {//Note reaches the reception area
-					if (activeNotes [i].position.z > maxY && noteScript.acertada != 1) {//Note is inside the hit area
+				// The hit zone is the z band between hitZoneEndZ and hitZoneStartZ. A note already
+				// hit (acertada 1) is not judged again.
+				if (activeNotes [i].position.z < hitZoneStartZ) {//Note reaches the reception area
+					if (activeNotes [i].position.z > hitZoneEndZ && noteScript.acertada != 1) {//Note is inside the hit area
 						inHitZone = true;
 						// LaneAnimating is a pending press. Consuming it here means the timeout
 						// loop at the end of the step will not count the press as a miss.
@@ -458,19 +456,19 @@ public partial class GameController : MonoBehaviour {
 							hitCount++;//Hit number increases
 							if(selectedSong == 1){//On sp count how many notes hit
 								if(noteScript.notaSP > 0){
-									if(!IsEnding){//Count for sp notes in a sequence
+									if(!IsSpActive){//Count for sp notes in a sequence
 										CurrentHitCount++;
 										// The chain role set at spawn drives sp counting. Only
 										// chains and lone sp notes hit in order reach
-										// ProcessNoteHit.
+										// CompleteSpPhrase.
 										if(noteScript.notaSPab == 1){//This note was where the sequence began
 											IsNoteHeld = true;
 											if(PreviousHitCount == 2){
-												ProcessNoteHit(l, x);
+												CompleteSpPhrase(l, x);
 											}
 										}else if(noteScript.notaSPab == 3 && IsNoteHeld||noteScript.notaSPab == 4){
 											PreviousHitCount = noteScript.notaSP;
-											ProcessNoteHit(l, x);
+											CompleteSpPhrase(l, x);
 										}else if(noteScript.notaSPab == 3 && !IsNoteHeld){
 											if(noteScript.notaSP == 2){
 												PreviousHitCount = 2;
@@ -478,7 +476,7 @@ public partial class GameController : MonoBehaviour {
 											}
 										}else{
 											if(PreviousHitCount != 0){
-												ProcessNoteHit(l, x);
+												CompleteSpPhrase(l, x);
 											}
 										}
 									}else{
@@ -499,7 +497,7 @@ public partial class GameController : MonoBehaviour {
 								perfectCount++;
 							}
 							if(hitCount == 50){//Hits 50 notes
-								if(Difficulty != 3){
+								if(SongSource != 3){
 									if(languageCode == ResourceLoader.GetCachedString(16666)){
 										cameraTransform.GetComponent<TextMesh>().text = ResourceLoader.GetCachedString(19826);
 									}else{
@@ -515,7 +513,7 @@ public partial class GameController : MonoBehaviour {
 								cameraTransform.GetComponent<Animation>().Play();//Animation
 							}
 							if (hitCount % 100 == 0) {//Hits 100/200/300... notes
-								if(Difficulty != 3){
+								if(SongSource != 3){
 									if(languageCode == ResourceLoader.GetCachedString(16666)){
 										cameraTransform.GetComponent<TextMesh>().text = hitCount + ResourceLoader.GetCachedString(19769);
 									}else{
@@ -530,7 +528,7 @@ public partial class GameController : MonoBehaviour {
 								}
 								cameraTransform.GetComponent<Animation>().Play();//Animation
 							}
-							if(IsEnding){
+							if(IsSpActive){
 								if(selectedTrack == 0){
 									// When two chart lines share a time, the earlier line number
 									// is logged, so a chord is recorded once.
@@ -552,150 +550,150 @@ public partial class GameController : MonoBehaviour {
 							// amount is doubled while sp is running.
 							if(hitCount < 11 && missCount + perfectCount < 11){
 								if(laneIndex == 1){
-									if(!IsEnding){
+									if(!IsSpActive){
 										songTime = songTime + 2f;
 										fadeTimer = fadeTimer + 3f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										songTime = songTime + 4f;
 										fadeTimer = fadeTimer + 6f;
 									}
 								}else if(laneIndex == 2){
-									if(!IsEnding){
+									if(!IsSpActive){
 										songTime++;
 										elapsedTime = elapsedTime + 4f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										songTime = songTime + 2f;
 										elapsedTime = elapsedTime + 8f;
 									}
 								}else if(laneIndex == 3){
-									if(!IsEnding){
+									if(!IsSpActive){
 										elapsedTime = elapsedTime + 3f;
 										fadeTimer = fadeTimer + 2f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										elapsedTime = elapsedTime + 6f;
 										fadeTimer = fadeTimer + 4f;
 									}
 								}
-								if(!IsEnding){
-									noteSpeed = noteSpeed + 5f;
-								}else if(resultTimer >= spawnInterval && warningTimer > 0f){
-									noteSpeed = noteSpeed + 10f;
+								if(!IsSpActive){
+									score = score + 5f;
+								}else if(resultTimer >= musicTime && warningTimer > 0f){
+									score = score + 10f;
 								}
 							}else if(hitCount < 21 && missCount + perfectCount < 21){
 								if(laneIndex == 1){
-									if(!IsEnding){
+									if(!IsSpActive){
 										songTime = songTime + 4f;
 										fadeTimer = fadeTimer + 6f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										songTime = songTime + 8f;
 										fadeTimer = fadeTimer + 12f;
 									}
 								}else if(laneIndex == 2){
-									if(!IsEnding){
+									if(!IsSpActive){
 										songTime = songTime + 7f;
 										elapsedTime = elapsedTime + 3f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										songTime = songTime + 14f;
 										elapsedTime = elapsedTime + 6f;
 									}
 								}else if(laneIndex == 3){
-									if(!IsEnding){
+									if(!IsSpActive){
 										elapsedTime = elapsedTime + 5f;
 										fadeTimer = fadeTimer + 5f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										elapsedTime = elapsedTime + 10f;
 										fadeTimer = fadeTimer + 10f;
 									}
 								}
-								if(!IsEnding){
-									noteSpeed = noteSpeed + 10f;
-								}else if(resultTimer >= spawnInterval && warningTimer > 0f){
-									noteSpeed = noteSpeed + 20f;
+								if(!IsSpActive){
+									score = score + 10f;
+								}else if(resultTimer >= musicTime && warningTimer > 0f){
+									score = score + 20f;
 								}
 							}else if(hitCount < 31 && missCount + perfectCount < 31){
 								if(laneIndex == 1){
-									if(!IsEnding){
+									if(!IsSpActive){
 										songTime = songTime + 11f;
 										fadeTimer = fadeTimer + 4f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										songTime = songTime + 22f;
 										fadeTimer = fadeTimer + 8f;
 									}
 								}else if(laneIndex == 2){
-									if(!IsEnding){
+									if(!IsSpActive){
 										songTime = songTime + 2f;
 										elapsedTime = elapsedTime + 13f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										songTime = songTime + 4f;
 										elapsedTime = elapsedTime + 26f;
 									}
 								}else if(laneIndex == 3){
-									if(!IsEnding){
+									if(!IsSpActive){
 										elapsedTime = elapsedTime + 8f;
 										fadeTimer = fadeTimer + 7f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										elapsedTime = elapsedTime + 16f;
 										fadeTimer = fadeTimer + 14f;
 									}
 								}
-								if(!IsEnding){
-									noteSpeed = noteSpeed + 15f;
-								}else if(resultTimer >= spawnInterval && warningTimer > 0f){
-									noteSpeed = noteSpeed + 30f;
+								if(!IsSpActive){
+									score = score + 15f;
+								}else if(resultTimer >= musicTime && warningTimer > 0f){
+									score = score + 30f;
 								}
 							}else if(hitCount > 30 && missCount + perfectCount > 30){
 								if(laneIndex == 1){
-									if(!IsEnding){
+									if(!IsSpActive){
 										songTime = songTime + 8f;
 										fadeTimer = fadeTimer + 12f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										songTime = songTime + 16f;
 										fadeTimer = fadeTimer + 24f;
 									}
 								}else if(laneIndex == 2){
-									if(!IsEnding){
+									if(!IsSpActive){
 										songTime = songTime + 9f;
 										elapsedTime = elapsedTime + 11f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										songTime = songTime + 18f;
 										elapsedTime = elapsedTime + 22f;
 									}
 								}else if(laneIndex == 3){
-									if(!IsEnding){
+									if(!IsSpActive){
 										elapsedTime = elapsedTime + 4f;
 										fadeTimer = fadeTimer + 16f;
-									}else if(resultTimer >= spawnInterval && warningTimer > 0f){
+									}else if(resultTimer >= musicTime && warningTimer > 0f){
 										elapsedTime = elapsedTime + 8f;
 										fadeTimer = fadeTimer + 32f;
 									}
 								}
-								if(!IsEnding){
-									noteSpeed = noteSpeed + 20f;
-								}else if(resultTimer >= spawnInterval && warningTimer > 0f){
-									noteSpeed = noteSpeed + 40f;
+								if(!IsSpActive){
+									score = score + 20f;
+								}else if(resultTimer >= musicTime && warningTimer > 0f){
+									score = score + 40f;
 								}
 							}
-							// laneCount keeps the best streak. It only rises, and it takes the
+							// bestStreak keeps the best streak. It only rises, and it takes the
 							// smaller streak counter when the two disagree.
-							if (laneCount < hitCount) {
+							if (bestStreak < hitCount) {
 								if (hitCount == missCount + perfectCount) {
-									laneCount = hitCount;
+									bestStreak = hitCount;
 								} else if (hitCount > missCount + perfectCount) {
-									laneCount = missCount + perfectCount;
+									bestStreak = missCount + perfectCount;
 								}
 							}
-							sceneIndex++;
-							if(IsEnding){//Counts how many notes hit in sp mode
-								difficulty++;
+							notesHit++;
+							if(IsSpActive){//Counts how many notes hit in sp mode
+								spNotesHit++;
 							}
-							// ScrollPosition is capped at 60.
-							if(ScrollPosition < 60){
-								ScrollPosition = ScrollPosition + 1;
+							// Life is capped at 60.
+							if(Life < 60){
+								Life = Life + 1;
 							}
-							RefreshScoreMarker();
+							RefreshLifeMeter();
 							if(!isAutoPlay){
 								isAutoPlay = true;
-								// screenPressed is only sent on a state change, not on every hit.
+								// SetMonoOutput is only called on a state change, not on every hit.
 								Music.SetMonoOutput(isAutoPlay);//Send current state to player
 							}
 						}
@@ -704,9 +702,10 @@ public partial class GameController : MonoBehaviour {
 				if(!inHitZone){
 					float spCC = SongChart.GetValue(l, 1) * beatTimer;//Rastro size
 					if (noteScript.acertada == 0){
-						// A note is marked missed once, the first step its z passes maxY without a
-						// hit. The streak then resets and an sp sequence in progress is abandoned.
-						if (activeNotes [i].position.z < maxY) {//First time note passed the line
+						// A note is marked missed once, the first step its z passes hitZoneEndZ
+						// without a hit. The streak then resets and an sp sequence in progress is
+						// abandoned.
+						if (activeNotes [i].position.z < hitZoneEndZ) {//First time note passed the line
 							if (SongChart.GetValue(l, 1) > 0f) {//This note contains sustain
 								(hitNotes[i]).GetComponent<Renderer>().material = cinza;
 							}
@@ -715,7 +714,7 @@ public partial class GameController : MonoBehaviour {
 							missCount = 0;
 							perfectCount = 0;
 							bonusCount++;
-							StartSequence ();
+							LoseLife ();
 							if (isAutoPlay) {
 								isAutoPlay = false;
 								Music.SetMonoOutput(isAutoPlay);//Send current state to player
@@ -757,19 +756,19 @@ public partial class GameController : MonoBehaviour {
 											noteScript.rastroQtd -= rR;
 											if (hitCount < 11 && missCount + perfectCount < 11) {
 												// Hold ticks are worth 0.01 to 0.04 per line
-												// depending on streak tier. They add to noteSpeed
+												// depending on streak tier. They add to score
 												// and to one bucket chosen by laneIndex.
 												hitWindow = rR * 0.01f;
-												noteSpeed = noteSpeed + rR * 0.01f;
+												score = score + rR * 0.01f;
 											} else if (hitCount < 21 && missCount + perfectCount < 21) {
 												hitWindow = rR * 0.02f;
-												noteSpeed = noteSpeed + rR * 0.02f;
+												score = score + rR * 0.02f;
 											} else if (hitCount < 31 && missCount + perfectCount < 31) {
 												hitWindow = rR * 0.03f;
-												noteSpeed = noteSpeed + rR * 0.03f;
+												score = score + rR * 0.03f;
 											} else if (hitCount > 30 && missCount + perfectCount > 30) {
 												hitWindow = rR * 0.04f;
-												noteSpeed = noteSpeed + rR * 0.04f;
+												score = score + rR * 0.04f;
 											}
 											pauseTime = pauseTime + hitWindow;
 											if(laneIndex == 1){
@@ -815,7 +814,7 @@ public partial class GameController : MonoBehaviour {
 				}
 				// The combo text is only rewritten when the streak changes. It shows the smaller
 				// of the two streak counters.
-				if (hitCount != goodCount && !IsFreePlay) {
+				if (hitCount != goodCount && !IsMatchMode) {
 					if (hitCount == missCount + perfectCount) {
 						combo.text = ResourceLoader.GetCachedString(17771) + hitCount;
 					} else if (hitCount > missCount + perfectCount) {
@@ -850,7 +849,7 @@ public partial class GameController : MonoBehaviour {
 				}
 				if(maxStreak != Combo){//Change text only if multiplier is different
 					if(Combo != 1){
-						if(!IsEnding){
+						if(!IsSpActive){
 							multiplicador.text = ResourceLoader.GetCachedString(20095) + Combo;
 						}else{
 							// While sp is on, the displayed multiplier is doubled to match the
@@ -858,7 +857,7 @@ public partial class GameController : MonoBehaviour {
 							multiplicador.text = ResourceLoader.GetCachedString(20095) + (Combo * 2);
 						}
 					}else{
-						if(!IsEnding){
+						if(!IsSpActive){
 							multiplicador.text = ResourceLoader.GetCachedString(20095);
 						}else{
 							multiplicador.text = ResourceLoader.GetCachedString(19732);
@@ -866,20 +865,20 @@ public partial class GameController : MonoBehaviour {
 					}
 				}
 				maxStreak = Combo;
-				if (levelIndex != Mathf.Round (noteSpeed)) {//Only changes if score is different
-					if(!IsFreePlay){
-						// The score shown is the smaller of noteSpeed and the sum of the three
+				if (levelIndex != Mathf.Round (score)) {//Only changes if score is different
+					if(!IsMatchMode){
+						// The score shown is the smaller of score and the sum of the three
 						// buckets.
-						if (Mathf.Round (noteSpeed) > Mathf.Round (songTime + fadeTimer + elapsedTime)) {
+						if (Mathf.Round (score) > Mathf.Round (songTime + fadeTimer + elapsedTime)) {
 							pontos.text = string.Empty + Mathf.Round (songTime + fadeTimer + elapsedTime);
 						} else {
-							pontos.text = string.Empty + Mathf.Round (noteSpeed);
+							pontos.text = string.Empty + Mathf.Round (score);
 						}
 					}else{
-						mpSocket.SendEvent(ResourceLoader.GetCachedString(19945), Mathf.Round (noteSpeed).ToString(), string.Empty, string.Empty, string.Empty, string.Empty);
+						mpSocket.SendEvent(ResourceLoader.GetCachedString(19945), Mathf.Round (score).ToString(), string.Empty, string.Empty, string.Empty, string.Empty);
 					}
 				}
-				levelIndex = (int)Mathf.Round (noteSpeed);
+				levelIndex = (int)Mathf.Round (score);
 			}
 			for(int i=0;i<LaneCount;i++){//Lane press timeout
 				// A press stays pending until LaneCooldown passes. If no note consumed it by then,
@@ -890,7 +889,7 @@ public partial class GameController : MonoBehaviour {
 						missCount = 0;
 						perfectCount = 0;
 						starCount++;
-						StartSequence ();
+						LoseLife ();
 						PlayErrorSound();
 						if(isAutoPlay){
 							isAutoPlay = false;

@@ -25,18 +25,18 @@ public partial class GameController : MonoBehaviour {
 
 
 	/// <summary>
-	/// Pauses only a song that is running (HasFailed is set while it runs), not finished, not in
-	/// auto mode and not already paused; IsFinished2 is the flag PauseGame sets, so repeated
+	/// Pauses only a song that is running (IsSongRunning is set while it runs), not restarting, not
+	/// over and not already paused; IsPaused is the flag PauseGame sets, so repeated
 	/// background events do not pause twice.
 	/// </summary>
 	void OnApplicationPause(bool pauseStatus){
 
 
-		if (HasFailed) {
+		if (IsSongRunning) {
 			if (!IsFinished) {
 				if (SongChart.IsLoaded()) {
-					if (!IsAutoMode) {
-						if (!IsFinished2) {
+					if (!IsSongOver) {
+						if (!IsPaused) {
 							PauseGame ();
 						}
 					}
@@ -46,11 +46,11 @@ public partial class GameController : MonoBehaviour {
 
 
 
-		if (IsFreePlay && mode == 1) {
+		if (IsMatchMode && mode == 1) {
 			if (pauseStatus) { //pause = true
 
 				// The moment of going to background; the resume branch measures time away from it,
-				// so it must be set before any resume in free play with mode 1.
+				// so it must be set before any resume in match mode with mode 1.
 				lastPlayedTime = System.DateTime.Now;
 
 			} else { //pause = false
@@ -63,7 +63,7 @@ public partial class GameController : MonoBehaviour {
 				// so several short absences can add up past the 6-second limit checked below.
 				GameController.adTimer += timeAway;
 
-				if (Difficulty == 3) {
+				if (SongSource == 3) {
 					if (timeAway > 6) {
 						//avisar que isso é trapaça!
 						DialogManager.ShowMessage (ResourceLoader.GetCachedString(20564), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
@@ -88,17 +88,17 @@ public partial class GameController : MonoBehaviour {
 	private void PauseGame(){
 
 
-		// Free play never pauses, a pause already in effect is not repeated, and nothing happens
+		// Match mode never pauses, a pause already in effect is not repeated, and nothing happens
 		// unless IsIntro is set.
-		if (IsFreePlay || IsFinished2 || !IsIntro) {
+		if (IsMatchMode || IsPaused || !IsIntro) {
 			return;
 		}
 
-		if (Difficulty == 3) {
+		if (SongSource == 3) {
 			mpLobbyGO.SetActive (false);
 			mpScoreGO.SetActive (false);
 			mpResultGO.SetActive (false);
-			Music.SetVideoMuted (false);
+			Music.SetVideoVisible (false);
 			isGuest = true;
 			isFirstRun = false;
 		}
@@ -117,14 +117,14 @@ public partial class GameController : MonoBehaviour {
 
 		// Set before the button animations so any later pause request returns at the guard above;
 		// it is assigned again a few lines down with the same value.
-		IsFinished2 = true;
+		IsPaused = true;
 
         UnityEngine.Screen.autorotateToLandscapeLeft = true;
         UnityEngine.Screen.autorotateToLandscapeRight = true;
         // While paused the screen may sleep after 60 seconds and rotate freely; UnpauseGame
         // restores NeverSleep and turns rotation off.
         UnityEngine.Screen.sleepTimeout = 60;
-        IsFinished2 = true;
+        IsPaused = true;
 
 		GameObject.Find (ResourceLoader.GetCachedString(20205)).GetComponent<Animator> ().Play (ResourceLoader.GetCachedString(18939));
 		GameObject.Find (ResourceLoader.GetCachedString(20209)).GetComponent<Animator> ().Play ("botaoShow");
@@ -133,7 +133,7 @@ public partial class GameController : MonoBehaviour {
 		GameObject.Find (ResourceLoader.GetCachedString(20164)).GetComponent<Animator> ().Play ("botaoShow");
 
 			
-		if (!IsEnding) {
+		if (!IsSpActive) {
 			GameObject.Find ("gotoConfig").GetComponent<Animator> ().Play ("botaoShow");
 		} else {
 			// During the ending the config button is hidden only if it is still visible (scale x
@@ -158,7 +158,7 @@ public partial class GameController : MonoBehaviour {
 
 		// Music is paused last, after the menu is shown, and the coroutine then waits for the
 		// pause panel to move into place.
-		Music.Pause2 ();
+		Music.PausePlayback ();
 
 		StartCoroutine (DelayRoutine ());
 
@@ -190,7 +190,7 @@ public partial class GameController : MonoBehaviour {
 
 
 
-		if (!IsEnding) {
+		if (!IsSpActive) {
 			GameObject.Find ("gotoConfig").GetComponent<Animator> ().Play (ResourceLoader.GetCachedString(17780));
 		}
 
@@ -233,10 +233,10 @@ public partial class GameController : MonoBehaviour {
 
 
 	/// <summary>
-	/// The config panel routine (IdleRoutine): opens the panel after 0.5 s.
+	/// The config panel routine (ConfigPanelRoutine): opens the panel after 0.5 s.
 	/// </summary>
-	private IEnumerator CreateIdleRoutine(){
-		return new IdleRoutine();
+	private IEnumerator CreateConfigPanelRoutine(){
+		return new ConfigPanelRoutine();
 	}
 
 	private void ApplyLanguage(string idioma){
@@ -336,7 +336,7 @@ public partial class GameController : MonoBehaviour {
 			IsWaiting = false;
 		}
 
-		Music.Stop2 ();
+		Music.StopPlayback ();
 
 
 		// Removes note 0 until activeNotes is empty; missedNotes and hitNotes are cut in step with
@@ -375,12 +375,12 @@ public partial class GameController : MonoBehaviour {
 
 		}
 
-		multiplier = 0;
+		nextChartLine = 0;
 		hitCount = 0;
 		missCount = 0;
 		perfectCount = 0;
 		Combo = 0;
-		noteSpeed = 0f;
+		score = 0f;
 		pauseTime = 0f;
 		songTime = 0f;
 		fadeTimer = 0f;
@@ -392,17 +392,17 @@ public partial class GameController : MonoBehaviour {
 		Music.SetMonoOutput (isAutoPlay);
 
 		IsStarted = false;
-		Attempts = 0;
-		laneCount = 0;
+		uploadStatus = 0;
+		bestStreak = 0;
 		spawnedCount = 0;
-		sceneIndex = 0;
-		difficulty = 0;
+		notesHit = 0;
+		spNotesHit = 0;
 		starCount = 0;
 		bonusCount = 0;
 		progressImage.sprite = multTxtr[0];
 		multiplicador.text = ResourceLoader.GetCachedString(20095);
 
-		if (!IsFreePlay) {
+		if (!IsMatchMode) {
 			combo.text = ResourceLoader.GetCachedString(19004);
 			pontos.text = ResourceLoader.GetCachedString(19004);
 		}
@@ -412,20 +412,20 @@ public partial class GameController : MonoBehaviour {
 
 
 
-		ScrollPosition = 31;
+		Life = 31;
 
-		RefreshScoreMarker ();
+		RefreshLifeMeter ();
 		IsNoteHeld = false;
 		isSongStarted = false;
 
-		bestScore = 0;
-		bestCombo = 0;
+		spPhraseCount = 0;
+		spChainLength = 0;
 		PreviousHitCount = 0;
 		CurrentHitCount = 0;
 		nextNoteIndex = 0;
 		ComboStage = 0;
 		timeBonus = 0;
-		IsEnding = false;
+		IsSpActive = false;
 		resultTimer = 0;
 		finalTimer = 0;
 		isPendingReset = false;
@@ -466,7 +466,7 @@ public partial class GameController : MonoBehaviour {
 			laneTransforms [ikt].transform.Find (ResourceLoader.GetCachedString(18461)).GetComponent<ParticleSystem> ().startColor = new Color (1f, 1f, 1f);
 		}
 
-		IsAutoMode = false;
+		IsSongOver = false;
 
 
 
@@ -501,7 +501,7 @@ public partial class GameController : MonoBehaviour {
 
 	private void ShowFinalScreen(){
 		
-			if (IsFreePlay) {
+			if (IsMatchMode) {
 
 				mode = 2;
 
@@ -543,16 +543,16 @@ public partial class GameController : MonoBehaviour {
 			}
 
 
-			HasFailed = false;
+			IsSongRunning = false;
 
 
 			// Percentage of chart notes hit, in integer arithmetic: 45 of 120 notes gives 37. A
 			// chart with no notes divides by zero.
-			spawnedCount = sceneIndex * 100 / SongChart.GetRowCount();
+			spawnedCount = notesHit * 100 / SongChart.GetRowCount();
 
 
 			if (selectedSong == 1) {
-				GameObject.Find (ResourceLoader.GetCachedString(19550)).GetComponent<Text> ().text = BeatCount + ResourceLoader.GetCachedString(19499) + bestScore;
+				GameObject.Find (ResourceLoader.GetCachedString(19550)).GetComponent<Text> ().text = BeatCount + ResourceLoader.GetCachedString(19499) + spPhraseCount;
 			} else {
 				GameObject.Find (ResourceLoader.GetCachedString(19503)).GetComponent<Text> ().text = string.Empty;
 				GameObject.Find (ResourceLoader.GetCachedString(19550)).GetComponent<Text> ().text = string.Empty;
@@ -562,7 +562,7 @@ public partial class GameController : MonoBehaviour {
 
 
 		if (!IsStarted) {
-			if (Attempts == 0) {
+			if (uploadStatus == 0) {
 				GameObject.Find (ResourceLoader.GetCachedString(19512)).GetComponent<Text> ().color = Color.white;
 
 				if (languageCode == ResourceLoader.GetCachedString(16666)) {
@@ -573,12 +573,12 @@ public partial class GameController : MonoBehaviour {
 					GameObject.Find (ResourceLoader.GetCachedString(19512)).GetComponent<Text> ().text = ResourceLoader.GetCachedString(19705);
 				}
 			} else {
-				GameObject.Find (ResourceLoader.GetCachedString(19512)).GetComponent<Text> ().text = ResourceLoader.GetCachedString(19672) + Attempts;
+				GameObject.Find (ResourceLoader.GetCachedString(19512)).GetComponent<Text> ().text = ResourceLoader.GetCachedString(19672) + uploadStatus;
 			}
 		}
 
-		if (!IsFreePlay) {
-				// More than 29 inputs replaces the attempts text and sets Attempts to 6.
+		if (!IsMatchMode) {
+				// More than 29 inputs replaces the status text and sets uploadStatus to 6.
 				if (InputCount > 29) {
 					if (languageCode == ResourceLoader.GetCachedString(16666)) {
 					GameObject.Find (ResourceLoader.GetCachedString(19512)).GetComponent<Text> ().text = ResourceLoader.GetCachedString(19674);
@@ -588,7 +588,7 @@ public partial class GameController : MonoBehaviour {
 					GameObject.Find (ResourceLoader.GetCachedString(19512)).GetComponent<Text> ().text = ResourceLoader.GetCachedString(21344);
 					}
 
-					Attempts = 6;
+					uploadStatus = 6;
 				}
 			}
 
@@ -605,22 +605,22 @@ public partial class GameController : MonoBehaviour {
 
 				GameObject.Find (ResourceLoader.GetCachedString(21301)).GetComponent<Text> ().text = SongChart.GetLabel ();
 
-				// The smaller of noteSpeed and the rounded sum of the three time values is shown.
-				if (noteSpeed <= Mathf.Round(songTime + fadeTimer + elapsedTime)) {
-					GameObject.Find (ResourceLoader.GetCachedString(21260)).GetComponent<Text> ().text = string.Empty + Mathf.Round(noteSpeed);
+				// The smaller of score and the rounded sum of the three time values is shown.
+				if (score <= Mathf.Round(songTime + fadeTimer + elapsedTime)) {
+					GameObject.Find (ResourceLoader.GetCachedString(21260)).GetComponent<Text> ().text = string.Empty + Mathf.Round(score);
 				} else {
 					GameObject.Find (ResourceLoader.GetCachedString(21260)).GetComponent<Text> ().text = string.Empty + Mathf.Round(songTime + fadeTimer + elapsedTime);
 				}
-				GameObject.Find (ResourceLoader.GetCachedString(21255)).GetComponent<Text> ().text = string.Empty + laneCount;
+				GameObject.Find (ResourceLoader.GetCachedString(21255)).GetComponent<Text> ().text = string.Empty + bestStreak;
 				GameObject.Find (ResourceLoader.GetCachedString(21279)).GetComponent<Text> ().text = string.Empty + spawnedCount;
-				GameObject.Find (ResourceLoader.GetCachedString(21480)).GetComponent<Text> ().text = string.Empty + sceneIndex;
+				GameObject.Find (ResourceLoader.GetCachedString(21480)).GetComponent<Text> ().text = string.Empty + notesHit;
 				GameObject.Find (ResourceLoader.GetCachedString(21476)).GetComponent<Text> ().text = string.Empty + starCount;
 				GameObject.Find (ResourceLoader.GetCachedString(21502)).GetComponent<Text> ().text = string.Empty + bonusCount;
 
 
 
 
-		if (!IsFreePlay) {
+		if (!IsMatchMode) {
 			GameObject.Find(ResourceLoader.GetCachedString(19846)).GetComponent<Animator> ().Play(ResourceLoader.GetCachedString(21451));
 
 			ContinueButton.GetComponent<Button> ().interactable = false;
@@ -663,8 +663,8 @@ public partial class GameController : MonoBehaviour {
 
 	/// <summary>
 	/// The score is capped at the rounded sum of the three time values; a gap of more than 20 from
-	/// that sum, or a capped score more than 20 over the estimate below, sets Attempts to 4 or 5
-	/// and returns before anything is saved or sent.
+	/// that sum, or a capped score more than 20 over the estimate below, sets uploadStatus to 4 or
+	/// 5 and returns before anything is saved or sent.
 	/// </summary>
 	private void SubmitScore(int vScore, int vSong, string vMode){
 
@@ -674,7 +674,7 @@ public partial class GameController : MonoBehaviour {
 
 		if (Mathf.Abs(vScore - Mathf.Round(songTime + fadeTimer + elapsedTime)) > 20) {
 			isCheat = true;
-			Attempts = 4;
+			uploadStatus = 4;
 		}
 
 		if (vScore > Mathf.Round(songTime + fadeTimer + elapsedTime)) {
@@ -688,14 +688,14 @@ public partial class GameController : MonoBehaviour {
 			// Estimate: 20 per plain note and 40 per difficulty count, minus 300 for six lost
 			// hearts of 50, plus pauseTime. With 100 notes of which 10 count in difficulty: 1800 +
 			// 400 - 300 = 1900, so a capped score over 1920 is refused.
-			float scoreMin = (sceneIndex - difficulty) * 20;	//notas * 20
-			float scoreMin2 = (difficulty) * 40;
+			float scoreMin = (notesHit - spNotesHit) * 20;	//notas * 20
+			float scoreMin2 = (spNotesHit) * 40;
 			float deduct = (6 * 50);			//total / 6 corações * 50 = descontar 50 pontos a cada erro
 			float scoreMin3 = scoreMin + scoreMin2 - deduct;
 			scoreMin3 += pauseTime;
 
 			if (vHi > Mathf.Round (scoreMin3) + 20) {
-				Attempts = 5;
+				uploadStatus = 5;
 				isCheat = true;
 			}
 		}
@@ -715,12 +715,12 @@ public partial class GameController : MonoBehaviour {
 			string scorexmlreg = vSong + ResourceLoader.GetCachedString(18972);
 			scorexmlreg += vMode + ResourceLoader.GetCachedString(18972);
 			scorexmlreg += vHi + ResourceLoader.GetCachedString(18972);
-			scorexmlreg += laneCount + ResourceLoader.GetCachedString(18972);
+			scorexmlreg += bestStreak + ResourceLoader.GetCachedString(18972);
 			// Same integer percentage as on the result screen; no notes in the chart divides by
 			// zero.
-			scorexmlreg += (sceneIndex * 100 / SongChart.GetRowCount()) + ResourceLoader.GetCachedString(18972);
-			scorexmlreg += sceneIndex + ResourceLoader.GetCachedString(18972);
-			scorexmlreg += difficulty + ResourceLoader.GetCachedString(18972);
+			scorexmlreg += (notesHit * 100 / SongChart.GetRowCount()) + ResourceLoader.GetCachedString(18972);
+			scorexmlreg += notesHit + ResourceLoader.GetCachedString(18972);
+			scorexmlreg += spNotesHit + ResourceLoader.GetCachedString(18972);
 			scorexmlreg += starCount + ResourceLoader.GetCachedString(18972);
 			scorexmlreg += bonusCount + ResourceLoader.GetCachedString(18972);
 			scorexmlreg += statusText;
@@ -736,27 +736,27 @@ public partial class GameController : MonoBehaviour {
 			ErrorLogger.Save ();
 		}
 
-		// Sending needs the stored login flag and a positive score; otherwise Attempts records why
-		// (2 for zero score, 3 for not logged in).
+		// Sending needs the stored login flag and a positive score; otherwise uploadStatus records
+		// why (2 for zero score, 3 for not logged in).
 		if (SaveData.GetString ("fbLogado") == "true") {
 
 
 			if (vHi > 0) {
 				StartCoroutine (ScoreSubmitRoutine(isHi, vHi, vSong, vMode));
 			} else {
-				Attempts = 2;
+				uploadStatus = 2;
 			}
 
 		} else {
-			Attempts = 3;
+			uploadStatus = 3;
 		}
 
 	}
 
 
 
-	private void UpdateSlotLayout(float posAtual, string idioma) {
-		if (idioma == ResourceLoader.GetCachedString(17805)) {
+	private void UpdateSlotLayout(float posAtual, string modeKey) {
+		if (modeKey == ResourceLoader.GetCachedString(17805)) {
 			
 
 			// This layout puts frets 3 and 4 at x = 50, out of view, leaving three frets; the
@@ -772,7 +772,7 @@ public partial class GameController : MonoBehaviour {
 			FretTransforms [4].transform.parent.position = new Vector3 (50f, 2.28f, -10.97f);
 		} else {
 
-			if (idioma == ResourceLoader.GetCachedString(18946)) {
+			if (modeKey == ResourceLoader.GetCachedString(18946)) {
 				FretTransforms [0].transform.parent.position = new Vector3 (-3.12f, 1.82f, -10.97f);
 				FretTransforms [0].transform.parent.eulerAngles = new Vector3 (0, 0, 334f);
 				FretTransforms [1].transform.parent.position = new Vector3 (-0.51f, 2.28f, -10.97f);

@@ -53,10 +53,10 @@ public partial class GameController : MonoBehaviour{
 		
 		mpRoomPanelGO = GameObject.Find("ytPlatPrefab");
 
-		// The presence of the socket object (S17512) turns on free play. Its socket events are hooked
-		// here, so they need that object to exist in the scene.
+		// The presence of the socket object (id 17512) turns on match mode. Its socket events are
+		// hooked here, so they need that object to exist in the scene.
 		if(GameObject.Find(ResourceLoader.GetCachedString(17512)) != null){
-			IsFreePlay = true;
+			IsMatchMode = true;
 			isMpFinished = true;
 
 			mpSocket = GameObject.Find(ResourceLoader.GetCachedString(17512)).GetComponent<MpSocket>();
@@ -100,15 +100,15 @@ public partial class GameController : MonoBehaviour{
 			IsVideoSkipped = false;
 		}
 		
-		Difficulty = SaveData.GetInt(ResourceLoader.GetCachedString(17520));
+		SongSource = SaveData.GetInt(ResourceLoader.GetCachedString(17520));
 
 		if(SaveData.GetInt(ResourceLoader.GetCachedString(18499)) == 1){
 			canRestart = false;
 		}
-		// canRestart can only be turned back on here, and only for Difficulty 3 or free play on
+		// canRestart can only be turned back on here, and only for SongSource 3 or match mode on
 		// screens narrower than the listed limits.
 		if(!canRestart){
-			if(Difficulty==3 || IsFreePlay){
+			if(SongSource==3 || IsMatchMode){
 				// The && binds tighter than ||, so this reads: (trackPosition < 9 and trackIndex <
 				// 201) or (trackPosition >= 9 and trackIndex < 160).
 				if(trackPosition < 9 && trackIndex < 201 || trackPosition >= 9 && trackIndex < 160){
@@ -231,8 +231,8 @@ public partial class GameController : MonoBehaviour{
 			FadeController = this.GetComponent<Fade>();
 			Ads = this.GetComponent<AdController>();
 			
-			// A ytPlayer is added once for Difficulty 3; the null check prevents duplicates.
-			if(Difficulty == 3 && GetComponent<ytPlayer>() == null) {
+			// A ytPlayer is added once for SongSource 3; the null check prevents duplicates.
+			if(SongSource == 3 && GetComponent<ytPlayer>() == null) {
 				this.gameObject.AddComponent<ytPlayer>();
 			}
 		
@@ -283,14 +283,14 @@ public partial class GameController : MonoBehaviour{
 		StreakAnimator = comboTransform.GetComponent<Animator>();
 		ScoreMarkerRenderer = GameObject.Find("NSsevlongArtGO").GetComponent<SpriteRenderer>();
 
-		if(trackIndex < 168 && trackPosition < 9 && IsFreePlay){
+		if(trackIndex < 168 && trackPosition < 9 && IsMatchMode){
 			 GameObject.Find("dataGO/array_start_data").transform.localPosition = new Vector3(1.35f,0,0);
 		} else {
 			 GameObject.Find("dataGO/array_start_data").transform.localPosition = new Vector3(2f,0,0);
 		}
 		
-		// For Difficulty != 3, "tabCover" is kept in mpHostGO and deactivated.
-		if(Difficulty != 3){
+		// For SongSource != 3, "tabCover" is kept in mpHostGO and deactivated.
+		if(SongSource != 3){
 			mpHostGO = GameObject.Find("tabCover");
 			GameObject.Find("verticalCut").SetActive(false);
 			GameObject.Find("spriteEtcSuggest").SetActive(false);
@@ -355,9 +355,9 @@ public partial class GameController : MonoBehaviour{
 			ModeKey = SaveData.GetString(ResourceLoader.GetCachedString(17712));
 		}
 		
-		// A CurrentPhase of 0 and an unset key give the same result. Difficulty 3 reads its own
+		// A CurrentPhase of 0 and an unset key give the same result. SongSource 3 reads its own
 		// record key.
-		if(Difficulty != 3){
+		if(SongSource != 3){
 			if(SaveData.GetInt(ResourceLoader.GetCachedString(20336)) != 0){
 				CurrentPhase = SaveData.GetInt(ResourceLoader.GetCachedString(20336));
 			} else {
@@ -538,16 +538,16 @@ public partial class GameController : MonoBehaviour{
 		multiplicador.text = ResourceLoader.GetCachedString(20095);
 
 		
-		multiplier = 0;
-		// GameState 4 and the counters are reset before the spawn coroutine starts, which reads
-		// them.
+		nextChartLine = 0;
+		// GameState 4 and the counters are reset before the spawn coroutine starts, which
+		// reads them.
 		GameState = 4;
 
-		spawnInterval = 0;
-		laneCount = 0;
+		musicTime = 0;
+		bestStreak = 0;
 		spawnedCount = 0;
-		sceneIndex = 0;
-		difficulty = 0;
+		notesHit = 0;
+		spNotesHit = 0;
 		starCount = 0;
 		bonusCount = 0;
 		
@@ -567,9 +567,9 @@ public partial class GameController : MonoBehaviour{
 			BaseOffset = 1.875f;
 		}
 		
-		// For Difficulty 3 only alphaValue is subtracted, and the permission check, the pspTX
+		// For SongSource 3 only alphaValue is subtracted, and the permission check, the pspTX
 		// label and the "speed" setting play no part.
-		if(Difficulty != 3){
+		if(SongSource != 3){
 			if(!AndroidPermissionChecker.IsPermissionGranted()){
 				BaseOffset = BaseOffset - shakeAmount;
 				
@@ -590,11 +590,11 @@ public partial class GameController : MonoBehaviour{
 			BaseOffset -= alphaValue;
 		}
 		
-		// lastBeatTime is taken before the Difficulty 2 "myspeed" addition and before the
+		// lastBeatTime is taken before the SongSource 2 "myspeed" addition and before the
 		// CurrentPhase term, so tutorialTimer measures only those two later changes.
 		lastBeatTime = BaseOffset;
 		
-		if(Difficulty == int.Parse(ResourceLoader.GetCachedString(20705))){
+		if(SongSource == int.Parse(ResourceLoader.GetCachedString(20705))){
 			BaseOffset += SaveData.GetFloat(ResourceLoader.GetCachedString(19985));
 		}
 		
@@ -604,7 +604,7 @@ public partial class GameController : MonoBehaviour{
 		
 		beatTimer = startX*0.96f;
 		
-		missWindow = 24;
+		spawnZ = 24;
 		
 		GameObject.Find("DocumentioIntroduction").GetComponent<Animator>().Play("melo_dark_fade_animation");
 		GameObject.Find("linkToTXPANEL").GetComponent<Animator>().Play("background_animaton_exit");
@@ -613,9 +613,9 @@ public partial class GameController : MonoBehaviour{
 		
 		GameObject.Find("gotoConfig").GetComponent<Animator>().Play("background_animaton_exit");
 		
-		// Outside free play, the result buttons get their listeners but start out
+		// Outside match mode, the result buttons get their listeners but start out
 		// non-interactable.
-		if(!IsFreePlay){
+		if(!IsMatchMode){
 			ContinueButton.GetComponent<Button>().onClick.AddListener(OnContinueButtonClick);
 			ContinueButton.GetComponent<Button>().interactable = (false);
 			
@@ -630,7 +630,7 @@ public partial class GameController : MonoBehaviour{
 			
 			mpPanelGO.SetActive(false);
 		} else {
-			if(Difficulty != 3 && pausePanelRect != null){
+			if(SongSource != 3 && pausePanelRect != null){
 				pausePanelRect.anchoredPosition3D = new Vector3(51f,120f,0f);
 			}
 			menuPanel.SetActive(false);
@@ -640,7 +640,7 @@ public partial class GameController : MonoBehaviour{
 		pauseControlGO.SetActive(false);
 		
 		// Lead-in time before the chart starts: lastBeatTime minus ScrollOffset, so it grows with
-		// the saved record and with the Difficulty 2 "myspeed" offset. Example: if lastBeatTime
+		// the saved record and with the SongSource 2 "myspeed" offset. Example: if lastBeatTime
 		// equals ScrollOffset except for CurrentPhase 10, this gives 10*0.02083 = 0.2083.
 		tutorialTimer = (ScrollOffset - lastBeatTime)*(-1);
 		
@@ -648,7 +648,7 @@ public partial class GameController : MonoBehaviour{
 		flashColor = new Color(1.0f,0.5f,0.5f,1.0f);
 		
 		// Set before playback and spawning begin.
-		HasFailed = true;
+		IsSongRunning = true;
 		
 		SetSectionFlag(0);
 		
@@ -656,9 +656,9 @@ public partial class GameController : MonoBehaviour{
 		
 		// Music is started before the chart loads and spawning begins, with tutorialTimer as the
 		// lead-in. These three calls keep that order.
-		Music.StartPlayback(resultIndex, Difficulty, tutorialTimer);
+		Music.StartPlayback(resultIndex, SongSource, tutorialTimer);
 
-		SongChart.StartLoad(resultIndex, ModeKey, Difficulty);
+		SongChart.StartLoad(resultIndex, ModeKey, SongSource);
 		
 		StartCoroutine(SpawnRoutine(true));
 	}

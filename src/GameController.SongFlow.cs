@@ -10,7 +10,7 @@ using System.IO;
 
 public partial class GameController : MonoBehaviour {
 
-	private IEnumerator CountdownSequence(bool isRestart) {
+	private IEnumerator CountdownSequence(bool isSceneStart) {
 		if (!IsVideoSkipped) {
 			int prepareAttempts = 0;
 			// Waits at most 16 polls of 0.1 s, about 1.6 s, for the intro video to prepare before
@@ -27,15 +27,15 @@ public partial class GameController : MonoBehaviour {
 				IsVideoSkipped = true;
 			}
 		}
-		if (Difficulty == 3) {
+		if (SongSource == 3) {
 			// Two deadlines measured from now. After 40 s with no progress the song load is
-			// treated as failed. After 18 s, cni is called once if nothing has loaded yet.
+			// treated as failed. After 18 s, CloseVideo is called once if nothing has loaded yet.
 			mpScrollY = Time.realtimeSinceStartup + 40f;
 			mpWaitTimer = Time.realtimeSinceStartup + 18f;
 			while (!Music.songLoaded) {
 				yield return new WaitForSeconds(0.1f);
-				// This is the failure exit: either cng reports a problem, or progress is still
-				// zero after the 40 s deadline. The countdown stops here and the start button
+				// This is the failure exit: either HasVideoError reports a problem, or progress is
+				// still zero after the 40 s deadline. The countdown stops here and the start button
 				// comes back, so the player can retry.
 				if (Music.HasVideoError() || (Music.GetLoadProgress() == 0f && Time.realtimeSinceStartup > mpScrollY)) {
 					if (languageCode == "PT") {
@@ -47,7 +47,7 @@ public partial class GameController : MonoBehaviour {
 					}
 					StartButton.SetActive(true);
 					IsSpecialMode = true;
-					if (IsFreePlay) {
+					if (IsMatchMode) {
 						mpSocket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), ResourceLoader.GetCachedString(22422), string.Empty, string.Empty, string.Empty);
 						yield return new WaitForSeconds(0.5f);
 						FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17648));
@@ -60,16 +60,16 @@ public partial class GameController : MonoBehaviour {
 					mpWaitTimer = 0f;
 					Music.CloseVideo();
 				}
-				// When the opponent side has already won in free play, the room is notified and
+				// When the opponent side has already won in match mode, the room is notified and
 				// the scene fades out without starting the song.
-				if (IsFreePlay && isMpWinner) {
+				if (IsMatchMode && isMpWinner) {
 					mpSocket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(19004), string.Empty, string.Empty, string.Empty, string.Empty);
 					yield return new WaitForSeconds(0.5f);
 					FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17648));
 					yield break;
 				}
-				// Progress bar width is cnf() / 5. For example, a value of 2.5 gives a bar at half
-				// scale on the x axis.
+				// Progress bar width is GetLoadProgress() / 5. For example, a value of 2.5 gives a
+				// bar at half scale on the x axis.
 				GameObject.Find(ResourceLoader.GetCachedString(22120)).transform.localScale = new Vector3(Music.GetLoadProgress() / 5f, 1f, 1f);
 			}
 			if (GameState == 4) {
@@ -84,8 +84,8 @@ public partial class GameController : MonoBehaviour {
 					// The video is started earlier so it leads the first note by 0.75 s.
 					if (SongChart.GetValue(0, 0) <= 12f) {
 						float leadTime = 0.75f;
-						// For example, if are(0,0) is 10, the delay is (12 - (10 - 0.75)) * 1000 =
-						// 2750 ms. The video time then becomes 2.75.
+						// For example, if GetValue(0, 0) is 10, the delay is (12 - (10 - 0.75)) *
+						// 1000 = 2750 ms. The video time then becomes 2.75.
 						float delay = (12f - (SongChart.GetValue(0, 0) - leadTime)) * 1000f;
 						IntroVideo.time = delay / 1000f;
 					}
@@ -100,12 +100,12 @@ public partial class GameController : MonoBehaviour {
 				isFirstRun = true;
 			}
 		}
-		else if (IsFreePlay && isRestart && GameState == 4) {
+		else if (IsMatchMode && isSceneStart && GameState == 4) {
 			yield return new WaitForSeconds(1.5f);
 			FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17484));
 			yield return new WaitForSeconds(0.3f);
 		}
-		if (IsFreePlay && GameState == 4 && isRestart) {
+		if (IsMatchMode && GameState == 4 && isSceneStart) {
 			mpRoomPanelGO.transform.localPosition = new Vector3(0f, 0f, 0f);
 			mpSocket.SendEvent(ResourceLoader.GetCachedString(20503), ResourceLoader.GetCachedString(20707), string.Empty, string.Empty, string.Empty, string.Empty);
 			// Blocks until isDone is set elsewhere. There is no timeout, so the restart waits as
@@ -118,19 +118,19 @@ public partial class GameController : MonoBehaviour {
 			mpRoomPanelGO.SetActive(false);
 			yield return new WaitForSeconds(0.4f);
 		}
-		else if (!IsFreePlay && GameState == 4 && isRestart) {
+		else if (!IsMatchMode && GameState == 4 && isSceneStart) {
 			mpRoomPanelGO.SetActive(false);
 		}
 		// A restart holds 1 s before the first number, and a fresh start holds 0.3 s. States below
 		// 4 do not wait here.
-		if (isRestart && GameState == 4) {
+		if (isSceneStart && GameState == 4) {
 			yield return new WaitForSeconds(1f);
 		}
 		else if (GameState == 4) {
 			yield return new WaitForSeconds(0.3f);
 		}
-		// Each pass lowers GameState by one and shows it as the countdown digit. Starting from 4,
-		// that shows 3, then 2, then 1.
+		// Each pass lowers GameState by one and shows it as the countdown digit. Starting from
+		// 4, that shows 3, then 2, then 1.
 		GameState = (GameState - 1);
 		regressiva.text = (string.Empty + GameState);
 		PlaySound(4);
@@ -141,8 +141,8 @@ public partial class GameController : MonoBehaviour {
 			StartCoroutine(SpawnRoutine(false));
 			yield break;
 		}
-		if (Difficulty == 3) {
-			Music.SetVideoMuted(true);
+		if (SongSource == 3) {
+			Music.SetVideoVisible(true);
 			mpLobbyGO.SetActive(true);
 			mpScoreGO.SetActive(true);
 			mpResultGO.SetActive(true);
@@ -157,13 +157,13 @@ public partial class GameController : MonoBehaviour {
 		IsInputEnabled = true;
 		// GameState goes back to 4 so the next countdown starts from the top.
 		GameState = 4;
-		GameController.IsFinished2 = false;
-		GameController.IsAutoMode = false;
+		GameController.IsPaused = false;
+		GameController.IsSongOver = false;
 		isTransitioning = false;
 		if (selectedSong == 1) {
 			// The streak animator stays off if the ending sequence is running. The other three
 			// animators are always re-enabled for song 1.
-			if (!IsEnding) {
+			if (!IsSpActive) {
 				StreakAnimator.enabled = true;
 			}
 			CharacterAnimator.enabled = true;
@@ -173,7 +173,7 @@ public partial class GameController : MonoBehaviour {
 		regressiva.text = string.Empty;
 		IsFinished = false;
 		Music.Resume();
-		if (IsFreePlay) {
+		if (IsMatchMode) {
 			mode = 1;
 		}
 		if (!IsVideoSkipped) {
@@ -185,19 +185,19 @@ public partial class GameController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// If resetRequested is false, this fades out and returns to the reset state. If it is true, it
+	/// If showResults is false, this fades out and returns to the reset state. If it is true, it
 	/// clears the run counters, reports the result, and shows the final screen.
 	/// </summary>
-	private IEnumerator EndGameRoutine(bool resetRequested) {
-		if (!resetRequested) {
+	private IEnumerator EndGameRoutine(bool showResults) {
+		if (!showResults) {
 			FadeController.BeginLoadLevel(ResourceLoader.GetCachedString(17483));
 			yield return new WaitForSeconds(0.3f);
 			if (!canvasGO.activeSelf) {
 				canvasGO.SetActive(true);
 			}
-			GameController.IsFinished2 = false;
+			GameController.IsPaused = false;
 			HideFinalScreen();
-			HasFailed = true;
+			IsSongRunning = true;
 			IsFinished = true;
 			// A value of -1 keeps the screen from sleeping. The success path below sets it to 60
 			// seconds instead.
@@ -207,13 +207,13 @@ public partial class GameController : MonoBehaviour {
 		}
 		IsNoteHeld = false;
 		isSongStarted = false;
-		bestCombo = 0;
+		spChainLength = 0;
 		PreviousHitCount = 0;
 		CurrentHitCount = 0;
 		nextNoteIndex = 0;
 		ComboStage = 0;
 		timeBonus = 0;
-		IsEnding = false;
+		IsSpActive = false;
 		resultTimer = 0f;
 		finalTimer = 0f;
 		isPendingReset = false;
@@ -235,23 +235,23 @@ public partial class GameController : MonoBehaviour {
 		}
 		multiplicador.GetComponent<Text>().material = notaCor[13];
 		multiplicador.text = ResourceLoader.GetCachedString(20095) + Combo;
-		if (Difficulty == 3) {
-			Music.SetVideoMuted(false);
+		if (SongSource == 3) {
+			Music.SetVideoVisible(false);
 			mpLobbyGO.SetActive(false);
 			mpScoreGO.SetActive(false);
 			mpResultGO.SetActive(false);
 			isGuest = true;
 			isFirstRun = false;
 		}
-		if (IsFreePlay) {
-			// Reports whichever is smaller: noteSpeed, or the rounded sum of songTime, fadeTimer
+		if (IsMatchMode) {
+			// Reports whichever is smaller: score, or the rounded sum of songTime, fadeTimer
 			// and elapsedTime. The second value is integer percent progress. For example,
-			// sceneIndex 45 of arf 60 gives 75.
-			if (noteSpeed <= Mathf.Round(songTime + fadeTimer + elapsedTime)) {
-				mpSocket.SendEvent(ResourceLoader.GetCachedString(22113), Mathf.Round(noteSpeed).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.GetRowCount()).ToString(), string.Empty, string.Empty);
+			// notesHit 45 of 60 chart rows gives 75.
+			if (score <= Mathf.Round(songTime + fadeTimer + elapsedTime)) {
+				mpSocket.SendEvent(ResourceLoader.GetCachedString(22113), Mathf.Round(score).ToString(), bestStreak.ToString(), (notesHit * 100 / SongChart.GetRowCount()).ToString(), string.Empty, string.Empty);
 			}
 			else {
-				mpSocket.SendEvent(ResourceLoader.GetCachedString(22113), Mathf.Round(songTime + fadeTimer + elapsedTime).ToString(), laneCount.ToString(), (sceneIndex * 100 / SongChart.GetRowCount()).ToString(), string.Empty, string.Empty);
+				mpSocket.SendEvent(ResourceLoader.GetCachedString(22113), Mathf.Round(songTime + fadeTimer + elapsedTime).ToString(), bestStreak.ToString(), (notesHit * 100 / SongChart.GetRowCount()).ToString(), string.Empty, string.Empty);
 			}
 		}
 		PlaySound(0);
@@ -278,26 +278,26 @@ public partial class GameController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The score post and the friends check run only when onlineEnabled is exactly the string
-	/// "true". The sync post always runs. Attempts ends as 1 on success and 2 on failure.
+	/// The score post and the friends check run only when isNewBest is exactly the string
+	/// "true". The sync post always runs. uploadStatus ends as 1 on success and 2 on failure.
 	/// </summary>
-	private IEnumerator ScoreSubmitRoutine(string onlineEnabled, int songIndex, int trackId, string nickname) {
+	private IEnumerator ScoreSubmitRoutine(string isNewBest, int cappedScore, int songId, string modeKey) {
 		int playerId = SaveData.GetInt(ResourceLoader.GetCachedString(19451));
-		if (onlineEnabled == "true") {
+		if (isNewBest == "true") {
 			string sessionKey = SaveData.GetString(ResourceLoader.GetCachedString(17537));
 			int revision = SaveData.GetInt(ResourceLoader.GetCachedString(19454));
 			WWWForm scoreForm = new WWWForm();
 			scoreForm.AddField(ResourceLoader.GetCachedString(19451), playerId);
 			scoreForm.AddField(ResourceLoader.GetCachedString(19397), sessionKey);
-			scoreForm.AddField(ResourceLoader.GetCachedString(22088), songIndex);
-			scoreForm.AddField(ResourceLoader.GetCachedString(17664), trackId);
-			scoreForm.AddField(ResourceLoader.GetCachedString(22092), nickname);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22088), cappedScore);
+			scoreForm.AddField(ResourceLoader.GetCachedString(17664), songId);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22092), modeKey);
 			scoreForm.AddField(ResourceLoader.GetCachedString(19363), revision);
-			scoreForm.AddField(ResourceLoader.GetCachedString(22080), laneCount);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22080), bestStreak);
 			// Integer division, so the percentage is truncated. For example, 59 of 60 gives 98.
-			scoreForm.AddField(ResourceLoader.GetCachedString(22086), sceneIndex * 100 / SongChart.GetRowCount());
-			scoreForm.AddField(ResourceLoader.GetCachedString(22098), sceneIndex);
-			scoreForm.AddField(ResourceLoader.GetCachedString(22060), difficulty);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22086), notesHit * 100 / SongChart.GetRowCount());
+			scoreForm.AddField(ResourceLoader.GetCachedString(22098), notesHit);
+			scoreForm.AddField(ResourceLoader.GetCachedString(22060), spNotesHit);
 			scoreForm.AddField(ResourceLoader.GetCachedString(22072), starCount);
 			scoreForm.AddField(ResourceLoader.GetCachedString(22064), bonusCount);
 			scoreForm.AddField(ResourceLoader.GetCachedString(22027), statusText);
@@ -310,11 +310,11 @@ public partial class GameController : MonoBehaviour {
 				ResourceLoader.GetCachedString(19203),
 				sessionKey,
 				ResourceLoader.GetCachedString(19203),
-				songIndex,
+				cappedScore,
 				ResourceLoader.GetCachedString(19203),
-				trackId,
+				songId,
 				ResourceLoader.GetCachedString(19203),
-				nickname,
+				modeKey,
 				ResourceLoader.GetCachedString(19203),
 				revision
 			})));
@@ -322,7 +322,7 @@ public partial class GameController : MonoBehaviour {
 			yield return scoreRequest;
 			if (!string.IsNullOrEmpty(scoreRequest.error)) {
 				Debug.Log(scoreRequest.error);
-				ErrorLogger.SetInt(ResourceLoader.GetCachedString(22261) + trackId + nickname, 1);
+				ErrorLogger.SetInt(ResourceLoader.GetCachedString(22261) + songId + modeKey, 1);
 				ErrorLogger.Save();
 				SaveData.SetString(ResourceLoader.GetCachedString(19353), string.Empty);
 			}
@@ -335,7 +335,7 @@ public partial class GameController : MonoBehaviour {
 				statusValue = string.Empty + playerId;
 			}
 			WWWForm checkForm = new WWWForm();
-			checkForm.AddField(ResourceLoader.GetCachedString(22222), trackId);
+			checkForm.AddField(ResourceLoader.GetCachedString(22222), songId);
 			checkForm.AddField(ResourceLoader.GetCachedString(22233), statusValue);
 			WWW checkRequest = new WWW(textKey + ResourceLoader.GetCachedString(22227), checkForm);
 			yield return checkRequest;
@@ -343,7 +343,7 @@ public partial class GameController : MonoBehaviour {
 				Debug.Log(checkRequest.error);
 			}
 			else {
-				string fileName = SaveData.HashKey(ResourceLoader.GetCachedString(22147) + trackId);
+				string fileName = SaveData.HashKey(ResourceLoader.GetCachedString(22147) + songId);
 				string folder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
 				// Receipts are written only into a folder that already exists. A missing folder
 				// means the response is silently not saved.
@@ -353,31 +353,31 @@ public partial class GameController : MonoBehaviour {
 			}
 		}
 		WWWForm syncForm = new WWWForm();
-		syncForm.AddField(ResourceLoader.GetCachedString(22222), trackId);
-		syncForm.AddField(ResourceLoader.GetCachedString(22092), nickname);
-		syncForm.AddField(ResourceLoader.GetCachedString(22148), songIndex);
+		syncForm.AddField(ResourceLoader.GetCachedString(22222), songId);
+		syncForm.AddField(ResourceLoader.GetCachedString(22092), modeKey);
+		syncForm.AddField(ResourceLoader.GetCachedString(22148), cappedScore);
 		syncForm.AddField(ResourceLoader.GetCachedString(19205), playerId);
 		syncForm.AddField(ResourceLoader.GetCachedString(19344), SaveData.HashKey(string.Concat(new object[]
 		{
 			playerId,
 			ResourceLoader.GetCachedString(19203),
-			songIndex,
+			cappedScore,
 			ResourceLoader.GetCachedString(19203),
-			trackId,
+			songId,
 			ResourceLoader.GetCachedString(19203),
-			nickname
+			modeKey
 		})));
 		WWW syncRequest = new WWW(textKey + ResourceLoader.GetCachedString(22173), syncForm);
 		yield return syncRequest;
 		if (!string.IsNullOrEmpty(syncRequest.error)) {
 			Debug.Log(syncRequest.error);
-			// The pending key combines trackId, nickname and playerId, so each player and track
+			// The pending key combines songId, modeKey and playerId, so each player and track
 			// gets its own pending entry.
 			string pendingKey = string.Concat(new object[]
 			{
 				ResourceLoader.GetCachedString(19395),
-				trackId,
-				nickname,
+				songId,
+				modeKey,
 				ResourceLoader.GetCachedString(19205),
 				playerId
 			});
@@ -388,12 +388,12 @@ public partial class GameController : MonoBehaviour {
 				{
 					ResourceLoader.GetCachedString(19203)
 				}, StringSplitOptions.None);
-				// The stored entry has the form playerId, songIndex, month. A new entry is skipped
-				// only when the same player already has one from this month with a songIndex that
-				// is equal or higher. Otherwise the entry is overwritten.
+				// The stored entry has the form playerId, cappedScore, month. A new entry is
+				// skipped only when the same player already has one from this month with a
+				// cappedScore that is equal or higher. Otherwise the entry is overwritten.
 				if (parts.Length > 2 && playerId == int.Parse(parts[0], numberFormat)) {
 					// int.Parse throws if the stored fields are not numeric under numberFormat.
-					if (DateTime.Now.Month.ToString() == parts[2] && int.Parse(parts[1], numberFormat) >= songIndex) {
+					if (DateTime.Now.Month.ToString() == parts[2] && int.Parse(parts[1], numberFormat) >= cappedScore) {
 						storePending = false;
 					}
 				}
@@ -403,28 +403,28 @@ public partial class GameController : MonoBehaviour {
 				{
 					playerId,
 					ResourceLoader.GetCachedString(19203),
-					songIndex,
+					cappedScore,
 					ResourceLoader.GetCachedString(19203),
 					DateTime.Now.Month.ToString()
 				}));
 			}
-			Attempts = 2;
+			uploadStatus = 2;
 			if (finalScreenGO.activeSelf) {
 				GameObject.Find(ResourceLoader.GetCachedString(19512)).GetComponent<Text>().text = ResourceLoader.GetCachedString(21836);
 			}
 			yield break;
 		}
-		string syncFileName = SaveData.HashKey(ResourceLoader.GetCachedString(21824) + trackId + nickname);
+		string syncFileName = SaveData.HashKey(ResourceLoader.GetCachedString(21824) + songId + modeKey);
 		string syncFolder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
 		if (Directory.Exists(syncFolder)) {
 			File.WriteAllText(syncFolder + syncFileName + ResourceLoader.GetCachedString(16449), syncRequest.text);
 		}
 		// In offline mode a successful sync is the whole upload, so it counts as success here.
-		if (onlineEnabled != "true") {
-			Attempts = 1;
+		if (isNewBest != "true") {
+			uploadStatus = 1;
 		}
 		if (finalScreenGO.activeSelf) {
-			if (onlineEnabled == "true") {
+			if (isNewBest == "true") {
 				GameObject.Find(ResourceLoader.GetCachedString(19512)).GetComponent<Text>().text = ResourceLoader.GetCachedString(21828);
 			}
 			else {
@@ -432,28 +432,28 @@ public partial class GameController : MonoBehaviour {
 			}
 		}
 		// Offline runs end after the sync. The final submit needs the online flag.
-		if (onlineEnabled != "true") {
+		if (isNewBest != "true") {
 			yield break;
 		}
 		WWWForm submitForm = new WWWForm();
-		submitForm.AddField(ResourceLoader.GetCachedString(22092), nickname);
+		submitForm.AddField(ResourceLoader.GetCachedString(22092), modeKey);
 		submitForm.AddField(ResourceLoader.GetCachedString(19451), playerId);
 		WWW submitRequest = new WWW(textKey + ResourceLoader.GetCachedString(21848), submitForm);
 		yield return submitRequest;
 		if (!string.IsNullOrEmpty(submitRequest.error)) {
 			Debug.Log(submitRequest.error);
-			Attempts = 2;
+			uploadStatus = 2;
 			if (finalScreenGO.activeSelf) {
 				GameObject.Find(ResourceLoader.GetCachedString(19512)).GetComponent<Text>().text = ResourceLoader.GetCachedString(21773);
 			}
 			yield break;
 		}
-		string submitFileName = SaveData.HashKey(ResourceLoader.GetCachedString(21774) + nickname);
+		string submitFileName = SaveData.HashKey(ResourceLoader.GetCachedString(21774) + modeKey);
 		string submitFolder = Application.persistentDataPath + ResourceLoader.GetCachedString(19255);
 		if (Directory.Exists(submitFolder)) {
 			File.WriteAllText(submitFolder + submitFileName + ResourceLoader.GetCachedString(16449), submitRequest.text);
 		}
-		Attempts = 1;
+		uploadStatus = 1;
 		if (finalScreenGO.activeSelf) {
 			GameObject.Find(ResourceLoader.GetCachedString(19512)).GetComponent<Text>().text = ResourceLoader.GetCachedString(20003);
 		}
@@ -461,11 +461,11 @@ public partial class GameController : MonoBehaviour {
 
 	/// <summary>
 	/// Pauses the match: it stops the video and the animators, opens the pause panel, and sets
-	/// IsFinished2. The menu buttons are re-shown 3 s later.
+	/// IsPaused. The menu buttons are re-shown 3 s later.
 	/// </summary>
 	private IEnumerator MenuRoutine() {
-		if (Difficulty == 3) {
-			Music.SetVideoMuted(false);
+		if (SongSource == 3) {
+			Music.SetVideoVisible(false);
 			mpLobbyGO.SetActive(false);
 			mpScoreGO.SetActive(false);
 			mpResultGO.SetActive(false);
@@ -485,7 +485,7 @@ public partial class GameController : MonoBehaviour {
 		if (!pauseControlGO.activeSelf) {
 			pauseControlGO.SetActive(true);
 		}
-		GameController.IsFinished2 = true;
+		GameController.IsPaused = true;
 		// The panel is moved 10 units off to the side while the buttons animate in, then moved
 		// back to the origin after the 3 s wait.
 		GameObject.Find(ResourceLoader.GetCachedString(21762)).transform.localPosition = new Vector3(10f, 0f, 0f);
@@ -498,7 +498,7 @@ public partial class GameController : MonoBehaviour {
 		GameObject.Find(ResourceLoader.GetCachedString(21463)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(21463));
 		GameObject.Find(ResourceLoader.GetCachedString(20205)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(18939));
 		GameObject.Find(ResourceLoader.GetCachedString(21464)).transform.localPosition = new Vector3(0f, 0f, 0f);
-		Music.Pause2();
+		Music.PausePlayback();
 		yield return new WaitForSeconds(3f);
 		GameObject.Find(ResourceLoader.GetCachedString(21762)).transform.localPosition = new Vector3(0f, 0f, 0f);
 		GameObject.Find(ResourceLoader.GetCachedString(20209)).GetComponent<Animator>().Play("botaoShow");

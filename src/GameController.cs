@@ -13,12 +13,12 @@ public partial class GameController : MonoBehaviour {
     public GameObject rastroGC;
 
     /// <summary>
-    /// The hit band: a note is judged while its z lies between maxY and minY, around the judge line
-    /// at z -12.
+    /// The hit band: a note is judged while its z lies between hitZoneEndZ and hitZoneStartZ,
+    /// around the judge line at z -12.
     /// </summary>
-    private float minY = -10.6f;
+    private float hitZoneStartZ = -10.6f;
 
-    private float maxY = -15.5f;
+    private float hitZoneEndZ = -15.5f;
 
     private float startX = 20f;
 
@@ -102,7 +102,7 @@ public partial class GameController : MonoBehaviour {
     /// Static fields belong to the type, not the instance, so this keeps its value into the next
     /// scene load unless it is cleared.
     /// </summary>
-    public static bool IsFinished2;
+    public static bool IsPaused;
 
     private bool runShowMsgLag;
 
@@ -116,7 +116,7 @@ public partial class GameController : MonoBehaviour {
     /// Static fields belong to the type, not the instance, so this keeps its value into the next
     /// scene load unless it is cleared.
     /// </summary>
-    public static bool IsAutoMode;
+    public static bool IsSongOver;
 
     private bool clfticaLag;
 
@@ -156,7 +156,7 @@ public partial class GameController : MonoBehaviour {
 
     private int multLag;
 
-    private int ScrollPosition = 31;
+    private int Life = 31;
 
     private int marcadorLag;
 
@@ -555,7 +555,7 @@ public partial class GameController : MonoBehaviour {
     private float mpSyncTimer, mpLatency, mpScrollX, mpProgress, mpScrollY, mpWaitTimer;
 
     // Match mode: set in Start when the socket object is in the scene.
-    private bool IsFreePlay;
+    private bool IsMatchMode;
 
     private static float adTimer;
 
@@ -574,21 +574,21 @@ public partial class GameController : MonoBehaviour {
 
     private float VideoStartTime;
 
-    private int Difficulty, selectedSong, OptionState, resultIndex, idleTimer;
+    private int SongSource, selectedSong, OptionState, resultIndex, idleTimer;
 
-    private int multiplier, GameState;
+    private int nextChartLine, GameState;
 
-    private float spawnInterval, scrollOffset, BaseOffset, lastBeatTime, ScrollOffset, tutorialTimer, beatTimer, missWindow, multiplierTimer;
+    private float musicTime, previousMusicTime, BaseOffset, lastBeatTime, ScrollOffset, tutorialTimer, beatTimer, spawnZ, multiplierTimer;
 
-    private bool HasFailed, IsFinished, IsIntro, isTransitioning, isConnected, isGuest, isFirstRun, isMenuOpen;
+    private bool IsSongRunning, IsFinished, IsIntro, isTransitioning, isConnected, isGuest, isFirstRun, isMenuOpen;
 
     private int touchCount;
 
     private float mpTimer, connectTimer, reconnectTimer;
 
-    private int hitCount, missCount, perfectCount, laneIndex, laneCount, sceneIndex, difficulty, starCount, bonusCount, spawnedCount, Combo, maxStreak, goodCount, levelIndex, selectedTrack, InputCount;
+    private int hitCount, missCount, perfectCount, laneIndex, bestStreak, notesHit, spNotesHit, starCount, bonusCount, spawnedCount, Combo, maxStreak, goodCount, levelIndex, selectedTrack, InputCount;
 
-    private float songTime, fadeTimer, elapsedTime, noteSpeed, pauseTime;
+    private float songTime, fadeTimer, elapsedTime, score, pauseTime;
 
     private string statusText;
 
@@ -597,9 +597,9 @@ public partial class GameController : MonoBehaviour {
     /// </summary>
     private bool isAutoPlay = true;
 
-    private bool IsStarted, isSongStarted, IsNoteHeld, IsEnding, IsFinalStage, isPendingReset;
+    private bool IsStarted, isSongStarted, IsNoteHeld, IsSpActive, IsFinalStage, isPendingReset;
 
-    private int bestScore, bestCombo, nextNoteIndex, CurrentHitCount, PreviousHitCount, ComboStage, BeatCount, timeBonus;
+    private int spPhraseCount, spChainLength, nextNoteIndex, CurrentHitCount, PreviousHitCount, ComboStage, BeatCount, timeBonus;
 
     private float resultTimer, warningTimer, comboTimer, finalTimer, SpinAngle;
 
@@ -611,7 +611,7 @@ public partial class GameController : MonoBehaviour {
 
     private float NextClickTime;
 
-    private int ShakeSampleCount, Attempts;
+    private int ShakeSampleCount, uploadStatus;
 
     private Vector3 TouchPosition, TouchStartPosition;
 

@@ -68,7 +68,7 @@ public class Musica : MonoBehaviour {
 
 
 
-    public void Stop2() {
+    public void StopPlayback() {
         // While offsetTimer is still negative no audio has started, so there is nothing to stop.
         if (!musicEnded && offsetTimer >= 0)
         {
@@ -96,7 +96,7 @@ public class Musica : MonoBehaviour {
 
 
 
-    public void Pause2() {
+    public void PausePlayback() {
         if (offsetTimer >= 0)
         {
             if (musicSource != 3)
@@ -155,7 +155,7 @@ public class Musica : MonoBehaviour {
                         }
 
                         // Playback is started lazily once the clip reports Loaded. This covers the
-                        // first frame after the lead-in and resumption after Pause2.
+                        // first frame after the lead-in and resumption after PausePlayback.
                         if (!GetComponent<AudioSource>().isPlaying && GetComponent<AudioSource>().clip.loadState == AudioDataLoadState.Loaded && !musicEnded)
                         {
                             GetComponent<AudioSource>().Play();
@@ -504,7 +504,7 @@ public class Musica : MonoBehaviour {
 
 
 
-    public void SetVideoMuted(bool value) {
+    public void SetVideoVisible(bool value) {
         player.ApplyVisibility(value);
     }
 

@@ -269,7 +269,7 @@ public class GameSceneTests
         Engine.RunFor(0.1f);
         GameController game = GameObject.Find("controller").GetComponent<GameController>();
         typeof(GameController).GetField("songTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, 100f);
-        typeof(GameController).GetField("sceneIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, 30);
+        typeof(GameController).GetField("notesHit", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, 30);
         MethodInfo submit = typeof(GameController).GetMethod("SubmitScore", BindingFlags.NonPublic | BindingFlags.Instance);
 
         SaveData.SetInt("17664251618944", 110);
