@@ -15,12 +15,12 @@ public class AdController : MonoBehaviour
 	float[] probabilities = new float[0];
 
 	int maxAdvertisementRepeat = 2;
-    public delegate void AdCompletionCallback(string name, bool message);
+    public delegate void AdCompletionCallback(string placement, bool rewarded);
 
     AdCompletionCallback CallBackFunction;
 
     string AdmobConfig = "AD-10#AD-90";
-    string packageName = string.Empty;
+    string placement = string.Empty;
 
     void Awake() {
         AdmobConfig = PlayerPrefs.GetString("AdmobConfig", AdmobConfig);
@@ -62,31 +62,31 @@ public class AdController : MonoBehaviour
 	}
 
 	public bool IsAdReady() {
-        bool isOnline = false;
+        bool isReady = false;
 
         try
         {
             if (currentIndex == 0 && Advertisement.IsReady())
             {
-                isOnline = true;
+                isReady = true;
             }
             else if (currentIndex == 1 && adAudienceNetwork.IsReady())
             {
-                isOnline = true;
+                isReady = true;
             }
             else if(Advertisement.IsReady())
             {
-                isOnline = true;
+                isReady = true;
                 currentIndex = 0;
             }
             else if (adAudienceNetwork.IsReady())
             {
-                isOnline = true;
+                isReady = true;
                 currentIndex = 1;
             }
             else if (adGfAds.IsBannerReady())
             {
-                isOnline = true;
+                isReady = true;
                 currentIndex = 3;
             }
         }
@@ -95,13 +95,13 @@ public class AdController : MonoBehaviour
             Debug.Log("Has no ads:" + err);
         }
 
-        return isOnline;
+        return isReady;
     }
 
-    public void ShowAd(AdCompletionCallback callback, string name)
+    public void ShowAd(AdCompletionCallback callback, string placement)
     {
         this.CallBackFunction = callback;
-        this.packageName = name;
+        this.placement = placement;
 
         if (currentIndex == 0)
             Advertisement.Show(null, new ShowOptions() { resultCallback = AdCallbackUnity });
@@ -126,20 +126,20 @@ public class AdController : MonoBehaviour
                 break;
         }
 
-        CallBackFunction(packageName, false);
+        CallBackFunction(placement, false);
 
         StartCoroutine(RefreshAdsCoroutine(0));
     }
 
     void AdCallbackAudienceNetwork()
     {
-        CallBackFunction(packageName, false);
+        CallBackFunction(placement, false);
 
         StartCoroutine(RefreshAdsCoroutine(1));
     }
 
     void AdCallbackGfAds() {
-        CallBackFunction(packageName, true);
+        CallBackFunction(placement, true);
     }
 
     IEnumerator RefreshAdsCoroutine(int index) {
@@ -154,15 +154,14 @@ public class AdController : MonoBehaviour
     int PickIndex(float[] probabilities)
     {
         float totalWeight = 0;
-        int index = 0;
-        int novoIndex = 0;
+        int itemIndex = 0;
 
         foreach (float item in probabilities)
         {
-            if (novoIndex < maxAdvertisementRepeat)
+            if (itemIndex < maxAdvertisementRepeat)
                 totalWeight += item;
 
-            novoIndex++;
+            itemIndex++;
         }
 
         float value = Random.value * totalWeight;

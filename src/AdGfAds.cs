@@ -20,7 +20,7 @@ public class AdGfAds : MonoBehaviour
     GameObject AdGfPanelButton1;
     GameObject AdGfPanelButton2;
     Button btnOK;
-    Button btnCancel;
+    Button btnOpenLink;
 
     string adTryTime;
     TimeSpan tryTimeDifference;
@@ -50,7 +50,7 @@ public class AdGfAds : MonoBehaviour
             btnOK = AdGfPanelButton1.GetComponent<Button>();
 
             AdGfPanelButton2 = GameObject.Find("AdGfPanelButton2");
-            btnCancel = AdGfPanelButton2.GetComponent<Button>();
+            btnOpenLink = AdGfPanelButton2.GetComponent<Button>();
 
             AdGfPanel.transform.localScale = new Vector3(0, 0, 0);
         }
@@ -160,7 +160,7 @@ public class AdGfAds : MonoBehaviour
             // ADICIONA EVENTOS
             btnOK.onClick.AddListener(delegate { HidePanel(); });
 
-            btnCancel.onClick.AddListener(delegate { AdGfPanelClickCancel(datas[3]); });
+            btnOpenLink.onClick.AddListener(delegate { OpenAdLink(datas[3]); });
 
             adLoaded = true;
         }
@@ -175,14 +175,14 @@ public class AdGfAds : MonoBehaviour
         CallBackFunction();
     }
 
-    void AdGfPanelClickCancel(string link)
+    void OpenAdLink(string link)
     {
         Application.OpenURL(link);
         HidePanel();
     }
 
     public bool IsBannerReady() {
-        bool isOnline = false;
+        bool isReady = false;
 
         adTryTime = SaveData.GetString("AdTryTime");
 
@@ -193,17 +193,17 @@ public class AdGfAds : MonoBehaviour
 
             if ((int)tryTimeDifference.TotalMinutes > 15 && Application.internetReachability != NetworkReachability.NotReachable)
             {
-                isOnline = adLoaded;
+                isReady = adLoaded;
             }
         }
         else
         {
             if (Application.internetReachability != NetworkReachability.NotReachable) {
-                isOnline = adLoaded;
+                isReady = adLoaded;
             }
         }
 
-        return isOnline;
+        return isReady;
     }
 
     public void ShowBanner(FallbackCallback callback)

@@ -45,16 +45,16 @@ public class Aviso : MonoBehaviour {
 
     void Start()
     {
-        StartCoroutine(LoadHtml());
+        StartCoroutine(InitWebView());
 
     }
 
-    public void ShowNotice(string musica)
+    public void ShowNotice(string page)
     {
-        StartCoroutine(LoadRegras(GameInfo.Http + "regras-app/"+musica));
+        StartCoroutine(LoadRegras(GameInfo.Http + "regras-app/"+page));
     }
 
-    IEnumerator LoadHtml(){
+    IEnumerator InitWebView(){
             webViewObject = new GameObject("AvisoWebView").AddComponent<WebViewObject>();
             webViewObject.Init(
                 OnWebViewMessage,

@@ -8,7 +8,7 @@ public class Botao : MonoBehaviour
 	public string nomeES;
 	public GUIText nomeBotao;
 	bool tocou;
-	bool a;
+	bool pressionado;
 	protected Fade clFade ;
 	bool FadeCom;
 	Animator anim;
@@ -28,7 +28,7 @@ public class Botao : MonoBehaviour
 		}
 		anim = GetComponent<Animator>();
 		tocou = false;
-		a = false;
+		pressionado = false;
 		FadeCom = false;
 		anim.Play(Valores.Animacoes.Animator);
 	}
@@ -42,26 +42,26 @@ public class Botao : MonoBehaviour
 										tocou = true;
 										if (touch.phase == TouchPhase.Began) {
 												anim.Play (Valores.Animacoes.PressButton);
-												a = true;
+												pressionado = true;
 									audioSrc.GetComponent<AudioSource>().Play();
 											
 										}
 										if (touch.phase == TouchPhase.Ended) {
 												anim.Play (Valores.Animacoes.unPressButton);
-												if (a) {
+												if (pressionado) {
 														FadeCom = true;
 														clFade.BeginLoadLevel(Valores.Fases.Menu);
 												}
-												a = false;
+												pressionado = false;
 										}
 								} else {
 										tocou = false;
 								}
 						}
 						if (!tocou) {
-								if (a) {
+								if (pressionado) {
 							anim.Play (Valores.Animacoes.unPressButton);
-										a = false;
+										pressionado = false;
 								}
 						}
 				}

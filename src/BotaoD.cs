@@ -8,12 +8,12 @@ public class BotaoD : MonoBehaviour
 	public string nomeES;
 	public GUIText nomeBotao;
 	bool tocou;
-	bool a;
+	bool pressionado;
 	bool Block;
 	Animator anim;
 	public GameObject audioSrc;
 	public AudioClip som;
-	bool inMenu;
+	bool inGame;
 	bool liberado = true;
 	bool menuMusica;
 	float Timer;
@@ -30,11 +30,11 @@ public class BotaoD : MonoBehaviour
 		}
 		anim = GetComponent<Animator>();
 		tocou = false;
-		a = false;
+		pressionado = false;
 		Block = false;
 		if (Application.loadedLevelName == Valores.Fases.Efeito) {
 
-			inMenu = true;
+			inGame = true;
 		}
 		if (Application.loadedLevelName == Valores.Fases.Musicas) {
 			menuMusica = true;
@@ -43,7 +43,7 @@ public class BotaoD : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		if (inMenu) {
+		if (inGame) {
 			if(GameController.IsPaused || GameController.IsSongOver)
 			{
 				liberado = true;
@@ -73,19 +73,19 @@ public class BotaoD : MonoBehaviour
 									tocou = true;
 									if (touch.phase == TouchPhase.Began) {
 											anim.Play (Valores.Animacoes.PressButton);
-											a = true;
+											pressionado = true;
 											audioSrc.GetComponent<AudioSource> ().clip = som;
 											audioSrc.GetComponent<AudioSource> ().Play ();
 										
 									}
 									if (touch.phase == TouchPhase.Ended) {
-											if (a) {
+											if (pressionado) {
 													Block = true;
 													Timer = Time.realtimeSinceStartup + 0.3f;
 											} else {
 													anim.Play (Valores.Animacoes.unPressButton);
 											}
-											a = false;
+											pressionado = false;
 								
 									}
 							} else {
@@ -93,9 +93,9 @@ public class BotaoD : MonoBehaviour
 							}
 					}
 					if (!tocou) {
-							if (a) {
+							if (pressionado) {
 									anim.Play (Valores.Animacoes.unPressButton);
-									a = false;
+									pressionado = false;
 							}
 					}
 

@@ -9,7 +9,7 @@ public class BotaoDif : MonoBehaviour
 	public GUIText nomeBotao;
 	public string dificuldade;
 	bool tocou;
-	bool a;
+	bool pressionado;
 	protected Fade clFade ;
 	bool FadeCom;
 	Animator anim;
@@ -28,7 +28,7 @@ public class BotaoDif : MonoBehaviour
 		}
 		anim = GetComponent<Animator>();
 		tocou = false;
-		a = false;
+		pressionado = false;
 		FadeCom = false;
 	}
 	// Update is called once per frame
@@ -42,20 +42,20 @@ public class BotaoDif : MonoBehaviour
 				tocou = true;
 				if (touch.phase == TouchPhase.Began) {
 				anim.Play (Valores.Animacoes.BotaoDificuldade);
-					a = true;
+					pressionado = true;
 					audioSrc.GetComponent<AudioSource>().Play();
 									
 				}
 				if (touch.phase == TouchPhase.Ended) {
 				
 					anim.Play (Valores.Animacoes.BotaoNormal);
-					if(a)
+					if(pressionado)
 					{
 					FadeCom = true;
 					SaveData.SetString(Valores.PalysPrefs.Dificuldade,dificuldade);
 					clFade.BeginLoadLevel(Valores.Fases.Musicas);
 					}
-					a = false;
+					pressionado = false;
 										
 				}
 							} else {
@@ -63,9 +63,9 @@ public class BotaoDif : MonoBehaviour
 								}
 					}
 						if (!tocou) {
-									if (a) {
+									if (pressionado) {
 						anim.Play (Valores.Animacoes.BotaoNormal);
-						a = false;
+						pressionado = false;
 						}
 						}
 		}

@@ -19,12 +19,7 @@ public class ButtonHold : MonoBehaviour, IPointerDownHandler {
 	public float GetHoldDuration(){
 
 		// Before any press click_Time is 0, so the result is the time since startup.
-		float calcTime;
-
-		//Calculate Hold time
-		calcTime = Time.realtimeSinceStartup - click_Time;
-
-		return calcTime;
+		return Time.realtimeSinceStartup - click_Time;
 	}
 
 	public void ResetHoldTimer () {

@@ -41,8 +41,8 @@ public class DesCipher : CipherBase
 				ms.Write(desProvider.IV, 0, desProvider.IV.Length);
 
 				// Write encrypted text to destination stream.
-				var encryptedBytes = System.Text.Encoding.UTF8.GetBytes(text);
-				cs.Write(encryptedBytes, 0, encryptedBytes.Length);
+				var plainBytes = System.Text.Encoding.UTF8.GetBytes(text);
+				cs.Write(plainBytes, 0, plainBytes.Length);
 				cs.FlushFinalBlock();
 
 				// Return base 64 encoded string.

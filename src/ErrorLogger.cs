@@ -33,14 +33,14 @@ public static class ErrorLogger
     static readonly string filePath = Application.persistentDataPath + "/member.xml";
     /// <summary>
     /// On load the encrypted file wins over the plain one. Save writes the file that matches
-    /// isCover and deletes the other.
+    /// encryptOnSave and deletes the other.
     /// </summary>
     static readonly string filePath_encrypt = Application.persistentDataPath + "/member_encrypt.xml";
 
     //是否已加密 判断标志
     static bool isEncode = false;
     //保存时是否加密 判断标志
-    static bool isCover = true;
+    static bool encryptOnSave = true;
 
     //DES秘钥
     static byte[] desKey;
@@ -82,9 +82,7 @@ public static class ErrorLogger
         //检查是否有此文件
         else if (File.Exists(filePath))
         {
-            string file = File.ReadAllText(filePath);
-
-            loadXmlStr = file;
+            loadXmlStr = File.ReadAllText(filePath);
         }
 
         if (!string.IsNullOrEmpty(loadXmlStr))
@@ -338,7 +336,7 @@ public static class ErrorLogger
     public static void SetEncryption(bool b)
     {
         // Takes effect at the next Save and picks both the encryption and the target file.
-        isCover = b;
+        encryptOnSave = b;
     }
     #endregion
 
@@ -352,10 +350,10 @@ public static class ErrorLogger
             {
                 XMLWrite();//根据key，value 和data键值对保存数据 生成字符串
                 //是否采取加密
-                string str = isCover ? Encrypt(saveXmlStr) : saveXmlStr;
+                string str = encryptOnSave ? Encrypt(saveXmlStr) : saveXmlStr;
 
-                File.WriteAllText(isCover ? filePath_encrypt : filePath, str);//保存xml文件写入磁盘
-                File.Delete(isCover ? filePath : filePath_encrypt);
+                File.WriteAllText(encryptOnSave ? filePath_encrypt : filePath, str);//保存xml文件写入磁盘
+                File.Delete(encryptOnSave ? filePath : filePath_encrypt);
 
                 saveXmlStr = string.Empty;
             }
@@ -390,7 +388,7 @@ public static class ErrorLogger
             if (!start)
             {
                 xmlData.Append("\n");
-                xmlData.Append(";");
+                xmlData.Append(M_STR_TOKEN);
                 xmlData.Append("\n");
             }
 
@@ -399,11 +397,11 @@ public static class ErrorLogger
             // separators.
             xmlData.Append(EscapeValue(Enumerator.Key.ToString(), tokenStrs));
             xmlData.Append("\n");
-            xmlData.Append(":");
+            xmlData.Append(M_STR_TOKEN1);
             xmlData.Append("\n");
             xmlData.Append(EscapeValue(Enumerator.Value.ToString(), tokenStrs));
             xmlData.Append("\n");
-            xmlData.Append(":");
+            xmlData.Append(M_STR_TOKEN1);
             xmlData.Append("\n");
             // The type name, such as System.Int32, is what XMLReaderMain matches on when reading.
             xmlData.Append(Enumerator.Value.GetType());
@@ -447,12 +445,10 @@ public static class ErrorLogger
     {
         // "&x" is escaped first so that existing text cannot look like an escape. "a;b" becomes
         // "a&x;b", and "a&xb" becomes "a&x0x&x;b".
-        string encodedStr = Str.Replace("&x", "&x0x;");
-        Str = encodedStr;
+        Str = Str.Replace("&x", "&x0x;");
         for (int i = 0; i < token.Length; i++)
         {
-            encodedStr = Str.Replace(token[i], "&x" + token[i]);
-            Str = encodedStr;
+            Str = Str.Replace(token[i], "&x" + token[i]);
         }
         return Str;
     }
@@ -465,8 +461,7 @@ public static class ErrorLogger
         {
             // Undoes the steps in reverse order, tokens first and then "&x0x;", so "a&x0x&x;b"
             // returns to "a&xb".
-            string decodedStr = Str.Replace("&x" + token[i], token[i]);
-            Str = decodedStr;
+            Str = Str.Replace("&x" + token[i], token[i]);
         }
         Str = Str.Replace("&x0x;", "&x");
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Fade : MonoBehaviour {
 
-	float start;
+	float alpha;
 	bool fadeIn;
 	bool fadeOut;
 	float fadeVelocity = 1.0f;
@@ -11,16 +11,16 @@ public class Fade : MonoBehaviour {
 
 	string nextLevel = string.Empty;
 
-	bool gambi;
+	bool fadeOnly;
 
 	GUITexture fader;
 	GUIText fadeText;
-	string serverL = "PT";
+	string language = "PT";
 
 	
 	// Use this for initialization
 	void Start () {
-		start = 1;
+		alpha = 1;
 		fadeIn = false;
 		fadeOut = true;
 
@@ -30,17 +30,17 @@ public class Fade : MonoBehaviour {
 		
 		fader.enabled = true;
 
-		serverL = PlayerPrefs.GetString(ResourceLoader.GetCachedString(16874));
+		language = PlayerPrefs.GetString(ResourceLoader.GetCachedString(16874));
 
 		if(Application.loadedLevelName == "key" || Application.loadedLevelName == "logoIni" || Application.loadedLevelName == ResourceLoader.GetCachedString(22746))
 		{
 			fadeText.enabled = true;
 
-			if(serverL == ResourceLoader.GetCachedString(17779))
+			if(language == ResourceLoader.GetCachedString(17779))
 			{
 				fadeText.text = "Cargando...";
 			}
-			else if(serverL == ResourceLoader.GetCachedString(16666))
+			else if(language == ResourceLoader.GetCachedString(16666))
 			{
 				fadeText.text = "Loading...";
 			}
@@ -54,21 +54,21 @@ public class Fade : MonoBehaviour {
 		{
 			if(fadeIn)
 			{
-				if(start > 1)
+				if(alpha > 1)
 				{
-					start = 1;
+					alpha = 1;
 					fadeOut = false;
 
-					if(!gambi)
+					if(!fadeOnly)
 					{
 						if(Application.loadedLevelName == ResourceLoader.GetCachedString(22746) && nextLevel == "key")
 						{
 							fadeText.enabled = true;
-							if(serverL == ResourceLoader.GetCachedString(17779))
+							if(language == ResourceLoader.GetCachedString(17779))
 							{
 								fadeText.text = "Cargando...";
 							}
-							else if(serverL == ResourceLoader.GetCachedString(16666))
+							else if(language == ResourceLoader.GetCachedString(16666))
 							{
 								fadeText.text = "Loading...";
 							}
@@ -88,7 +88,7 @@ public class Fade : MonoBehaviour {
 				}
 				else
 				{
-					start += Time.deltaTime * fadeVelocity;
+					alpha += Time.deltaTime * fadeVelocity;
 				}
 			}
 			else
@@ -103,14 +103,14 @@ public class Fade : MonoBehaviour {
 				}
 				else
 				{
-					if(fadeText.enabled && start < 0.5f)
+					if(fadeText.enabled && alpha < 0.5f)
 					{
 						fadeText.enabled = false;
 					}
 
-					if(start < 0.1f)
+					if(alpha < 0.1f)
 					{
-						start = 0.0f;
+						alpha = 0.0f;
 						fadeOut = false;
 
 						fader.enabled = false;
@@ -118,14 +118,14 @@ public class Fade : MonoBehaviour {
 					}
 					else
 					{
-						start -= Time.deltaTime * fadeVelocity;
+						alpha -= Time.deltaTime * fadeVelocity;
 					}
 				}
 			}
 
 			if(fader.enabled == true)
 			{
-				fader.color = new Color(1, 1, 1, start);
+				fader.color = new Color(1, 1, 1, alpha);
 			}
 		}
 	}
@@ -138,7 +138,7 @@ public class Fade : MonoBehaviour {
 
 		removeCol = true;
 
-		start = 1;
+		alpha = 1;
 	}
 
 	public void BeginLoadLevel(string lvlName)
@@ -161,12 +161,12 @@ public class Fade : MonoBehaviour {
 				fadeText.enabled = false;
 			}
 
-			gambi = true;
+			fadeOnly = true;
 			fadeVelocity = 2;
 		}
 		else
 		{
-			gambi = false;		
+			fadeOnly = false;		
 			nextLevel = lvlName;
 			fadeVelocity = 1;
 		}

@@ -49,7 +49,7 @@ public class GameInfo {
 	public static string localResumo { get { return ResourceLoader.GetCachedString(21718); } }
 	// The language key and codes that GameController, MenuMus and Multiplayer read; the API level
 	// key that MenuMus reads.
-	public static string PrefSair { get { return ResourceLoader.GetCachedString(16874); } }
+	public static string PrefIdioma { get { return ResourceLoader.GetCachedString(16874); } }
 	public static string versao { get { return ResourceLoader.GetCachedString(22818); } }
 	public static string LanguageES { get { return ResourceLoader.GetCachedString(17779); } }
 	public static string LanguageEN { get { return ResourceLoader.GetCachedString(16666); } }

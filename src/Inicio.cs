@@ -136,9 +136,9 @@ public class Inicio : MonoBehaviour {
 					StartCoroutine (UpVerifica ());
 				}
 
-				if (PlayerPrefs.GetString (GameInfo.PrefSair) != String.Empty) {
+				if (PlayerPrefs.GetString (GameInfo.PrefIdioma) != String.Empty) {
 
-					Language = PlayerPrefs.GetString (GameInfo.PrefSair);
+					Language = PlayerPrefs.GetString (GameInfo.PrefIdioma);
 
 					langIdentify (Language);
 
@@ -155,13 +155,13 @@ public class Inicio : MonoBehaviour {
 					// other than Portuguese or Spanish falls back to English.
 					if (Application.systemLanguage == SystemLanguage.Portuguese) {
 						// Language is not set here because its default value is already "PT".
-						PlayerPrefs.SetString (GameInfo.PrefSair, "PT");
+						PlayerPrefs.SetString (GameInfo.PrefIdioma, "PT");
 					} else if (Application.systemLanguage == SystemLanguage.Spanish) {
-						PlayerPrefs.SetString (GameInfo.PrefSair, GameInfo.LanguageES);
+						PlayerPrefs.SetString (GameInfo.PrefIdioma, GameInfo.LanguageES);
 
 						Language = GameInfo.LanguageES;
 					} else {
-						PlayerPrefs.SetString (GameInfo.PrefSair, GameInfo.LanguageEN);
+						PlayerPrefs.SetString (GameInfo.PrefIdioma, GameInfo.LanguageEN);
 
 						Language = GameInfo.LanguageEN;
 					}
@@ -368,7 +368,7 @@ public class Inicio : MonoBehaviour {
 				if (tapCond == true) {
 					audioSrc.GetComponent<AudioSource> ().Play ();
 
-					PlayerPrefs.SetString (GameInfo.PrefSair, "PT");
+					PlayerPrefs.SetString (GameInfo.PrefIdioma, "PT");
 					langIdentify ("PT");
 					GameObject.Find (GameInfo.SwitchBall).transform.localPosition = new Vector3 (0.43f, 0.647f, 1.21f);
 				}
@@ -380,7 +380,7 @@ public class Inicio : MonoBehaviour {
 				if (tapCond == true) {
 					audioSrc.GetComponent<AudioSource> ().Play ();
 
-					PlayerPrefs.SetString (GameInfo.PrefSair, GameInfo.LanguageEN);
+					PlayerPrefs.SetString (GameInfo.PrefIdioma, GameInfo.LanguageEN);
 					langIdentify (GameInfo.LanguageEN);
 					GameObject.Find (GameInfo.SwitchBall).transform.localPosition = new Vector3 (0.63f, 0.647f, 1.21f);
 				}
@@ -393,7 +393,7 @@ public class Inicio : MonoBehaviour {
 				if (tapCond == true) {
 					audioSrc.GetComponent<AudioSource> ().Play ();
 
-					PlayerPrefs.SetString (GameInfo.PrefSair, GameInfo.LanguageES);
+					PlayerPrefs.SetString (GameInfo.PrefIdioma, GameInfo.LanguageES);
 					langIdentify (GameInfo.LanguageES);
 					GameObject.Find (GameInfo.SwitchBall).transform.localPosition = new Vector3 (0.83f, 0.647f, 1.21f);
 				}

@@ -17,12 +17,12 @@ public class MenuDif : MonoBehaviour
 		{
 			// The pt-br branch assigns escolhaES; any other language keeps the texture set in the
 			// scene.
-			GameObject.Find("btnSimNao").GetComponent<GUITexture>().texture = escolhaES as Texture;
+			GameObject.Find("btnSimNao").GetComponent<GUITexture>().texture = escolhaES;
 		}
 		else if(PlayerPrefs.GetString("Lang") == "en")
 		{
 			GameObject.Find("btnJogar").transform.localScale = new Vector3(1.2f, 1.3f, 0);
-			GameObject.Find("btnSimNao").GetComponent<GUITexture>().texture = escolhaEN as Texture;
+			GameObject.Find("btnSimNao").GetComponent<GUITexture>().texture = escolhaEN;
 		}
 		clFade = GetComponent<Fade>();
 		PlayerPrefs.SetFloat("musica", 1);

@@ -1151,7 +1151,7 @@ public class Multiplayer : MonoBehaviour
     {
         if (input.text.Contains(ResourceLoader.GetCachedString(3066)))
         {
-            input.GetComponent<TouchKeyboardEx>().OpenKeyboard();
+            input.GetComponent<TouchKeyboardEx>().HideKeyboard();
             input.text = input.text.Replace(ResourceLoader.GetCachedString(3066), String.Empty);
             if (input.text.Length > 0)
             {

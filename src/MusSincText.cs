@@ -7,16 +7,16 @@ using UnityEngine.SceneManagement;
 public class MusSincText : MonoBehaviour {
 
 	Texture2D texto;
-	int txtErro;
+	int loadResult;
 
 	void Start () {		
-		int idiomaCurrent = SaveData.GetInt (ResourceLoader.GetCachedString (20179));
-		if (idiomaCurrent > 0) {
-			StartCoroutine (txtIdiomas (idiomaCurrent, false));
+		int songId = SaveData.GetInt (ResourceLoader.GetCachedString (20179));
+		if (songId > 0) {
+			StartCoroutine (LoadCoverImage (songId, false));
 		}
 	}
 
-	IEnumerator txtIdiomas (int imageId, bool lowRes) {
+	IEnumerator LoadCoverImage (int imageId, bool lowRes) {
 		string qualitySuffix = string.Empty;
 		if (lowRes) {
 			qualitySuffix = ResourceLoader.GetCachedString (12159);
@@ -27,19 +27,19 @@ public class MusSincText : MonoBehaviour {
 		yield return textureRequest;
 		if (!string.IsNullOrEmpty (textureRequest.error)){
 			Debug.Log(ResourceLoader.GetCachedString (12145) + textureRequest.error);
-			txtErro = 3;
+			loadResult = 3;
 			textureRequest.Dispose ();
 			yield break;
 		}
 		// The texture property makes a new texture at each read, so it is read once.
 		Texture2D texto1 = textureRequest.texture;
 		if (texto1.width == 8 && texto1.height == 8) {
-			txtErro = 3;
+			loadResult = 3;
 		} else {
 			if (!lowRes) {
-				txtErro = 1;
+				loadResult = 1;
 			} else {
-				txtErro = 2;
+				loadResult = 2;
 			}
 		}
 		Debug.Log(ResourceLoader.GetCachedString (12096) + texto1.width);
@@ -47,12 +47,12 @@ public class MusSincText : MonoBehaviour {
 		this.GetComponent<GUITexture>().texture = texto1;
 	}
 	public void ReloadTexture(){
-		int idiomaCurrent = SaveData.GetInt (ResourceLoader.GetCachedString (20179));
-		if (idiomaCurrent > 0) {			
-			StartCoroutine (txtIdiomas (idiomaCurrent, true));
+		int songId = SaveData.GetInt (ResourceLoader.GetCachedString (20179));
+		if (songId > 0) {			
+			StartCoroutine (LoadCoverImage (songId, true));
 		}
 	}
 	public int GetLoadResult(){
-		return txtErro;
+		return loadResult;
 	}
 }

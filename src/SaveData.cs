@@ -233,8 +233,7 @@ public static class SaveData
         //判断是否有此键内值
         string saveKey = HashKey(key);
         // The prefixed name that the setters write, or the old form that the getters still read.
-        bool hasKey = PlayerPrefs.HasKey(HashKey(key + PlayerPrefsDefine.playerPrefix)) || PlayerPrefs.HasKey(saveKey);
-        return hasKey;
+        return PlayerPrefs.HasKey(HashKey(key + PlayerPrefsDefine.playerPrefix)) || PlayerPrefs.HasKey(saveKey);
     }
     #endregion
     #endregion

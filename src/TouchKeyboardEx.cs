@@ -5,7 +5,7 @@ public class TouchKeyboardEx : MonoBehaviour
     TouchScreenKeyboard m_KeyBoard;//申明一个键盘对象
     private string m_InputText = string.Empty;
 
-    public void OpenKeyboard()
+    public void HideKeyboard()
     {
         // Opens a keyboard only when none is held and TouchScreenKeyboard.visible is true.
         if (m_KeyBoard == null && TouchScreenKeyboard.visible)//判断键盘为空 且键盘可见

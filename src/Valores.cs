@@ -7,7 +7,7 @@ public class Valores
 {
 	public class PalysPrefs
 	{
-		// The language code that Inicio writes under GameInfo.PrefSair.
+		// The language code that Inicio writes under GameInfo.PrefIdioma.
 		public static string Lingua { get { return ResourceLoader.GetCachedString(16874); } }
 		// The difficulty that MenuMus and Multiplayer read.
 		public static string Dificuldade { get { return ResourceLoader.GetCachedString(17712); } }

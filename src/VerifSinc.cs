@@ -40,11 +40,10 @@ public class VerifSinc : MonoBehaviour {
 	
 	void Update ()
 	{
-		int toques=Input.touchCount;
-		if(toques == 1) 
+		if(Input.touchCount == 1) 
 		{	
 			Touch myTouch = Input.GetTouch(0);
-			toqueNaTela=(Vector3)myTouch.position;
+			toqueNaTela=myTouch.position;
 			onTouchUp=false;
 
 			if(myTouch.phase == TouchPhase.Began) {

@@ -27,11 +27,11 @@ public class VerifSinc2 : MonoBehaviour {
 	
 	private float quantDec ;
 	
-	private bool startMusicOn = false ;
+	private bool paused = false ;
 	
-	private bool onFlash = false ;
+	private bool clickPlayed = false ;
 	private bool offFlash = false ;
-	private bool somCurto = false ;
+	private bool pulseShown = false ;
 	
 	private bool click = false ;
 
@@ -50,10 +50,9 @@ public class VerifSinc2 : MonoBehaviour {
 	
 	void Update ()
 	{
-		int toques=Input.touchCount;
-		if(toques == 1){	
+		if(Input.touchCount == 1){	
 			Touch myTouch = Input.GetTouch(0);
-			toqueNaTela=(Vector3)myTouch.position;
+			toqueNaTela=myTouch.position;
 			onTouchUp=false;
 			
 			if(myTouch.phase == TouchPhase.Began) {
@@ -70,10 +69,10 @@ public class VerifSinc2 : MonoBehaviour {
 		if (voltaOn.HitTest (toqueNaTelaAux)) {
 			if(voltaOn.HitTest (toqueNaTela)){
 				toqueNaTelaAux = new Vector3(1000f, 1000f, 0f);
-				if(!startMusicOn){
-					startMusicOn = true ;
+				if(!paused){
+					paused = true ;
 				}else{
-					startMusicOn = false ;
+					paused = false ;
 				}
 			}else{
 				toqueNaTelaAux = new Vector3(1000f, 1000f, 0f);
@@ -111,7 +110,7 @@ public class VerifSinc2 : MonoBehaviour {
 		}
 		
 		
-		if (!startMusicOn) 
+		if (!paused) 
 		{	
 
 			tempo-=Time.deltaTime;
@@ -119,18 +118,18 @@ public class VerifSinc2 : MonoBehaviour {
 			// once per cycle.
 			if(tempo < -0.4f){
 				tempo = intervalo ;
-				onFlash = false ;
-				somCurto = false ;
+				clickPlayed = false ;
+				pulseShown = false ;
 				offFlash = false ;
 			}
 
 			// The scale pulse turns on below 0.27 and off below 0.23, giving a flash of about 0.04
 			// s around the 0.25 mark.
 			if(tempo < (0.27f)){
-				if(!somCurto){
+				if(!pulseShown){
 					Debug.Log ("2BPM On") ;
 					painel.localScale = new Vector3(1.2f,1.2f,1f) ;
-					somCurto = true ;
+					pulseShown = true ;
 				}
 			}
 			
@@ -145,9 +144,9 @@ public class VerifSinc2 : MonoBehaviour {
 			// The click normally fires at 0.25 like the flash; the offset moves it relative to the
 			// flash.
 			if(tempo+bpmEspera < (0.25f)){
-				if(!onFlash){
+				if(!clickPlayed){
 					GetComponent<AudioSource>().Play () ;
-					onFlash = true ;
+					clickPlayed = true ;
 				}
 			}
 			posPainel=tempo/1f;

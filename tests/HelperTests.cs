@@ -42,7 +42,7 @@ public class HelperTests
         Assert.InRange(hold.GetHoldDuration(), 0f, 0.1f);
 
         TouchScreenKeyboard.Open(string.Empty, TouchScreenKeyboardType.Default, false);
-        new GameObject("chat").AddComponent<TouchKeyboardEx>().OpenKeyboard();
+        new GameObject("chat").AddComponent<TouchKeyboardEx>().HideKeyboard();
         Assert.False(TouchScreenKeyboard.visible);
     }
 

@@ -31,7 +31,7 @@ public class SmallScenesTests
         {
             string data = Game.NewDataFolder();
             Game.UseDataFolder(data);
-            PlayerPrefs.SetString(GameInfo.PrefSair, code);
+            PlayerPrefs.SetString(GameInfo.PrefIdioma, code);
 
             Assert.Contains("botao3/nomeBotao: nome" + suffix + "3\n", Game.Run(data, "wait 0.1\nshow\n", scene: "17759"));
             Assert.Contains("11913: " + title + "\n", Game.Run(data, "wait 0.1\nshow\n", scene: "AjustaAudio"));

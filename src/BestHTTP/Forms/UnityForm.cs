@@ -32,8 +32,7 @@ namespace BestHTTP.Forms
         /// </summary>
         public override void CopyFrom(HTTPFormBase fields)
         {
-            var data = fields.Fields;
-            Fields = data;
+            Fields = fields.Fields;
 
             IsChanged = true;
 
