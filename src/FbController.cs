@@ -44,7 +44,7 @@ public class FbController : MonoBehaviour {
 
             FB.LogInWithReadPermissions(perms, LoginCallback);
         } else {
-            StartCoroutine(checkSenha());
+            StartCoroutine(CheckSiteThenLogin());
         }
     }
 
@@ -76,33 +76,33 @@ public class FbController : MonoBehaviour {
         if (result.Error != null) {
             deuErro = true;
         } else {
-            Dictionary<string, object> teste = result.ResultDictionary as Dictionary<string, object>;
+            Dictionary<string, object> profile = result.ResultDictionary as Dictionary<string, object>;
 
             string fNome;
 
-            if (teste.ContainsKey("first_name")) {
-                fNome = teste["first_name"].ToString();
+            if (profile.ContainsKey("first_name")) {
+                fNome = profile["first_name"].ToString();
             } else {
                 fNome = "Trainer";
             }
 
             string email;
 
-            if (teste.ContainsKey("email")) {
-                email = teste["email"].ToString();
+            if (profile.ContainsKey("email")) {
+                email = profile["email"].ToString();
             } else {
                 email = string.Empty;
             }
 
             string amigos = string.Empty;
             string trainerName = string.Empty;
-            string fruit = string.Empty;
+            string cacheText = string.Empty;
 
-            if (teste.ContainsKey("friends")) {
+            if (profile.ContainsKey("friends")) {
                 friendsFB.Clear();
 
                 object achouLista;
-                if (teste.TryGetValue("friends", out achouLista)) {
+                if (profile.TryGetValue("friends", out achouLista)) {
                     friendsFB.AddRange((List<object>)((Dictionary<string, object>)achouLista)["data"]);
                 }
 
@@ -113,9 +113,9 @@ public class FbController : MonoBehaviour {
                 string contID = SaveData.HashKey(ResourceLoader.GetCachedString(19256));
 
                 if (File.Exists(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449))) {
-                    fruit = File.ReadAllText(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449));
+                    cacheText = File.ReadAllText(caminhoArquivos + ResourceLoader.GetCachedString(19255) + contID + ResourceLoader.GetCachedString(16449));
 
-                    string[] arrayDat = fruit.Split(new string[] { ResourceLoader.GetCachedString(19201) }, System.StringSplitOptions.None);
+                    string[] arrayDat = cacheText.Split(new string[] { ResourceLoader.GetCachedString(19201) }, System.StringSplitOptions.None);
 
                     foreach (string i in arrayDat) {
                         string[] separated = i.Split(new string[] { ResourceLoader.GetCachedString(19203) }, System.StringSplitOptions.None);
@@ -179,13 +179,13 @@ public class FbController : MonoBehaviour {
                 SaveData.SetString("emailFB", email);
             }
 
-            StartCoroutine(procTela(SaveData.GetString(ResourceLoader.GetCachedString(17537)), email, fNome, amigos));
+            StartCoroutine(LoginSyncRoutine(SaveData.GetString(ResourceLoader.GetCachedString(17537)), email, fNome, amigos));
         }
     }
 
-    IEnumerator procTela(string UserId, string Email, string AccessToken, string Friends) {
+    IEnumerator LoginSyncRoutine(string UserId, string Email, string firstName, string Friends) {
         GameObject.Find("bgLoad").transform.localScale = new Vector3(0.1f, 1, 1);
-        int Level = SaveData.GetInt(ResourceLoader.GetCachedString(19451));
+        int localPlayerId = SaveData.GetInt(ResourceLoader.GetCachedString(19451));
 
         WWWForm Form = new WWWForm();
         int Points = SaveData.GetInt(ResourceLoader.GetCachedString(19454));
@@ -199,9 +199,9 @@ public class FbController : MonoBehaviour {
 
         Form.AddField("strength", UserId);
         Form.AddField("email", Email);
-        Form.AddField("fbID", AccessToken);
+        Form.AddField("fbID", firstName);
         Form.AddField("device", "GeckoDevice");
-        Form.AddField("partyID", Level);
+        Form.AddField("partyID", localPlayerId);
         Form.AddField("trainerName", Points);
 
         Form.AddField("savedVida", Turns);
@@ -217,7 +217,7 @@ public class FbController : MonoBehaviour {
 
         Form.AddField("friends", Friends);
 
-        Form.AddField("check", SaveData.HashKey(UserId + "&" + Email + "&" + Level + "&" + Points + "&" + Turns + "&" + Energy));
+        Form.AddField("check", SaveData.HashKey(UserId + "&" + Email + "&" + localPlayerId + "&" + Points + "&" + Turns + "&" + Energy));
 
         WWW LoginRequest = new WWW(nomeSite + "/site/fbLogin.php", Form);
 
@@ -602,24 +602,23 @@ public class FbController : MonoBehaviour {
         );
     }
 
-    int GetHonor(bool fbCheck, string trainerName, string minsType) {
-        bool qualEscolher = fbCheck;
-        if (qualEscolher) {
-            if (honorAtual.ContainsKey("HonorOf" + trainerName + minsType)) {
-                return int.Parse(honorAtual["HonorOf" + trainerName + minsType]);
+    int GetHonor(bool fbCheck, string songId, string minsType) {
+        if (fbCheck) {
+            if (honorAtual.ContainsKey("HonorOf" + songId + minsType)) {
+                return int.Parse(honorAtual["HonorOf" + songId + minsType]);
             } else {
                 return 0;
             }
         } else {
-            if (honor.ContainsKey("HonorOf" + trainerName + minsType)) {
-                return int.Parse(honor["HonorOf" + trainerName + minsType]);
+            if (honor.ContainsKey("HonorOf" + songId + minsType)) {
+                return int.Parse(honor["HonorOf" + songId + minsType]);
             } else {
                 return 0;
             }
         }
     }
 
-    IEnumerator checkSenha() {
+    IEnumerator CheckSiteThenLogin() {
         WWW ConnectionCheck = new WWW(nomeSite + "/site/");
 
         while (!ConnectionCheck.isDone) {

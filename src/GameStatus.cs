@@ -28,9 +28,9 @@ public class GameStatus : MonoBehaviour
 		LoadFriendsCache();
 	}
 	public static void LoadFriendsCache(){
-		string tmpIdFbAtual = SaveData.GetInt(ResourceLoader.GetCachedString(19451)).ToString();
-		string tmpIdFbAtualKing = SaveData.GetString(ResourceLoader.GetCachedString(17537));
-		string tmpIdFbAtualGeral = SaveData.GetString(ResourceLoader.GetCachedString(19224));
+		string ownGameId = SaveData.GetInt(ResourceLoader.GetCachedString(19451)).ToString();
+		string ownSocialId = SaveData.GetString(ResourceLoader.GetCachedString(17537));
+		string ownName = SaveData.GetString(ResourceLoader.GetCachedString(19224));
 		friendsFB.Clear();
 		friendKeyFB.Clear();
 		string fileHash = SaveData.HashKey(ResourceLoader.GetCachedString(19256));
@@ -60,8 +60,8 @@ public class GameStatus : MonoBehaviour
 		}
 		// The current player is added last, through Add, so the cached file must not already hold
 		// the player's own id or key.
-		friendsFB.Add(tmpIdFbAtualKing, tmpIdFbAtualGeral);
-		friendKeyFB.Add(tmpIdFbAtual, tmpIdFbAtualKing);
+		friendsFB.Add(ownSocialId, ownName);
+		friendKeyFB.Add(ownGameId, ownSocialId);
 	}
 	public static string JoinFriendIds(){ 
 		string v = string.Empty;
@@ -116,21 +116,21 @@ public class GameStatus : MonoBehaviour
 		return null;
 	}
     //TIME
-    public static int GetCacheAgeMinutes(string path, int kind, string nameXML) {
+    public static int GetCacheAgeMinutes(string assetName, int kind, string difficulty) {
         int v = 1440;
-        string path2 = "";
-        if (path == null && kind != 2) {
+        string fileKey = "";
+        if (assetName == null && kind != 2) {
             return v;
         }
         if (kind == 0) {
-            path2 = SaveData.HashKey(ResourceLoader.GetCachedString(21824) + path + nameXML);
+            fileKey = SaveData.HashKey(ResourceLoader.GetCachedString(21824) + assetName + difficulty);
         } else if (kind == 1) {
-            path2 = SaveData.HashKey(ResourceLoader.GetCachedString(22147) + path);
+            fileKey = SaveData.HashKey(ResourceLoader.GetCachedString(22147) + assetName);
         } else if (kind == 2) {
-            path2 = SaveData.HashKey(ResourceLoader.GetCachedString(21774) + nameXML);
+            fileKey = SaveData.HashKey(ResourceLoader.GetCachedString(21774) + difficulty);
         }
-        if (File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(19255) + path2 + ResourceLoader.GetCachedString(16449))) {
-            FileInfo fileInfo = new FileInfo(Application.persistentDataPath + ResourceLoader.GetCachedString(19255) + path2 + ResourceLoader.GetCachedString(16449));
+        if (File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(19255) + fileKey + ResourceLoader.GetCachedString(16449))) {
+            FileInfo fileInfo = new FileInfo(Application.persistentDataPath + ResourceLoader.GetCachedString(19255) + fileKey + ResourceLoader.GetCachedString(16449));
             // The file age is measured from its last write in UTC. A file touched 2 h 15 min ago
             // gives 2*60 + 15 = 135.
             TimeSpan difference = System.DateTime.UtcNow - fileInfo.LastWriteTimeUtc;

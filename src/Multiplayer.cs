@@ -216,7 +216,7 @@ public class Multiplayer : MonoBehaviour
         }
     }
 
-    private IEnumerator ConnectRoutine()
+    private IEnumerator LeaveLobbyRoutine()
     {
         AudioSource audio = audioSrc.GetComponent<AudioSource>();
         audio.Play();
@@ -417,16 +417,16 @@ public class Multiplayer : MonoBehaviour
                     }
                     if (objData[ResourceLoader.GetCachedString(17664)].ToString().IndexOf(ResourceLoader.GetCachedString(20489)) != -1)
                     {
-                        List<object> players = objData[ResourceLoader.GetCachedString(17664)] as List<object>;
-                        if (players.Count > 3)
+                        List<object> options = objData[ResourceLoader.GetCachedString(17664)] as List<object>;
+                        if (options.Count > 3)
                         {
                             for (int i = 0; i < 4; i++)
                             {
-                                Dictionary<string, object> player = (Dictionary<string, object>)players[i];
-                                GameObject.Find(ResourceLoader.GetCachedString(34) + i + ResourceLoader.GetCachedString(59)).GetComponent<Text>().text = player[ResourceLoader.GetCachedString(51)].ToString();
-                                GameObject.Find(ResourceLoader.GetCachedString(34) + i + ResourceLoader.GetCachedString(11)).GetComponent<Text>().text = player[ResourceLoader.GetCachedString(26430)].ToString();
+                                Dictionary<string, object> option = (Dictionary<string, object>)options[i];
+                                GameObject.Find(ResourceLoader.GetCachedString(34) + i + ResourceLoader.GetCachedString(59)).GetComponent<Text>().text = option[ResourceLoader.GetCachedString(51)].ToString();
+                                GameObject.Find(ResourceLoader.GetCachedString(34) + i + ResourceLoader.GetCachedString(11)).GetComponent<Text>().text = option[ResourceLoader.GetCachedString(26430)].ToString();
                                 GameObject.Find(ResourceLoader.GetCachedString(34) + i + ResourceLoader.GetCachedString(0)).GetComponent<Text>().text = ResourceLoader.GetCachedString(19004);
-                                choices[i] = player[ResourceLoader.GetCachedString(22222)].ToString();
+                                choices[i] = option[ResourceLoader.GetCachedString(22222)].ToString();
                             }
                             if (fifthChoice.activeSelf)
                             {
@@ -520,8 +520,8 @@ public class Multiplayer : MonoBehaviour
                     }
                     else
                     {
-                        GameObject.Find(ResourceLoader.GetCachedString(1913)).GetComponent<RectTransform>().anchoredPosition = new Vector2((float)(((total - ready) * 100 / total * 160 / 100 - 160) / 2), 0f);
-                        GameObject.Find(ResourceLoader.GetCachedString(1913)).GetComponent<RectTransform>().sizeDelta = new Vector2((float)((total - ready) * 100 / total * 160 / 100), 18f);
+                        GameObject.Find(ResourceLoader.GetCachedString(1913)).GetComponent<RectTransform>().anchoredPosition = new Vector2(((total - ready) * 100 / total * 160 / 100 - 160) / 2, 0f);
+                        GameObject.Find(ResourceLoader.GetCachedString(1913)).GetComponent<RectTransform>().sizeDelta = new Vector2((total - ready) * 100 / total * 160 / 100, 18f);
                     }
                 }
             }
@@ -538,7 +538,7 @@ public class Multiplayer : MonoBehaviour
         roomState = 4;
     }
 
-    private IEnumerator JoinRoomRoutine(string text, string value)
+    private IEnumerator JoinRoomRoutine(string playerCountText, string songIdText)
     {
         countdownRunning = false;
         choiceSent = false;
@@ -546,7 +546,7 @@ public class Multiplayer : MonoBehaviour
         choiceLocked = true;
         for (int i = 0; i < choices.Length; i++)
         {
-            if (choices[i] == value)
+            if (choices[i] == songIdText)
             {
                 GameObject.Find(ResourceLoader.GetCachedString(34) + i).GetComponent<Image>().color = new Color(1f, 0f, 0f, 0.78f);
             }
@@ -570,8 +570,8 @@ public class Multiplayer : MonoBehaviour
             countdownRunning = true;
             StartCoroutine(CountdownRoutine());
         }
-        int index;
-        if (!int.TryParse(text, out index))
+        int playerCount;
+        if (!int.TryParse(playerCountText, out playerCount))
         {
             if (language == "PT")
             {
@@ -586,19 +586,19 @@ public class Multiplayer : MonoBehaviour
                 GameObject.Find(ResourceLoader.GetCachedString(233)).GetComponent<Text>().text = ResourceLoader.GetCachedString(202);
             }
         }
-        else if (index > 1)
+        else if (playerCount > 1)
         {
             if (language == "PT")
             {
-                GameObject.Find(ResourceLoader.GetCachedString(233)).GetComponent<Text>().text = ResourceLoader.GetCachedString(20695) + index + ResourceLoader.GetCachedString(20640);
+                GameObject.Find(ResourceLoader.GetCachedString(233)).GetComponent<Text>().text = ResourceLoader.GetCachedString(20695) + playerCount + ResourceLoader.GetCachedString(20640);
             }
             else if (language == ResourceLoader.GetCachedString(17779))
             {
-                GameObject.Find(ResourceLoader.GetCachedString(233)).GetComponent<Text>().text = ResourceLoader.GetCachedString(222) + index + ResourceLoader.GetCachedString(173);
+                GameObject.Find(ResourceLoader.GetCachedString(233)).GetComponent<Text>().text = ResourceLoader.GetCachedString(222) + playerCount + ResourceLoader.GetCachedString(173);
             }
             else
             {
-                GameObject.Find(ResourceLoader.GetCachedString(233)).GetComponent<Text>().text = ResourceLoader.GetCachedString(166) + index + ResourceLoader.GetCachedString(181);
+                GameObject.Find(ResourceLoader.GetCachedString(233)).GetComponent<Text>().text = ResourceLoader.GetCachedString(166) + playerCount + ResourceLoader.GetCachedString(181);
             }
         }
         else if (language == "PT")
@@ -617,20 +617,20 @@ public class Multiplayer : MonoBehaviour
         GameObject.Find(ResourceLoader.GetCachedString(1913)).GetComponent<RectTransform>().sizeDelta = new Vector2(2f, 18f);
         GameObject.Find(ResourceLoader.GetCachedString(3063)).GetComponent<RectTransform>().anchoredPosition = new Vector2(-79f, 0f);
         GameObject.Find(ResourceLoader.GetCachedString(3063)).GetComponent<RectTransform>().sizeDelta = new Vector2(2f, 18f);
-        int amount;
-        if (!int.TryParse(value, out amount))
+        int songId;
+        if (!int.TryParse(songIdText, out songId))
         {
             yield break;
         }
         SaveData.SetFloat(ResourceLoader.GetCachedString(19985), 0f);
         SaveData.SetFloat(ResourceLoader.GetCachedString(23677), 0f);
-        if (amount < 1000)
+        if (songId < 1000)
         {
-            StartCoroutine(RankRoutine(amount, 1));
+            StartCoroutine(PrepareSongRoutine(songId, 1));
         }
         else
         {
-            StartCoroutine(RankRoutine(amount, 2));
+            StartCoroutine(PrepareSongRoutine(songId, 2));
         }
     }
 
@@ -1323,7 +1323,7 @@ public class Multiplayer : MonoBehaviour
         clFade.BeginLoadLevel(ResourceLoader.GetCachedString(17751));
     }
 
-    private IEnumerator RankRoutine(int rank, int mode)
+    private IEnumerator PrepareSongRoutine(int songId, int mode)
     {
         stopDownloads = false;
         while (!listReady)
@@ -1338,12 +1338,12 @@ public class Multiplayer : MonoBehaviour
         listReady = false;
         for (int i = 0; i < musList.GetRows(); i++)
         {
-            if (rank.ToString() == musList.GetCell(i, 5))
+            if (songId.ToString() == musList.GetCell(i, 5))
             {
                 songIndex = i;
             }
         }
-        if (rank == 1 || rank == 31 || rank == 53 || rank == 10)
+        if (songId == 1 || songId == 31 || songId == 53 || songId == 10)
         {
             SetProgress(100f);
             yield break;
@@ -1351,10 +1351,10 @@ public class Multiplayer : MonoBehaviour
         string fileId;
         if (mode == 1)
         {
-            fileId = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + rank);
+            fileId = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId);
             if (!File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileId + ResourceLoader.GetCachedString(16449)))
             {
-                StartCoroutine(DownloadRoutine(rank, mode));
+                StartCoroutine(DownloadRoutine(songId, mode));
             }
             else
             {
@@ -1366,14 +1366,14 @@ public class Multiplayer : MonoBehaviour
         {
             yield break;
         }
-        fileId = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + rank + ResourceLoader.GetCachedString(17668));
+        fileId = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(17668));
         if (!File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + fileId + ResourceLoader.GetCachedString(16449)))
         {
-            StartCoroutine(DownloadRoutine(rank, mode));
+            StartCoroutine(DownloadRoutine(songId, mode));
         }
         else
         {
-            PrepareLocalSong(rank);
+            PrepareLocalSong(songId);
         }
     }
 
@@ -1617,12 +1617,12 @@ public class Multiplayer : MonoBehaviour
 
     private void OnPlayNowClicked()
     {
-        StartCoroutine(ConnectRoutine());
+        StartCoroutine(LeaveLobbyRoutine());
     }
 
     private void OnBackClicked()
     {
-        StartCoroutine(ConnectRoutine());
+        StartCoroutine(LeaveLobbyRoutine());
     }
 
     private void OnChatTabClicked()

@@ -31,17 +31,17 @@ public class MpSocket : MonoBehaviour
 
     public string roomName=string.Empty;
     private Socket socket;
-    private int scoreLocal = 0;
+    private int playerId = 0;
     private string uid = "";
-    private string secj = "";
+    private string playerName = "";
     private string token = "";
-    private string appurl = "";
+    private string appId = "";
     private bool awaitingStatus = false;
     private float timeLast;
-    private bool reconnect = false;
+    private bool heartbeatActive = false;
     private float timeNow = 0.0f;
     private float timeNext = 0.0f;
-    private int countTimer = 0;
+    private int unansweredPings = 0;
     private bool didInitialize;
 
     void Awake()
@@ -82,12 +82,12 @@ public class MpSocket : MonoBehaviour
 
             manager.Open();
 
-            scoreLocal = SaveData.GetInt(ResourceLoader.GetCachedString(19451));
+            playerId = SaveData.GetInt(ResourceLoader.GetCachedString(19451));
             uid = SaveData.GetString(ResourceLoader.GetCachedString(17537));
-            secj = SaveData.GetString(ResourceLoader.GetCachedString(19224));
-            this.appurl = ResourceLoader.GetCachedString(20705);
+            playerName = SaveData.GetString(ResourceLoader.GetCachedString(19224));
+            this.appId = ResourceLoader.GetCachedString(20705);
 
-            token = SaveData.HashKey(string.Concat(new object[]{ResourceLoader.GetCachedString(32001), this.appurl, scoreLocal, ResourceLoader.GetCachedString(32002)})).ToLower();
+            token = SaveData.HashKey(string.Concat(new object[]{ResourceLoader.GetCachedString(32001), this.appId, playerId, ResourceLoader.GetCachedString(32002)})).ToLower();
 
             didInitialize = true;
         }
@@ -97,11 +97,11 @@ public class MpSocket : MonoBehaviour
     
 void onConnected(Socket socketVar,Packet packet, params object[] args)
     {
-        onSubCMD();
-        reconnect=true;
+        MarkActivity();
+        heartbeatActive=true;
         mpOnMessage.Invoke(string.Empty,ResourceLoader.GetCachedString(32007));
         mpOnOnline.Invoke(true);
-            this.SendEvent(ResourceLoader.GetCachedString(32017), secj, uid, scoreLocal.ToString(), token, this.appurl);
+            this.SendEvent(ResourceLoader.GetCachedString(32017), playerName, uid, playerId.ToString(), token, this.appId);
     }
     void onDisconnected(Socket socketVar, Packet packet, params object[] args)
     {
@@ -117,54 +117,54 @@ void onConnected(Socket socketVar,Packet packet, params object[] args)
     }
     void onMessage(Socket socketVar, Packet packet, params object[] args)
     {
-        onSubCMD();
+        MarkActivity();
         mpOnMessage.Invoke(args[0],string.Empty);
     }
-	void CheckReconnect(){
-    if(reconnect){
+	void CheckHeartbeat(){
+    if(heartbeatActive){
      timeNow= Time.realtimeSinceStartup;
      if(timeNow > timeNext){
      timeNext = timeNow + 2.5f;
      if(!awaitingStatus){
 		if(timeNow>timeLast+5){
-		countTimer++;
+		unansweredPings++;
 		socket.Emit(ResourceLoader.GetCachedString(32036), new object[]{ResourceLoader.GetCachedString(19206)});
 		awaitingStatus=true;
         mpOnOnline.Invoke(true);
 		}
 		return;
         }
-		if(Application.loadedLevelName!=ResourceLoader.GetCachedString(17751) && countTimer>2){
+		if(Application.loadedLevelName!=ResourceLoader.GetCachedString(17751) && unansweredPings>2){
         //Offline
         socket.Emit(ResourceLoader.GetCachedString(32044), new object[]{ResourceLoader.GetCachedString(32231)});
-     reconnect=false;
+     heartbeatActive=false;
         mpOnOnline.Invoke(false);
         }
     awaitingStatus=false;
 }
     }
 	}
-    void onSubCMD(){
+    void MarkActivity(){
     timeLast=Time.realtimeSinceStartup;
-			countTimer=0;
+			unansweredPings=0;
 		}
     // Update is called once per frame
     void Update()
     {
-       CheckReconnect();
+       CheckHeartbeat();
     }
     void onStatus(Socket socket, Packet packet, params object[] args)
     {
-        onSubCMD();
+        MarkActivity();
     }
     void onRoom(Socket socket, Packet packet, params object[] args)
     {
-        onSubCMD();
+        MarkActivity();
         mpOnRoom.Invoke(args[0]);
     }
     void onChat(Socket socket, Packet packet, params object[] args)
     {
-        onSubCMD();
+        MarkActivity();
         if(args[0].ToString().IndexOf(ResourceLoader.GetCachedString(20489)) != -1){
             mpOnChat.Invoke(args[0]);
         }
@@ -172,19 +172,19 @@ void onConnected(Socket socketVar,Packet packet, params object[] args)
     }
     void onPlay(Socket socket, Packet packet, params object[] args)
     {
-        onSubCMD();
+        MarkActivity();
         mpOnPlay.Invoke(args[0].ToString());
     }
 	void onPlayed(Socket socket, Packet packet, params object[] args)
     {
-        onSubCMD();
+        MarkActivity();
         mpOnPlayed.Invoke(args[0].ToString());
     }
 	void onMessageFS(Socket socket, Packet packet, params object[] args)
     {
 		mpOnMessageFS.Invoke(args[0].ToString());
 		
-       onSubCMD();
+       MarkActivity();
     }
     public void SendEvent(string cmd, string data, string uid, string score, string token, string appid)
     {

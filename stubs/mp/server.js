@@ -20,7 +20,7 @@ const { Server } = require('socket.io');
 
 const PORT = Number(process.env.MP_PORT || 5081);
 const MAX_PLAYERS = 10;
-// The game's bundled songs, which need no download (Multiplayer.cs RankRoutine): the four choices.
+// The game's bundled songs, which need no download (Multiplayer.cs PrepareSongRoutine): the four choices.
 const SONGS = [
   { id: '1', title: 'song1' }, { id: '31', title: 'song31' },
   { id: '53', title: 'song53' }, { id: '10', title: 'song10' },
