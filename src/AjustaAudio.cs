@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class AjustaAudio : MonoBehaviour {
 
-	Vector3 TouchPos, touchPos;
+	Vector3 pressStartPos, touchPos;
 	bool apertou = false;
 
 	string ling = "PT";//linguagem
@@ -20,12 +20,12 @@ public class AjustaAudio : MonoBehaviour {
 	float yFim = 0;
 	float barra = 0;
 
-	bool teste = false;
+	bool finished = false;
 	bool saiu = false;
 
 	public GameObject audioSrc;
 
-	float[] c1,c2, dif;
+	float[] tapTimes,beepTimes, delays;
 	int npre = 0, dentroDoNum = 0;
 
 	string resp = string.Empty, print = string.Empty;
@@ -58,9 +58,9 @@ public class AjustaAudio : MonoBehaviour {
 		animBotao = GameObject.Find (ResourceLoader.GetCachedString (12115)).GetComponent<Animator> ();
 		barraVerde = GameObject.Find ("barraVerde").transform;
 
-		c2 = new float[40];
-		c1 = new float[40];
-		dif = new float[40];
+		beepTimes = new float[40];
+		tapTimes = new float[40];
+		delays = new float[40];
 
 		GameObject.Find ("sair").GetComponent<Animator> ().Play ("botaoShow");
 
@@ -87,7 +87,7 @@ public class AjustaAudio : MonoBehaviour {
 
 			if (touch.phase == TouchPhase.Began)
 			{
-				TouchPos = touch.position;
+				pressStartPos = touch.position;
 			}
 
 			if (touch.phase == TouchPhase.Ended)
@@ -95,12 +95,12 @@ public class AjustaAudio : MonoBehaviour {
 		}
 		x += Time.deltaTime;
 
-		if (teste == false)
+		if (finished == false)
 		{
-			if (GameObject.Find (ResourceLoader.GetCachedString (12115)).GetComponent<GUITexture> ().HitTest (TouchPos)) {
+			if (GameObject.Find (ResourceLoader.GetCachedString (12115)).GetComponent<GUITexture> ().HitTest (pressStartPos)) {
 				// Moving the stored touch off screen consumes it, so one press is handled once and
 				// not on every later frame.
-				TouchPos = new Vector3 (1000, 1000, 0);
+				pressStartPos = new Vector3 (1000, 1000, 0);
 				if (primAp == false) {//inicio
 					primAp = true;
 
@@ -113,8 +113,8 @@ public class AjustaAudio : MonoBehaviour {
 				} else if (seg == true) {
 					// Only the first tap per beat is kept; a slot already holding a time means a
 					// second tap inside the same beat.
-					if (c1 [dentroDoNum] == 0) {
-						c1 [dentroDoNum] = x;
+					if (tapTimes [dentroDoNum] == 0) {
+						tapTimes [dentroDoNum] = x;
 					} else 
 					{
 						Debug.Log ("Pressionou no meio");
@@ -125,7 +125,7 @@ public class AjustaAudio : MonoBehaviour {
 			if (primAp == true) {
 				if (x > y){
 					GetComponent<AudioSource> ().Play ();
-					c2 [dentroDoNum] = x;
+					beepTimes [dentroDoNum] = x;
 
 					// The count-in runs while the label shows OK or 1 to 5; it moves one step per
 					// beep, and only when empty is recording on.
@@ -195,23 +195,23 @@ public class AjustaAudio : MonoBehaviour {
 					if (dentroDoNum < 39)
 						yFim = x + 0.8f;
 					else {
-						teste = true;
+						finished = true;
 
 						barraVerde.localScale = new Vector3 (0.8f, 0.06f, 1);
 
 						GameObject.Find (ResourceLoader.GetCachedString (22746)).transform.position = new Vector3 (1, 0, 0);
 						GameObject.Find (ResourceLoader.GetCachedString (12262)).transform.position = new Vector3 (0, 0, 0);
 
-						StartCoroutine (somArquivo ());
+						StartCoroutine (ShowButtonsAfterDelay ());
 
 						// Only indices 0 to 38 are read; the 40th array slot stays unused.
 						for (int i = 0; i < 39; i++) {
-							if (c2 [i] != 0 && c1 [i] != 0) {
-								dif [i] = c1 [i] - c2 [i];
+							if (beepTimes [i] != 0 && tapTimes [i] != 0) {
+								delays [i] = tapTimes [i] - beepTimes [i];
 								npre++;
 							} else 
 							{
-								dif [i] = 0;
+								delays [i] = 0;
 							}
 						}
 
@@ -226,11 +226,11 @@ public class AjustaAudio : MonoBehaviour {
 									// For each beat i, collects every other beat whose delay lies
 									// within 50 ms of beat i's delay; zero entries from missed
 									// beats cluster with each other too.
-									if (i != j && Mathf.Abs(dif[j] - dif[i]) < 0.05f)
+									if (i != j && Mathf.Abs(delays[j] - delays[i]) < 0.05f)
 									{
-										resp = resp + ResourceLoader.GetCachedString (12284) + dif [j];
+										resp = resp + ResourceLoader.GetCachedString (12284) + delays [j];
 
-										total_off += dif [j];
+										total_off += delays [j];
 										num_frames_off++;
 
 										if (num_frames_off % 3 == 0)
@@ -261,9 +261,9 @@ public class AjustaAudio : MonoBehaviour {
 								// Average delay of the best cluster, minus 0.125 s, divided by
 								// 1/48 s, so each unit is 1/48 of a second. Example: mean 0.1875 s
 								// gives (0.1875 - 0.125) / 0.0208 = 3.
-								float tempoMs = ((melCat / melhotCatNum) - 0.125f) / 0.020833334f;
+								float offsetSteps = ((melCat / melhotCatNum) - 0.125f) / 0.020833334f;
 
-								int toA = (int)Mathf.Round(tempoMs);
+								int toA = (int)Mathf.Round(offsetSteps);
 
 								SaveData.SetInt (ResourceLoader.GetCachedString (20336), toA);
 
@@ -299,13 +299,13 @@ public class AjustaAudio : MonoBehaviour {
 
 			}
 		} else {
-			if (GameObject.Find ("botao").GetComponent<GUITexture> ().HitTest (TouchPos)) 
+			if (GameObject.Find ("botao").GetComponent<GUITexture> ().HitTest (pressStartPos)) 
 			{
 				// Dragging off the button cancels the press, so release outside does not trigger
 				// it.
 				if (!GameObject.Find ("botao").GetComponent<GUITexture> ().HitTest (touchPos))
 				{
-					TouchPos = new Vector3 (3000, 3000, 0);
+					pressStartPos = new Vector3 (3000, 3000, 0);
 				}
 
 				if (apertou == true) {
@@ -326,7 +326,7 @@ public class AjustaAudio : MonoBehaviour {
 
 					dentroDoNum = 0;
 
-					teste = false;
+					finished = false;
 
 					npre = 0;
 					num_frames_off = 0;
@@ -344,30 +344,30 @@ public class AjustaAudio : MonoBehaviour {
 					// Zeroed slots mean no tap, so clearing is needed before a retry, or the old
 					// taps would be reused.
 					for (int i = 0; i < 40; i++) {
-						c1 [i] = 0;
-						c2 [i] = 0;
-						dif [i] = 0;
+						tapTimes [i] = 0;
+						beepTimes [i] = 0;
+						delays [i] = 0;
 					}
 
-					TouchPos = new Vector3 (1000, 1000, 0);
+					pressStartPos = new Vector3 (1000, 1000, 0);
 				}
 			}
 
-			if (GameObject.Find ("sair").GetComponent<GUITexture> ().HitTest (TouchPos)) {
+			if (GameObject.Find ("sair").GetComponent<GUITexture> ().HitTest (pressStartPos)) {
 				if (!GameObject.Find ("sair").GetComponent<GUITexture> ().HitTest (touchPos)) {
-					TouchPos = new Vector3 (3000, 3000, 0);
+					pressStartPos = new Vector3 (3000, 3000, 0);
 				}
 				if (apertou == true) {
 					// Set before the scene load so Update ignores input during the fade.
 					saiu = true;
 					fadeScript.BeginLoadLevel (ResourceLoader.GetCachedString (16658));
-					TouchPos = new Vector3 (1000, 1000, 0);
+					pressStartPos = new Vector3 (1000, 1000, 0);
 				}
 			}
 		}
 	}
 
-	IEnumerator somArquivo()
+	IEnumerator ShowButtonsAfterDelay()
 	{
 		yield return new WaitForSeconds (1.5f);
 		GameObject.Find ("sair").GetComponent<Animator> ().Play ("botaoShow");

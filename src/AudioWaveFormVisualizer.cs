@@ -44,7 +44,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
     private int[] cutSplitArr;
     private int cutI = 0;
     private int cutCounter = 0;
-    private float realDuration = 0;
+    private float cutStartSamples = 0;
     private int dataOffset = 0;
     private bool clickGerar = false;
     private string currDir;
@@ -233,7 +233,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
 
                     if (GameObject.Find(ResourceLoader.GetCachedString(12615)).GetComponent<MusSincText>().GetLoadResult() == 3)
                     {
-                        saveWaveMp3(SaveData.GetInt(ResourceLoader.GetCachedString(20179)));
+                        DeleteSettingsAndLeave(SaveData.GetInt(ResourceLoader.GetCachedString(20179)));
                         yield break;
                     }
 
@@ -353,7 +353,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
         {
             // cutInicio is in seconds, so this turns the chosen start offset into interleaved
             // samples; the float product avoids int overflow for long offsets.
-            realDuration = cutInicio * clip.frequency * clip.channels;
+            cutStartSamples = cutInicio * clip.frequency * clip.channels;
         }
         
         // A cut end beyond the clip means the saved times do not fit this song, so the screen
@@ -424,8 +424,8 @@ public class AudioWaveFormVisualizer : MonoBehaviour
             else
             {
                 // When editing the end, the window is placed so its centre segment starts
-                // realDuration samples before the cut end.
-                cutI = tmpFinal - (int)realDuration;
+                // cutStartSamples before the cut end.
+                cutI = tmpFinal - (int)cutStartSamples;
             }
 
             //1.
@@ -445,7 +445,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
             int cntCutEnd = 0;
             // About 0.1 s of quiet samples, e.g. 0.1 * 44100 * 2 = 8820, ends the drawing of the
             // trailing silence.
-            int cntTresSeg = (int)(0.1f * clip.frequency * clip.channels);
+            int silenceRunLimit = (int)(0.1f * clip.frequency * clip.channels);
             // Silence is only looked for in the last 2 s of the clip, e.g. 2 * 44100 * 2 = 176,400
             // samples.
             int fimJanela = 2 * clip.frequency * clip.channels;
@@ -527,7 +527,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
                                 {
                                     cntCutEnd++;
 
-                                    if (cntCutEnd > cntTresSeg)
+                                    if (cntCutEnd > silenceRunLimit)
                                     {
                                         fimCorte = true;
                                     }
@@ -600,9 +600,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
         if (touchCount == 1)
         {
             Touch touch = Input.GetTouch(0);
-            Vector3 pos = touch.position;
-
-            mouse = pos;
+            mouse = touch.position;
 
             if (touch.phase == TouchPhase.Began)
             {
@@ -682,7 +680,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
                             {
                                 click2Bool = true;
                                 GameObject.Find("aumentaMusica").GetComponent<Animator>().Play(ResourceLoader.GetCachedString(17735));
-                                StartCoroutine(saveGeneratedMp3());
+                                StartCoroutine(AdvanceCutStep());
                             }
                         }
                     }
@@ -697,12 +695,12 @@ public class AudioWaveFormVisualizer : MonoBehaviour
                     {
                         tempoParSai = Time.realtimeSinceStartup;
 
-                        float touchposX = touch.deltaPosition.x;
-                        float diffPos = GameObject.Find("cursorDir").transform.position.x;
+                        float dragDeltaX = touch.deltaPosition.x;
+                        float cursorX = GameObject.Find("cursorDir").transform.position.x;
 
                         // Drag speed is 0.0005 world units per pixel of finger movement, and the
                         // cursor is held in -0.5 to 1.5.
-                        GameObject.Find("cursorDir").transform.position = new Vector3(diffPos + (touchposX * 0.0005f), 0, 0);
+                        GameObject.Find("cursorDir").transform.position = new Vector3(cursorX + (dragDeltaX * 0.0005f), 0, 0);
 
                         if (GameObject.Find("cursorDir").transform.position.x < -0.5)
                         {
@@ -745,7 +743,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
                                     {
                                         setTempoBool = true;
                                         GameObject.Find(ResourceLoader.GetCachedString(12625)).GetComponent<Animator>().Play(ResourceLoader.GetCachedString(17735));
-                                        StartCoroutine(saveGeneratedMp3());
+                                        StartCoroutine(AdvanceCutStep());
 
                                     }
                                     else if (cutCounter == 2)
@@ -819,7 +817,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
 
     }
 
-    IEnumerator saveGeneratedMp3()
+    IEnumerator AdvanceCutStep()
     {
         string textoGeranndoMus = ResourceLoader.GetCachedString(13787);
         if (linguagem == "ES")
@@ -880,7 +878,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
 
                 if (GameObject.Find(ResourceLoader.GetCachedString(12615)).GetComponent<MusSincText>().GetLoadResult() == 3)
                 {
-                    saveWaveMp3(SaveData.GetInt(ResourceLoader.GetCachedString(20179)));
+                    DeleteSettingsAndLeave(SaveData.GetInt(ResourceLoader.GetCachedString(20179)));
                     yield break;
                 }
 
@@ -890,18 +888,18 @@ public class AudioWaveFormVisualizer : MonoBehaviour
 
     }
 
-    void saveWaveMp3(int cutting)
+    void DeleteSettingsAndLeave(int songId)
     {
         string file2m;
         // Ids from 1000 up get the extra suffix in their file name, the same form RenderWaveform
         // reads.
-        if (cutting < 1000)
+        if (songId < 1000)
         {
-            file2m = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + cutting);
+            file2m = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId);
         }
         else
         {
-            file2m = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + cutting + ResourceLoader.GetCachedString(17668));
+            file2m = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + songId + ResourceLoader.GetCachedString(17668));
         }
 
         bool fileExists = File.Exists(Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + file2m + ResourceLoader.GetCachedString(16449));
@@ -920,9 +918,7 @@ public class AudioWaveFormVisualizer : MonoBehaviour
     void textoLang(string textoStr)
     {
         // Only ES and EN change these texts; any other value keeps the scene's default wording.
-        bool textoBol = textoStr == "ES";
-
-        if (textoBol) //espanhol
+        if (textoStr == "ES") //espanhol
         {
             GameObject.Find("txtVInfo").GetComponent<GUIText>().text = "Versión 1.6.9";
             GameObject.Find(ResourceLoader.GetCachedString(11913)).GetComponent<GUIText>().text = "Carga música";

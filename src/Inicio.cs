@@ -15,7 +15,7 @@ public class Inicio : MonoBehaviour {
 	private Vector3 lp;
 	private bool tapCond = false;
 
-	private int ytCount;
+	private int lastOfferDay;
 	private int versaoGame;
 	private string versaoLb;
 	public static int ExitAction = 0;
@@ -33,7 +33,7 @@ public class Inicio : MonoBehaviour {
 
 	private string emailCont;
 
-	private float moreAppsWait;
+	private float nextConfigTapTime;
 
 	private int verSistemaOp;
 
@@ -131,7 +131,7 @@ public class Inicio : MonoBehaviour {
 
 				if (Application.internetReachability.ToString () != "NotReachable") {
 
-					ytCount = PlayerPrefs.GetInt (ResourceLoader.GetCachedString (21703));
+					lastOfferDay = PlayerPrefs.GetInt (ResourceLoader.GetCachedString (21703));
 
 					StartCoroutine (UpVerifica ());
 				}
@@ -314,14 +314,14 @@ public class Inicio : MonoBehaviour {
 				}
 
 				if (tapCond == true) {
-					// moreAppsWait blocks a second open or close within 0.5 s, so one tap cannot
-					// open and then close the panel.
-					if (Time.realtimeSinceStartup > moreAppsWait) {
+					// nextConfigTapTime blocks a second open or close within 0.5 s, so one tap
+					// cannot open and then close the panel.
+					if (Time.realtimeSinceStartup > nextConfigTapTime) {
 						audioSrc.GetComponent<AudioSource> ().Play ();
 
 						IsConfigOpen = true;
 
-						moreAppsWait = Time.realtimeSinceStartup + 0.5f;
+						nextConfigTapTime = Time.realtimeSinceStartup + 0.5f;
 
 						GameObject.Find ("configManual").transform.position = new Vector3 (0, 0, 0);
 
@@ -341,16 +341,16 @@ public class Inicio : MonoBehaviour {
 				}
 
 				if (tapCond == true) {
-					if (Time.realtimeSinceStartup > moreAppsWait) {
+					if (Time.realtimeSinceStartup > nextConfigTapTime) {
 						audioSrc.GetComponent<AudioSource> ().Play ();
 
 						IsConfigOpen = false;
 
 						// The panel is moved away only after 0.3 s, giving the close animation
 						// time to play.
-						StartCoroutine (AguardaCarrega ("configManual", 0.3f));
+						StartCoroutine (MoveOffScreenAfter ("configManual", 0.3f));
 
-						moreAppsWait = Time.realtimeSinceStartup + 0.5f;
+						nextConfigTapTime = Time.realtimeSinceStartup + 0.5f;
 
 						GameObject.Find ("gotoConfig").GetComponent<Animator> ().Play ("botaoShow");
 
@@ -559,7 +559,7 @@ public class Inicio : MonoBehaviour {
 		Language = minhaLang;
 	}
 
-	IEnumerator AguardaCarrega(string obj, float seg){
+	IEnumerator MoveOffScreenAfter(string obj, float seg){
 		yield return new WaitForSeconds (seg);
 
 		// Pushes the object to x = 10 to take it out of view.
@@ -569,9 +569,9 @@ public class Inicio : MonoBehaviour {
 	IEnumerator UpVerifica (){
 		int hoje = DateTime.Now.Day;
 
-		// ytCount holds the day of the month of the last offer. The check is skipped whenever
+		// lastOfferDay holds the day of the month of the last offer. The check is skipped whenever
 		// today's day number matches it, including the same day in a later month.
-		if (ytCount == hoje) {
+		if (lastOfferDay == hoje) {
 			yield break;
 		}
 
@@ -582,25 +582,25 @@ public class Inicio : MonoBehaviour {
 		}
 
 		if (string.IsNullOrEmpty (wwwGD.error)) {
-			int ccq;
-			int channelCount;
+			int parsedVersion;
+			int serverVersion;
 
 			// The response must be a plain integer version number. Any other text counts as 0 and
 			// never triggers the prompt while versaoGame is zero or more.
-			if (int.TryParse(wwwGD.text, out ccq)) {
-				channelCount = int.Parse (wwwGD.text);
+			if (int.TryParse(wwwGD.text, out parsedVersion)) {
+				serverVersion = int.Parse (wwwGD.text);
 
 				PlayerPrefs.SetInt (ResourceLoader.GetCachedString (23039), 1);
 			} else {
-				channelCount = 0;
+				serverVersion = 0;
 			}
 
-			if (channelCount > versaoGame) {
+			if (serverVersion > versaoGame) {
 				// The day is saved only when a newer version is found, so when nothing newer is
 				// found the check runs again on the next start.
 				PlayerPrefs.SetInt (ResourceLoader.GetCachedString (21703), hoje);
 
-				if (channelCount == 1000) {
+				if (serverVersion == 1000) {
 					openBtnVideo = true;
 				}
 

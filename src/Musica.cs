@@ -627,7 +627,7 @@ public class Musica : MonoBehaviour {
                     player = GetComponent<ytPlayer>();
                 }
 
-                while (!player.IsWebViewVisible())
+                while (!player.IsPlayerReady())
                 {
                     yield return null;
                 }

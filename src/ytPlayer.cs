@@ -9,7 +9,7 @@ using System.Globalization;
 public class ytPlayer : MonoBehaviour
 {
 		private WebViewObject webViewObject;
-		private bool onEvaluateOn = false;
+		private bool playerReady = false;
 		private float currentPos;
 		private float dur = 1000f;
 		
@@ -18,7 +18,7 @@ public class ytPlayer : MonoBehaviour
 		private string ytFunction = "";
 		public bool pauseForcado = false;
 		
-		private string currentYtStringLog = "";
+		private string currentUrl = "";
 		
 		private bool playWithTouch=false;
 		
@@ -26,7 +26,7 @@ public class ytPlayer : MonoBehaviour
 		NumberFormatInfo provider = CultureInfo.InvariantCulture.NumberFormat;
 		public bool songLoaded;
 		public float sLoad = 0;
-		private string urlYou = string.Empty;
+		private string videoId = string.Empty;
 		public float buffer = 0;
 		public bool errorVideo;
 		public bool reserva = false;
@@ -37,10 +37,10 @@ public class ytPlayer : MonoBehaviour
 		
 		private int unPaused = 0;
 		
-		private float _left;//x=left-rigt  
-		private float _right;
-		private float _top;//y=top-bottom
-		private float _bottom;
+		private float screenWidth;//x margin = screenWidth - videoWidth
+		private float videoWidth;
+		private float screenHeight;//y margin = screenHeight - videoHeight
+		private float videoHeight;
 		private float dpi;
 
 
@@ -56,19 +56,19 @@ public class ytPlayer : MonoBehaviour
 			
 			{
 
-				_left = ScreenSettings.width;
-				_right = ScreenSettings.ytWidth;
-				_top = ScreenSettings.height;
-				_bottom = ScreenSettings.ytHeight;
+				screenWidth = ScreenSettings.width;
+				videoWidth = ScreenSettings.ytWidth;
+				screenHeight = ScreenSettings.height;
+				videoHeight = ScreenSettings.ytHeight;
 				dpi = ScreenSettings.dpi;
 				if (ScreenSettings.fixedDpi)
 				{
 					// When fixedDpi is set, margins are scaled by Screen.dpi / ScreenSettings.dpi;
 					// for example, 160 over 320 halves every edge.
-					_left = _left * 100.0f / (ScreenSettings.dpi * 100.0f / Screen.dpi);
-					_right = _right * 100.0f / (ScreenSettings.dpi * 100.0f / Screen.dpi);
-					_top = _top * 100.0f / (ScreenSettings.dpi * 100.0f / Screen.dpi);
-					_bottom = _bottom * 100.0f / (ScreenSettings.dpi * 100.0f / Screen.dpi);
+					screenWidth = screenWidth * 100.0f / (ScreenSettings.dpi * 100.0f / Screen.dpi);
+					videoWidth = videoWidth * 100.0f / (ScreenSettings.dpi * 100.0f / Screen.dpi);
+					screenHeight = screenHeight * 100.0f / (ScreenSettings.dpi * 100.0f / Screen.dpi);
+					videoHeight = videoHeight * 100.0f / (ScreenSettings.dpi * 100.0f / Screen.dpi);
 				}
 				webViewObject = (new GameObject("WebViewObject")).AddComponent<WebViewObject>();
 				webViewObject.Init((msg) =>
@@ -117,7 +117,7 @@ public class ytPlayer : MonoBehaviour
 								}else
 								if(msg=="on"){
 									ytBrowserActive(true);
-									onEvaluateOn = true;
+									playerReady = true;
 								}else
 								if(msg=="OnError"){
 									errorVideo = true;
@@ -136,7 +136,7 @@ public class ytPlayer : MonoBehaviour
 									ytBrowserActive(false);
 									// Once loaded, the view is hidden and its margins move from
 									// left/top to right/bottom.
-									webViewObject.SetMargins(0,0,(int)_left -(int)_right,(int)_top -(int)_bottom);
+									webViewObject.SetMargins(0,0,(int)screenWidth -(int)videoWidth,(int)screenHeight -(int)videoHeight);
 									songLoaded = true;
 								}else
 								if(msg=="onError"){
@@ -155,7 +155,7 @@ public class ytPlayer : MonoBehaviour
 						// After the first page load whose URL held "http": it hides the view,
 						// sends the current time and a time shifted by 30 days, then reloads the
 						// player once.
-						if(currentYtStringLog.Contains("http") && !playerReloaded){
+						if(currentUrl.Contains("http") && !playerReloaded){
 								playerReloaded = true;
 								ytBrowserActive(false);
 								long now = (long)System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1)).TotalMilliseconds;
@@ -165,7 +165,7 @@ public class ytPlayer : MonoBehaviour
 						}
 				}, enableWKWebView, true, null);
 				// cf. https://github.com/gree/unity-webview/issues/189
-				webViewObject.SetMargins((int)_left -(int)_right,(int)_top -(int)_bottom,0,0);
+				webViewObject.SetMargins((int)screenWidth -(int)videoWidth,(int)screenHeight -(int)videoHeight,0,0);
 
 				StartCoroutine(LoadUrl(ytUrl));
 		}
@@ -183,7 +183,7 @@ public class ytPlayer : MonoBehaviour
 					webViewObject.SetVisibility(true);
 				}
 				
-				currentYtStringLog=url;
+				currentUrl=url;
 				
 				if (url.StartsWith(ResourceLoader.GetCachedString(18069))) {
 						webViewObject.LoadURL(url.Replace(ResourceLoader.GetCachedString(17771), ResourceLoader.GetCachedString(17773)));
@@ -251,7 +251,7 @@ public class ytPlayer : MonoBehaviour
 		
 		public void LoadVideo(string id,int idMatch,string idUrl,int time)
 		{
-			urlYou = id;		
+			videoId = id;		
 			ytFunction = ResourceLoader.GetCachedString(15274) + id + ResourceLoader.GetCachedString(15271) + idMatch + ResourceLoader.GetCachedString(15288) + idUrl + ResourceLoader.GetCachedString(15271) + time + ResourceLoader.GetCachedString(15293);
 
 			webViewObject.EvaluateJS (ytFunction);
@@ -307,16 +307,16 @@ public class ytPlayer : MonoBehaviour
 			return dur;
 		}
 
-		public bool IsWebViewVisible()
+		public bool IsPlayerReady()
 		{
-			return onEvaluateOn;
+			return playerReady;
 		}
 
 		public void ApplyVisibility(bool onOff)
 		{
 			if (onOff)
 			{
-				webViewObject.SetMargins(0,0,(int)_left -(int)_right,(int)_top -(int)_bottom);
+				webViewObject.SetMargins(0,0,(int)screenWidth -(int)videoWidth,(int)screenHeight -(int)videoHeight);
 			}
 			webViewObject.SetVisibility(onOff);
 		}
@@ -333,7 +333,7 @@ public class ytPlayer : MonoBehaviour
 				return;
 			}
 			webViewObject.SetVisibility(false);
-			StartCoroutine(LoadUrl(baseUrl + urlYou));
+			StartCoroutine(LoadUrl(baseUrl + videoId));
 			baseUrlLoaded = true;
 		}
 

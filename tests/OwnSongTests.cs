@@ -99,7 +99,7 @@ public class OwnSongTests
     [Fact]
     public void AnOnlineVideoSongLoadsItsVideoInThePlayerPage()
     {
-        Assert.True(Video("2092", 2f).IsWebViewVisible());
+        Assert.True(Video("2092", 2f).IsPlayerReady());
         Assert.Equal(1f, GameObject.Find("22120").transform.localScale.x);
         StringWriter log = new StringWriter();
         Engine.Output = log;
