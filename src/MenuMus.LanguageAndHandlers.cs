@@ -47,7 +47,7 @@ public partial class MenuMus : MonoBehaviour {
 	}
 	
 	//troca moedas pela recompensa
-	private void ClaimDailyReward(){
+	private void BuyMultiplayerPass(){
 		// isMpOpen acts as a lock that lets only one reward flow run at a time. It is set to true
 		// further down, after coins are spent or an ad starts, so a second tap returns before
 		// anything is charged or saved.
@@ -68,8 +68,8 @@ public partial class MenuMus : MonoBehaviour {
 		// exit-menu routine runs.
 		if(moedas > 9){
 			// The current UTC time and a cooldown of 1 are saved before the coins are taken. This
-			// is the same pair of writes that ShowAdReward makes, so either reward path records
-			// the claim in the same way.
+			// is the same pair of writes that WatchAdForMultiplayerPass makes, so either reward
+			// path records the claim in the same way.
 			adCooldownSeconds = 1;
 			SaveData.SetString(ResourceLoader.GetCachedString(25773), DateTime.UtcNow.ToString());
 			SaveData.SetInt(ResourceLoader.GetCachedString(25766), adCooldownSeconds);
@@ -87,14 +87,14 @@ public partial class MenuMus : MonoBehaviour {
 		}else{
 			StartCoroutine(WaitRoutine2());
 		}
-	}//fim ClaimDailyReward
+	}//fim BuyMultiplayerPass
 	
 	//mostra o anuncio pela recompensa
-	private void ShowAdReward(){
+	private void WatchAdForMultiplayerPass(){
 		//faz o som
 		audioSrc.GetComponent<AudioSource>().Play();
 		
-		// Unlike ClaimDailyReward, the click sound here plays before the lock and readiness
+		// Unlike BuyMultiplayerPass, the click sound here plays before the lock and readiness
 		// checks, so it still plays when the tap is ignored.
 		if(isMpOpen){
 			return;
@@ -119,7 +119,7 @@ public partial class MenuMus : MonoBehaviour {
 		isMpOpen = true;
 		
 		adController.ShowAd(new AdController.AdCompletionCallback(OnAdResult), ResourceLoader.GetCachedString(25793));
-	}//fim ShowAdReward
+	}//fim WatchAdForMultiplayerPass
 	
 	private void mpFacebookBt(){
 		//faz o som
@@ -320,125 +320,125 @@ public partial class MenuMus : MonoBehaviour {
 	{
 	}
 	
-	private void OnButton01Pressed(){
+	private void OnLeavePressed(){
 		StopMusic();
 	}
 	
-	private void OnButton02Pressed(){
+	private void OnConfigPressed(){
 		CloseConfigPanel();
 	}
 	
-	private void OnButton03Pressed(){
-		ResetSelection();
+	private void OnGeneralRankPressed(){
+		ShowGeneralRanking();
 	}
 	
-	private void OnButton04Pressed(){
-		ResetAndStartRoutine();
+	private void OnMultiplayerPressed(){
+		OpenMultiplayer();
 	}
 	
-	private void OnButton05Pressed(){
+	private void OnSearchPressed(){
 		OpenSearch();
 	}
 	
-	private void OnButton06Pressed(){
+	private void OnRedownloadPressed(){
 		// These handlers act on currentIndex2 as it stands when the button is pressed, so that
 		// index must already point at the right row.
 		HandleOptionTap(currentIndex2);
 	}
 	
-	private void OnButton07Pressed(){
+	private void OnOptionClickPressed(){
 		PlayClickSound(currentIndex2);
 	}
 	
-	private void OnButton08Pressed(){
+	private void OnReEditPressed(){
 		SelectAndRefresh(currentIndex2);
 	}
 	
-	private void OnButton09Pressed(){
+	private void OnOptionClosePressed(){
 		ToggleOptionPanel(currentIndex2, false);
 	}
 	
-	private void StartButton10Routine(){
+	private void OnRankClosePressed(){
 		StartCoroutine(ToggleRoutine(false));
 	}
 	
-	private void OnButton11Pressed(){
+	private void OnRankPlayPressed(){
 		OnPlayClick();
 	}
 	
-	private void OnButton12Pressed(){
+	private void OnRankReloadPressed(){
 		OnMenuClick();
 	}
 	
-	private void OnButton13Pressed(){
+	private void OnRankBackPressed(){
 		OnBackClick();
 	}
 	
-	private void OnButton14Pressed(){
+	private void OnPayPassPressed(){
 		OnRewardClick();
 	}
 	
-	private void OnButton15Pressed(){
+	private void OnAdPassPressed(){
 		OnAdClick();
 	}
 	
-	private void OnButton16Pressed(){
+	private void OnFriendsTabPressed(){
 		OnContinueClick();
 	}
 	
-	private void OnButton17Pressed(){
+	private void OnSongTabPressed(){
 		OnNewGameClick();
 	}
 	
-	private void OnButton18Pressed(){
+	private void OnLoginPressed(){
 		OnLoginClick();
 	}
 	
-	private void OnButton19Pressed(){
+	private void OnRewardStarsPressed(){
 		RewardCoinsClick();
 	}
 	
-	private void OnButton20Pressed(){
+	private void OnClickSoundPressed(){
 		PlayClickSound();
 	}
 	
-	private void OnButton21Pressed(){
+	private void OnMessageClosePressed(){
 		PlayCloseSound();
 	}
 	
-	private void OnButton22Pressed(){
+	private void OnHelpPressed(){
 		ShareResultClick();
 	}
 	
 	/// <summary>
-	/// This handler and StartButton10Routine both pass false, so the UI always starts them as
+	/// This handler and OnRankClosePressed both pass false, so the UI always starts them as
 	/// closing routines.
 	/// </summary>
-	private void StartToggleRoutine(){
+	private void OnMpBackPressed(){
 		StartCoroutine(ToggleRoutine2(false));
 	}
 	
-	private void PlayAndStoreFirstValue(){
+	private void OnMpCreatePressed(){
 		PlayAndStoreValue(ResourceLoader.GetCachedString(28818));
 	}
 	
-	private void PlayAndStoreSecondValue(){
+	private void OnMpJoinPressed(){
 		PlayAndStoreValue(ResourceLoader.GetCachedString(17528));
 	}
 	
-	private void ClaimDailyRewardClicked(){
-		ClaimDailyReward();
+	private void OnMpPayPassPressed(){
+		BuyMultiplayerPass();
 	}
 	
-	private void ShowAdRewardClicked(){
-		ShowAdReward();
+	private void OnMpAdPassPressed(){
+		WatchAdForMultiplayerPass();
 	}
 	
-	private void FacebookLoginClicked(){
+	private void OnMpLoginPressed(){
 		mpFacebookBt();
 	}
 	
-	private void OnButton23Pressed(){
+	private void OnUnlockPressed(){
 		UpdateNextTrackUi();
 	}
 	
@@ -446,35 +446,35 @@ public partial class MenuMus : MonoBehaviour {
 	/// Each toggle handler ignores its ligado argument and reads isOn from the named toggle again.
 	/// The named object must therefore exist and be active when the event fires.
 	/// </summary>
-	private void OnToggle01Changed(bool ligado){
+	private void OnStorageToggleChanged(bool ligado){
 		SetStoragePermissionOption(GameObject.Find(ResourceLoader.GetCachedString(23855)).GetComponent<UnityEngine.UI.Toggle>().isOn);
 	}
 	
-	private void OnToggle02Changed(bool ligado){
+	private void OnFilterToggleChanged(bool ligado){
 		SetFilterMode(GameObject.Find(ResourceLoader.GetCachedString(23867)).GetComponent<UnityEngine.UI.Toggle>().isOn);
 	}
 	
-	private void OnToggle03Changed(bool ligado){
+	private void OnAutoPlayToggleChanged(bool ligado){
 		SaveAutoPlayOption(GameObject.Find(ResourceLoader.GetCachedString(23860)).GetComponent<UnityEngine.UI.Toggle>().isOn);
 	}
 	
-	private void OnToggle04Changed(bool ligado){
+	private void OnRepeatToggleChanged(bool ligado){
 		SaveRepeatOption(GameObject.Find(ResourceLoader.GetCachedString(23813)).GetComponent<UnityEngine.UI.Toggle>().isOn);
 	}
 	
-	private void OnToggle05Changed(bool ligado){
+	private void OnLoopToggleChanged(bool ligado){
 		SaveLoopOption(GameObject.Find(ResourceLoader.GetCachedString(23831)).GetComponent<UnityEngine.UI.Toggle>().isOn);
 	}
 	
-	private void OnToggle06Changed(bool ligado){
+	private void OnVolumeToggleChanged(bool ligado){
 		SaveVolumeOption(GameObject.Find(ResourceLoader.GetCachedString(24039)).GetComponent<UnityEngine.UI.Toggle>().isOn);
 	}
 	
-	private void StartRoutineOne(){
+	private void OnConfigClosePressed(){
 		StartCoroutine(RunStartRoutine(false));
 	}
 	
-	private void StartRoutineTwo(){
+	private void OnNoticeClosePressed(){
 		StartCoroutine(RunRefreshRoutine(false));
 	}
 

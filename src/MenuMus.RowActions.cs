@@ -6,15 +6,15 @@ using PartaGames.Android;
 public partial class MenuMus : MonoBehaviour {
 
     /// <summary>
-    /// Clearing currentIndex to -1 marks no song as selected, so later handlers see an empty
-    /// selection.
+    /// Clearing currentIndex to -1 marks no song as selected, so the rank panel shows the general
+    /// ranking.
     /// </summary>
-    void ResetSelection(){
+    void ShowGeneralRanking(){
         currentIndex = -1;
         audioSrc.GetComponent<AudioSource> ().Play ();
         ShowRankPanel ();
     }
-    void ResetAndStartRoutine(){
+    void OpenMultiplayer(){
         currentIndex = -1;
         audioSrc.GetComponent<AudioSource> ().Play ();
         StartCoroutine(IntroRoutine());

@@ -184,22 +184,22 @@ public partial class MenuMus : MonoBehaviour {
 		Screen.autorotateToLandscapeLeft = true;
 		Screen.autorotateToLandscapeRight = true;
 		Screen.sleepTimeout = 60;
-		GameObject.Find (ResourceLoader.GetCachedString (24441)).GetComponent<Button> ().onClick.AddListener (OnButton01Pressed);
-		GameObject.Find (ResourceLoader.GetCachedString (24444)).GetComponent<Button> ().onClick.AddListener (OnButton02Pressed);
-		GameObject.Find (ResourceLoader.GetCachedString (24393)).GetComponent<Button> ().onClick.AddListener (OnButton03Pressed);
-		GameObject.Find (ResourceLoader.GetCachedString (24384)).GetComponent<Button> ().onClick.AddListener (OnButton04Pressed);
-		GameObject.Find (ResourceLoader.GetCachedString (24410)).GetComponent<Button> ().onClick.AddListener (OnButton05Pressed);
+		GameObject.Find (ResourceLoader.GetCachedString (24441)).GetComponent<Button> ().onClick.AddListener (OnLeavePressed);
+		GameObject.Find (ResourceLoader.GetCachedString (24444)).GetComponent<Button> ().onClick.AddListener (OnConfigPressed);
+		GameObject.Find (ResourceLoader.GetCachedString (24393)).GetComponent<Button> ().onClick.AddListener (OnGeneralRankPressed);
+		GameObject.Find (ResourceLoader.GetCachedString (24384)).GetComponent<Button> ().onClick.AddListener (OnMultiplayerPressed);
+		GameObject.Find (ResourceLoader.GetCachedString (24410)).GetComponent<Button> ().onClick.AddListener (OnSearchPressed);
 		searchResultsGO = GameObject.Find (ResourceLoader.GetCachedString (24405));
 		searchResultsGO.SetActive (false);
 		holdIcon = GameObject.Find (ResourceLoader.GetCachedString (24353));
-		holdIcon.GetComponent<Button> ().onClick.AddListener (OnButton06Pressed);
+		holdIcon.GetComponent<Button> ().onClick.AddListener (OnRedownloadPressed);
 		activeIcon = GameObject.Find (ResourceLoader.GetCachedString (24380));
-		activeIcon.GetComponent<Button> ().onClick.AddListener (OnButton07Pressed);
+		activeIcon.GetComponent<Button> ().onClick.AddListener (OnOptionClickPressed);
 		idleIcon = GameObject.Find (ResourceLoader.GetCachedString (24374));
-		idleIcon.GetComponent<Button> ().onClick.AddListener (OnButton08Pressed);
+		idleIcon.GetComponent<Button> ().onClick.AddListener (OnReEditPressed);
 		expandPanel = GameObject.Find (ResourceLoader.GetCachedString (24327));
 		expandPanel.SetActive (false);
-		GameObject.Find (ResourceLoader.GetCachedString (24339)).GetComponent<Button> ().onClick.AddListener (OnButton09Pressed);
+		GameObject.Find (ResourceLoader.GetCachedString (24339)).GetComponent<Button> ().onClick.AddListener (OnOptionClosePressed);
 		activeIcon.SetActive (false);
 		lastSentName = ResourceLoader.GetCachedString (24549);
 		if (Application.platform != RuntimePlatform.WindowsEditor) {
@@ -244,17 +244,17 @@ public partial class MenuMus : MonoBehaviour {
 		rankPainelGO.GetComponent<Animator> ().Play (ResourceLoader.GetCachedString (24562));
 		GameObject.Find (ResourceLoader.GetCachedString (24524)).GetComponent<Animator> ().Play ("configSai");
 		rankCloseButton = GameObject.Find (ResourceLoader.GetCachedString (24541)).GetComponent<Button> ();
-		rankCloseButton.onClick.AddListener (StartButton10Routine);
+		rankCloseButton.onClick.AddListener (OnRankClosePressed);
 		rankShareButton = GameObject.Find (ResourceLoader.GetCachedString (24534)).GetComponent<Button> ();
-		rankShareButton.onClick.AddListener (OnButton11Pressed);
+		rankShareButton.onClick.AddListener (OnRankPlayPressed);
 		rankHelpButton = GameObject.Find (ResourceLoader.GetCachedString (24480)).GetComponent<Button> ();
-		rankHelpButton.onClick.AddListener (OnButton12Pressed);
+		rankHelpButton.onClick.AddListener (OnRankReloadPressed);
 		rankBackButton = GameObject.Find (ResourceLoader.GetCachedString (24510)).GetComponent<Button> ();
-		rankBackButton.onClick.AddListener (OnButton13Pressed);
+		rankBackButton.onClick.AddListener (OnRankBackPressed);
 		rankNextButton = GameObject.Find (ResourceLoader.GetCachedString (24456)).GetComponent<Button> ();
-		rankNextButton.onClick.AddListener (OnButton14Pressed);
+		rankNextButton.onClick.AddListener (OnPayPassPressed);
 		rankFriendsButton = GameObject.Find (ResourceLoader.GetCachedString (24450)).GetComponent<Button> ();
-		rankFriendsButton.onClick.AddListener (OnButton15Pressed);
+		rankFriendsButton.onClick.AddListener (OnAdPassPressed);
 		// This is the same object as rankFriendsButton.
 		bannerObject = GameObject.Find (ResourceLoader.GetCachedString (24450));
 		GameObject.Find (ResourceLoader.GetCachedString (24479)).GetComponent<Animator> ().Play (ResourceLoader.GetCachedString (19871));
@@ -265,9 +265,9 @@ public partial class MenuMus : MonoBehaviour {
 			popupPanel.SetActive (false);
 		}
 		rankInfoButton = GameObject.Find (ResourceLoader.GetCachedString (24137)).GetComponent<Button> ();
-		rankInfoButton.onClick.AddListener (OnButton16Pressed);
+		rankInfoButton.onClick.AddListener (OnFriendsTabPressed);
 		rankRefreshButton = GameObject.Find (ResourceLoader.GetCachedString (24130)).GetComponent<Button> ();
-		rankRefreshButton.onClick.AddListener (OnButton17Pressed);
+		rankRefreshButton.onClick.AddListener (OnSongTabPressed);
 		rankContainer = GameObject.Find (ResourceLoader.GetCachedString (24154));
 		GameObject.Find (ResourceLoader.GetCachedString (24148)).SetActive (false);
 		if (FB.IsLoggedIn) {
@@ -286,18 +286,18 @@ public partial class MenuMus : MonoBehaviour {
 			GameObject.Find (ResourceLoader.GetCachedString (24096)).SetActive (false);
 		} else {
 			fbLoginButton = GameObject.Find (ResourceLoader.GetCachedString (24096)).GetComponent<Button> ();
-			fbLoginButton.onClick.AddListener (OnButton18Pressed);
+			fbLoginButton.onClick.AddListener (OnLoginPressed);
 		}
 		exitButton = GameObject.Find (ResourceLoader.GetCachedString (24124));
-		exitButton.GetComponent<Button> ().onClick.AddListener (OnButton19Pressed);
+		exitButton.GetComponent<Button> ().onClick.AddListener (OnRewardStarsPressed);
 		// These buttons start disabled and are only usable once other code enables them.
 		exitButton.GetComponent<Button> ().interactable = false;
 		nextButtonGO = GameObject.Find (ResourceLoader.GetCachedString (24116));
-		nextButtonGO.GetComponent<Button> ().onClick.AddListener (OnButton20Pressed);
+		nextButtonGO.GetComponent<Button> ().onClick.AddListener (OnClickSoundPressed);
 		nextButtonGO.GetComponent<Button> ().interactable = false;
-		GameObject.Find (ResourceLoader.GetCachedString (24079)).GetComponent<Button> ().onClick.AddListener (OnButton21Pressed);
+		GameObject.Find (ResourceLoader.GetCachedString (24079)).GetComponent<Button> ().onClick.AddListener (OnMessageClosePressed);
 		GameObject.Find (ResourceLoader.GetCachedString (24079)).GetComponent<Button> ().interactable = false;
-		GameObject.Find (ResourceLoader.GetCachedString (24088)).GetComponent<Button> ().onClick.AddListener (OnButton22Pressed);
+		GameObject.Find (ResourceLoader.GetCachedString (24088)).GetComponent<Button> ().onClick.AddListener (OnHelpPressed);
 		GameObject.Find (ResourceLoader.GetCachedString (24088)).GetComponent<Button> ().interactable = false;
 		multiplayerGO.transform.localScale = new Vector3 (0f, 0f, 0f);
 		multiplayerGO.GetComponent<Animator> ().Play (ResourceLoader.GetCachedString (24562));
@@ -305,25 +305,25 @@ public partial class MenuMus : MonoBehaviour {
 		mpHeaderGO.GetComponent<Animator> ().Play ("configSai");
 		mpBackGO = GameObject.Find (ResourceLoader.GetCachedString (24094));
 		mpBackButton = mpBackGO.GetComponent<Button> ();
-		mpBackButton.onClick.AddListener (StartToggleRoutine);
+		mpBackButton.onClick.AddListener (OnMpBackPressed);
 		mpLobbyGO = GameObject.Find (ResourceLoader.GetCachedString (24297));
 		mpCreateGO = GameObject.Find (ResourceLoader.GetCachedString (24300));
 		mpCreateButton = mpCreateGO.GetComponent<Button> ();
-		mpCreateButton.onClick.AddListener (PlayAndStoreFirstValue);
+		mpCreateButton.onClick.AddListener (OnMpCreatePressed);
 		mpJoinGO = GameObject.Find (ResourceLoader.GetCachedString (24295));
 		mpJoinButton = mpJoinGO.GetComponent<Button> ();
-		mpJoinButton.onClick.AddListener (PlayAndStoreSecondValue);
+		mpJoinButton.onClick.AddListener (OnMpJoinPressed);
 		mpQuickGO = GameObject.Find (ResourceLoader.GetCachedString (24305));
 		mpStatusGO = GameObject.Find (ResourceLoader.GetCachedString (24258));
 		mpInviteGO = GameObject.Find (ResourceLoader.GetCachedString (24281));
 		mpInviteButton = mpInviteGO.GetComponent<Button> ();
-		mpInviteButton.onClick.AddListener (ClaimDailyRewardClicked);
+		mpInviteButton.onClick.AddListener (OnMpPayPassPressed);
 		adPanel = GameObject.Find (ResourceLoader.GetCachedString (24286));
 		mpRankButton = adPanel.GetComponent<Button> ();
-		mpRankButton.onClick.AddListener (ShowAdRewardClicked);
+		mpRankButton.onClick.AddListener (OnMpAdPassPressed);
 		mpFacebookGO = GameObject.Find (ResourceLoader.GetCachedString (24278));
 		mpFacebook = mpFacebookGO.GetComponent<Button> ();
-		mpFacebook.onClick.AddListener (FacebookLoginClicked);
+		mpFacebook.onClick.AddListener (OnMpLoginPressed);
 		mpFriendsGO = GameObject.Find (ResourceLoader.GetCachedString (24227));
 		mpNoFriendsGO = GameObject.Find (ResourceLoader.GetCachedString (24248));
 		mpLoadingGO = GameObject.Find (ResourceLoader.GetCachedString (24245));
@@ -331,20 +331,20 @@ public partial class MenuMus : MonoBehaviour {
 		downloadPanelGO = GameObject.Find (ResourceLoader.GetCachedString (24199));
 		waitingGO = GameObject.Find (ResourceLoader.GetCachedString (24222));
 		confirmButtonGO = GameObject.Find (ResourceLoader.GetCachedString (23913));
-		confirmButtonGO.GetComponent<Button> ().onClick.AddListener (OnButton23Pressed);
+		confirmButtonGO.GetComponent<Button> ().onClick.AddListener (OnUnlockPressed);
 		emptyStateGO = GameObject.Find (ResourceLoader.GetCachedString (23904));
 		listLayoutGO = GameObject.Find (ResourceLoader.GetCachedString (23932));
 		headerGO = GameObject.Find (ResourceLoader.GetCachedString (23883));
 		footerGO = GameObject.Find (ResourceLoader.GetCachedString (23878));
 		scrollRect = GameObject.Find (ResourceLoader.GetCachedString (23893)).GetComponent<MYScrollRect> ();
 		scrollRect.onValueChanged.AddListener (OnScrollValueChanged);
-		GameObject.Find (ResourceLoader.GetCachedString (23855)).GetComponent<Toggle> ().onValueChanged.AddListener (OnToggle01Changed);
-		GameObject.Find (ResourceLoader.GetCachedString (23867)).GetComponent<Toggle> ().onValueChanged.AddListener (OnToggle02Changed);
-		GameObject.Find (ResourceLoader.GetCachedString (23860)).GetComponent<Toggle> ().onValueChanged.AddListener (OnToggle03Changed);
-		GameObject.Find (ResourceLoader.GetCachedString (23813)).GetComponent<Toggle> ().onValueChanged.AddListener (OnToggle04Changed);
-		GameObject.Find (ResourceLoader.GetCachedString (23831)).GetComponent<Toggle> ().onValueChanged.AddListener (OnToggle05Changed);
-		GameObject.Find (ResourceLoader.GetCachedString (24039)).GetComponent<Toggle> ().onValueChanged.AddListener (OnToggle06Changed);
-		GameObject.Find (ResourceLoader.GetCachedString (24050)).GetComponent<Button> ().onClick.AddListener (StartRoutineOne);
+		GameObject.Find (ResourceLoader.GetCachedString (23855)).GetComponent<Toggle> ().onValueChanged.AddListener (OnStorageToggleChanged);
+		GameObject.Find (ResourceLoader.GetCachedString (23867)).GetComponent<Toggle> ().onValueChanged.AddListener (OnFilterToggleChanged);
+		GameObject.Find (ResourceLoader.GetCachedString (23860)).GetComponent<Toggle> ().onValueChanged.AddListener (OnAutoPlayToggleChanged);
+		GameObject.Find (ResourceLoader.GetCachedString (23813)).GetComponent<Toggle> ().onValueChanged.AddListener (OnRepeatToggleChanged);
+		GameObject.Find (ResourceLoader.GetCachedString (23831)).GetComponent<Toggle> ().onValueChanged.AddListener (OnLoopToggleChanged);
+		GameObject.Find (ResourceLoader.GetCachedString (24039)).GetComponent<Toggle> ().onValueChanged.AddListener (OnVolumeToggleChanged);
+		GameObject.Find (ResourceLoader.GetCachedString (24050)).GetComponent<Button> ().onClick.AddListener (OnConfigClosePressed);
 		GameObject.Find (ResourceLoader.GetCachedString (24013)).GetComponent<ScrollRect> ().enabled = false;
 		playerLevel = PlayerPrefs.GetInt (ResourceLoader.GetCachedString (22818));
 		// Level 0 is treated as having no saved level, so the toggle stays usable for new players.
@@ -355,7 +355,7 @@ public partial class MenuMus : MonoBehaviour {
 		configGO.GetComponent<Animator> ().Play (ResourceLoader.GetCachedString (24562));
 		avisoGO.transform.localScale = new Vector3 (0f, 0f, 0f);
 		avisoGO.GetComponent<Animator> ().Play (ResourceLoader.GetCachedString (24562));
-		GameObject.Find (ResourceLoader.GetCachedString (24002)).GetComponent<Button> ().onClick.AddListener (StartRoutineTwo);
+		GameObject.Find (ResourceLoader.GetCachedString (24002)).GetComponent<Button> ().onClick.AddListener (OnNoticeClosePressed);
 		// The deep link object is optional. When it is absent, deepLk stays null and Update skips
 		// link handling.
 		if (GameObject.Find (ResourceLoader.GetCachedString (24029)) != null) {
