@@ -537,7 +537,6 @@ public partial class GameController : MonoBehaviour {
 
     private float multVel;
 
-    // The fields that the other parts of GameController use and that were declared nowhere.
     private float ratio, shakeAmount, alphaValue, trackPosition;
 
     private int trackIndex;

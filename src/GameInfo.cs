@@ -57,7 +57,7 @@ public class GameInfo {
 	public static string DadosURL { get { return siteHttp + "DadosURL"; } }
 	// The animator state that hides a button, as BotaoFB plays it on the same object.
 	public static string TextoBotoSair { get { return "botaoSai"; } }
-	// Names, keys and texts that no other code pins: each names itself.
+	// Names, keys and texts whose value is their own name.
 	public static string cacheDataApagar { get { return "cacheDataApagar"; } }
 	public static string shaderVersion { get { return "shaderVersion"; } }
 	public static string SdkChecaConexao { get { return "SdkChecaConexao"; } }

@@ -63,7 +63,7 @@ public partial class MenuMus : MonoBehaviour
     /// components are turned on only while the list rebuilds and are turned off again after about
     /// 1.5 seconds.
     /// </summary>
-    IEnumerator DownloadStateRoutine2(int mode)
+    IEnumerator PermissionStateRoutine(int mode)
     {
         if (mode == 1)
         {
@@ -112,7 +112,7 @@ public partial class MenuMus : MonoBehaviour
     /// next frame. The flag is cleared after 0.8 seconds, so a new download started before then
     /// would stop at once.
     /// </summary>
-    IEnumerator DelayedCloseRoutine2(bool skipReset)
+    IEnumerator MessageBoxCloseRoutine(bool skipReset)
     {
         Screen.sleepTimeout = 60;
         isPreviewing = true;
@@ -143,8 +143,8 @@ public partial class MenuMus : MonoBehaviour
     /// </summary>
     IEnumerator DownloadAssetsRoutine(int category, int itemId)
     {
-        // Keeps the screen awake during long downloads. DelayedCloseRoutine2 sets the timeout back
-        // to 60 seconds.
+        // Keeps the screen awake during long downloads. MessageBoxCloseRoutine sets the timeout
+        // back to 60 seconds.
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         string label = string.Empty;
         if (cachedUserId == ResourceLoader.GetCachedString(26449))
@@ -200,7 +200,7 @@ public partial class MenuMus : MonoBehaviour
         GameObject.Find(ResourceLoader.GetCachedString(24079)).GetComponent<Button>().interactable = true;
 
         // Each request is awaited inside the loop because the isPreviewing check runs once per
-        // frame. That flag is set by DelayedCloseRoutine2 when the panel closes, so closing stops
+        // frame. That flag is set by MessageBoxCloseRoutine when the panel closes, so closing stops
         // the sequence before any further file is written. Files already saved stay on disk.
         WWW requestOne = new WWW(buildVersion + ResourceLoader.GetCachedString(30140) + itemId + ResourceLoader.GetCachedString(30101));
         while (!requestOne.isDone)
@@ -297,7 +297,7 @@ public partial class MenuMus : MonoBehaviour
                 if (isPreviewing)
                 {
                     // The bar is reset only on this path. On the other cancel paths
-                    // DelayedCloseRoutine2 has already set it to zero.
+                    // MessageBoxCloseRoutine has already set it to zero.
                     GameObject.Find(ResourceLoader.GetCachedString(25131)).transform.localScale = new Vector3(0, 1, 1);
                     yield break;
                 }
@@ -315,7 +315,8 @@ public partial class MenuMus : MonoBehaviour
             string hashFour = SaveData.HashKey(ResourceLoader.GetCachedString(17664) + itemId);
             string pathFour = Application.persistentDataPath + ResourceLoader.GetCachedString(17691) + hashFour + ResourceLoader.GetCachedString(16449);
             File.WriteAllBytes(pathFour, requestFour.bytes);
-            // Set before ShowRankPanel. DelayedCloseRoutine2 clears it again after its first wait.
+            // Set before ShowRankPanel. MessageBoxCloseRoutine clears it again after its first
+            // wait.
             clickSoundPlayed = true;
             ShowRankPanel();
         }

@@ -91,9 +91,9 @@ public partial class MenuMus : MonoBehaviour {
         /// </summary>
         private bool PollDownload() {
             if (!requestOperation.isDone) {
-                // Once the rank has finished loading, any download still running is aborted.
+                // Once the scene is being left, any download still running is aborted.
                 // Polling continues until the operation reports done.
-                if (owner.isRankLoaded) {
+                if (owner.isLeavingScene) {
                     webRequest.Abort();
                 }
                 current = null;
@@ -224,7 +224,7 @@ public partial class MenuMus : MonoBehaviour {
         }
     }
 
-    private sealed class ShowAdRoutine2 : IEnumerator, System.IDisposable, IEnumerator<object> {
+    private sealed class StarShortageRoutine : IEnumerator, System.IDisposable, IEnumerator<object> {
         internal MenuMus owner;
         internal object current;
         internal bool disposed;
@@ -379,7 +379,7 @@ public partial class MenuMus : MonoBehaviour {
     /// This opens the multiplayer panel. When the no-friends notice is showing, it first fetches a
     /// server list and checks whether this player may continue.
     /// </summary>
-    private sealed class IntroIterator : IEnumerator, System.IDisposable, IEnumerator<object> {
+    private sealed class OpenMultiplayerRoutine : IEnumerator, System.IDisposable, IEnumerator<object> {
         internal bool isRestricted;
         internal WWW download;
         internal string[][] records;
@@ -553,7 +553,7 @@ public partial class MenuMus : MonoBehaviour {
         }
     }
 
-    private sealed class ShowExitMenuRoutine : IEnumerator, System.IDisposable, IEnumerator<object> {
+    private sealed class MpStarShortageRoutine : IEnumerator, System.IDisposable, IEnumerator<object> {
         internal MenuMus owner;
         internal object current;
         internal bool disposed;
@@ -564,10 +564,10 @@ public partial class MenuMus : MonoBehaviour {
             state = -1;
             switch (resumeState) {
                 case 0:
-                    // This matches ShowAdRoutine2 but uses ToggleRoutine2 and a different text key
-                    // for the second language. It ends by clearing isMpOpen instead of
-                    // actionHandled.
-                    owner.StartCoroutine(owner.ToggleRoutine2(true));
+                    // This matches StarShortageRoutine but uses CreateHideMultiplayerRoutine and a
+                    // different text key for the second language. It ends by clearing isMpOpen
+                    // instead of actionHandled.
+                    owner.StartCoroutine(owner.CreateHideMultiplayerRoutine(true));
                     current = new WaitForSeconds(0.4f);
                     if (!disposed) {
                         state = 1;
@@ -684,7 +684,7 @@ public partial class MenuMus : MonoBehaviour {
         }
     }
 
-    private sealed partial class EmptyEnumerator : IEnumerator, System.IDisposable, IEnumerator<object> {
+    private sealed partial class ShowMpLobbyRoutine : IEnumerator, System.IDisposable, IEnumerator<object> {
         internal MenuMus owner;
         internal object current;
         internal bool disposed;

@@ -17,14 +17,14 @@ public partial class MenuMus : MonoBehaviour {
 	/// it, because the enumerator reaches menu fields through that owner. Nothing runs until
 	/// StartCoroutine begins stepping the enumerator.
 	/// </summary>
-	private IEnumerator IntroRoutine(){
-		IntroIterator rotina = new IntroIterator();
+	private IEnumerator CreateOpenMultiplayerRoutine(){
+		OpenMultiplayerRoutine rotina = new OpenMultiplayerRoutine();
 		rotina.owner = this;
 		return rotina;
 	}
 	
-	private IEnumerator WaitRoutine2(){
-		ShowExitMenuRoutine rotina = new ShowExitMenuRoutine();
+	private IEnumerator CreateMpStarShortageRoutine(){
+		MpStarShortageRoutine rotina = new MpStarShortageRoutine();
 		rotina.owner = this;
 		return rotina;
 	}
@@ -33,7 +33,7 @@ public partial class MenuMus : MonoBehaviour {
 	/// The wasOpen flag is copied into the routine here, so the routine works with the value passed
 	/// at this call and not with any later state of the menu.
 	/// </summary>
-	private IEnumerator ToggleRoutine2(bool wasOpen){
+	private IEnumerator CreateHideMultiplayerRoutine(bool wasOpen){
 		HideMultiplayerRoutine rotina = new HideMultiplayerRoutine();
 		rotina.wasOpen = wasOpen;
 		rotina.owner = this;
@@ -80,12 +80,12 @@ public partial class MenuMus : MonoBehaviour {
 			// it shows what was actually saved.
 			GameObject.Find(ResourceLoader.GetCachedString(16816)).GetComponent<UnityEngine.UI.Text>().text = "" + SaveData.GetInt(ResourceLoader.GetCachedString(16802));
 			
-			StartCoroutine(RefreshRoutine());
+			StartCoroutine(CreateShowMpLobbyRoutine());
 			// The lock is set only on the paid branch. A failed claim leaves the menu unlocked, so
 			// the player can try again or choose the ad.
 			isMpOpen = true;
 		}else{
-			StartCoroutine(WaitRoutine2());
+			StartCoroutine(CreateMpStarShortageRoutine());
 		}
 	}//fim BuyMultiplayerPass
 	
@@ -128,7 +128,7 @@ public partial class MenuMus : MonoBehaviour {
 		// This key is read under its literal name, unlike the other keys here, so any code that
 		// reads it must use exactly "logaIni" with the value "true".
 		PlayerPrefs.SetString("logaIni", "true");
-		isRankLoaded = true;
+		isLeavingScene = true;
 		
 		//controla troca de tela
 		clFade.BeginLoadLevel(ResourceLoader.GetCachedString(22746));
@@ -136,21 +136,21 @@ public partial class MenuMus : MonoBehaviour {
 	
 	/// <summary>
 	/// The chosen screen is saved before the fade starts, so the next scene can read which screen
-	/// to open. isRankLoaded is set on this path and on the social login path alike.
+	/// to open. isLeavingScene is set on this path and on the social login path alike.
 	/// </summary>
 	private void SaveLoginValue(string valores){
 		//salva qual tela vai entrar
 		string camposNome = ResourceLoader.GetCachedString(17507);
 		
 		SaveData.SetString(camposNome, valores);
-		isRankLoaded = true;
+		isLeavingScene = true;
 		
 		//controla troca de tela
 		clFade.BeginLoadLevel(ResourceLoader.GetCachedString(17648));
 	}
 	
-	private IEnumerator RefreshRoutine(){
-		EmptyEnumerator rotina = new EmptyEnumerator();
+	private IEnumerator CreateShowMpLobbyRoutine(){
+		ShowMpLobbyRoutine rotina = new ShowMpLobbyRoutine();
 		rotina.owner = this;
 		return rotina;
 	}
@@ -321,11 +321,11 @@ public partial class MenuMus : MonoBehaviour {
 	}
 	
 	private void OnLeavePressed(){
-		StopMusic();
+		LeaveMenu();
 	}
 	
 	private void OnConfigPressed(){
-		CloseConfigPanel();
+		OpenConfigPanel();
 	}
 	
 	private void OnGeneralRankPressed(){
@@ -415,7 +415,7 @@ public partial class MenuMus : MonoBehaviour {
 	/// closing routines.
 	/// </summary>
 	private void OnMpBackPressed(){
-		StartCoroutine(ToggleRoutine2(false));
+		StartCoroutine(CreateHideMultiplayerRoutine(false));
 	}
 	
 	private void OnMpCreatePressed(){
@@ -478,4 +478,4 @@ public partial class MenuMus : MonoBehaviour {
 		StartCoroutine(RunRefreshRoutine(false));
 	}
 
-}//fim class MenusCena
+}//fim class MenuMus

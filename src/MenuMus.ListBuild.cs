@@ -8,11 +8,10 @@ public partial class MenuMus : MonoBehaviour
 {
 	IEnumerator Init()
 	{
-		// Waits one frame at a time until the song data reports ready. The field name does not
-		// match this use.
-		while (!isAudioMuted)
+		// Waits one frame at a time until the song data reports ready.
+		while (!isListLoaded)
 		{
-			isAudioMuted = musicList.CheckLoaded();
+			isListLoaded = musicList.CheckLoaded();
 			yield return null;
 		}
 

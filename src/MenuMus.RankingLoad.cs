@@ -554,7 +554,7 @@ public partial class MenuMus : MonoBehaviour
                             // its picture call passes true.
                             if (FileIndex != Priority || menuState != 2)
                             {
-                                StartCoroutine(SendScoreRoutine(Region, CacheKey, FileIndex, AssetName, false));
+                                StartCoroutine(LoadRankPhotoRoutine(Region, CacheKey, FileIndex, AssetName, false));
                             }
                             else if (menuState == 2)
                             {
@@ -596,7 +596,7 @@ public partial class MenuMus : MonoBehaviour
                                 GameObject.Find(ResourceLoader.GetCachedString(31392)).GetComponent<Text>().text = tcvb + int.Parse(Language).ToString(ResourceLoader.GetCachedString(31419));
                                 GameObject.Find(ResourceLoader.GetCachedString(31420)).GetComponent<Text>().text = Token;
 
-                                StartCoroutine(SendScoreRoutine(Region, CacheKey, FileIndex, AssetName, true));
+                                StartCoroutine(LoadRankPhotoRoutine(Region, CacheKey, FileIndex, AssetName, true));
                             }
 
                             GameObject.Find(ResourceLoader.GetCachedString(31388) + FileIndex + ResourceLoader.GetCachedString(31078)).GetComponent<Text>().text = Token;
@@ -762,7 +762,7 @@ public partial class MenuMus : MonoBehaviour
                                 }
 
 
-                                StartCoroutine(SendScoreRoutine(Version, CacheKey, FileIndex, AssetName, false));
+                                StartCoroutine(LoadRankPhotoRoutine(Version, CacheKey, FileIndex, AssetName, false));
 
                                 GameObject.Find(ResourceLoader.GetCachedString(31388) + FileIndex + ResourceLoader.GetCachedString(31078)).GetComponent<Text>().text = GameStatus.GetFriendName(Version);
                                 GameObject.Find(ResourceLoader.GetCachedString(31388) + FileIndex + ResourceLoader.GetCachedString(31088)).GetComponent<Text>().text = Language;

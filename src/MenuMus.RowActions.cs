@@ -17,7 +17,7 @@ public partial class MenuMus : MonoBehaviour {
     void OpenMultiplayer(){
         currentIndex = -1;
         audioSrc.GetComponent<AudioSource> ().Play ();
-        StartCoroutine(IntroRoutine());
+        StartCoroutine(CreateOpenMultiplayerRoutine());
     }
     void ShowConfigNotice(){
         currentIndex = -1;

@@ -48,12 +48,12 @@ public partial class MenuMus : MonoBehaviour
 
 	private IEnumerator DownloadStateRoutine(int mode)
 	{
-		return DownloadStateRoutine2(mode);
+		return PermissionStateRoutine(mode);
 	}
 
 	private IEnumerator DelayedCloseRoutine(bool skipReset)
 	{
-		return DelayedCloseRoutine2(skipReset);
+		return MessageBoxCloseRoutine(skipReset);
 	}
 
 	private IEnumerator DownloadSongRoutine(int itemId, int category)
@@ -434,10 +434,12 @@ public partial class MenuMus : MonoBehaviour
 
 	private IEnumerator SceneChangeRoutine(string assetName, bool isDone, bool showRank)
 	{
+		// Only flows through the shown code with showRank true; showRank is not stored on the
+		// routine, so it has no effect on what runs.
 		return loadRank(assetName, isDone);
 	}
 
-	private IEnumerator SendScoreRoutine(string photoId, string cachePrefix, int rankIndex, string rankGroup, bool isCurrentPlayer)
+	private IEnumerator LoadRankPhotoRoutine(string photoId, string cachePrefix, int rankIndex, string rankGroup, bool isCurrentPlayer)
 	{
 		RankPhotoLoader routine = new RankPhotoLoader();
 		routine.photoId = photoId;
@@ -456,11 +458,9 @@ public partial class MenuMus : MonoBehaviour
 		return routine;
 	}
 
-	private IEnumerator ShowAdRoutine()
+	private IEnumerator CreateStarShortageRoutine()
 	{
-		ShowAdRoutine2 routine = new ShowAdRoutine2();
-		// Only flows through the shown code with showRank true; showRank is not stored on the
-		// routine, so it has no effect on what runs.
+		StarShortageRoutine routine = new StarShortageRoutine();
 		routine.owner = this;
 		return routine;
 	}
@@ -498,7 +498,7 @@ public partial class MenuMus : MonoBehaviour
 		}
 		SaveData.SetInt(ResourceLoader.GetCachedString(19975), int.Parse(musicList.GetCell(currentIndex, 6), (IFormatProvider)numberFormat));
 		PlayerPrefs.SetString(ResourceLoader.GetCachedString(26430), musicList.GetCell(currentIndex, 4));
-		isRankLoaded = (true);
+		isLeavingScene = (true);
 		clFade.BeginLoadLevel(ResourceLoader.GetCachedString(17751));
 	}
 
@@ -570,7 +570,7 @@ public partial class MenuMus : MonoBehaviour
 			// actionHandled is set before the ad routine starts, so a second click cannot start
 			// another ad while this one runs.
 			actionHandled = (true);
-			StartCoroutine(ShowAdRoutine());
+			StartCoroutine(CreateStarShortageRoutine());
 		}
 	}
 
@@ -616,7 +616,7 @@ public partial class MenuMus : MonoBehaviour
 				audioSrc.GetComponent<AudioSource>().Play();
 				isRankShowing = (false);
 			}
-			StartCoroutine(RefreshRoutine());
+			StartCoroutine(CreateShowMpLobbyRoutine());
 		}
 		else if (rewarded)
 		{
@@ -673,7 +673,7 @@ public partial class MenuMus : MonoBehaviour
 		AudioSource component = (audioSrc.GetComponent<AudioSource>());
 		component.Play();
 		PlayerPrefs.SetString("logaIni", "true");
-		isRankLoaded = (true);
+		isLeavingScene = (true);
 		clFade.BeginLoadLevel(ResourceLoader.GetCachedString(22746));
 	}
 

@@ -52,11 +52,11 @@ public partial class MenuMus : MonoBehaviour {
 	private GameObject headerGO;
 	private GameObject footerGO;
 	public GameObject audioSrc;
-	private bool isAudioMuted;
+	private bool isListLoaded;
 	private bool hasNewData;
 	private bool isDownloading;
 	private int playerLevel;
-	private bool isRankLoaded;
+	private bool isLeavingScene;
 	private int permissionState;
 	private int adWatchedFlag;
 	private string rankName;
@@ -531,11 +531,11 @@ public partial class MenuMus : MonoBehaviour {
 		}
 		// The back key on Android arrives as Escape.
 		if (Input.GetKeyDown (KeyCode.Escape)) {
-			StopMusic ();
+			LeaveMenu ();
 		}
 	}
 
-	void StopMusic () {
+	void LeaveMenu () {
 		AudioSource clickSound = audioSrc.GetComponent<AudioSource> ();
 		clickSound.Play ();
 		// currentIndex is set to -1 after the fade starts, marking that no item is selected.
@@ -543,7 +543,7 @@ public partial class MenuMus : MonoBehaviour {
 		currentIndex = -1;
 	}
 
-	void CloseConfigPanel () {
+	void OpenConfigPanel () {
 		currentIndex = -1;
 		AudioSource clickSound = audioSrc.GetComponent<AudioSource> ();
 		clickSound.Play ();

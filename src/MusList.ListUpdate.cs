@@ -52,7 +52,7 @@ public partial class MusList : MonoBehaviour {
 						PlayerPrefs.SetInt (ResourceLoader.GetCachedString (19382), 1);
 						PlayerPrefs.SetInt (ResourceLoader.GetCachedString (2305), remoteVersion);
 						localVersion = remoteVersion;
-						StartCoroutine (DownloadRoutine (false));
+						StartCoroutine (LoadListFileRoutine (false));
 					}
 				} else {
 					isLoaded = true;
@@ -62,7 +62,7 @@ public partial class MusList : MonoBehaviour {
 			isLoaded = true;
 		}
 	}
-	IEnumerator DownloadRoutine(bool force){
+	IEnumerator LoadListFileRoutine(bool force){
 		int configValid = 0;
 		string configText = string.Empty;
 		XmlDocument configDocument = new XmlDocument ();

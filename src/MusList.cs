@@ -52,7 +52,7 @@ public partial class MusList : MonoBehaviour {
 		}
 
 		if (File.Exists (Application.persistentDataPath + ResourceLoader.GetCachedString (17691) + fileName + ResourceLoader.GetCachedString (16449))) {
-			StartCoroutine (DownloadRoutine (true));
+			StartCoroutine (LoadListFileRoutine (true));
 			return;
 		}
 
