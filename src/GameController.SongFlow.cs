@@ -199,9 +199,9 @@ public partial class GameController : MonoBehaviour {
 			HideFinalScreen();
 			IsSongRunning = true;
 			IsFinished = true;
-			// A value of -1 keeps the screen from sleeping. The success path below sets it to 60
-			// seconds instead.
-			Screen.sleepTimeout = -1;
+			// The screen is kept from sleeping. The success path below sets it to 60 seconds
+			// instead.
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			ResetGameState();
 			yield break;
 		}
